@@ -1,0 +1,20 @@
+namespace daldaTia.IWInterfaces
+{
+    /// <summary>
+    /// Members take implicit values 0 and 1, so reordering changes their numbers.
+    /// </summary>
+    public enum ConfigFileCategory
+    {
+        /// <summary>
+        /// The configuration file for Email Template.
+        /// </summary>
+        EmailTemplate,
+
+        /// <summary>
+        /// The configuration file for Office.
+        /// </summary>
+        OfficeConfig
+    }
+
+
+}

@@ -1,0 +1,13 @@
+namespace daldaTia.IWInterfaces
+{
+    /// <summary>
+    /// Tracks a rename by keeping the original value next to the edited one, so a change shows
+    /// whenever the two differ.
+    /// </summary>
+    public interface IWEmailRenameData
+    {
+        string ID { get; set; }
+        string InitialValue { get; set; }
+        string CurrentValue { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace daldaTia.IWInterfaces
+{
+    /// <summary>
+    /// Visible to COM with explicit values 0 and 1.
+    /// </summary>
+    [ComVisible(true)]
+    public enum OptimizeFor
+    {
+        exportOptimizeForPrint = 0,
+        exportOptimizeForOnScreen = 1
+    }
+
+}

@@ -1,0 +1,19 @@
+using System.Runtime.InteropServices;
+
+namespace Com.daldaTia.IWAddinInterfaces
+{
+	/// <summary>
+	/// Task panes an add-in can show; Unknown is zero, the enum default.
+	/// </summary>
+	[ComVisible(true)]
+	public enum EOfficeTaskPane
+	{
+		Unknown = 0,
+		Offline = 1,
+		Timeline = 2,
+		Properties = 3,
+		Versions = 4,
+		LinksToFiles = 5,
+		LinksToFilesBanner = 6,
+	};
+}

@@ -1,0 +1,25 @@
+namespace Com.daldaTia.Common
+{
+    /// <summary>
+    /// Field names for filing requests and filing profiles.
+    /// </summary>
+    internal class FilingProfileMapping
+    {
+        public const string ENABLED = "enabled";
+        public const string REQUEST_TYPE = "request_type";
+        public const string CLIENT_TYPE = "client_type";
+        public const string FILING_OPTION = "filing_option";
+        public const string FOLDER_ID = "folder_id";
+        /// <summary>
+        /// The constant is called FOLDER_ENTRYID but its key is "mailbox_folder_id", which is
+        /// separate from FOLDER_ID ("folder_id").
+        /// </summary>
+        public const string FOLDER_ENTRYID = "mailbox_folder_id";
+        public const string MAILBOX_ID = "mailbox_id";
+        public const string MAILBOX_OWNER = "mailbox_owner";
+        public const string SID = "sid";
+        public const string FOLDER_NAME = "folder_name";
+        public const string DATABASE = "database";
+        public const string PROPERTIES = "properties";
+    }
+}

@@ -1,0 +1,8 @@
+namespace allaLor
+{
+  interface IQueueLegitimizable<T>
+  {
+    bool Forfeits(T standard);
+    bool Duplicates(T standard);
+  }
+}

@@ -1,0 +1,27 @@
+namespace Com.daldaTia.Common
+{
+    /// <summary>
+    /// Mapping of class to User Profile field names
+    /// </summary>
+    class UserProfileMapping
+    {
+        public const string DISTINGUISHED_NAME = "distinguished_name";
+        public const string FULL_NAME = "full_name";
+        public const string EMAIL = "email";
+        /// <summary>
+        /// USER_ID ("user_id"), USERID ("userid") and ID ("id") are three separate keys, and one
+        /// cannot be swapped for another.
+        /// </summary>
+        public const string ID = "id";
+        public const string IS_EXTERNAL = "is_external";
+        public const string LOCATION = "location";
+        public const string PHONE = "phone";
+        public const string PREFERRED_DB = "preferred_database";
+        public const string SYNC_ID = "sync_id";
+        public const string USER_DOMAIN = "user_domain";
+        public const string USER_ID = "user_id";
+        public const string USER_NOS = "user_nos";
+        public const string USERID = "userid";
+        public const string SSID = "ssid";
+    }
+}

@@ -1,0 +1,19 @@
+using daldaTia.iwObjects;
+using daldaTia.Utilities;
+using daldaTia.Utilities.i18n;
+using System.Windows.Forms;
+
+namespace daldaTia.iwAgent
+{
+    /// <summary>
+    /// IWNotificationManager
+    /// </summary>
+    public interface IWNotificationManager
+    {
+        // commands
+        void ClearAllNotifications();
+
+        // show notification in message box
+        void DisplayMessage(WServiceEventArgs e, out bool isFailure);
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+
+namespace daldaTia.Work.Tools
+{
+  [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
+  internal class Program
+  {
+    protected Program()
+    {
+    }
+
+    /// <summary>
+    /// Console entry point; the exit code is whatever the runner returns, 0 or -1.
+    /// </summary>
+    [STAThread]
+    private static int Main(string[] args)
+    {
+      WToolRunner runner = new WToolRunner();
+      int result = runner.Execute(args);
+
+      return result;
+    }
+  }
+}

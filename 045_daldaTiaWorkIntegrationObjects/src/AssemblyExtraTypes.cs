@@ -1,0 +1,3 @@
+namespace daldaTia.Work.Integration.Objects
+{
+}

@@ -1,0 +1,10 @@
+namespace daldaTia.Work.Tools
+{
+    public interface IOutlookPlugInHostNotifications
+    {
+        /// <summary>
+        /// Raised before an email is uploaded.
+        /// </summary>
+        event WEMailUploadNotificationHandler OnBeforeEMailUpload;
+    }
+}

@@ -1,0 +1,24 @@
+namespace daldaTia.Work.Tools
+{
+	/// <summary>
+	/// Ribbon commands a plug-in may trigger on behalf of the user.
+	/// </summary>
+	public enum PowerPointRibbonButtons
+	{
+		Open,
+		SaveAs,
+		SaveAndSync,
+		SaveAsNewVersion,
+		SaveAsPDF
+	}
+
+	public interface IPowerPointRibbon
+	{
+		/// <summary>
+		/// Check CanClickButton first, because a button may be disabled for the current
+		/// presentation.
+		/// </summary>
+		bool CanClickButton(PowerPointRibbonButtons button);
+		bool ClickButton(PowerPointRibbonButtons button);
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace daldaTia.Work.Tools
+{
+	/// <summary>
+	/// Raised when an embedded picker asks for authentication.
+	/// </summary>
+	public delegate void WAuthRequiredEventHandler(Object sender, WAuthRequiredEventArgs e);
+}

@@ -1,0 +1,18 @@
+namespace iwZipHttpServer
+{
+    /// <summary>
+    /// The kind of request reported in WHttpServerRequestEventArgs.
+    /// </summary>
+    public enum EHttpServerRequest
+    {
+        /// <summary>
+        /// Default value of the enum.
+        /// </summary>
+        None,
+        LaunchIWL,
+        LaunchPostIWL,
+        CheckTaskStatus,
+        RestSdk
+    }
+
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Linq.Expressions;
+
+using Microsoft.SharePoint.Client;
+
+namespace SolleNix.Extension.CoAuthor
+{
+    public static class ClientObjectExtensions
+    {
+        public static Boolean IsPropertyAvailableOrInstantiated<T>(this T clientObject, Expression<Func<T, object>> property) where T : Microsoft.SharePoint.Client.ClientObject
+        {
+            // Only a plain member access is accepted; a lambda whose body is a method call or a
+            // boxing conversion fails this cast with an InvalidCastException.
+            String propertyName = ((MemberExpression)property.Body).Member.Name;
+            // Collection-typed properties are checked for instantiation rather than loaded-value
+            // availability.
+            Boolean targetIsCollection = typeof(ClientObjectCollection).IsAssignableFrom(property.Body.Type);
+            IfSharePointClientObject clientObjectWrapper = SharePointClientObject.CreateInstance(clientObject);
+
+            return (targetIsCollection ?
+                clientObjectWrapper.IsObjectPropertyInstantiated(propertyName) :
+                clientObjectWrapper.IsPropertyAvailable(propertyName));
+        }
+    }
+}

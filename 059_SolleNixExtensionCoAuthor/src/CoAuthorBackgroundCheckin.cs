@@ -1,0 +1,77 @@
+using System;
+using System.Threading.Tasks;
+
+namespace SolleNix.Extension.CoAuthor
+{
+    /// <summary>
+    /// Runs background check-in and online deletion through one shared form; requests that arrive
+    /// while it is open are queued onto that form.
+    /// </summary>
+    public class CoAuthorBackgroundCheckin
+    {
+        protected CoAuthorBackgroundCheckin ()
+        {            
+        }
+
+        private static IfCoAuthorBackgroundCheckinForm _form = null;
+        private static bool _active = false;
+        protected static IfCoAuthorBackgroundCheckinForm GetForm ()
+        {
+            return _form;
+        }
+        protected static void SetForm (IfCoAuthorBackgroundCheckinForm value)
+        {
+            _form = value;
+        }
+        protected static bool GetActive ()
+        {
+            return _active;
+        }
+        protected static void SetActive (bool value)
+        {
+            _active = value;
+        }
+
+        public static Func<IfOneDriveDocument, bool, Task> Checkin { get; set; } = 
+            async (IfOneDriveDocument odDoc, bool newVersion) => {
+                // While a form is open the document is only queued and the call returns at once.
+                if (_active) {
+                    _form.AddDocument(odDoc, newVersion ? CoAuthorBackgroundOperation.NewVersion : CoAuthorBackgroundOperation.NoNewVersion);
+                    return;
+                }
+
+                _active = true;
+                // The form is created and shown modally on a pool thread; the returned task
+                // completes only when the dialog closes.
+                await Task.Run (() => {
+                    _form = CoAuthorBackgroundCheckinForm.CreateInstance ();
+                    _form.AddDocument (odDoc, newVersion ? CoAuthorBackgroundOperation.NewVersion : CoAuthorBackgroundOperation.NoNewVersion);
+                    _form.ShowDialog();
+                    // State is cleared after the dialog closes so the next request opens a new
+                    // form.
+                    _active = false;
+                    _form = null;
+                });
+            };
+
+        /// <summary>
+        /// Same flow as Checkin, but queues the document for deletion of its online copy.
+        /// </summary>
+        public static Func<IfOneDriveDocument, Task> DeleteOnline { get; set; } = 
+            async (IfOneDriveDocument odDoc) => {
+                if (_active) {
+                    _form.AddDocument(odDoc, CoAuthorBackgroundOperation.DeleteOnline);
+                    return;
+                }
+
+                _active = true;
+                await Task.Run (() => {
+                    _form = CoAuthorBackgroundCheckinForm.CreateInstance ();
+                    _form.AddDocument(odDoc, CoAuthorBackgroundOperation.DeleteOnline);
+                    _form.ShowDialog();
+                    _active = false;
+                    _form = null;
+                });
+            };
+    }
+}

@@ -1,0 +1,143 @@
+using CoAuthUMSWrapper;
+using SolleNix.Extension.CoAuthor;
+using System;
+using System.Collections.Concurrent;
+using System.Windows.Forms;
+using Microsoft.Graph;
+
+namespace SolleNix.Extension.CoAuthor
+{
+    public delegate void AutoCompletePersistHandler(object sender, AutoCompletePersistEventArgs e);
+
+    public delegate void AutoCompleteRequestHandler(object sender, AutoCompleteRequestEventArgs e);
+
+    public interface IfCoAuthorShareUxForm
+    {
+        // Event for User (name/email) looking ups
+        event WUserLookupNotificationHandler UserLookup;
+
+        event AutoCompletePersistHandler AutoCompletePersist;
+
+        event AutoCompleteRequestHandler AutoCompleteRequest;
+
+        // Action selected by the user
+        CoAuthorShareUxForm.Action SelectedAction { get; }
+
+        // Message
+        string Message { get; }
+
+        void AddSharing(OneDriveSharing sharing);
+
+        OneDriveSharing[] Sharings { get; }
+
+
+        IfIWorkDocument WorkDocument { get; set; }
+
+        Boolean NoUI { get; set; }
+        string[] Editors { get; set; }
+        string[] Viewers { get; set; }
+
+        System.Windows.Forms.DialogResult ShowDialog(IWin32Window owner);
+
+
+        void SetTopMost(bool value);
+        void SetShowInTaskbar(bool value);
+        string TextboxCueBanner { get; set; }
+    }
+
+    public partial class CoAuthorShareUxForm : Form, IfCoAuthorShareUxForm
+    {
+        #region fields
+        /// <summary>
+        /// Used to stop item selection while the editor and viewer lists are intersected.
+        /// </summary>
+        bool _DisableSelect_in_IntersectLists = false;
+        #endregion
+
+        #region properties
+        // OneDrive 'Share' link
+        string _ShareUrl = null;
+        #endregion
+        #region Members
+
+        public System.Windows.Forms.Form Object { get { return this; } }
+
+        public enum Action
+        {
+            Cancelled = 0,
+            Share = 1,
+            Save = 2
+        };
+
+        // User input: any email address or a username
+        public string _NameOrEmail = null;
+        #endregion
+        #region Public Methods
+
+        /// <summary>
+        /// Exposed so a host without a Form reference can set window behaviour through the
+        /// interface.
+        /// </summary>
+        public void SetTopMost(bool value) { TopMost = value; } 
+
+        public void SetShowInTaskbar(bool value) { ShowInTaskbar = value; }
+        #endregion
+
+        #region IfCoAuthorShareUxForm
+        // Event for User (name/email) looking ups
+        public new event WUserLookupNotificationHandler UserLookup = null;
+
+        public event AutoCompletePersistHandler AutoCompletePersist = null;
+
+        public new event AutoCompleteRequestHandler AutoCompleteRequest = null;
+
+        // Action selected by the user
+        public Action SelectedAction { get; private set; } = Action.Cancelled;
+
+        // Message
+        public string Message { get; set; } = "";
+
+        // Sharings,aka recipients
+        public OneDriveSharing[] Sharings { get; set; }
+
+
+        public IfIWorkDocument WorkDocument { get; set; } = null;
+        public Boolean NoUI { get; set; } = false;
+        public string[] Editors { get; set; } = null;
+        public string[] Viewers { get; set; } = null;
+        /// <summary>
+        /// The owner argument is ignored; the dialog is shown without an owner window.
+        /// </summary>
+        public DialogResult ShowDialog(IWin32Window owner) { return ShowDialog(); }
+        #endregion
+        #region IfAutoCompleteUxHost
+        // Used by the AC agent to determine if its controls have been loaded/closed
+        public bool AutoCompleteHostIsLoaded { get; set; } = false; // Returns True when the UX panel has been loaded
+
+        // Either Callout or Button, Button: resemble the AC panel will popup below the host control; Callout: resemble the AC panel will popup adjacently to a callout
+        public string HostMode { get; set; } = "Callout"; // Button or Callout, defaults to Callout
+
+
+        // Center the AC popup horizontally with the refrence to the end of host control.
+        public bool CenterAlign { get; set; } = false;
+
+        // Width of the UI
+        public int Width2 { get; set; } = 320;
+
+        // Text beside the ellipsis
+        public string TextboxCueBanner { get; set; } = Literal.ResolveEmailAddressHelpText;
+
+        // 'ellipsis' button < icon
+        public string ButtonIcon { get; set; } = "".ToString();
+
+        #endregion
+        #region Events
+
+        void onUserLookup(object sender, WUserLookupNotificationArgs e)
+        {
+            // Copy to a local before invoking if the handler can be removed on another thread.
+            if (UserLookup != null) UserLookup(sender, e);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using Microsoft.SharePoint.Client;
+using Microsoft.SharePoint.Client.UserProfiles;
+using Microsoft.SharePoint.Client.Search.Query;
+using Microsoft.SharePoint.Client.Utilities;
+using System.Net;
+
+
+namespace SolleNix.Extension.CoAuthor
+{
+    /// <summary>
+    /// Wraps a ClientContext; queued Load calls reach the server only at ExecuteQuery, and
+    /// disposing the wrapper disposes the context.
+    /// </summary>
+    public interface IfSharePointClientContext : IDisposable
+    {
+        ClientContext Object { get; }
+
+        ClientAuthenticationMode AuthenticationMode { get; set; }
+
+        bool FormDigestHandlingEnabled { get; set; }
+
+        IfSharePointWeb Web { get; }
+
+
+        void Load<T>(T clientObject, params Expression<Func<T, object>>[] retrievals)
+            where T : ClientObject;
+
+        void ExecuteQuery();
+
+        ICredentials Credentials { get; set; }
+
+        string Url { get; }
+
+        event EventHandler<WebRequestEventArgs> ExecutingWebRequest;
+
+        int ServerMajorVersion { get; }
+    }
+
+    public class IfSharePointClientContext_ : IfSharePointClientContext
+    {
+
+        protected ClientContext m_clientContext;
+
+        public IfSharePointClientContext_(ClientContext clientContext)
+        {
+            m_clientContext = clientContext;
+        }
+        public ClientContext Object { get { return m_clientContext; } }
+
+        public IfSharePointWeb Web { get { return new IfSharePointWeb_(Object.Web); } }
+
+        public bool FormDigestHandlingEnabled { get { return Object.FormDigestHandlingEnabled; } set { Object.FormDigestHandlingEnabled = value; } }
+
+        public ClientAuthenticationMode AuthenticationMode { get { return Object.AuthenticationMode; } set { Object.AuthenticationMode = value; } }
+
+        public void ExecuteQuery() { Object.ExecuteQuery(); }
+
+        public void Load<T>(T clientObject, params Expression<Func<T, object>>[] retrievals) where T : ClientObject
+        {
+            Object.Load(clientObject, retrievals);
+        }
+
+        public ICredentials Credentials { get { return Object.Credentials; } set { Object.Credentials = value; } }
+
+        public event EventHandler<WebRequestEventArgs> ExecutingWebRequest
+        {
+            add { Object.ExecutingWebRequest += value; }
+            remove { Object.ExecutingWebRequest -= value; }
+        }
+
+        public string Url { get { return Object.Url; } }
+
+        /// <summary>
+        /// ServerVersion is known only after the first ExecuteQuery; reading it before that throws.
+        /// </summary>
+        public int ServerMajorVersion { get { return (int)Object.ServerVersion.Major; } }
+
+        public void Dispose()
+        {
+            Object.Dispose();
+        }
+    }
+
+    public interface IfSharePointWeb
+    {
+        Web Object { get; }
+
+        IfSharePointFile GetFileByServerRelativeUrl(string serverRelativeUrl);
+
+        IfSharePointListCollection Lists { get; }
+    }
+
+    public class IfSharePointWeb_ : IfSharePointWeb
+    {
+        protected Web m_web;
+
+        public IfSharePointWeb_(Web web)
+        {
+            m_web = web;
+        }
+
+        public Web Object { get { return m_web; } }
+
+        /// <summary>
+        /// The file is resolved lazily; a wrong URL fails only when the query runs.
+        /// </summary>
+        public IfSharePointFile GetFileByServerRelativeUrl(string serverRelativeUrl)
+        {
+            return new IfSharePointFile_(Object.GetFileByServerRelativeUrl(serverRelativeUrl));
+
+        }
+
+        public IfSharePointListCollection Lists { get { return new IfSharePointListCollection_(m_web.Lists); } }
+    }
+
+    public interface IfSharePointListCollection
+    {
+        Microsoft.SharePoint.Client.ListCollection Object { get; }
+
+        Microsoft.SharePoint.Client.List this[int index] { get; }
+
+
+        IfSharePointList GetByTitle(string title);
+    }
+
+    public class IfSharePointListCollection_ : IfSharePointListCollection
+    {
+        protected ListCollection m_listCollection;
+
+        public IfSharePointListCollection_(ListCollection listCollection)
+        {
+            m_listCollection = listCollection;
+        }
+
+        public ListCollection Object { get { return m_listCollection; } }
+
+        public List this[int index] { get { return m_listCollection[index]; } }
+
+        /// <summary>
+        /// GetByTitle throws at ExecuteQuery when no list has that title.
+        /// </summary>
+        public IfSharePointList GetByTitle(string title)
+        {
+            return new IfSharePointList_(m_listCollection.GetByTitle(title));
+        }
+    }
+
+    public interface IfSharePointList
+    {
+        Microsoft.SharePoint.Client.List Object { get; }
+        Microsoft.SharePoint.Client.Folder RootFolder { get; }
+        string Title { get; }
+
+
+    }
+
+    public class IfSharePointList_ : IfSharePointList
+    {
+        protected List m_list;
+
+        public IfSharePointList_(List list)
+        {
+            m_list = list;
+        }
+
+        public List Object { get { return m_list; } }
+
+        public Folder RootFolder { get { return m_list.RootFolder; } }
+
+        public string Title { get { return m_list.Title; } }
+    }
+
+
+    public interface IfSharePointInputStream
+    {
+        Int64 TextByteLength { get; }
+
+        void Read(IfSharePointClientContext input);
+    }
+
+    /// <summary>
+    /// Reads the whole stream into a single buffer sized to its length, advancing the position
+    /// across calls.
+    /// </summary>
+    public class IfSharePointInputStream_ : IfSharePointInputStream
+    {
+        protected IfIWorkStream m_stream;
+        protected Int64 m_streamReadPosition = 0;
+        protected Byte[] m_streamBuffer = null;
+
+        public IfSharePointInputStream_(IfIWorkStream stream)
+        {
+            m_stream = stream;
+        }
+
+        public Int64 TextByteLength { get { return m_stream.Object.Length; } }
+
+        public void Read(IfSharePointClientContext input)
+        {
+            if (m_streamBuffer == null)
+            {
+                // The buffer is sized once from the stream length; a stream that grows afterwards
+                // is truncated, and lengths over int range fail.
+                m_streamBuffer = new Byte[TextByteLength];
+            }
+            // Each call reads all remaining bytes from the current position; Read may return
+            // fewer, so further calls continue where this one stopped.
+            int streamRead = m_stream.Read(m_streamBuffer, (int)m_streamReadPosition, (int)(TextByteLength - m_streamReadPosition));
+            if (m_streamBuffer.Length >= streamRead)
+            {
+                m_streamReadPosition += streamRead;
+            }
+        }
+
+    }
+}
