@@ -76,6 +76,15 @@ namespace daldaTia.IWInterfaces
         /// <summary>
         /// Specify that the resultant compare revisions should not include any "Comparison Warnings" [comments added by Word during the Compare operation that identify areas in the source documents that could not be properly compared]. BOOLEAN value TRUE = 1, FALSE = 0.
         /// </summary>
-        IgnoreAllComparisonWarnings = 10
+        IgnoreAllComparisonWarnings = 10,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        CaseChanges = CompareCaseChanges,
+        Fields = CompareFields,
+        Footnotes = CompareFootnotes,
+        Formatting = CompareFormatting,
+        Headers = CompareHeaders,
+        Tables = CompareTables,
+        Textboxes = CompareTextboxes,
+        WhiteSpace = CompareWhiteSpace,
     }
 }

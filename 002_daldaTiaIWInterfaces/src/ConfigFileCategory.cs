@@ -13,7 +13,10 @@ namespace daldaTia.IWInterfaces
         /// <summary>
         /// The configuration file for Office.
         /// </summary>
-        OfficeConfig
+        OfficeConfig,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        EMAIL_TEMPLATE = EmailTemplate,
+        OFFICE_CONFIG = OfficeConfig,
     }
 
 

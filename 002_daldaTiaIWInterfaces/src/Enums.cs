@@ -53,7 +53,22 @@ namespace daldaTia.IWInterfaces
         TaskPaneActionComplete,
         EmailFiling,
         MoveOutlookFolder,
-        CopyOutlookFolder
+        CopyOutlookFolder,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        AutomationLinksToFilesActionRequest = TaskPaneActionComplete,
+        ENUM_CHECKPOINT_ONSEARCHREQUESTED = WorkspaceSearchView,
+        LinksToFilesView = LinksToFilesPaneUpdated,
+        SWITCH_SERVER_V10 = SwitchServer,
+        SyncOffline = SyncOfflineOnStartup,
+        WFC_ENABLED_BANNERPANE_LINKSTOFILES = 19,
+        enum_featurebackstageview_docs_open = GetRecentFiles,
+        enum_featurebackstageview_docs_open_all = 20,
+        enum_featurebackstageview_docs_open_offline = GetRecentOfflineFiles,
+        enum_featurebackstageview_offline_workspaces_open = GetRecentOfflineMatters,
+        enum_featurebackstageview_workspaces_open = GetRecentMatters,
+        enum_featurebackstageview_workspaces_open_all = 21,
+        enum_featurebackstageview_workspaces_open_myfavorites = GetMyFavorites,
+        enum_featurebackstageview_workspaces_open_mywork = GetMyMatters,
     }
 
     /// <summary>
@@ -69,6 +84,8 @@ namespace daldaTia.IWInterfaces
         Unknown,
         LinksToFilesPane,
         LinksToFilesBannerPane,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        WFC_TASKPANE_LINKS_TO_FILES = LinksToFilesPane,
     }
 
     /// <summary>
@@ -90,7 +107,10 @@ namespace daldaTia.IWInterfaces
         /// <summary>
         /// To verify whether reset browser feature is supported or not
         /// </summary>
-        ResetBrowser
+        ResetBrowser,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        ResetBrowserDialog = ResetBrowser,
+        WorkFolder1004Or102 = 3,
     }
 
     /// <summary>
@@ -108,6 +128,10 @@ namespace daldaTia.IWInterfaces
         /// External does no client-side probing; connectivity must come from an outside source.
         /// </summary>
         External,//application server probe method external, there is no client side probe, rely on external source to do server probing
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        EXTERNAL = External,
+        HTTP = Http,
+        TCP = Tcp,
     } ;
 
     /// <summary>
@@ -120,6 +144,14 @@ namespace daldaTia.IWInterfaces
         NotReachable,
         NotYetReachable,
         ServerDown,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        IN_PROGRESS = NotYetReachable,
+        REACHABLE = Reachable,
+        UNKNOWN = Unknown,
+        UNREACHABLE = NotReachable,
+        Unreachable = NotReachable,
+        Unauthorized = 5,
+        Probing = NotYetReachable,
     }
 
     /// <summary>
@@ -132,14 +164,23 @@ namespace daldaTia.IWInterfaces
         /// is synced.
         /// </summary>
         MAILBOXSYNC_BACKLOG,    // Sync mail box until everything is synced, to avoid the long lasting sync session, the Host will call this API several times
-        MAILBOXSYNC_CATCHUP,    // Sync whole mail box from very beginning   
+        MAILBOXSYNC_CATCHUP,    // Sync whole mail box from very beginning
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        MAILBOXBACKLOG = MAILBOXSYNC_BACKLOG,
+        MAILBOXCATCHUP = MAILBOXSYNC_CATCHUP,
+        EFS_BUSINESSOBJECT_MBS = MAILBOXSYNC_BACKLOG,
+        EFS_BUSINESSOBJECT_MBSCATCHUP = MAILBOXSYNC_CATCHUP,   
     }
 
     public enum EnumDriveSyncResultCode
     {
         Succeeded,
         WorkspaceFailure,
-        WorkspaceExceedLimit
+        WorkspaceExceedLimit,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        Success = Succeeded,
+        SyncCanceledByUser = 3,
+        SyncFail = WorkspaceFailure,
     }
 
     /// <summary>
@@ -154,7 +195,57 @@ namespace daldaTia.IWInterfaces
         Smart,      // files in smart folder
         Coauthored, // files that are co-authored or shared
         WorkDrive,  // implicitly checked out managed by OLI
-        NotSupported // not supported and no status icon e.g. pdf in outlook
+        NotSupported, // not supported and no status icon e.g. pdf in outlook
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        BucketClosed = 7,
+        COAUTHORED_DOCUMENT = Coauthored,
+        DRIVE_DOCUMENT = WorkDrive,
+        EFTBLANK = Unknown,
+        EFTDRIVE = WorkDrive,
+        EFTFILE = NotSupported,
+        EFTINVALID = Unknown,
+        EFTPORTABLE = Offline,
+        EFTUNSPECIFIED = Unknown,
+        EFTWMAILFILE = Online,
+        EXTERNAL_FILE = 8,
+        EnumFileType_File = NotSupported,
+        EnumFileType_Unknown = Unknown,
+        EnumFileType_WAddin_WorkComponents = Online,
+        EnumFileType_WAddin_WorkDocument = Online,
+        FILE_TYPE_DRIVE = WorkDrive,
+        FILE_TYPE_DROPBOX = NotSupported,
+        FILE_TYPE_GOOGLE = NotSupported,
+        FILE_TYPE_NONMANAGE = NotSupported,
+        FILE_TYPE_UNKNOWN = Unknown,
+        FILE_TYPE_WEB = NotSupported,
+        FILE_TYPE_WORKDRIVE = WorkDrive,
+        FILE_TYPE_WORKSITE = Online,
+        INTERNAL_DOCUMENT = Online,
+        IW_EXTERNALFILE = NotSupported,
+        IW_WORKDRIVEFILE = WorkDrive,
+        MAIL_ATTACHMENT = 9,
+        NOT_A_WORKFILE = NotSupported,
+        NotDMS = NotSupported,
+        OnlineDocFile = Online,
+        PORTABLE = Offline,
+        Undefined = Unknown,
+        Word = 10,
+        eCoauthored = Coauthored,
+        eDrive = WorkDrive,
+        eExtension = 11,
+        eNone = Unknown,
+        eOffLine = Offline,
+        eOnLine = Online,
+        eSmart = Smart,
+        iWFileTypePortable = Offline,
+        iWFileTypeWork = Online,
+        iwft_Document = 12,
+        iwft_Drawing = 13,
+        iwft_Presentation = 14,
+        iwft_Unknown = Unknown,
+        iwft_Workbook = 15,
+        kWCheckedIn = Online,
+        kWCheckedOut = 16,
 
     };
 
@@ -180,6 +271,41 @@ namespace daldaTia.IWInterfaces
         InsertNativeLink,
         InsertNativeLinkAsIcon,
         GotoContent,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        Action_FlushLink = UpdateLink,
+        Break = BreakLink,
+        Convert = ConvertClassicLink,
+        ConvertLink = ConvertClassicLink,
+        DoNothing = Unknown,
+        GotoInstance = GotoContent,
+        IconLinkInsert = InsertLinkAsIcon,
+        ImportSource = ImportNativeLink,
+        InsertNewLocalLink = InsertNativeLink,
+        InsertNewLocalLinkAsIcon = InsertNativeLinkAsIcon,
+        InsertNewWorkLink = InsertLink,
+        InsertNewWorkLinkAsIcon = InsertLinkAsIcon,
+        LinkClassicConvert = ConvertClassicLink,
+        LinkInsert = InsertLink,
+        LinkNativeConvert = ImportNativeLink,
+        LinkUpdate = UpdateLink,
+        MONITOR_SERVER = 16,
+        NativeIconLinkInsert = InsertNativeLinkAsIcon,
+        NativeLinkInsert = InsertNativeLink,
+        NavigateSourceProperties = LinkProperties,
+        NavigateSourceTimeline = LinkTimeline,
+        Open = OpenLink,
+        OpenSourceForEdit = OpenLink,
+        OpenSourceForReadOnly = ViewLink,
+        OpenViewer = PreviewLink,
+        Properties = LinkProperties,
+        Save = 17,
+        Timeline = LinkTimeline,
+        Update = UpdateLink,
+        UpdateSource = UpdateLink,
+        View = ViewLink,
+        ViewSource = PreviewLink,
+        wOpenLink = OpenLink,
+        wQueryLinkLatest = 18,
     }
 
     /// <summary>
@@ -192,7 +318,16 @@ namespace daldaTia.IWInterfaces
         Normal,
         AccessDenied,
         SyncOnDrive,
-        SyncRequired
+        SyncRequired,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        Broken = 5,
+        FILE_UNCHANGED = Normal,
+        LinkState_ScheduleForDelete = 6,
+        Server_Only = SyncRequired,
+        wEnumOleLinkStateLinkBroken = Broken,
+        wEnumOleLinkStateNotValid = Unknown,
+        wEnumOleLinkStateOnDrive = SyncOnDrive,
+        wEnumOleLinkStateOutOfDate = SyncRequired,
     }
 
     /// <summary>
@@ -205,7 +340,34 @@ namespace daldaTia.IWInterfaces
         Native,
         daldaTiaWork,
         daldaTiaDrive,
-        Worksite
+        Worksite,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        CachedWorkDocument = daldaTiaWork,
+        DMS = daldaTiaWork,
+        Daldatia = daldaTiaDrive,
+        DriveDmsPath = daldaTiaDrive,
+        Legacy = Worksite,
+        LocalPath = Worksite,
+        NativePath = Native,
+        Natives = Native,
+        Object = Native,
+        Package = Native,
+        PublishedDmsPath = daldaTiaWork,
+        UNKNOWN = Unknown,
+        WDALDATIA = daldaTiaWork,
+        WICLASSIC = Worksite,
+        WIDRIVE = daldaTiaDrive,
+        WINATIVE = Native,
+        Work = daldaTiaWork,
+        WorkDocument = daldaTiaWork,
+        WorkLink = daldaTiaWork,
+        WorkSite = Worksite,
+        auto = Unknown,
+        classic = Worksite,
+        external = 5,
+        moniker = daldaTiaDrive,
+        oleLinkUnknown = Unknown,
+        work10 = daldaTiaWork,
     }
 
     /// <summary>
@@ -221,7 +383,12 @@ namespace daldaTia.IWInterfaces
         None = 0x0000000,
         GoToContent = 0x00000001,
         ChangeSource = 0x00000002,
-        All = GoToContent | ChangeSource
+        All = GoToContent | ChangeSource,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        CHANGEABLE = ChangeSource,
+        ChangeLinkSource = ChangeSource,
+        GotoContent = GoToContent,
+        NONE = None,
     }
 
     [Flags]
@@ -233,7 +400,12 @@ namespace daldaTia.IWInterfaces
         None = 0,
         FilePicker = 0x01,
         WorkPane = 0x02,
-        All = FilePicker | WorkPane
+        All = FilePicker | WorkPane,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        AllTypes = All,
+        BROWSER_PRELOADER_BROWSERWINDOW = WorkPane,
+        COMMON = All,
+        EPreloader_IMageApp = FilePicker,
     }
 
     /// <summary>
@@ -249,7 +421,11 @@ namespace daldaTia.IWInterfaces
         EnumSysConfig = 1,
         EnumTypeMapping = 2,
         EnumbOfficeIntegration = 3,
-        EnumEmailTemplate = 4
+        EnumEmailTemplate = 4,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        Caption = EnumCaption,
+        SysConfig = EnumSysConfig,
+        TypeMapping = EnumTypeMapping,
     }
 
     public enum EnumAutomationTaskPaneAction
@@ -276,13 +452,39 @@ namespace daldaTia.IWInterfaces
         RefreshOleLinkPane,
         OpenLinksToFilesPane,
         ClosePane,
-        GoToContent
+        GoToContent,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        BreakLink = BreakOleLink,
+        ChangeSource = ChangeOleLinkSource,
+        ConvertClassicLinks = ConvertAllClassicOleLinks,
+        ConvertLink = ConvertClassicOleLink,
+        ForceRefresh = RefreshOleLinkPane,
+        GotoInstance = GoToContent,
+        ImportNativeLinks = ImportAllNativeOleLinks,
+        ImportSource = ImportNativeOleLink,
+        InsertNewLocalLink = InsertLinkFromLocal,
+        InsertNewLocalLinkAsIcon = InsertLinkAsIconFromLocal,
+        InsertNewWorkLink = InsertLinkFromWork,
+        InsertNewWorkLinkAsIcon = InsertLinkAsIconFromWork,
+        NavigateSourceProperties = ShowOleLinkSourceProperties,
+        NavigateSourceTimeline = ShowOleLinkSourceTimeline,
+        None = Unknown,
+        OpenSourceForEdit = OpenOleLinkSource,
+        OpenSourceForReadOnly = ViewOleLinkSource,
+        UpdateSource = UpdateOleLink,
+        UpdateWorkLinks = UpdateAllOleLinks,
+        ViewSource = PreviewShowOleLinkSource,
+        WAutoTaskActionClosePane = ClosePane,
+        WAutoTaskActionNone = Unknown,
+        WAutoTaskActionOpenPane = OpenLinksToFilesPane,
     }
 
     public enum EnumAutomationTaskPaneQuery
     {
         Unknown,
-        IsLinkStateUpdatingInProgress
+        IsLinkStateUpdatingInProgress,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        GetLinkSourcesListStatus = IsLinkStateUpdatingInProgress,
     }
 
     public enum EnumAutomationInspectorCapability
@@ -292,6 +494,11 @@ namespace daldaTia.IWInterfaces
         FormActions,
         HtmlContent,
         OleLinkSources,
-        TaskPaneLastAction
+        TaskPaneLastAction,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        GetLinkSourcesList = OleLinkSources,
+        InspectorObject_DataItem = HtmlContent,
+        InspectorObject_UserAction = FormActions,
+        LastTaskPaneAction = TaskPaneLastAction,
     }
 }

@@ -45,6 +45,22 @@ namespace daldaTia.IWInterfaces
         iwHistoryWorkfolowAttach = 29,
         iwHistoryWorkflowDetach = 30,
         iwHistoryViewThumbNail = 31,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        DH_EDIT_COST = iwHistoryEditTime,
+        IWDHT_CheckInAsNew = iwHistoryNewDoc,
+        IWDHT_CheckInAsNewVersion = iwHistoryNewVersion,
+        IW_DH_FILE_PRINT = iwHistoryPrint,
+        WorkspaceCheckout = iwHistoryCheckOut,
+        WorkspaceCopyVersionTo = iwHistoryCopyDoc,
+        WorkspaceModify = iwHistoryModify,
+        WorkspaceUploadVersion = iwHistoryNewVersion,
+        dhtViewed = iwHistoryView,
+        document_desktop_modify = iwHistoryModify,
+        document_view = iwHistoryView,
+        ecmSendMailHistoryType = iwHistoryMail,
+        Export = iwHistoryExport,
+        View = iwHistoryView,
+        wdhPrint = iwHistoryPrint,
     }
 
     /// <summary>

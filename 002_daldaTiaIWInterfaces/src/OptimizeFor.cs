@@ -9,7 +9,13 @@ namespace daldaTia.IWInterfaces
     public enum OptimizeFor
     {
         exportOptimizeForPrint = 0,
-        exportOptimizeForOnScreen = 1
+        exportOptimizeForOnScreen = 1,
+        // Names other parts use: aliases of the members above, and members they need that it lacked.
+        ForMinimumSize = exportOptimizeForOnScreen,
+        ForStandard = exportOptimizeForPrint,
+        OnScreen = exportOptimizeForOnScreen,
+        Print = exportOptimizeForPrint,
+        optimizeforstandard = exportOptimizeForPrint,
     }
 
 }

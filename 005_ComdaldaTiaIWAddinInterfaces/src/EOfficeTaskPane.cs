@@ -15,5 +15,8 @@ namespace Com.daldaTia.IWAddinInterfaces
 		Versions = 4,
 		LinksToFiles = 5,
 		LinksToFilesBanner = 6,
+		// Names other parts use for the panes above.
+		ksyncOfflinePane = Offline, ktimelinePane = Timeline, kpropertiesPane = Properties, kversionsPane = Versions,
+		klinksToFilesPane = LinksToFiles, klinksBannerPane = LinksToFilesBanner,
 	};
 }

@@ -26,7 +26,8 @@ namespace Com.daldaTia.IWAddinInterfaces{
     {
         wdCompareDestinationOriginal = 0,
         wdCompareDestinationRevised = 1,
-        wdCompareDestinationNew = 2
+        wdCompareDestinationNew = 2,
+        wdCompareDestinationBoth = 3
     }
     /// <summary>
     /// Character level is 0 and word level is 1. Keep the numbering, because callers may pass the
@@ -73,6 +74,8 @@ namespace Com.daldaTia.IWAddinInterfaces{
         iwOpen,
         iwWhereUsed,
         iwSave,
+        BACKSTAGE_ACTION_NONE = iwUnknown,
+        ecmIMRestBackstageViewAction_Display = 4, ecmIMRestBackstageViewAction_ActOnObject = 5,
     };
 
     /// <summary>
@@ -93,6 +96,17 @@ namespace Com.daldaTia.IWAddinInterfaces{
         iwViewFavorites,
         iwViewDocumentDetailsOffline,
         iwViewMattersOffline,
+        // Names other parts use: aliases of the views above, then the filters and saved views they add.
+        BSViewFilterInvalid = iwViewUnknown, unknown = iwViewUnknown, enumBSUndefined = iwViewUnknown,
+        BSViewFilterFavorites = iwViewFavorites, enumBSSaveViewMyFavorities = iwViewFavorites,
+        BSViewFilterMatterOffline = iwViewMattersOffline, enumBSFilterMyMatters = iwViewMyMatters,
+        enumBSSaveViewRecentMatters = iwViewMatters, enumBSSaveViewRecentFolders = iwViewFolders,
+        all = 11, bsfAll = all, BSViewFilterAll = all,
+        bsfLimit = 12, BSViewFilterLimit = bsfLimit,
+        BSViewFilterPersonalAll = 13, BSViewFilterPersonalLimit = 14, BSViewFilterPersonalOffline = 15,
+        BSViewFilterWorkFolder = 16, enumBSFilterMyWork = 17, enumBSFilterMyWorkspaces = 18,
+        enumBSSaveViewRecentWorkspaces = 19, enumBSSaveViewMyWorksapces = 20,
+        leftWorkSpaces = 21, leftWorkSpacesSaveView = 22, SaveView = 23, disableAll = 24,
     }
 
     /// <summary>
@@ -127,7 +141,8 @@ namespace Com.daldaTia.IWAddinInterfaces{
         iwRecentCheckedout = 8,
         iwRecentFileStaled = 9,
         iwOtherCheckedout = 10,
-        iwBothModified = 11
+        iwBothModified = 11,
+        kNoConflict = iwNoConfict
     }
 
     /// <summary>

@@ -1,15 +1,11 @@
-using Com.daldatia.iwClientUtility;
 using Com.daldaTia.IWAddinInterfaces;
-using Com.daldaTia.IWOptionsWrapper;
 using Com.daldaTia.WorkOfficeAddIn.Patcher;
 using daldaTia;
 using daldaTia.Common.Properties;
 using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
-using daldaTia.Work.Interfaces;
 using daldaTia.Work.Integration.Objects;
-using daldaTia.WorkOfficeAddInRes.Properties;
 using System;
 using System.IO;
 using System.Reflection;

@@ -498,7 +498,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     if (officeDoc != null)
                     {
                         IWWordDocument wordDoc = officeDoc as IWWordDocument;
-                        WSProfileAttributeID atrID = ribbonID.Replace("daldaTia.Field.", string.Empty).ToEnum<WSProfileAttributeID>();
+                        WSProfileAttributeID atrID = MiscUtility.ToEnum<WSProfileAttributeID>(ribbonID.Replace("daldaTia.Field.", string.Empty));
                         wordDoc.InsertCustomDocumentPropertyInFooter(atrID, addinFile.WDocument);
                         (addinFile as IWAddinFileCache).DisposeCachedOfficeDocument();
                     }
@@ -507,7 +507,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             return bRetVal;
         }
 
-        private void SetCmdCommonProperties(ref IWAddinBaseInterface3 baseObject, bool getOptions = true, bool getCachedOptions = false)
+        internal void SetBaseInterface(ref IWAddinBaseInterface3 baseObject, bool getOptions = true, bool getCachedOptions = false)
         {
             if (baseObject != null)
             {

@@ -7,7 +7,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Security;
 using System.Windows.Forms;
 
-using IWTo10;
 using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
 using daldaTia.iwObjects;
@@ -17,6 +16,7 @@ using Com.daldaTia.WorkOfficeAddIn.Patcher;
 using Com.daldaTia.IWAddinInterfaces;
 using Com.daldaTia.iwAddinObjects;
 using Com.daldaTia.iwCommandUtilities;
+using WOptionsManager = Com.daldaTia.iwCommandUtilities.WOptionsManager;
 
 namespace Com.daldaTia.WorkOfficeAddIn
 {
@@ -47,7 +47,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             {
                 // A value of 1 marks an existing file; anything else, such as a folder path, is
                 // passed on as a raw string selection.
-                if (FileUtil.FileExists(fileID).CastTo<int>() == 1) //a file
+                if (FileUtil.FileExists(fileID) == FileUtil.FileExistResult.fileExisted) //a file
                 {
                     var wdoc = GetWDocumentFromObject(null, fileID);
                     if (wdoc != null)
@@ -62,7 +62,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 var glst = new ArrayList
                 {
                     string.Format("{0}@{1}", enumOpenType.ToString(),
-                        enumOpenType.CastTo<int>())
+                        (int)enumOpenType)
                 };
                 ContextItems.Add("daldaTia.CommandList", glst);
             }
@@ -454,7 +454,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             {
                 var Document = objDocumentBeingOpened.WDocument;
                 if (Document != null)
-                    UpdateExistingFieldsInFooter(Document.FilePath, objDocumentBeingOpened);
+                    UpdateExistingFieldsInFooter(Document.FilePath, objDocumentBeingOpened, true);
             }
         }
 

@@ -1,6 +1,7 @@
 using Com.daldaTia.IWAddinInterfaces;
 using Com.daldaTia.iwAddinObjects;
 using Com.daldaTia.iwCommandUtilities;
+using WOptionsManager = Com.daldaTia.iwCommandUtilities.WOptionsManager;
 using Com.daldaTia.WorkOfficeAddIn.Patcher;
 using System;
 using System.Runtime.InteropServices;
@@ -100,7 +101,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 				if (FileUtil.FileExists(toClose.Value) == 1)
 				{
 					OfficeApplication.CloseFile(toClose.Value);
-					OfficeApplication.RemoveFromFileMRU(toClose.Value);
+					OfficeApplication.RemoveFromFileMRU(toClose.Value, false);
 					// Entries are removed only after the application has closed the file and
 					// dropped it from the MRU list, so a throwing close leaves the entry in the
 					// dictionary.
@@ -732,7 +733,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
 		public void UpdateExistingFieldsInFooter(string filePath, IWAddinFile addinFile , bool bClearDirtyFlag)
 		{
-			using (var officeDoc = OfficeApplication?.GetOfficeDocument(filePath))
+			using (var officeDoc = OfficeApplication?.GetOfficeDocument(filePath, false))
 			{
 				if (officeDoc is IWWordDocument wd)
 				{

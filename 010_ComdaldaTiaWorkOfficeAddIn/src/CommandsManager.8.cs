@@ -12,8 +12,7 @@ using daldaTia.Utilities;
 using daldaTia.Work.Integration.Objects;
 using daldaTia.Work.Tools;
 using daldaTia.iwCommands;
-using daldaTia.iwExtension;
-using daldaTia.iwForms;
+using iwForms;
 using daldaTia.iwObjects;
 
 using Com.daldaTia.IWAddinInterfaces;

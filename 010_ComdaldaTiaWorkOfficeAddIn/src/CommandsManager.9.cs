@@ -13,12 +13,8 @@ using daldaTia.iwObjects;
 using daldaTia.iwCommands;
 using daldaTia.Utilities;
 using daldaTia.IWInterfaces;
-using Com.daldaTia.WO.AddIn.Command.Utilities;
-using IWTO.Net.WorkspaceLib.Objects;
 using Com.daldaTia.iwCommandUtilities;
 using Com.daldaTia.WorkOfficeAddIn.Patcher;
-using IWTO.Net.iWSV3SoapClient.Objects;
-using Com.daldaTia.WorkOfficeAddInRes;
 using System.Linq;
 using daldaTia.Common.Properties;
 

@@ -375,7 +375,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
         {
             // A missing or empty file returns null before touching the cache, so that no wrapper
             // is added for a file that does not exist.
-            if (string.IsNullOrEmpty(file) || (FileUtil.FileExists(file) != RTCResult.FILE_CHECK_SUCCEEDED))
+            if (string.IsNullOrEmpty(file) || (FileUtil.FileExists(file) != FileUtil.FileExistResult.fileExisted))
                 return null;
 
             Com.daldaTia.IWAddinInterfaces.IWAddinFile addinFile = GetOrAddWAddinFile(null, file, true);
@@ -548,7 +548,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     _monitorFileCloseTimer.Stop();
                     if (!string.IsNullOrEmpty(addinFile.FullName) &&
                         (global::daldaTia.Utilities.FileUtil.FileExists(addinFile.FullName) ==
-                         global::daldaTia.Utilities.RTCResult.FILE_CHECK_SUCCEEDED))
+                         global::daldaTia.Utilities.FileUtil.FileExistResult.fileExisted))
                     {
                         global::daldaTia.Utilities.Log.Debug("Monitor " + addinFile.FullName + " => close!");
                         // Keys are lower-cased, so paths that differ only in letter case map to

@@ -85,7 +85,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
       {
         // The pane starts with an empty UserControl; its content is expected to be filled in by
         // the caller.
-        Control control = new UserControl();
+        UserControl control = new UserControl();
         pane = taskPanes.Add(control, paneTitle);
         // Layout is applied only when the pane is created, so a user's later resizing or docking
         // of an existing pane is kept.

@@ -168,7 +168,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                         {
                             // The old path is taken off the recent-files list so it cannot reopen
                             // the file at its former location.
-                            _cmdMgr.OfficeApplication.RemoveFromFileMRU(strDocumentBeingClosed);
+                            _cmdMgr.OfficeApplication.RemoveFromFileMRU(strDocumentBeingClosed, false);
                         }
                         else
                         {

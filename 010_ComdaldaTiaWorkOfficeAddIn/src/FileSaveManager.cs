@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Com.daldaTia.IWAddinInterfaces;
 using daldaTia.IWInterfaces;
 using Com.daldaTia.iwCommandUtilities;
+using WOptionsManager = Com.daldaTia.iwCommandUtilities.WOptionsManager;
 using daldaTia.Utilities;
 using daldaTia.iwObjects;
 using daldaTia.Work.Integration.Objects;

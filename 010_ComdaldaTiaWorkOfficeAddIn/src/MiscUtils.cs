@@ -8,11 +8,9 @@ using Microsoft.Win32;
 
 using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
-using daldaTia.iwFCtl;
 using daldaTia.Utilities;
 using daldaTia.Common.Properties;
 using Com.daldaTia.IWAddinInterfaces;
-using daldaTia.IWIntegratedAppInterfaces;
 using daldaTia.Common;
 
 namespace Com.daldaTia.WorkOfficeAddIn

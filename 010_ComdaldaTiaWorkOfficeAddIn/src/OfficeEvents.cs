@@ -1,7 +1,6 @@
 using System;
-using Com.daldaTia.iwCommands;
 using Com.daldaTia.iwAddinExtension;
-using daldaTia.iwAddinInterfaces;
+using Com.daldaTia.IWAddinInterfaces;
 
 namespace Com.daldaTia.WorkOfficeAddIn
 {

@@ -258,7 +258,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             if (wCurrentFile != null && IsFileinPostSavedList(wCurrentFile.FullName))
             {
                 // A file that is already gone counts as deleted.
-                if (FileUtil.FileExists(wCurrentFile.FullName) != FileSearchStatus.FileExists)
+                if (FileUtil.FileExists(wCurrentFile.FullName) != FileUtil.FileExistResult.fileExisted)
                 {
                     bRet = true;
                 }
@@ -351,7 +351,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             // The file is recorded only if it is still open and on disk. The stored UTC write time
             // is what the close handler compares to detect later edits.
             if (args.OfficeApplication != null && args.OfficeApplication.IsFileOpened(preSaveFile.FullName) &&
-                FileUtil.FileExists(preSaveFile.FullName) == FileSearchStatus.FileExists)
+                FileUtil.FileExists(preSaveFile.FullName) == FileUtil.FileExistResult.fileExisted)
             {
                 FileInfo fileInfo = new FileInfo(preSaveFile.FullName);
                 _aModifiedDate.Add(pathWildcardString, fileInfo.LastWriteTimeUtc);

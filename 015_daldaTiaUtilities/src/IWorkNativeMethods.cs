@@ -25,7 +25,7 @@ namespace daldaTia.Utilities
         /// procId is the process that will be allowed to take the foreground.
         /// </summary>
         public static System.Func<uint, bool> AllowSetForegroundWindow { get; set; } =
-            ( procId ) => NativeMethods.AllowSetForegroundWindow( procId );
+            ( procId ) => { try { return NativeMethods.AllowSetForegroundWindow( procId ); } catch( EntryPointNotFoundException ) { return false; } catch( DllNotFoundException ) { return false; } };
 
         /// <summary>
         /// Restores a window that was maximized before being minimized to its maximized state
@@ -45,7 +45,7 @@ namespace daldaTia.Utilities
             };
 
         public static System.Func<string, string, IntPtr> FindWindow { get; set; } =
-            ( className, windowName ) => NativeMethods.FindWindow( className, windowName );
+            ( className, windowName ) => { try { return NativeMethods.FindWindow( className, windowName ); } catch( EntryPointNotFoundException ) { return IntPtr.Zero; } catch( DllNotFoundException ) { return IntPtr.Zero; } };
 
         public static System.Func<string, string, string, string, long> WritePrivateProfileString { get; set; } =
             ( section, key, val, filePath ) => NativeMethods.WritePrivateProfileString( section, key, val, filePath );

@@ -204,6 +204,15 @@ namespace daldaTia.Utilities
         private static Indentation LogIndentation { get; set; }
 
         /// <summary>
+        /// Entry-module tags a caller puts in the place of callerStackFramePlus; like LogCategory,
+        /// a tag adds no frame.
+        /// </summary>
+        public static class Entm
+        {
+            public const int AddIn = 0;
+        }
+
+        /// <summary>
         /// Indicates if a DEBUG log message will be logged
         /// </summary>
         public static bool IsDebugEnabled
@@ -787,7 +796,7 @@ namespace daldaTia.Utilities
         /// <param name="exception"></param> 
         /// <param name="message"></param> Message to use if Exception is null.
         /// <param name="callerStackFramePlus"></param>
-        public static void PublishException(ExceptionType logType, Exception exception, object message, int callerStackFramePlus = 0)
+        public static void PublishException(ExceptionType logType, Exception exception, object message = null, int callerStackFramePlus = 0)
         {
             #region Exception Handling
             try

@@ -60,6 +60,20 @@ namespace daldaTia.Utilities
         }
 
         /// <summary>
+        /// The Chromium folders of the ADFS sign-in browser and of the email tools: each a folder of
+        /// its own in the user's local data, filled by the background agent.
+        /// </summary>
+        public string ADFSChromiumDirectory
+        {
+            get { return System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "daldaTia", "Work", "ADFS", "Chromium"); }
+        }
+
+        public string EMMChromiumDirectory
+        {
+            get { return System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "daldaTia", "Work", "EMM", "Chromium"); }
+        }
+
+        /// <summary>
         /// Maps the bit flags in the SecurityProtocols user value to a SecurityProtocolType. A
         /// missing, unparsable or non-positive value keeps the Tls12 default.
         /// </summary>

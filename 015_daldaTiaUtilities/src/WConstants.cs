@@ -58,6 +58,13 @@ namespace daldaTia.Utilities
             public const string FORMAT_MACRO_DESCRIPTION = "%description%";
             public const string KEYWORD_SESSION = "session";
         }
+        /// <summary>
+        /// The non-standard commands that callers look up by name.
+        /// </summary>
+        public static class UDCommands
+        {
+            public const string WriteEditedProfile = iCmdIdMap.S_ON_WRITE_EDITED_PROFILE;
+        }
         public static class Extensibility
         {
             public const string DALDATIA_WORK = @"daldaTia\Work\";

@@ -4,6 +4,7 @@ using System.ServiceProcess;
 using System.Configuration;
 using System.Threading;
 using daldaTiaStayExecCommon;
+using daldaTia.iwObjects;
 using Log = daldaTiaStayExecCommon.Log;
 using System.IO;
 using Microsoft.Win32;

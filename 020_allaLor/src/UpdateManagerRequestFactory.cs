@@ -1,4 +1,5 @@
 using daldaTiaStayExecCommon;
+using daldaTia.iwObjects;
 
 namespace allaLor
 {

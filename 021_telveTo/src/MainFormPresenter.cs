@@ -2,6 +2,7 @@ using mibeRex;
 using System;
 using System.Windows.Forms;
 using jalvoTra;
+using daldaTia.Utilities;
 using norteNex;
 
 namespace telveTo

@@ -44,9 +44,10 @@ namespace telveTo
         private int SilentCleanup()
         {
             var cleanupHandler = WSilentCleanup.CreateInstance(AppInfoManager);
-            cleanupHandler.RunSilentCleanup(false);
+            // 0 cleaned, -1 failed, -100 the cleanup program is missing.
+            var result = cleanupHandler.RunSilentCleanup(false);
             Status = cleanupHandler.Status;
-            return Status == EStatus.cleanSucceeded ? 0 : -1;
+            return result;
         }
 
         private int SilentRepair()

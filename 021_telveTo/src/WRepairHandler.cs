@@ -141,7 +141,7 @@ namespace telveTo
             WLogger.Info("Repair: " + "\"" + parameters + "\" " + exeFile + " /s /f1\"" + IssRepairFile + "\" /f2\"" + IssOutputFile + "\"");
             using (var repairProcess = new Process())
             {
-                repairProcess.StartInfo.FileName = "\"" + parameters + "\"";
+                repairProcess.StartInfo.FileName = parameters;
                 // /s runs setup silently, /f1 names the response file to replay and /f2 names the
                 // log setup writes its result code into.
                 repairProcess.StartInfo.Arguments = " " + exeFile + " /s /f1\"" + IssRepairFile + "\" /f2\"" + IssOutputFile + "\"";
@@ -245,9 +245,9 @@ namespace telveTo
                         // Timeout in 20 mins.
                         var winTask = await Task.WhenAny(compositTask, Task.Delay(TimeSpan.FromMinutes(20)));
 
-                        // Only a zero wait result enters this branch, so the non-zero handling
-                        // inside it can only be reached through a non-zero ExitCode.
-                        if (winTask == compositTask && waitTask.Result == 0)
+                        // Any finished wait enters this branch; the result decides success, reboot or
+                        // failure inside it.
+                        if (winTask == compositTask)
                         {
                             WLogger.Info(string.Format("Repair EndTime: {0}", repairProcess.ExitTime));
                             // Status Changed <2>
@@ -255,11 +255,11 @@ namespace telveTo
                             Status = EStatus.completed;
 
                             // A reboot result is signalled by -1 from the response file, mapped to
-                            // 3010 in WaitForExitAsync, so it is not seen here as -1.
+                            // 3010 in WaitForExitAsync.
                             if (repairProcess.ExitCode != 0 || waitTask.Result != 0)
                             {
                                 WLogger.Error(string.Format("ExitCode: {0}, waitResult: {1}", repairProcess.ExitCode, waitTask.Result));
-                                if (waitTask.Result != -1)
+                                if (waitTask.Result != 3010)
                                 {
                                     Status = EStatus.failed;
                                     _ = _errorData.Append(IssFileManager.GetRepairResponseString(waitTask.Result));

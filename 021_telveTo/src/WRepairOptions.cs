@@ -21,7 +21,10 @@ namespace telveTo
 
         CleanupStarted,
         CleanupProgressing,
-        CleanupCompleted
+        CleanupCompleted,
+
+        RepairStarting = RepairInitializing,
+        UninstallStarting = UninstallInitializing
     }
 
     /// <summary>

@@ -10,6 +10,7 @@ namespace telveTo
 
     using mibeRex;
     using jalvoTra;
+    using daldaTia.Utilities;
 
     /// <summary>
     /// Removes the product's uninstall registry entry, then deletes the running tool's own folder

@@ -1,5 +1,6 @@
 using mibeRex;
 using jalvoTra;
+using daldaTia.Utilities;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -87,7 +88,7 @@ namespace telveTo
             WLogger.Info("Cleanup: " + cleanExeName + " " + cleanParam + " /l \"" + WLogger.LogFile + "\" " + uninstallParam);
             using (var cleanProcess = new Process())
             {
-                cleanProcess.StartInfo.FileName = "\"" + cleanExeName + "\"";
+                cleanProcess.StartInfo.FileName = cleanExeName;
                 cleanProcess.StartInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 cleanProcess.StartInfo.Arguments = " " + cleanParam + " /l \"" + WLogger.LogFile + "\" " + uninstallParam;
                 cleanProcess.StartInfo.ErrorDialog = false;

@@ -113,7 +113,7 @@ namespace telveTo
             {
                 ProcessStartInfo repairProcessInfo = repairProcess.StartInfo;
                 {
-                    repairProcessInfo.FileName = "\"" + filePathName + "\"";
+                    repairProcessInfo.FileName = filePathName;
                     // The working directory is this assembly's folder, so relative paths in
                     // ModifyPath resolve against it.
                     repairProcessInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);

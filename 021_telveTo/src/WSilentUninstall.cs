@@ -177,7 +177,7 @@ namespace telveTo
 
             using (var proc = new Process())
             {
-                proc.StartInfo.FileName = "\"" + filePath + "\"";
+                proc.StartInfo.FileName = filePath;
                 proc.StartInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 // /s runs silently, /f1 names the response file to replay and /f2 names the result
                 // log read after exit; the quotes keep paths with spaces whole.

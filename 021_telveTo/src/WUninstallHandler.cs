@@ -4,6 +4,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using jalvoTra;
+using daldaTia.Utilities;
 using mibeRex;
 
 namespace telveTo
@@ -291,9 +292,9 @@ namespace telveTo
             
             using (var proc = new Process())
             {
-                // The path is quoted so that paths with spaces work. /s runs silently, /f1 gives
-                // the recorded response file and /f2 the result log that WaitForExitAsync reads.
-                proc.StartInfo.FileName = $"\"{filePath}\"";
+                // /s runs silently, /f1 gives the recorded response file and /f2 the result log
+                // that WaitForExitAsync reads.
+                proc.StartInfo.FileName = filePath;
                 proc.StartInfo.Arguments = $" {arguments} /s /f1\"{IssUninstFile}\" /f2\"{IssOutputFile}\"" ;
                 proc.StartInfo.ErrorDialog = false;
                 proc.StartInfo.UseShellExecute = false;
@@ -394,12 +395,9 @@ namespace telveTo
                         waitForExit = WaitForExitAsync(proc, IssOutputFile, report, progress);
                         processTask = Task.WhenAll(waitForExit, outputCloseEvent.Task, errorCloseEvent.Task);
 
-                        // The 20-minute timeout races the combined wait. Success needs the wait to
-                        // finish first and the response-file result to be 0. A result of 3010
-                        // falls through to the failure branch below, so the reboot branch inside
-                        // is reached only if waitForExit returns -1.
-                        if (await Task.WhenAny(processTask, Task.Delay(TimeSpan.FromMinutes(20))) == processTask &&
-                            waitForExit.Result == 0)
+                        // The 20-minute timeout races the combined wait. Once the wait finished
+                        // first, the response-file result decides success, reboot (3010) or failure.
+                        if (await Task.WhenAny(processTask, Task.Delay(TimeSpan.FromMinutes(20))) == processTask)
                         {
                             WLogger.Info($"Uninstall EndTime: {proc.ExitTime}");
                             Status = EStatus.completed;
@@ -409,7 +407,7 @@ namespace telveTo
 
                             if (proc.ExitCode != 0 || waitForExit.Result != 0)
                             {
-                                if (waitForExit.Result != -1)
+                                if (waitForExit.Result != 3010)
                                 {
                                     Status = EStatus.failed;
                                     report.Status = EStatus.failed;
@@ -530,7 +528,7 @@ namespace telveTo
             WLogger.Info($"Cleanup: \"{path}\" {agrm} /l \"{WLogger.LogFile}\" {uninstOpt}");
 
             using (var cleanProcess = new Process()) {
-                cleanProcess.StartInfo.FileName = $"\"{path}\"";
+                cleanProcess.StartInfo.FileName = path;
                 cleanProcess.StartInfo.Arguments =$" {agrm} /l \"{WLogger.LogFile}\" {uninstOpt}";
                 cleanProcess.StartInfo.ErrorDialog = false;
                 cleanProcess.StartInfo.UseShellExecute = false;

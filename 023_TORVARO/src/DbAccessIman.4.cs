@@ -6,7 +6,6 @@ namespace TORVARO
     using System.Data.SqlServerCe;
     using System.Text;
     using System.Threading;
-    using daldaTia.Filing.Roaming;
     using daldaTia.Utilities;
     using System.Data;
     using dalveMexObjects;       

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Data.SqlServerCe;
 using daldaTia;
-using IMAN;
 
 namespace TORVARO
 {

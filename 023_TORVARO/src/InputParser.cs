@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using DbAccessIman;
+using static TORVARO.DbAccessIman;
 using TORVARO.Common;
 
 namespace TORVARO

@@ -1,5 +1,5 @@
 using dalveMexObjects;
-using iwObjects;
+using daldaTia.iwObjects;
 using System;
 using System.Collections;
 using System.Collections.Generic;

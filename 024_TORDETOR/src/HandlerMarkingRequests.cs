@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using TORVARO.Common;
 using daldaTia.Utilities;
 using daldaTia.iwObjects;
-using TORDETOR.Table;
+using static TORDETOR.Table;
 
 namespace TORDETOR
 {

@@ -3,7 +3,7 @@ using daldaTia.Utilities;
 using System;
 using System.Data.SQLite;
 using System.Globalization;
-using daldaTia.TORVARO.Common;
+using TORVARO.Common;
 
 namespace TORDETOR
 {

@@ -1,5 +1,4 @@
 using daldaTia.IWInterfaces;
-using daldaTia.iwCommands;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using System;

@@ -49,12 +49,34 @@ namespace dalveMex
             }
         }
 
+        /// <summary>
+        /// Set by the filer's notification window when the add-in and the filer share a process
+        /// (there is no window-message channel here): the notice is handed to it directly.
+        /// </summary>
+        public static Action<DirtyFolderStub> InProcessReceiver { get; set; }
+
         public static bool Send(IWFilingFolder wFilingFolder)
         {
             Log.TraceEnter();
             bool retval = false;
             try
             {
+                if (InProcessReceiver != null)
+                {
+                    InProcessReceiver(new DirtyFolderStub
+                    {
+                        ServerURL = wFilingFolder.ServerName,
+                        DatabaseName = wFilingFolder.Database,
+                        StoreEntryId = wFilingFolder.store_entryid,
+                        FolderEntryId = wFilingFolder.folder_entryid,
+                        WorkFolderId = wFilingFolder.folder_id,
+                        FolderName = wFilingFolder.folder_name,
+                        MailboxOwner = wFilingFolder.mailbox_owner
+                    });
+                    Log.TraceExit();
+                    return true;
+                }
+
                 // If the service window is absent, nothing is sent and false is returned.
                 IntPtr hWnd = FindWindow(WCS_WINDOW_CLASS_NAME, WCS_WINDOW_TITLE);
                 if (IntPtr.Zero != hWnd)
@@ -68,6 +90,7 @@ namespace dalveMex
                     data.FolderEntryId = wFilingFolder.folder_entryid;
                     data.WorkFolderId = wFilingFolder.folder_id;
                     data.FolderName = wFilingFolder.folder_name;
+                    data.MailboxOwner = wFilingFolder.mailbox_owner;
 
 
                     // The stub is marshalled into unmanaged memory so its bytes can be copied into

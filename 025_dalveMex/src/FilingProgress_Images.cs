@@ -10,6 +10,13 @@ namespace dalveMex
         FilingProgressFiling = 3,
         FilingProgressComplete_White = 4,
         FilingProgressComplete_Grey = 5,
-        FilingProgressCreatingTasks = 6
+        FilingProgressCreatingTasks = 6,
+        STATUS_Queuing = 7,
+
+        // Names the progress dialog's callers use.
+        FI_COMPLETE = FilingProgressComplete_White,
+        FILED = FilingProgressComplete_White,
+        FILING = FilingProgressFiling,
+        TASK = FilingProgressCreatingTasks
     }
 }

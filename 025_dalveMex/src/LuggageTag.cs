@@ -712,10 +712,11 @@ namespace dalveMex
                     sb.Append(string.Format(".{0}.{1}", Client, Matter));
                 }
 
-                // continue appending FID only when Luggage Tag is 'Client Matter' based with default folder and matter NOT ended with "FID" or "FIDXXXX"
-                if (bIsClientMatterAvailable && !Client.Contains(".") && 
+                // The FID is left out only when a 'Client Matter' tag names the default email folder
+                // (not private, client without dots, matter NOT ended with "FID" or "FIDXXXX").
+                if (!(bIsClientMatterAvailable && !Client.Contains(".") && 
                     (eTagFormat == LuggageTagFormat.ClientMatterOnly) && IsDefaultEmailFolder &&
-                    (FileAsPrivate != 1) && !regexEndsWithFID.IsMatch(Matter) )
+                    (FileAsPrivate != 1) && !regexEndsWithFID.IsMatch(Matter)))
                 {
                     string folderPrefix = (1 == FileAsPrivate) ? "FIDX" : "FID";
                     // returnValue is still empty at this point, so only ".FID" and the folder id

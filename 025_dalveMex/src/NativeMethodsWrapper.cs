@@ -1,4 +1,5 @@
 using System;
+using daldaTia.Utilities;
 
 namespace dalveMex
 {
@@ -25,8 +26,8 @@ namespace dalveMex
         /// </summary>
         public static IntPtr PostMessage(IntPtr hWnd, UInt32 Msg, IntPtr wParam, IntPtr lParam)
         {
-            // Returns the native result unchanged, exactly as NativeMethods gives it.
-            return NativeMethods.PostMessage(hWnd, Msg, wParam, lParam);
+            // The native call's BOOL result, as the nonzero/zero value user32 returns.
+            return NativeMethods.PostMessage(hWnd, Msg, wParam, lParam) ? new IntPtr(1) : IntPtr.Zero;
         }
     }
 }

@@ -9,6 +9,6 @@ namespace dalveMex
         /// <summary>
         /// Replacing this delegate changes how every caller gets a new MAPIExSession.
         /// </summary>
-        public static Func<MAPIExSession> CreateMAPISession { get; set; } = () => (MAPIExSession)MAPILoader.New_MAPIExSession();
+        public static Func<MAPIExSession> CreateMAPISession { get; set; } = () => (MAPIExSession)MAPIObjects.New("Session", MAPILoader.New_MAPIExSession);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Win32;
 using daldaTia.IWInterfaces;
-using daldaTia.iwCommands;
 
 namespace dalveMex
 {

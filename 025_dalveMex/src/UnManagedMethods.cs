@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
+using RECT = daldaTia.Utilities.NativeMethods.RECT;
 
 namespace dalveMex
 {

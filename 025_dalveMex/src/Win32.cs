@@ -14,6 +14,19 @@ namespace dalveMex
     }
 
     /// <summary>
+    /// What SHGetFileInfo fills in: the icon handle and index, attributes, display and type names.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+    public struct SHFILEINFO
+    {
+        public IntPtr hIcon;
+        public int iIcon;
+        public uint dwAttributes;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)] public string szDisplayName;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)] public string szTypeName;
+    }
+
+    /// <summary>
     /// Flags can be combined with bitwise OR; SMTO_NORMAL is zero, so it adds no bits.
     /// </summary>
     [Flags]

@@ -17,6 +17,9 @@ namespace seldeRel
     using daldaTia.Utilities;
     using daldaTia.Work.Tools;
     using evlaZa;
+    using Task = System.Threading.Tasks.Task;
+    using NativeMethods = daldaTia.Utilities.NativeMethods;
+    using RECT = daldaTia.Utilities.NativeMethods.RECT;
 
     public class BackgroundFilingThread
     {
@@ -1591,6 +1594,7 @@ namespace seldeRel
                                     WCSFilingRequest.FilingResult.FiledInfo.m_filingDate = System.DateTime.SpecifyKind(System.DateTime.UtcNow, System.DateTimeKind.Utc);
                                     WCSFilingRequest.FilingResult.FiledInfo.m_docid = oDocument.ID;
                                     WCSFilingRequest.FilingResult.FiledInfo.m_messageclass = GetFiledMessageClass(oMessage);
+                                    WCSFilingRequest.FilingResult.FiledInfo.m_filingStatusCode = (int)EMMConstants.MessageIcons.FILED;
                                     // The printed flag is cleared before the message is marked
                                     // filed.
                                     oMessage.ClearMessagePrintedFlag();
@@ -1651,7 +1655,7 @@ namespace seldeRel
                     UpdateMessageClassAndRemoveBcc(sTempFilePath, mxMessage);
 
                     oImportCmd.Initialize(oContextItems);
-                    oContextItems.Clear();
+                    oContextItems.Clear(null);
                     oContextItems.Add("daldaTia.Import.FileName", sTempFilePath);
                     bool fileAsPrivate = FileAsPrivate;
                     if (ConfigFileReader.EnforceOutlookSensitivity && mxMessage.Sensitivity != 0)

@@ -62,6 +62,12 @@ namespace seldeRel
             return filingTask.RetryCount >= ConfigFileReader.FilingRetryCount;
         }
 
+        /// <summary>A task is done once filed: its status is 1 (UpdateEMFilingTaskStatus(task, 1)).</summary>
+        public static bool IsDone(this IFilingTask filingTask)
+        {
+            return filingTask.TaskStatus == 1;
+        }
+
         public static string GetFiledMessageClassFromVerb(this MAPIExMessage oMessage)
         {
             int nVerb = oMessage.GetVerb();

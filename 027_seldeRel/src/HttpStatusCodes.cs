@@ -2,6 +2,8 @@ namespace seldeRel
 {
   public static class HttpStatusCodes
   {
+    public const int Unauthorized = 401;
+
     /// <summary>
     /// True for redirects, auth, timeout, throttling and unavailability codes, which are grouped
     /// here as connection-level failures rather than content errors.

@@ -3,6 +3,7 @@ using daldaTia.Common.Properties;
 using dalveMex;
 using System;
 using System.Drawing;
+using RECT = daldaTia.Utilities.NativeMethods.RECT;
 
 namespace seldeRel
 {

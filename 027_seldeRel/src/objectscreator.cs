@@ -17,9 +17,9 @@ namespace seldeRel
     /// Factories are public static fields so they can be replaced; every Safe* helper and caller
     /// goes through them.
     /// </summary>
-    public static Func<MAPIExMessage> CreateMAPIExMessage = () => (MAPIExMessage)MAPILoader.New_MAPIExMessage();
+    public static Func<MAPIExMessage> CreateMAPIExMessage = () => (MAPIExMessage)dalveMex.MAPIObjects.New("Message", MAPILoader.New_MAPIExMessage);
 
-    public static Func<MAPIExSession> CreateMAPISession = () => (MAPIExSession)MAPILoader.New_MAPIExSession();
+    public static Func<MAPIExSession> CreateMAPISession = () => (MAPIExSession)dalveMex.MAPIObjects.New("Session", MAPILoader.New_MAPIExSession);
 
     public static Func<IWContextItems> CreateWContextItems = () => new WContextItems();
 

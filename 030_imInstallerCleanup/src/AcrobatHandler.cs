@@ -1,11 +1,13 @@
 using mibeRex;
 using jalvoTra;
+using daldaTia.Utilities;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using WorkDirectoryInfo = daldaTia.Utilities.IWorkDirectoryInfo;
 
 namespace imInstallerCleanup
 {

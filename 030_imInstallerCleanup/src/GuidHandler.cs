@@ -1,5 +1,6 @@
 using mibeRex;
 using jalvoTra;
+using daldaTia.Utilities;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -304,7 +305,7 @@ namespace imInstallerCleanup
 			WLogger.Info("\"" + setupPath + "\" " + cmdParameters + " /s /f1\"" + issFile + "\"");
 			using (var uninstallProcess = new Process())
 			{
-				uninstallProcess.StartInfo.FileName = "\"" + setupPath + "\"";
+				uninstallProcess.StartInfo.FileName = setupPath;
 				uninstallProcess.StartInfo.Arguments = " " + cmdParameters + " /s /f1\"" + issFile + "\"";
 				uninstallProcess.StartInfo.ErrorDialog = true;
 				uninstallProcess.StartInfo.UseShellExecute = false;
@@ -522,7 +523,7 @@ namespace imInstallerCleanup
 
 			using (var uninstallProcess = new Process())
 			{
-				uninstallProcess.StartInfo.FileName = "\"" + setupPath + "\"";
+				uninstallProcess.StartInfo.FileName = setupPath;
 				uninstallProcess.StartInfo.Arguments = cmdParameters;
 				uninstallProcess.StartInfo.ErrorDialog = true;
 				uninstallProcess.StartInfo.UseShellExecute = false;

@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using mibeRex;
 using Microsoft.Win32;
 using System;
@@ -7,6 +8,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using WorkDirectoryInfo = daldaTia.Utilities.IWorkDirectoryInfo;
 
 namespace jalvoTra
 {
@@ -332,7 +334,7 @@ namespace jalvoTra
         /// <summary>
         /// The WOW6432Node key is tried only when the 64-bit delete returns false.
         /// </summary>
-        public static bool DeleteUninstallKey(string guid, bool throwOnMissingSubkey)
+        public static bool DeleteUninstallKey(string guid, bool throwOnMissingSubkey = false)
         {
             return DeleteUninstallBasekey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", guid,
                        RegistryHive.LocalMachine, throwOnMissingSubkey) ||

@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using mibeRex;
 using System;
 using System.Collections.Generic;
@@ -154,11 +155,14 @@ namespace jalvoTra
             return Path.Combine(fPath, @"imInstallerCleanup.exe");
         }
 
-        public static void DeleteFile(string fileName)
+        /// <summary>
+        /// True when the file was there and is deleted.
+        /// </summary>
+        public static bool DeleteFile(string fileName)
         {
-            if (string.IsNullOrEmpty(fileName)) return;
-            if (IWorkFile.Exists.Invoke(fileName))
-                IWorkFile.Delete.Invoke(fileName);
+            if (string.IsNullOrEmpty(fileName) || !IWorkFile.Exists.Invoke(fileName)) return false;
+            IWorkFile.Delete.Invoke(fileName);
+            return true;
         }
 
         #region Func

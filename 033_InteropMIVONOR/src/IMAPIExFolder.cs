@@ -179,5 +179,12 @@ namespace Interop.MIVONOR
         [MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.Struct)]
         object GetItemsForRetryFiling([In] int ItemsToFetch);
+    
+        // Properties, filled in from their callers.
+        string EntryId { get; }
+        bool IsSearchCriteriaEmpty { get; }
+        string FullFolderPath { get; }
+        MAPIExStore Store { get; }
+        int ContentCountFromOnline { get; }
     }
 }

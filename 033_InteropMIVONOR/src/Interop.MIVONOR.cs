@@ -108,6 +108,11 @@ namespace Interop.MIVONOR {
         mxDelegateExchangeMailbox = 4,
 
         mxFileSiteStore = 5,
+
+        // Names the callers use.
+        MXExchangeMailboxStore = mxPrimaryExchangeMailbox,
+
+        MXExchangeACPMailbox = mxDelegateExchangeMailbox,
     }
     
     /// <summary>
@@ -150,5 +155,16 @@ namespace Interop.MIVONOR {
         PSETIDSharing = 14,
 
         PSETIDXmlExtractedEntities = 15,
+
+        /// <summary>The set the product's own named properties (retry-filing marks) are stored in.</summary>
+        PSETID_ArtifactStore = 16,
+
+        // Names the callers use: content-type is an internet header; MAPI_EX_PS_MAPI is PS_MAPI.
+        MISC_PROPSET_ID = PSETIDInternetHeaders,
+
+        MAPI_EX_PS_MAPI = PSETIDMapi,
+
+        /// <summary>Outlook's user properties are named properties of PS_PUBLIC_STRINGS.</summary>
+        PS_UserProperties = PSETIDPublicStrings,
     }
 }

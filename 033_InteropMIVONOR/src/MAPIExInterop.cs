@@ -187,6 +187,44 @@ namespace Interop.MIVONOR
         [DispId(76)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         bool IsCreatorSidExist();
+
+        // Properties, filled in from their callers (the interop listed methods only).
+        string EntryId { get; }
+        string SearchKey { get; }
+        string Subject { get; }
+        string ConversationIndex { get; }
+        string MessageClass { get; set; }
+        int IconIndex { get; set; }
+        MAPIExStore Store { get; }
+        MAPIExSession Session { get; }
+        string FilingLocation { get; set; }
+        string FilingLocations { get; set; }
+        string FilingFolder { get; set; }
+        string FilingDocumentID { get; set; }
+        string FilingStatus { get; set; }
+        int FilingStatusCode { get; set; }
+        DateTime FilingDate { get; set; }
+        string FilingOriginalClass { get; set; }
+        int FilingOriginalIcon { get; set; }
+        string FilingDatabaseGUID { get; set; }
+        string MessageId { get; }
+        string SenderSMTPAddress { get; set; }
+        string SenderName { get; }
+        string DisplayTo { get; }
+        string DisplayCc { get; }
+        string DisplayBcc { get; }
+        DateTime MessageDeliveryTime { get; }
+        bool Sent { get; }
+        /// <summary>PR_SENSITIVITY: 0 normal, 1 personal, 2 private, 3 confidential.</summary>
+        int Sensitivity { get; }
+        /// <summary>True when the message has attachments other than hidden (inline) ones.</summary>
+        bool HasAttachments2 { get; }
+        DateTime ClientSubmitTime { get; }
+        bool HasAttachments { get; }
+        bool HasReadAllProperties { get; }
+        bool FileAsPrivate { get; }
+        string ProcessInboxFiler { get; set; }
+        MAPIExFolder Parent { get; set; }
     }
     
     /// <summary>
@@ -232,6 +270,13 @@ namespace Interop.MIVONOR
         [DispId(11)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void RegisterMessageClassIcons();
+
+        // Properties, filled in from their callers.
+        MAPIExAddressBook AddressBook { get; }
+        MAPIExStore DefaultStore { get; }
+        /// <summary>The profile's stores, a collection of MAPIExStore.</summary>
+        object Stores { get; }
+        MAPIExAddressEntry CurrentUser { get; }
     }
     
     /// <summary>
@@ -280,6 +325,11 @@ namespace Interop.MIVONOR
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [return: MarshalAs(UnmanagedType.Interface)]
         MAPIExFolder OpenFolderFromOnline([In()] [MarshalAs(UnmanagedType.BStr)] string EntryId);
+
+        // Properties, filled in from their callers.
+        string EntryId { get; }
+        MXStoreTypes StoreType { get; }
+        string OwnerSmtpAddress { get; }
     }
     
     /// <summary>
@@ -352,6 +402,13 @@ namespace Interop.MIVONOR
         Binary = 15,
         
         Ptr = 16,
+
+        // Names the callers use for the string type.
+        mapiString = String,
+
+        PT_STRING8 = String,
+
+        SZ_OBJECT_TYPE = String,
     }
     
 
@@ -383,6 +440,8 @@ namespace Interop.MIVONOR
         Tasks = 9,
         
         Drafts = 10,
+
+        olFolderInbox = Inbox,
     }
 
     /// <summary>

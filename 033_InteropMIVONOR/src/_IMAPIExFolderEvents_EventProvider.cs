@@ -113,6 +113,34 @@ namespace Interop.MIVONOR
         {
             this.m_wkConnectionPointContainer = new WeakReference((IConnectionPointContainer) RCWofSource,false); 
         }
-        public void Dispose() { this.Finalize(); GC.SuppressFinalize(this); }
+        public void Dispose() { this.UnadviseAll(); GC.SuppressFinalize(this); }
+
+        ~_IMAPIExFolderEvents_EventProvider() { this.UnadviseAll(); }
+
+        /// <summary>Disconnects every sink still advised and releases the connection point.</summary>
+        private void UnadviseAll()
+        {
+            bool lockTaken = false;
+            try
+            {
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                if (this.m_ConnectionPoint != null)
+                {
+                    foreach (_IMAPIExFolderEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                        this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                if (lockTaken)
+                    System.Threading.Monitor.Exit(this);
+            }
+        }
     }
 }

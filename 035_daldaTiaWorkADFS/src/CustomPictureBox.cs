@@ -9,7 +9,7 @@ namespace daldaTia.Work.ADFS
             return new CustomPictureBoxAccessibleObject(this);
         }
     }
-    internal class CustomPictureBoxAccessibleObject : ControlAccessibleObject
+    internal class CustomPictureBoxAccessibleObject : Control.ControlAccessibleObject
     {
         public CustomPictureBoxAccessibleObject(CustomPictureBox owner) : base(owner)
         {

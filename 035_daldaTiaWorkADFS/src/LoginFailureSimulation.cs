@@ -1,5 +1,4 @@
 using System;
-using daldaTia.Work.Interface;
 
 namespace daldaTia.Work.ADFS
 {

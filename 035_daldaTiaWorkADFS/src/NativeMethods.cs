@@ -494,6 +494,18 @@ namespace daldaTia.Work.ADFS
             }
         }
 
+        /// <summary>
+        /// The DotNetBrowser view's own log, in the ADFS log folder.
+        /// </summary>
+        public static string DotNetBrowserLogFile
+        {
+            get
+            {
+                EnsureLogFolder();
+                return Path.Combine(LogFolder, "DotNetBrowser.log");
+            }
+        }
+
         public static bool IsDebugEnabled
         {
             get

@@ -1,8 +1,7 @@
 using System;
 
 using daldaTia.Work.RestServices;
-using daldaTia.Work.RestServices.WRestResponseContracts;
-using daldaTia.Work.Utilities;
+using static daldaTia.Work.RestServices.WRestResponseContracts;
 
 namespace daldaTia.Work.ADFS
 {

@@ -1,4 +1,3 @@
-using daldaTia.Work.Interface;
 using log4net;
 using System;
 using System.Threading.Tasks;

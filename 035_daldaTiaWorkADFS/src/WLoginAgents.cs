@@ -3,7 +3,6 @@ using System.IdentityModel.Tokens;
 using System.Net;
 using System.Security.Principal;
 using System.Windows.Forms;
-using IWServices.Communication;
 using Microsoft.Win32;
 
 namespace daldaTia.Work.ADFS
@@ -11,6 +10,7 @@ namespace daldaTia.Work.ADFS
     internal class WTrustedLoginAgent : WLoginAgentBase
     {
         protected WLoginAgentBase LastSucceededAgent { get; set; }
+        internal override RefreshToken CurrentToken => LastSucceededAgent?.CurrentToken;
         internal WTrustedLoginAgent()
         {
             _loginType = CommonLoginTypes.Trusted;

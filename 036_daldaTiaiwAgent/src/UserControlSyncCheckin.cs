@@ -1,4 +1,3 @@
-using daldaTia.iwCommandUtilities;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using System;

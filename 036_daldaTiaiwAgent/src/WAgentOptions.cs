@@ -121,7 +121,7 @@ namespace daldaTia.iwAgent
             }
             catch (Exception ex)
             {
-                WProdCloudLog.PublishException(ExceptionType.Client, ex);
+                WProdCloudLog.PublishException(ExceptionType.Client, ex, "Load");
             }
         }
 

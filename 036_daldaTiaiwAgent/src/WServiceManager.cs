@@ -2,6 +2,7 @@ using System;
 
 namespace daldaTia.iwAgent
 {
+#if IWAGENT_REPEATS // repeat of WServiceEventArgs.cs's WServiceEventArgs, that copy is built (the tray reads MessageId/Timestamp)
     public enum WServiceEventType
     {
         ErrorCriticalEvent,
@@ -22,6 +23,8 @@ namespace daldaTia.iwAgent
         public WServiceEventType Type { get => type; set => type = value; }
         public string Message { get => message; set => message = value; }
     }
+
+#endif
 
     public abstract class WServiceManager : IDisposable
     {

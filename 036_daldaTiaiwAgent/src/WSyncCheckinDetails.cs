@@ -1,5 +1,6 @@
 namespace daldaTia.iwAgent
 {
+#if IWAGENT_REPEATS // repeat of WServiceEventArgs.cs's WSyncCheckinCheckoutOverdueDetail, that copy is built (the tray sets FilePath/Text/CheckedoutDuration)
     /// <summary>
     /// Base detail for an overdue checkout notice; the unlock and open variants add their own IWL
     /// strings on top of these fields.
@@ -20,6 +21,7 @@ namespace daldaTia.iwAgent
         /// </summary>
         public double CheckoutDuration { get; set; }
     }
+#endif
     public class WSyncCheckinUnlockOverdueDetail : WSyncCheckinCheckoutOverdueDetail
     {
         public string OpenIWL { get; set; }
@@ -30,6 +32,7 @@ namespace daldaTia.iwAgent
         public string OpenIWL { get; set; }
     }
 
+#if IWAGENT_REPEATS // repeat of WServiceEventArgs.cs's WSyncCheckinDetail, that copy is built
     /// <summary>
     /// Same document fields as the overdue detail but without a duration, for notices that carry no
     /// overdue time.
@@ -46,6 +49,7 @@ namespace daldaTia.iwAgent
         public string AppName { get; set; }
         public string AppVersion { get; set; }
     }
+#endif
     public class WSyncCheckinDocCloseReminderDetail : WSyncCheckinDetail
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
-using daldaTia.Utilities.i18n;
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -9,6 +9,7 @@ namespace daldaTia.iwAgent
         Reenable = 0,
         NotReenable = 1,
         ReenableAndNotify = 2,
+        ReenableWithoutNotification = Reenable,
     }
 
 

@@ -7,6 +7,7 @@ using daldaTia.iwCommands;
 using daldaTia.iwObjects;
 using iwZipHttpServer;
 using daldaTia.Utilities;
+using daldaTia.Work.Link;
 
 namespace daldaTia.iwAgent
 {

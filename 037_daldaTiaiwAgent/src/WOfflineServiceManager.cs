@@ -97,11 +97,11 @@ namespace daldaTia.iwAgent
 				{
 					// The handles are disposed before being nulled; any later Set or Wait on them
 					// fails.
+					DocCloseReminder.Dismiss();
 					_exitHandle.Dispose();
 					_stopHandle.Dispose();
 					_awakeHandle.Dispose();
 					Server.Dispose();
-					DocCloseReminder.Dismiss();
 					_exitHandle = null;
 					_stopHandle = null;
 					_awakeHandle = null;

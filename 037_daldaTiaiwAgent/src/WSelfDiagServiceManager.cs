@@ -5,9 +5,9 @@ using System.Threading;
 using System.Net.Http;
 
 
-using daldaTia.Common.LocalizableRes;
+using daldaTia.Common.Properties;
 using daldaTia.Utilities;
-using daldaTia.iwCommandUtilities;
+using Com.daldaTia.iwCommandUtilities;
 using daldaTia.iwObjects;
 using Microsoft.Win32;
 

@@ -1,9 +1,4 @@
-using daldaTia.iWorkFolder;
 using daldaTia.iwObjects;
-using daldaTia.WebClient;
-using daldaTia.Windows.Forms;
-using daldaTia.Windows.WebLogin;
-using daldaTia.Windows.WebLogin.ClearLogin;
 using System;
 using System.Windows.Forms;
 

@@ -9,6 +9,8 @@ namespace SolleNix.Extension.CoAuthor
         DenyAll = 0,
         Read = 1,
         ReadWrite = 2,
-        FullControl = 3
+        FullControl = 3,
+        ReadOnly = Read,
+        Denied = DenyAll
     } ;
 }

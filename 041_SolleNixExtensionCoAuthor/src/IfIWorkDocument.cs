@@ -6,7 +6,7 @@ namespace SolleNix.Extension.CoAuthor
     /// Wrapper around a stored document. The Checkin methods return the document object that
     /// results, which can differ from this one when a new version is created.
     /// </summary>
-    public interface IfIWorkDocument
+    public interface IfIWorkDocument : IfIWorkObject
     {
         /// <summary>
         /// The document object

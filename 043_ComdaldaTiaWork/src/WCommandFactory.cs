@@ -49,8 +49,9 @@ namespace Com.daldaTia.Work
 			}
 
 			// Type.GetType returns null rather than throwing when the assembly or type cannot be
-			// found, which triggers the file-based fallback below.
-			Type type = Type.GetType(typeName + ", " + defaultAssembly);
+			// found. The command types are built into this library, so the plain name (looked up
+			// here) is tried next, then the file-based fallback below.
+			Type type = Type.GetType(typeName + ", " + defaultAssembly) ?? Type.GetType(typeName);
 			if (type != null)
 			{
 				// If we were able to resolve the type, create it and return it
@@ -109,7 +110,7 @@ namespace Com.daldaTia.Work
 			Log.TraceEnter();
 			// Created through Activator rather than new; a null result makes InitializeCommand
 			// report failure.
-			IWContextItems context = Activator.CreateInstance(typeof(daldaTia.iwObjects.WContextItems)) as IWContextItems;
+			IWContextItems context = Activator.CreateInstance(typeof(global::daldaTia.iwObjects.WContextItems)) as IWContextItems;
 			Log.TraceExit();
 			return context;
 		}

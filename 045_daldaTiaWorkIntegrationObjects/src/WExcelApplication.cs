@@ -5,6 +5,7 @@ using Com.daldaTia.iwCommandUtilities;
 using daldaTia.Utilities;
 using daldaTia.Common.Properties;
 using Microsoft.Office.Interop.Excel;
+using Range = Microsoft.Office.Interop.Excel.Range;
 using daldaTia.iwObjects;
 
 namespace daldaTia.Work.Integration.Objects

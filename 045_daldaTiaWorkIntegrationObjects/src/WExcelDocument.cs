@@ -1,3 +1,4 @@
+extern alias vsole;
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -15,9 +16,10 @@ using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using iM = daldaTia.Common.Properties.LocalizableResources;
 
-using Microsoft.VisualStudio.OLE.Interop;
+using vsole::Microsoft.VisualStudio.OLE.Interop;
 
 using Excel = Microsoft.Office.Interop.Excel;
+using WOptionsManager = daldaTia.iwObjects.WOptionsManager;
 
 namespace daldaTia.Work.Integration.Objects
 {
@@ -102,7 +104,7 @@ namespace daldaTia.Work.Integration.Objects
 
         public override string GetFullName(bool nativeName)
         {
-            Log.TraceEnter(LogLevel.PROD_TRACE);
+            Log.TraceEnter();
 
             string strFullName = string.Empty;
 
@@ -132,7 +134,7 @@ namespace daldaTia.Work.Integration.Objects
                 WProdCloudLog.PublishException(ExceptionType.Fatal, ex, string.Empty); 
             }
 
-            Log.TraceExit(string.Format("return : {0}", strFullName), LogLevel.PROD_TRACE);
+            Log.TraceExit(string.Format("return : {0}", strFullName));
 
             return strFullName;
         }
@@ -206,7 +208,7 @@ namespace daldaTia.Work.Integration.Objects
         private bool IsWorkSheetProtected()
         {
             bool isWorksheetprotected = false;
-            Log.TraceEnter(LogLevel.PROD_TRACE);
+            Log.TraceEnter();
             Excel.Worksheet worksheet = null;
             try
             {
@@ -228,7 +230,7 @@ namespace daldaTia.Work.Integration.Objects
                 ComUtil.ComRelease(worksheet);
             }
 
-            Log.TraceExit(string.Format("IsWorkSheetProtected: return : {0}", isWorksheetprotected), LogLevel.PROD_TRACE);
+            Log.TraceExit(string.Format("IsWorkSheetProtected: return : {0}", isWorksheetprotected));
 
             return isWorksheetprotected;
         }
@@ -736,7 +738,7 @@ namespace daldaTia.Work.Integration.Objects
                 throw new ArgumentNullException("map");
             }
 
-            Log.TraceEnter(string.Format("saved: {0}", map.Saved), LogLevel.PROD_TRACE);
+            Log.TraceEnter(string.Format("saved: {0}", map.Saved));
 
             // The map is stored as JSON across possibly several custom properties, because a
             // single property value has a limited length.
@@ -753,7 +755,7 @@ namespace daldaTia.Work.Integration.Objects
                 NativeDocument.Saved = false;
             }
 
-            Log.TraceExit(string.Format("saved: {0}", map.Saved), LogLevel.PROD_TRACE);
+            Log.TraceExit(string.Format("saved: {0}", map.Saved));
         }
         #endregion
 
@@ -783,7 +785,7 @@ namespace daldaTia.Work.Integration.Objects
 
         private bool ChangeLinkSource(IWOleLink oldOL, string oldLinkId, string newLinkPath, out string newLinkId)
         {
-            Log.TraceEnter(LogLevel.PROD_TRACE);
+            Log.TraceEnter();
 
             bool isChanged = false;
             newLinkId = string.Empty;
@@ -907,7 +909,7 @@ namespace daldaTia.Work.Integration.Objects
                 }
             }
 
-            Log.TraceExit(LogLevel.PROD_TRACE);
+            Log.TraceExit();
 
             return isChanged;
         }
@@ -1064,9 +1066,9 @@ namespace daldaTia.Work.Integration.Objects
             {
                 foreach (Excel.Range cell in ws.UsedRange)
                 {
-                    if (cell.HasFormula)
+                    if ((bool)cell.HasFormula)
                     {
-                        string formula = GetLinkFilePath(cell.Formula);
+                        string formula = GetLinkFilePath((string)cell.Formula);
                         // A reference to a workbook that is already open holds only its bare file
                         // name, with no folder. When that name equals the source's file name, it
                         // is resolved to the open workbook's full name so it can match linkId.

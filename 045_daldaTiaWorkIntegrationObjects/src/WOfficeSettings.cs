@@ -31,7 +31,7 @@ namespace daldaTia.Work.Integration.Objects
                 get
                 {
                     bool bIsEnabled = false;
-                    using (IWOfficeApplication oWA = WIntegratedAppFactory.CreateOfficeApplicationByName(IWorkProcess.GetCurrentProcess().ProcessName, bWait: true))
+                    using (IWOfficeApplication oWA = WIntegratedAppFactory.CreateOfficeApplicationByName(IWorkProcess.GetCurrentProcess().ProcessName, getActiveObjectOnly: true))
                     {
                         // true.Equals covers a null wrapper, which yields null and so false.
                         if (true.Equals(oWA?.CanSupportOleLinking()))
@@ -59,7 +59,7 @@ namespace daldaTia.Work.Integration.Objects
                     bool bIsEnabled = false;
                     // Same check as FeatureEnabled, but it reads the user option rather than the
                     // feature switch.
-                    using (IWOfficeApplication oWA = WIntegratedAppFactory.CreateOfficeApplicationByName(IWorkProcess.GetCurrentProcess().ProcessName, bWait: true))
+                    using (IWOfficeApplication oWA = WIntegratedAppFactory.CreateOfficeApplicationByName(IWorkProcess.GetCurrentProcess().ProcessName, getActiveObjectOnly: true))
                     {
                         if (true.Equals(oWA?.CanSupportOleLinking()))
                         {

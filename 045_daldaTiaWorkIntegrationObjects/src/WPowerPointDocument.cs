@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using daldaTia.Work.Integration.Interfaces;
 using Com.daldaTia.iwCommandUtilities;
 using daldaTia.Common.Properties;
 using daldaTia.iwObjects;

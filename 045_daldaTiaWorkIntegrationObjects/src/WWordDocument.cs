@@ -15,6 +15,7 @@ using System.Windows.Forms;
 using Application = Microsoft.Office.Interop.Word.Application;
 using Properties = daldaTia.Common.Properties;
 using View = Microsoft.Office.Interop.Word.View;
+using Range = Microsoft.Office.Interop.Word.Range;
 
 namespace daldaTia.Work.Integration.Objects
 {
@@ -677,9 +678,9 @@ namespace daldaTia.Work.Integration.Objects
             return customDocProperty;
         }
 
-        private object AttributeValue2CustomDocumentPropertyValue(WSProfileAttributeID wAttrID, object v)
+        private dynamic AttributeValue2CustomDocumentPropertyValue(WSProfileAttributeID wAttrID, object v)
         {
-            var dataType = wAttrID.GetProfileAttributeDataType();
+            var dataType = WProfileUtil.GetProfileAttributeDataType(wAttrID);
 
             // A null attribute value becomes the type's default. Text becomes MISSING_TEXT,
             // because an empty string can't be stored as a custom property.

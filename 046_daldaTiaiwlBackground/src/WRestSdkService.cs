@@ -1,7 +1,7 @@
 using System;
 using Com.daldaTia.iwCommandUtilities;
 using daldaTia.iwObjects;
-using daldaTia.iwZipHttpServer;
+using iwZipHttpServer;
 using daldaTia.Utilities;
 using System.Net;
 

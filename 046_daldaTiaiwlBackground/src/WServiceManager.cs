@@ -4,7 +4,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using daldaTia.iwObjects;
-using daldaTia.iwZipHttpServer;
+using iwZipHttpServer;
 using daldaTia.Utilities;
 
 namespace daldaTia.iwlBackground

@@ -15,7 +15,8 @@ namespace daldaTia.Work.Link
 {
     public abstract partial class LinkHandler<T> where T : class
     {
-        protected const string DEFAULT_COMMAND_ASSEMBLY = "iwCommands.dll";
+        // The inner commands (daldaTia.iwCommands) are built into this library, not a separate iwCommands.dll.
+        protected const string DEFAULT_COMMAND_ASSEMBLY = "daldaTia.Library.dll";
         protected const string LOGOUT_COMMAND = "daldaTia.iwCommands.WLogoutCmd";
         protected const string GET_AVAILABLE_SERVERS_COMMAND = "daldaTia.iwCommands.WGetAvailableServers";
 
@@ -188,7 +189,7 @@ namespace daldaTia.Work.Link
         }
 
         /// <summary>
-        /// Loads the command type from iwCommands.dll in this assembly's own folder, not from the
+        /// Loads the command type from the command assembly in this assembly's own folder, not from the
         /// working directory.
         /// </summary>
         protected virtual object CreateBuiltInICommand(string cmdType)

@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 using daldaTia.IWInterfaces;
 
 namespace daldaTia.iwObjects
@@ -10,6 +14,39 @@ namespace daldaTia.iwObjects
             // other text means disabled.
             string optionValue = GetOptionValue(server, "im.diagnostics.enableAnalytics");
             return optionValue == "Y" || optionValue == "y" || optionValue == "1";
+        }
+
+        /// <summary>
+        /// Gzips the text into URL-safe base64 (the iwl link app id, the profile cache).
+        /// </summary>
+        public static string Compress(this string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+
+            using (var output = new MemoryStream())
+            {
+                using (var gzip = new GZipStream(output, CompressionMode.Compress))
+                {
+                    byte[] bytes = Encoding.UTF8.GetBytes(text);
+                    gzip.Write(bytes, 0, bytes.Length);
+                }
+                return Convert.ToBase64String(output.ToArray()).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            }
+        }
+
+        public static string Decompress(this string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+
+            string base64 = text.Replace('-', '+').Replace('_', '/');
+            base64 = base64.PadRight(base64.Length + (4 - base64.Length % 4) % 4, '=');
+            using (var input = new GZipStream(new MemoryStream(Convert.FromBase64String(base64)), CompressionMode.Decompress))
+            using (var reader = new StreamReader(input, Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
+            }
         }
 
         private static string GetOptionValue(IWDaldaTiaServer server, string name)

@@ -7,7 +7,7 @@ using System.Reflection;
 using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
 using daldaTia.Work.RestServices;
-using daldaTia.Work.RestServices.WRestResponseContracts;
+using static daldaTia.Work.RestServices.WRestResponseContracts;
 
 using Microsoft.Win32;
 

@@ -1,6 +1,16 @@
 namespace daldaTia.iwObjects
 {
     /// <summary>
+    /// What the manifest asks for a file: its name is the text written in the manifest line.
+    /// </summary>
+    public enum WConfigurationManifestEntryTypes
+    {
+        Delete,
+        cmetDelete = Delete,
+        Removed = Delete,
+    }
+
+    /// <summary>
     /// Entry into the configuration manifest file.
     /// </summary>
     public class WConfigurationManifestEntry

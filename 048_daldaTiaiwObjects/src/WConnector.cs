@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
-using iwto;
 
 namespace daldaTia.iwObjects
 {

@@ -1318,13 +1318,12 @@ namespace daldaTia.iwObjects
             Log.TraceEnter(0);
 
             string typeName = @"DaldaTia.Server.Rest.Service.iClientV2";
-            string asmName = @"IMANRestClient, Culture=neutral, PublicKeyToken=601623aa95e741f5";
             try
             {
-                // The rest client is loaded by name at run time from a strong-named assembly; if
-                // loading fails it stays null, and later calls check for that or create it again
-                // through ValidateRestService.
-                _restService = Activator.CreateInstance(System.Type.GetType($"{typeName}, {asmName}"), true) as IWInterfaces.IiClientV2;
+                // The rest client is loaded by name at run time from this library; if loading
+                // fails it stays null, and later calls check for that or create it again through
+                // ValidateRestService.
+                _restService = Activator.CreateInstance(System.Type.GetType(typeName), true) as IWInterfaces.IiClientV2;
                 _restService.ExtensionID = extensionID;
                 _restDataService = WRestAgency.CreateInstance(_restService);
             }
@@ -1334,7 +1333,7 @@ namespace daldaTia.iwObjects
             }
 
             Log.TraceExit(
-                $"return : {typeName} of {asmName} is created {(_restService != null ? "successful" : "failed")}.", 0);
+                $"return : {typeName} is created {(_restService != null ? "successful" : "failed")}.", 0);
         }
 
         /// <summary>

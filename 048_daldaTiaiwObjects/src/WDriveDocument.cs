@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using daldaTia.Utilities;
 using daldaTia.IWInterfaces;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
-using daldaTia.REST.Shared.v2.Model;
 
 namespace daldaTia.iwObjects
 {

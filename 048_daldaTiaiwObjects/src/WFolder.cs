@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 
 using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
-using iwRestProxies;
 
 // disable warning CS1591: missing XML comments
 #pragma warning disable 1591

@@ -122,11 +122,12 @@ namespace daldaTia.iwObjects
 
                 if(sv.IsConnected == IWEnumConnectionMode.ImanOnline && sv.TokenExists == true && sv.IsTokenExpired == false)
                 {
-                    server = new WFormServer();
+                    var formServer = new WFormServer();
+                    server = formServer;
                     server.Url = sv.RestHostUrl;
                     server.Token = sv.Token.ToString();
-                    server.LoginUserId = sv.LoginUserID;
-                    server.CustomerId = sv.CustomerID; // Change #4, Use, to display user name using customer id
+                    formServer.LoginUserId = sv.LoginUserID;
+                    formServer.CustomerId = sv.CustomerID; // Change #4, Use, to display user name using customer id
                     retVal = true;
                 }
             }

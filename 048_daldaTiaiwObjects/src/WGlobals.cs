@@ -4,7 +4,6 @@ using daldaTia.Utilities;
 using daldaTia.Work.RestServices;
 using daldaTia.IWInterfaces;
 using daldaTia.Work.Tools;
-using JetBrains.Profiler.Windows.Api;
 
 namespace daldaTia.iwObjects
 {

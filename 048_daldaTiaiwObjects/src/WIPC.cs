@@ -242,6 +242,12 @@ namespace daldaTia.iwObjects
 
         protected override NamedPipeServerStream CreateNamedPipeServerStream()
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // Pipe access rules are Windows-only; under Mono the pipe is a Unix domain socket.
+                return base.CreateNamedPipeServerStream();
+            }
+
             var rule = new PipeAccessRule(
                     new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null),
                     PipeAccessRights.ReadWrite,
@@ -253,7 +259,7 @@ namespace daldaTia.iwObjects
             return new NamedPipeServerStream(
                     PipeName,
                     PipeDirection.In,
-                    1,
+                    2,
                     PipeTransmissionMode.Byte,
                     PipeOptions.Asynchronous,
                     0,
@@ -365,7 +371,7 @@ namespace daldaTia.iwObjects
             return new NamedPipeServerStream(
                     PipeName,
                     PipeDirection.In,
-                    1,
+                    2,
                     PipeTransmissionMode.Byte,
                     PipeOptions.Asynchronous);
         }
@@ -390,6 +396,7 @@ namespace daldaTia.iwObjects
                         return;
                     }
 
+                    NamedPipeServerStream next = null;
                     using (NamedPipeServerStream pipeServerStream = (NamedPipeServerStream)iar.AsyncState)
                     {
                         try
@@ -428,13 +435,21 @@ namespace daldaTia.iwObjects
                             Log.PublishException(ExceptionType.Error, e, "WIPCServer::AsyncListen process data");
                         }
 
+                        // The next instance is made before this one closes: under Mono the pipe is
+                        // a socket that closes with its last instance, dropping the clients that
+                        // connected meanwhile.
+                        if (Running)
+                        {
+                            next = CreateNamedPipeServerStream();
+                        }
+
                         Log.Debug(string.Format("close instance of pipe server: {0}", PipeName));
                         pipeServerStream.Close();
                     }
 
                     if (Running)
                     {
-                        Server = CreateNamedPipeServerStream();
+                        Server = next;
 
                         Log.Debug(string.Format("started new instance of pipe server: {0}", PipeName));
                         Server.BeginWaitForConnection(new AsyncCallback(AsyncListen), Server);

@@ -8,7 +8,7 @@ namespace daldaTia.iwObjects
 {
     public static class WJsonConvert
     {
-         public static string ToJsonString<T>(T input) where T :class
+         public static string ToJsonString<T>(this T input) where T :class
         {
             if (input == null)
             {

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml.Linq;
 using Acrobat;
+using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.CustomProperties;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.VariantTypes;
@@ -633,7 +634,7 @@ namespace daldaTia.iwObjects
             var props = customProps.Properties;
             if ( null == props )
             {
-              customProps.Properties = new Properties();
+              customProps.Properties = new DocumentFormat.OpenXml.CustomProperties.Properties();
               props = customProps.Properties;
               if ( null == props )
                 return false;

@@ -43,6 +43,15 @@ namespace daldaTia.iwObjects
             ID = ParsingObjectID ( id );
         }
 
+        /// <summary>
+        /// A bare object id names a document ("db!89.1").
+        /// </summary>
+        public WSTypes ObjectType => WSTypes.Document;
+
+        public WSAccessRights EffectiveRights { get; set; }
+
+        public IWDaldaTiaServer Server => WServerMgr.Instance.GetServer ( this );
+
         #region static methods 
 
         /// <summary>

@@ -8,7 +8,7 @@ using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
 
 using daldaTia.Work.RestServices;
-using daldaTia.Work.RestServices.WRestResponseContracts;
+using static daldaTia.Work.RestServices.WRestResponseContracts;
 
 namespace daldaTia.iwObjects
 {
@@ -215,11 +215,11 @@ namespace daldaTia.iwObjects
                 return null;
             }
 
-            Log.TraceEnter(TraceLevel.Off);
+            Log.TraceEnter((int)TraceLevel.Off);
             // Offline IDs have no server copy to fetch.
             if (ID.StartsWith("offline!"))
             {
-                Log.TraceExit(TraceLevel.Off);
+                Log.TraceExit((int)TraceLevel.Off);
                 return null;
             }
 
@@ -237,7 +237,7 @@ namespace daldaTia.iwObjects
                     if (retVal != IManErrors.IMAN_ERROR_OK
                         || !_server.Connected)
                     {
-                        Log.TraceExit("return : null, reason : no connection.", TraceLevel.Off);
+                        Log.TraceExit("return : null, reason : no connection.", (int)TraceLevel.Off);
                         return null;
                     }
 
@@ -245,7 +245,7 @@ namespace daldaTia.iwObjects
                 }
             }
 
-            Log.TraceExit(TraceLevel.Off);
+            Log.TraceExit((int)TraceLevel.Off);
 
             return _actualWDoc;
         }

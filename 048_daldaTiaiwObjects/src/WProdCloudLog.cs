@@ -142,7 +142,7 @@ namespace daldaTia.iwObjects
         /// <summary>
         /// Also falls back to the local Log if reading PreferredServerUrl throws.
         /// </summary>
-        public static void PublishException(ExceptionType logType, Exception exception, object message)
+        public static void PublishException(ExceptionType logType, Exception exception, object message = null)
         {
             try
             {

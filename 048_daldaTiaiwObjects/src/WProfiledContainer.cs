@@ -166,7 +166,7 @@ namespace daldaTia.iwObjects
                     {
                         // Numbers that do not convert to DateTime are read as Unix time; if that
                         // also fails, DateTime(0) is stored rather than throwing.
-                        dt = ((Int64)Convert.ChangeType(pVal, typeof(Int64))).FromUnixTime();
+                        dt = MiscUtility.FromUnixTime((Int64)Convert.ChangeType(pVal, typeof(Int64)));
                     }
                     catch
                     {

@@ -5,7 +5,6 @@ namespace daldaTia.iwObjects
     using Work.RestServices;
     using IWInterfaces;
     using Utilities;
-    using UtilityTools;
 
     /// <summary>
     /// Facade that owns one connector and hands out one agent per service area, each created on

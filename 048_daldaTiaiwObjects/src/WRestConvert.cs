@@ -1,7 +1,7 @@
 using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
-using daldaTia.Work.RestServices.WRestRequestContracts;
-using daldaTia.Work.RestServices.WRestResponseContracts;
+using static daldaTia.Work.RestServices.WRestRequestContracts;
+using static daldaTia.Work.RestServices.WRestResponseContracts;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -8,8 +8,8 @@ using Microsoft.Win32;
 using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
 using daldaTia.Work.RestServices;
-using daldaTia.Work.RestServices.WRestResponseContracts;
-using daldaTia.Work.RestServices.WRestRequestContracts;
+using static daldaTia.Work.RestServices.WRestResponseContracts;
+using static daldaTia.Work.RestServices.WRestRequestContracts;
 
 using WUtil = daldaTia.Utilities;
 

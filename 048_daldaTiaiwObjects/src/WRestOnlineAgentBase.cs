@@ -3,7 +3,6 @@ using System;
 namespace daldaTia.iwObjects
 {
     using IWInterfaces;
-    using UtilityTools;
     using Utilities;
 
     /// <summary>

@@ -134,8 +134,9 @@ namespace daldaTia.iwObjects
                 // Get webapp version of the server if:
                 // * It is not set or there is connection issue;
                 // * It is null while the server is reachable;
+                // LastReachableStatus is 0 when the server is known to be unreachable.
                 if (null == _webAppVersion && null != Server
-                    && EServerConnectivity.UNREACHABLE != Server.LastReachableStatus)
+                    && 0 != Server.LastReachableStatus)
                 {
                     // Fetched only while nothing is held and the server is not known to be
                     // unreachable. A null result is not stored, so the next access tries again.

@@ -1387,16 +1387,13 @@ namespace daldaTia.iwObjects
                 return _componentHash[componentID];
             }
 
-            string assemblyName = "iwCommands, Culture=neutral, PublicKeyToken=601623aa95e741f5";
-
             try
             {
-                if (componentID == @"DaldaTia.Server.Rest.Service.iClientV2")
-                    assemblyName = "IMANRestClient, Culture=neutral, PublicKeyToken=601623aa95e741f5";
-                // The second argument lets the type be created through a non-public constructor;
-                // if the type cannot be resolved the call throws, and that error is rethrown only
-                // when bThrowError is set.
-                instance = Activator.CreateInstance(Type.GetType(string.Format(@"{0}, {1}", componentID, assemblyName)), true);
+                // The components (the connect command, the rest client) are classes of this
+                // library. The second argument lets the type be created through a non-public
+                // constructor; if the type cannot be resolved the call throws, and that error is
+                // rethrown only when bThrowError is set.
+                instance = Activator.CreateInstance(Type.GetType(componentID), true);
                 if (instance != null)
                 {
                     if (_componentHash == null)
@@ -1412,7 +1409,7 @@ namespace daldaTia.iwObjects
                 if (bThrowError)
                     throw;
             }
-            Log.TraceExit($"return : {componentID} of {assemblyName} is created {((instance != null) ? "successful" : "failed")}.");
+            Log.TraceExit($"return : {componentID} is created {((instance != null) ? "successful" : "failed")}.");
             return instance;
         }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using daldaTia.IWInterfaces;
-using daldaTia.Work.RestServices.WRestResponseContracts;
+using static daldaTia.Work.RestServices.WRestResponseContracts;
 
 namespace daldaTia.iwObjects
 {

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Net;
+using daldaTia.IWInterfaces;
 
 namespace iwPortable
 {
@@ -52,5 +55,35 @@ namespace iwPortable
         public string type = "XML";
         public long version = 1;
         public string wstype = "workspace";
+
+        /// <summary>
+        /// A workspace record for a local folder, identified like the folder record ("offline!" and
+        /// the URL-encoded full path). When a workspace profile is given, its values fill the
+        /// profile fields; the id and the file dates stay the folder's.
+        /// </summary>
+        public iwPortableWorkspace(DirectoryInfo di, IWWorkspace ws)
+        {
+            id = "offline!" + WebUtility.UrlEncode(di.FullName);
+            name = di.Name;
+            create_date = file_create_date = di.CreationTime;
+            edit_date = edit_profile_date = file_edit_date = di.LastWriteTime;
+            if (ws == null)
+                return;
+
+            name = ws.Name;
+            description = ws.Description;
+            author = ws.Author;
+            @class = ws.Class;
+            custom1 = ws.Custom1;
+            custom2 = ws.Custom2;
+            database = ws.Database;
+            default_security = ws.DefaultSecurity;
+            document_number = ws.DocNum;
+            iwl = ws.IWL;
+            last_user = ws.LastUser;
+            @operator = ws.Operator;
+            owner = ws.Owner;
+            version = ws.VersionNumber;
+        }
     }
 }

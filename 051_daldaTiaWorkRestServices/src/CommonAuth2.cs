@@ -10,6 +10,9 @@ namespace daldaTia.Work.RestServices
         // CommonAuth2
         private const string CLSID_COMMONAUTH2 = "400B4A08-30FA-4D1D-8458-FD4321D91366";
 
+        // The same component as a managed class, found where there is no COM (Mono).
+        private const string TYPE_COMMONAUTH2 = "Com.daldaTia.iwSingleton.CommonAuth2, Com.daldaTia.iwSingleton";
+
         // common auth instance
         private object Auth
         {
@@ -27,12 +30,12 @@ namespace daldaTia.Work.RestServices
         }
 
         /// <summary>
-        /// Creates the sign-in component from its registered class id and wraps it. Fails if the
-        /// class is not registered on the machine.
+        /// Creates the sign-in component, as a managed class when its assembly is found, else from
+        /// its registered class id, and wraps it. Fails if neither is there.
         /// </summary>
         public static CommonAuth2 CreateInstance()
         {
-            var type = IWorkType.GetTypeFromCLSID( new System.Guid( CLSID_COMMONAUTH2 ) );
+            var type = IWorkType.GetTypeFromTypeName( TYPE_COMMONAUTH2 ) ?? IWorkType.GetTypeFromCLSID( new System.Guid( CLSID_COMMONAUTH2 ) );
             CommonAuth2 obj = new CommonAuth2( IWorkActivator.CreateInstance( type ) );
             return obj;
         }

@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using daldaTia.Work.RestServices.WRestResponseContracts;
+using static daldaTia.Work.RestServices.WRestResponseContracts;
 
 namespace daldaTia.Work.RestServices
 {

@@ -35,5 +35,14 @@ namespace daldaTia.Work.RestServices
             get;
             set;
         }
+
+        /// <summary>
+        /// The name iClientV2 sets for a silent sign-in; the same value as SilentLogin.
+        /// </summary>
+        public bool SilentAuth
+        {
+            get { return SilentLogin; }
+            set { SilentLogin = value; }
+        }
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using daldaTia.Work.RestServices.WRestResponseContracts;
+using static daldaTia.Work.RestServices.WRestResponseContracts;
 using daldaTia.Utilities;
 using System.Diagnostics.CodeAnalysis;
 

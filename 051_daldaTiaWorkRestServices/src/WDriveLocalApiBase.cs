@@ -32,7 +32,7 @@ namespace daldaTia.Work.RestServices
             // any leading separator.
             string _Uri = FormRequestUri(op, (null != query ? query.ToString() : null));
             _Response = string.Empty;
-            _ = _Request.Execute(_Uri, out _Response);
+            _Request.Execute(_Uri, ref _Response);
             // Runs before the return code check so the error fields reflect this request even when
             // it fails.
             OnPostExecute(_Request, _Response);
@@ -98,7 +98,7 @@ namespace daldaTia.Work.RestServices
         {
             WHttpGetRequest _Request = CreateRequest<WHttpGetRequest>();
 
-            _ = _Request.Download(url, localFilePath);
+            _Request.Download(url, localFilePath);
             // A download has no JSON body, so an empty response is recorded.
             OnPostExecute(_Request, string.Empty);
 
@@ -114,7 +114,7 @@ namespace daldaTia.Work.RestServices
         {
             string _Response = string.Empty;
             string _Uri = FormRequestUri(op, (null != query ? query.ToString() : null));
-            _ = req.Execute(_Uri, input, out _Response);
+            req.Execute(_Uri, input, ref _Response);
             OnPostExecute(req, _Response);
 
             return req.LastReturnCode;

@@ -62,7 +62,7 @@ namespace daldaTia.Work.RestServices
                 }
                 catch (Exception e)
                 {
-                    Log.PublishException(ExceptionType.WINDOWS_EXCEPTION, e);
+                    Log.PublishException(ExceptionType.WINDOWS_EXCEPTION, e, null);
                 }
                 Log.Debug($"daldaTia Drive installed: {isInstalled}");
 
@@ -116,7 +116,7 @@ namespace daldaTia.Work.RestServices
                 }
                 catch (Exception e)
                 {
-                    Log.PublishException(ExceptionType.WINDOWS_EXCEPTION, e);
+                    Log.PublishException(ExceptionType.WINDOWS_EXCEPTION, e, null);
                 }
                 Log.Debug($"daldaTia Drive running process id: {driveRunningProcId}");
 

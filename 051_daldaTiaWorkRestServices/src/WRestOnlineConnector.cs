@@ -494,7 +494,7 @@ namespace daldaTia.Work.RestServices
             }
             catch (Exception ex)
             {
-              Log.PublishException(ExceptionType.ETUnexpected, ex);
+              Log.PublishException(ExceptionType.ETUnexpected, ex, null);
             }
         }
 

@@ -356,8 +356,10 @@ namespace daldaTia.Work.FileUpload
                 try
                 {
                     await task.StartAsync(restClient, progress);
+                    UI_Uploaded(task.File);
                 } catch(Exception e)
                 {
+                    UI_Failed(task.File);
                     LOG.Error($"failed to upload \"{task.File}\"", e);
                 }
             }

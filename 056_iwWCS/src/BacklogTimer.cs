@@ -1,6 +1,6 @@
 using System.Timers;
 using daldaTia.Utilities;
-using iwObjects;
+using daldaTia.iwObjects;
 
 namespace iwWCS
 {

@@ -1,6 +1,6 @@
 using System;
 using daldaTia.Utilities;
-using iwObjects;
+using daldaTia.iwObjects;
 
 namespace iwWCS
 {

@@ -6,11 +6,11 @@ using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
 using dalveMex;
 using dalveMexObjects;
-using IMANMAPI;
-using iwExtensibility;
-using iwFiling;
-using iwObjects;
-using iwRestServices;
+using Interop.MIVONOR;
+using daldaTia.Work.Tools;
+using seldeRel;
+using daldaTia.iwObjects;
+using daldaTia.Work.RestServices;
 
 using WIPCActivity = daldaTia.iwObjects.WIPCActivity;
 using WIPCActivityEnd = daldaTia.iwObjects.WIPCActivityEnd;

@@ -1,7 +1,7 @@
 using System;
 using System.Timers;
 using daldaTia.Utilities;
-using iwObjects;
+using daldaTia.iwObjects;
 
 namespace iwWCS
 {

@@ -5,7 +5,7 @@ using daldaTia.Utilities;
 using dalveMex;
 using dalveMexObjects;
 using seldeRel;
-using IWExtensibility;
+using daldaTia.Work.Tools;
 using System;
 using System.Collections;
 using System.Collections.Generic;

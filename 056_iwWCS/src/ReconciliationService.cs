@@ -61,7 +61,7 @@ namespace iwWCS
         {
             Log.Debug("Reconciliation processing store " + store.EntryId);
 
-            MAPIExFolder searchFoldeer = SearchFolderHandler.GetQueuedSearchFolderWithDatabaseGUID(store, SuggestionDb.DatabaseGUID);
+            IMAPIExFolder searchFoldeer = SearchFolderHandler.GetQueuedSearchFolderWithDatabaseGUID(store, SuggestionDb.DatabaseGUID);
             if (null != searchFoldeer)
             {
                 Log.Debug("Reconciliation got search folder");

@@ -12,7 +12,10 @@ namespace iwZipHttpServer
         LaunchIWL,
         LaunchPostIWL,
         CheckTaskStatus,
-        RestSdk
+        RestSdk,
+        Iwl = LaunchIWL,
+        PostIwl = LaunchPostIWL,
+        IwlIsRun = CheckTaskStatus
     }
 
 }

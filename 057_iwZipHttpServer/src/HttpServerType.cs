@@ -9,5 +9,7 @@ namespace iwZipHttpServer
         IWLServer,
         /// <summary>Used for only one web service request. After response the server will be stopped</summary>
         IconServerSingleUse,
+        /// <summary>The IWL server on the given address and port (iwlbackground).</summary>
+        Zip = IWLServer,
     }
 }

@@ -167,14 +167,4 @@ namespace iwZipHttpServer
         bool ContainsProcess(string cookie);
     }
 
-    
-    public interface ILogWrapper
-    {
-        void TraceEnter();
-        void TraceExit();
-
-        void Debug(string message);
-        void Warn(string message);
-        void Info(string message);
-    }
 }

@@ -1,4 +1,4 @@
-using Mono.Net;
+using System.Net;
 using System;
 using System.Diagnostics.CodeAnalysis;
 

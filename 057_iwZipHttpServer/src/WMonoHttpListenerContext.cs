@@ -8,9 +8,9 @@ namespace iwZipHttpServer
     [ExcludeFromCodeCoverage]
     public class WMonoHttpListenerContext : IHttpListenerContext
     {
-        private readonly Mono.Net.HttpListenerContext _httpListenerContext;
+        private readonly System.Net.HttpListenerContext _httpListenerContext;
         
-        public WMonoHttpListenerContext(Mono.Net.HttpListenerContext httpListenerContext)
+        public WMonoHttpListenerContext(System.Net.HttpListenerContext httpListenerContext)
         {
             _httpListenerContext = httpListenerContext;
         }

@@ -11,9 +11,9 @@ namespace iwZipHttpServer
     [ExcludeFromCodeCoverage]
     public class WMonoHttpListenerRequest : IHttpListenerRequest, IHttpListenerRequestEx
     {
-        private readonly Mono.Net.HttpListenerRequest _httpListenerRequest;
+        private readonly System.Net.HttpListenerRequest _httpListenerRequest;
         
-        public WMonoHttpListenerRequest(Mono.Net.HttpListenerRequest httpListenerRequest)
+        public WMonoHttpListenerRequest(System.Net.HttpListenerRequest httpListenerRequest)
         {
             _httpListenerRequest = httpListenerRequest;
         }

@@ -11,9 +11,9 @@ namespace iwZipHttpServer
     [ExcludeFromCodeCoverage]
     public class WMonoHttpListenerResponse : IHttpListenerResponse, IHttpListenerResponseEx
     {
-        private readonly Mono.Net.HttpListenerResponse _httpListenerResponse;
+        private readonly System.Net.HttpListenerResponse _httpListenerResponse;
 
-        public WMonoHttpListenerResponse(Mono.Net.HttpListenerResponse httpListenerResponse)
+        public WMonoHttpListenerResponse(System.Net.HttpListenerResponse httpListenerResponse)
         {
             _httpListenerResponse = httpListenerResponse;
         }

@@ -10,10 +10,17 @@ namespace iwZipHttpServer
 		public WNetHttpListener()
         {
 			_listener = new HttpListener();
-            _listener.TimeoutManager.RequestQueue = new TimeSpan(0, 0, 10);
-            _listener.TimeoutManager.HeaderWait = new TimeSpan(0, 0, 3);
-            _listener.TimeoutManager.EntityBody = new TimeSpan(0, 0, 3);
-            _listener.TimeoutManager.IdleConnection = new TimeSpan(0, 0, 3);
+            try
+            {
+                _listener.TimeoutManager.RequestQueue = new TimeSpan(0, 0, 10);
+                _listener.TimeoutManager.HeaderWait = new TimeSpan(0, 0, 3);
+                _listener.TimeoutManager.EntityBody = new TimeSpan(0, 0, 3);
+                _listener.TimeoutManager.IdleConnection = new TimeSpan(0, 0, 3);
+            }
+            catch (NotImplementedException)
+            {
+                // Mono's HttpListener has no timeout manager (an HTTP.sys feature): its defaults apply.
+            }
         }
 
         public void PrefixesAdd(string value)

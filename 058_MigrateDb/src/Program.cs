@@ -85,6 +85,7 @@ namespace MigrateDb
                                 if (dbType == DbType.SuggestionDb)
                                 {
                                     SqlCeSchemaUpdater.UpdateSchema(source);
+                                    RepairJob1.GetInstance(source).Run();
                                 }
                                 else
                                 {
@@ -160,7 +161,7 @@ namespace MigrateDb
                 /// If that doesn't work, try to get PW from an obfuscated key file
                 if (connection == null)
                 {
-                    password = KeyFile.DecryptAllText(GetDBType(type));
+                    password = KeyFile.DecryptAllText(Path.ChangeExtension(filePath, ".key"));
                     if (!string.IsNullOrEmpty(password))
                     {
                         connection = OpenSqlCeConnection(filePath, password);

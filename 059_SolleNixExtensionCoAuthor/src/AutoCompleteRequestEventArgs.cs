@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using System;
 
 namespace SolleNix.Extension.CoAuthor

@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using SolleNix.Extension.CoAuthor.Properties;
 
 using daldaTia.Work;

@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 #region .NetLibrary
 using System;
 using System.IO;

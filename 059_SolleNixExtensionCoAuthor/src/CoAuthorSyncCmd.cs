@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using SolleNix.Extension.CoAuthoring;
 using System;
 using System.Collections.Generic;

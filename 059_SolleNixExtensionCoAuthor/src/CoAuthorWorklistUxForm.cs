@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using CoAuthUMSWrapper;
 using SolleNix.Extension.CoAuthor;
 using System;

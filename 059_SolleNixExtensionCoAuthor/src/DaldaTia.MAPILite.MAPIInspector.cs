@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using System;
 using System.IO;
 using System.Reflection;

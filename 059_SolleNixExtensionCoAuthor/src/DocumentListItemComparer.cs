@@ -1,3 +1,5 @@
+using daldaTia.Utilities;
+using imProfileAttributeID = daldaTia.IWInterfaces.WSProfileAttributeID;
 using Com.Jaldenex.WorkSite.daldaTia;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using Com.Jaldenex.WorkSite.daldaTia;
 using System.Diagnostics.CodeAnalysis;
 

@@ -1,3 +1,6 @@
+using imAccessRight = daldaTia.IWInterfaces.WSAccessRights;
+using imProfileAttributeID = daldaTia.IWInterfaces.WSProfileAttributeID;
+using daldaTia.Utilities;
 using System;
 using System.IO;
 
@@ -742,19 +745,19 @@ namespace SolleNix.Extension.CoAuthor
             IWorkLogger.CallReturn();
         }
 
-        protected IWorkAccessRight ConvertDMSAccessRight(Com.Jaldenex.WorkSite.daldaTia.imAccessRight imAccessRight)
+        protected IWorkAccessRight ConvertDMSAccessRight(imAccessRight imAccessRight)
         {
             IWorkAccessRight eAccessRight;
 
             switch (imAccessRight)
             {
-                case Com.Jaldenex.WorkSite.daldaTia.imAccessRight.imRightAll:
+                case imAccessRight.imRightAll:
                     eAccessRight = IWorkAccessRight.imRightAll;
                     break;
-                case Com.Jaldenex.WorkSite.daldaTia.imAccessRight.imRightRead:
+                case imAccessRight.imRightRead:
                     eAccessRight = IWorkAccessRight.imRightRead;
                     break;
-                case Com.Jaldenex.WorkSite.daldaTia.imAccessRight.imRightReadWrite:
+                case imAccessRight.imRightReadWrite:
                     // ReadWrite maps to imRightWrite; any right not listed here maps to
                     // imNoAccess.
                     eAccessRight = IWorkAccessRight.imRightWrite;
@@ -847,7 +850,7 @@ namespace SolleNix.Extension.CoAuthor
                 /*
                  * the effective access right of the document is used
                  */
-                if (_iDoc != null && _iDoc.EffectiveAccess != Com.Jaldenex.WorkSite.daldaTia.imAccessRight.imNoAccess)
+                if (_iDoc != null && _iDoc.EffectiveAccess != imAccessRight.imNoAccess)
                 {
                     ret = true;
                 }
@@ -866,10 +869,10 @@ namespace SolleNix.Extension.CoAuthor
 
                 if (_iDoc != null)
                 {
-                    Com.Jaldenex.WorkSite.daldaTia.imAccessRight eRight = _iDoc.EffectiveAccess;
+                    imAccessRight eRight = _iDoc.EffectiveAccess;
                     // Only All and ReadWrite count as editable.
-                    if (eRight == Com.Jaldenex.WorkSite.daldaTia.imAccessRight.imRightAll 
-                        || eRight == Com.Jaldenex.WorkSite.daldaTia.imAccessRight.imRightReadWrite)
+                    if (eRight == imAccessRight.imRightAll 
+                        || eRight == imAccessRight.imRightReadWrite)
                     {
                         ret = true;
                     }

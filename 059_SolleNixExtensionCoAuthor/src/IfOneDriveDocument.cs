@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 namespace SolleNix.Extension.CoAuthor
 {
     /// <summary>

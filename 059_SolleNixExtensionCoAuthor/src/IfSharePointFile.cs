@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using System;
 using System.IO;
 using Microsoft.SharePoint.Client;
@@ -55,11 +56,27 @@ namespace SolleNix.Extension.CoAuthor
     public interface IfSharePointListItem : IfSharePointClientObject
     {
         new Microsoft.SharePoint.Client.ListItem Object { get; }
+
+        IfSharePointRoleAssignmentCollection RoleAssignments { get; }
+
+        void ResetRoleInheritance();
+
+        void BreakRoleInheritance(bool copyRoleAssignments, bool clearSubscopes);
+
+        void DeleteObject();
+
+        System.Collections.Generic.Dictionary<string, object> FieldValues { get; }
     }
 
     public interface IfSharePointUser : IfSharePointClientObject
     {
         new User Object { get; }
+
+        string Email { get; }
+
+        string LoginName { get; }
+
+        string Title { get; }
     }
 
     /// <summary>
@@ -188,6 +205,16 @@ namespace SolleNix.Extension.CoAuthor
         /// only the constructor sets the field.
         /// </summary>
         public new Microsoft.SharePoint.Client.ListItem Object { get { return (Microsoft.SharePoint.Client.ListItem)m_clientObject; } }
+
+        public IfSharePointRoleAssignmentCollection RoleAssignments { get { return SharePointRoleAssignmentCollection.CreateInstance(Object.RoleAssignments); } }
+
+        public void ResetRoleInheritance() { Object.ResetRoleInheritance(); }
+
+        public void BreakRoleInheritance(bool copyRoleAssignments, bool clearSubscopes) { Object.BreakRoleInheritance(copyRoleAssignments, clearSubscopes); }
+
+        public void DeleteObject() { Object.Recycle(); }
+
+        public System.Collections.Generic.Dictionary<string, object> FieldValues { get { return Object.FieldValues; } }
     }
 
     public class IfSharePointUser_ : IfSharePointClientObject_, IfSharePointUser
@@ -197,6 +224,12 @@ namespace SolleNix.Extension.CoAuthor
         }
 
         public new User Object { get { return (User)m_clientObject; } }
+
+        public string Email { get { return Object.Email; } }
+
+        public string LoginName { get { return Object.LoginName; } }
+
+        public string Title { get { return Object.Title; } }
     }
 
     public class IfSharePointFileVersion_ : IfSharePointClientObject_, IfSharePointFileVersion
@@ -217,7 +250,7 @@ namespace SolleNix.Extension.CoAuthor
         public Int64 Length { get { return Object.Length; } }
         public string VersionLabel { get { return Object.VersionLabel; } }
 
-        public IfSharePointClientResultStream OpenBinaryStream() { return new IfSharePointClientResultStream_(Object.OpenBinaryStream()); }
+        public IfSharePointClientResultStream OpenBinaryStream() { return SharePointClientResultStream.CreateInstance(Object.OpenBinaryStream()); }
 
         public void DeleteObject()
         {
@@ -288,7 +321,7 @@ namespace SolleNix.Extension.CoAuthor
         /// </summary>
         public IfSharePointListItem ListItemAllFields { get { return new IfSharePointListItem_(Object.ListItemAllFields); } }
 
-        public IfSharePointClientResultStream OpenBinaryStream() { return new IfSharePointClientResultStream_(Object.OpenBinaryStream()); }
+        public IfSharePointClientResultStream OpenBinaryStream() { return SharePointClientResultStream.CreateInstance(Object.OpenBinaryStream()); }
 
         /// <summary>
         /// The frame URL is available only after ExecuteQuery runs on the owning context.

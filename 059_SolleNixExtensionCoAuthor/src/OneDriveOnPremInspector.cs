@@ -1,3 +1,7 @@
+using IfUserCredentialsDialog = daldaTia.Work.ADFS.IfUserCredentialsDialog;
+using UserCredentialsDialog = daldaTia.Work.ADFS.UserCredentialsDialog;
+using UserCredentialsDialogBehaviors = daldaTia.Work.ADFS.UserCredentialsDialogFlags;
+using daldaTia.Utilities;
 namespace SolleNix.Extension.CoAuthor
 {
    using System;

@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using DaldaTiaComponents.Utilities;
 using IWInterfaces;
 using Microsoft.Graph;

@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using System;
 using Microsoft.SharePoint.Client.Utilities;
 

@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -88,6 +89,18 @@ namespace SolleNix.Extension.CoAuthor
     {
         Web Object { get; }
 
+        IfSharePointUser CurrentUser { get; }
+
+        IfSharePointUser EnsureUser(string logonName);
+
+        IfSharePointFile GetFileByUrl(string fileUrl);
+
+        IfSharePointFolder GetFolderByServerRelativeUrl(string serverRelativeUrl);
+
+        string Url { get; }
+
+        IfSharePointRoleDefinitionCollection RoleDefinitions { get; }
+
         IfSharePointFile GetFileByServerRelativeUrl(string serverRelativeUrl);
 
         IfSharePointListCollection Lists { get; }
@@ -114,13 +127,27 @@ namespace SolleNix.Extension.CoAuthor
         }
 
         public IfSharePointListCollection Lists { get { return new IfSharePointListCollection_(m_web.Lists); } }
+
+        public IfSharePointUser CurrentUser { get { return new IfSharePointUser_(m_web.CurrentUser); } }
+
+        public IfSharePointUser EnsureUser(string logonName) { return new IfSharePointUser_(m_web.EnsureUser(logonName)); }
+
+        public IfSharePointFile GetFileByUrl(string fileUrl) { return new IfSharePointFile_(m_web.GetFileByUrl(fileUrl)); }
+
+        public IfSharePointFolder GetFolderByServerRelativeUrl(string serverRelativeUrl) { return new IfSharePointFolder_(m_web.GetFolderByServerRelativeUrl(serverRelativeUrl)); }
+
+        public string Url { get { return m_web.Url; } }
+
+        public IfSharePointRoleDefinitionCollection RoleDefinitions { get { return SharePointRoleDefinitionCollection.CreateInstance(m_web.RoleDefinitions); } }
     }
 
     public interface IfSharePointListCollection
     {
         Microsoft.SharePoint.Client.ListCollection Object { get; }
 
-        Microsoft.SharePoint.Client.List this[int index] { get; }
+        int Count { get; }
+
+        IfSharePointList this[int index] { get; }
 
 
         IfSharePointList GetByTitle(string title);
@@ -137,7 +164,9 @@ namespace SolleNix.Extension.CoAuthor
 
         public ListCollection Object { get { return m_listCollection; } }
 
-        public List this[int index] { get { return m_listCollection[index]; } }
+        public int Count { get { return m_listCollection.Count; } }
+
+        public IfSharePointList this[int index] { get { return new IfSharePointList_(m_listCollection[index]); } }
 
         /// <summary>
         /// GetByTitle throws at ExecuteQuery when no list has that title.
@@ -151,7 +180,7 @@ namespace SolleNix.Extension.CoAuthor
     public interface IfSharePointList
     {
         Microsoft.SharePoint.Client.List Object { get; }
-        Microsoft.SharePoint.Client.Folder RootFolder { get; }
+        IfSharePointFolder RootFolder { get; }
         string Title { get; }
 
 
@@ -168,7 +197,7 @@ namespace SolleNix.Extension.CoAuthor
 
         public List Object { get { return m_list; } }
 
-        public Folder RootFolder { get { return m_list.RootFolder; } }
+        public IfSharePointFolder RootFolder { get { return new IfSharePointFolder_(m_list.RootFolder); } }
 
         public string Title { get { return m_list.Title; } }
     }

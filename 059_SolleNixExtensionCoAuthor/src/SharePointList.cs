@@ -23,6 +23,8 @@ namespace SolleNix.Extension.CoAuthor
         /// </summary>
         public IfSharePointFolder RootFolder => SharePointFolder.CreateInstance.Invoke(List.RootFolder);
 
+        public string Title => List.Title;
+
         public static Func<Microsoft.SharePoint.Client.List, IfSharePointList> CreateInstance { get; set; } =
             (o) => new SharePointList(o);
     }

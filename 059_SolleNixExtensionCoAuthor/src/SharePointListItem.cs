@@ -7,7 +7,7 @@ namespace SolleNix.Extension.CoAuthor
     /// ListItem - wrapper.
     /// </summary>
     [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-    public class SharePointListItem : IfSharePointListItem
+    public class SharePointListItem : SharePointClientObject, IfSharePointListItem
     {
 
         /// <summary>
@@ -19,7 +19,7 @@ namespace SolleNix.Extension.CoAuthor
         /// Constructor (encapsulation).
         /// </summary>
         /// <param name="o">SharePoint list item.</param>
-        public SharePointListItem(Microsoft.SharePoint.Client.ListItem o)
+        public SharePointListItem(Microsoft.SharePoint.Client.ListItem o) : base(o)
         {
             // Stores the list item without a null check.
             this.ListItem = o;
@@ -28,7 +28,7 @@ namespace SolleNix.Extension.CoAuthor
         /// <summary>
         /// SharePoint list item.
         /// </summary>
-        public Microsoft.SharePoint.Client.ListItem Object
+        public new Microsoft.SharePoint.Client.ListItem Object
         {
             get
             {

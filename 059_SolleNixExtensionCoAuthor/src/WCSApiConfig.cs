@@ -1,3 +1,4 @@
+using daldaTia.Utilities;
 using Microsoft.Identity.Client;
 
 namespace SolleNix.Extension.CoAuthor
@@ -143,6 +144,20 @@ namespace SolleNix.Extension.CoAuthor
         }
 
         public Microsoft.Win32.RegistryKey Key { get; set; }
+
+        public IfIWorkRegistryKey OpenSubKey(string name, Microsoft.Win32.RegistryKeyPermissionCheck permissionCheck, System.Security.AccessControl.RegistryRights rights)
+        {
+            var key = Key.OpenSubKey(name, permissionCheck, rights);
+            return key == null ? null : CreateInstance(key);
+        }
+
+        public IfIWorkRegistryKey CreateSubKey(string subkey, Microsoft.Win32.RegistryKeyPermissionCheck permissionCheck)
+        {
+            var key = Key.CreateSubKey(subkey, permissionCheck);
+            return key == null ? null : CreateInstance(key);
+        }
+
+        public void SetValue(string name, object value, Microsoft.Win32.RegistryValueKind valueKind) { Key.SetValue(name, value, valueKind); }
         /// <summary>
         /// Opens the subkey read-only. Use the overload to request write access.
         /// </summary>

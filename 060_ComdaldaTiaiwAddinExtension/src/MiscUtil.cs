@@ -21,6 +21,8 @@ using DialogResult = System.Windows.Forms.DialogResult;
 using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
 using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 
+using WOptionsManager = daldaTia.iwObjects.WOptionsManager;
+
 namespace Com.daldaTia.iwAddinExtension
 {
 	/// <summary>

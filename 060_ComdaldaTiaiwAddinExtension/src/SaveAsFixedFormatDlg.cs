@@ -2,7 +2,7 @@ using System;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using daldaTia.Common.Properties;
-using daldaTia.iwForms;
+using iwForms;
 using daldaTia.IWInterfaces;
 using Com.daldaTia.iwAddinExtension.Properties;
 using Com.daldaTia.WorkOfficeAddIn.Patcher;

@@ -1,6 +1,7 @@
+using System.Reflection;
 using System;
 using Com.daldaTia.iwAddinObjects;
-using Com.daldaTia.iwForms;
+using iwForms;
 using daldaTia.iwObjects;
 using daldaTia.IWInterfaces;
 using daldaTia.Utilities;

@@ -1,9 +1,10 @@
+using System.Reflection;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using daldaTia.IWInterfaces;
-using daldaTia.iwForms;
+using iwForms;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using static daldaTia.Utilities.Log;

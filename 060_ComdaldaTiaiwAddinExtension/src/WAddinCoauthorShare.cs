@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using daldaTia.Common.Properties;
 using daldaTia.iwCommands;
 using daldaTia.iwObjects;
-using daldaTia.iwForms;
+using iwForms;
 using daldaTia.Utilities;
 using daldaTia.IWInterfaces;
 using daldaTia.Work.Tools;

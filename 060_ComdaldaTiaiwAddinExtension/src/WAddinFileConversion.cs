@@ -1,3 +1,4 @@
+using System.Reflection;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -10,6 +11,8 @@ using Com.daldaTia.IWAddinInterfaces;
 using Com.daldaTia.iwAddinObjects;
 using Com.daldaTia.iwCommandUtilities;
 using Com.daldaTia.WorkOfficeAddIn.Patcher;
+
+using WOptionsManager = daldaTia.iwObjects.WOptionsManager;
 
 namespace Com.daldaTia.iwAddinExtension
 {

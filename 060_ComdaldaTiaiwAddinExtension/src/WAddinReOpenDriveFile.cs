@@ -9,6 +9,8 @@ using daldaTia.Work.Integration.Objects;
 using Com.daldaTia.WorkOfficeAddIn.Patcher;
 using Com.daldaTia.iwCommandUtilities;
 
+using WOptionsManager = daldaTia.iwObjects.WOptionsManager;
+
 namespace Com.daldaTia.iwAddinExtension
 {
     [System.Runtime.InteropServices.ComVisible(true)]

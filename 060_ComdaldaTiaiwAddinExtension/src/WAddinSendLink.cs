@@ -1,3 +1,4 @@
+using System.Reflection;
 using daldaTia.Common.Properties;
 using daldaTia.IWInterfaces;
 using daldaTia.iwCommands;

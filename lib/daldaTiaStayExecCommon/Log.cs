@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace daldaTiaStayExecCommon
 {
@@ -26,6 +27,20 @@ namespace daldaTiaStayExecCommon
         public static void Warn(string message) { Write("WARN", message); }
         public static void Error(string message) { Write("ERROR", message); }
         public static void Fatal(string message) { Write("FATAL", message); }
+
+        public static void TraceEnter([CallerMemberName] string method = "") { Write("DEBUG", "Enter " + method); }
+        public static void TraceExit(string result = null, [CallerMemberName] string method = "")
+        {
+            Write("DEBUG", "Exit " + method + (string.IsNullOrEmpty(result) ? string.Empty : ": " + result));
+        }
+
+        /// <summary>
+        /// Logs an exception with where it was caught, at the level its type names.
+        /// </summary>
+        public static void PublishException(ExceptionType type, Exception exception, string where)
+        {
+            Write(type.ToString().ToUpperInvariant(), string.Format(CultureInfo.InvariantCulture, "{0}: {1}", where, exception));
+        }
 
         private static void Write(string level, string message)
         {

@@ -1,5 +1,5 @@
 using daldaTia.IWInterfaces;
-using DaldaTiaWork.Extension.CoAuthor;
+using SolleNix.Extension.CoAuthor;
 using System;
 using System.Diagnostics;
 
@@ -19,7 +19,7 @@ namespace Com.daldaTia.iwCommandUtilities
 
         public IWorkContextItems()
         {
-            _contexts = new daldaTia.iwObjects.WContextItems();
+            _contexts = new global::daldaTia.iwObjects.WContextItems();
         }
 
         public IWorkContextItems(IWContextItems o)

@@ -1,4 +1,4 @@
-using DaldaTiaWork.Extension.CoAuthor;
+using SolleNix.Extension.CoAuthor;
 using daldaTia.Utilities;
 using daldaTia.iwObjects;
 using daldaTia.IWInterfaces;
@@ -128,7 +128,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 IfIWorkDocument doc = null;
                 try
                 {
-                    WRestQuery restQuery = new WRestQuery()
+                    IWRestQuery restQuery = new WRestQuery()
                         .Add("document_number", _wdoc.DocNum.ToString())
                         .Add("in_use_by", Server.LoginUser.id);
                     var queryResult = Server.RestAgency.DocumentAgent
@@ -251,7 +251,7 @@ namespace Com.daldaTia.iwCommandUtilities
                     return null;
                 }
 
-                WRestQuery restQuery = new WRestQuery()
+                IWRestQuery restQuery = new WRestQuery()
                     .Add("document_number", coauthoringDoc.DocNumber)
                     .Add("in_use_by", coauthoringDoc.UserId);
                 var queryResult = server.RestAgency.DocumentAgent.GetDocuments(
@@ -321,6 +321,8 @@ namespace Com.daldaTia.iwCommandUtilities
         public long Size => _wdoc.Size;
 
         public long Version => _wdoc.VersionNumber;
+
+        public object WhereUsed => _wdoc.Workspace;
 
         public string WhereUsedDescription => _wdoc.workspace_name;
 
@@ -605,18 +607,18 @@ namespace Com.daldaTia.iwCommandUtilities
 
         private IWorkAccessRight ConvertAccessRights(WSAccessRights access)
         {
-            IWorkAccessRight right = IWorkAccessRight.IWAR_NONE;
+            IWorkAccessRight right = IWorkAccessRight.DenyAll;
 
             switch (access)
             {
                 case WSAccessRights.Edit:
-                    right = IWorkAccessRight.IWAR_EDIT;
+                    right = IWorkAccessRight.ReadWrite;
                     break;
                 case WSAccessRights.Download:
-                    right = IWorkAccessRight.IWAR_DOWNLOAD;
+                    right = IWorkAccessRight.Read;
                     break;
                 case WSAccessRights.View:
-                    right = IWorkAccessRight.IWAR_VIEW;
+                    right = IWorkAccessRight.Read;
                     break;
                 // Any access value other than Edit, Download or View maps to none.
                 default: // default is none normally

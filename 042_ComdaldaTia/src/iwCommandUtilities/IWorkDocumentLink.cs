@@ -1,4 +1,4 @@
-using DaldaTiaWork.Extension.CoAuthor;
+using SolleNix.Extension.CoAuthor;
 using daldaTia.Utilities;
 using daldaTia.iwObjects;
 using System;

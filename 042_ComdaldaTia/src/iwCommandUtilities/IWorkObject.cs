@@ -1,5 +1,5 @@
 using daldaTia.IWInterfaces;
-using DaldaTiaWork.Extension.CoAuthor;
+using SolleNix.Extension.CoAuthor;
 
 namespace Com.daldaTia.iwCommandUtilities
 {

@@ -1,7 +1,7 @@
 using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
-using DaldaTiaWork.Extension.CoAuthor;
+using SolleNix.Extension.CoAuthor;
 using System;
 using System.IO;
 using System.Reflection;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
 using daldaTia.IWInterfaces;
-using DaldaTiaWork.Extension.CoAuthor;
+using SolleNix.Extension.CoAuthor;
 using daldaTia.Utilities;
 
 namespace Com.daldaTia.iwCommandUtilities

@@ -1,5 +1,5 @@
 using daldaTia.IWInterfaces;
-using DaldaTiaWork.Extension.CoAuthor;
+using SolleNix.Extension.CoAuthor;
 using System;
 
 namespace Com.daldaTia.iwCommandUtilities

@@ -6,6 +6,7 @@ using Microsoft.Win32.SafeHandles;
 using Newtonsoft.Json.Linq;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
+using NativeMethods = daldaTia.Utilities.NativeMethods;
 
 namespace Com.daldaTia.iwCommandUtilities
 {

@@ -1,3 +1,4 @@
+using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 

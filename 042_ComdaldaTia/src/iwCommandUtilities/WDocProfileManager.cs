@@ -840,13 +840,11 @@ namespace Com.daldaTia.iwCommandUtilities
                     SetDateTimeProp(writer, WSProfileAttributeID.imProfileEditProfileDate, "edit_profile_date", docprofile);
 
                     int custom = 1;
-                    for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom1; propid <= WSProfileAttributeID.imProfileCustom14; propid++)
+                    for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom1Description; propid <= WSProfileAttributeID.imProfileCustom30Description; propid++)
                     {
                         SetStringProp(writer, propid, string.Format("custom{0}_description", custom++), docprofile);
-                        // Only the first twelve description attributes map to
-                        // custom1_description..custom12_description. The thirteenth and fourteenth
-                        // map to custom29_description and custom30_description. Example:
-                        // imProfileCustom13 is written as custom29_description. The reader and the
+                        // The fourteen description attributes are custom1..12, 29 and 30: after
+                        // custom12_description the counter jumps to 29. The reader and the
                         // workspace parser use the same jump, so all three must change together.
                         if (custom == 13) custom = 29;
                     }
@@ -997,26 +995,24 @@ namespace Com.daldaTia.iwCommandUtilities
             SetStringProp(writer, WSProfileAttributeID.imProfileClass, "class", docprofile);
 
             int custom = 1;
-            // The JSON names are renumbered from 1, offset from the attribute ids.
-            // imProfileCustom15..34 become custom1..custom20 (strings). The loops below continue
-            // the same counter: 35..38 become custom21..24 (dates), 39..42 become custom25..28
-            // (booleans), and 43..44 become custom29..30. This assumes the enum values are
-            // contiguous.
-            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom15; propid <= WSProfileAttributeID.imProfileCustom34; propid++)
+            // imProfileCustom1..20 become custom1..custom20 (strings). The loops below continue
+            // the same counter: 21..24 are dates, 25..28 booleans, and 29..30 strings. This assumes
+            // the enum values are contiguous.
+            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom1; propid <= WSProfileAttributeID.imProfileCustom20; propid++)
             {
                 SetStringProp(writer, propid, string.Format("custom{0}", custom++), docprofile);
             }
-            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom35; propid <= WSProfileAttributeID.imProfileCustom38; propid++)
+            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom21; propid <= WSProfileAttributeID.imProfileCustom24; propid++)
             {
                 SetDateTimeProp(writer, propid, string.Format("custom{0}", custom++), docprofile);
             }
-            //custom39, custom40, custom41, custom42
-            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom39; propid <= WSProfileAttributeID.imProfileCustom42; propid++)
+            //custom25, custom26, custom27, custom28
+            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom25; propid <= WSProfileAttributeID.imProfileCustom28; propid++)
             {
                 SetBoolProp(writer, propid, string.Format("custom{0}", custom++), docprofile);
             }
-            //custom43, custom44
-            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom43; propid <= WSProfileAttributeID.imProfileCustom44; propid++)
+            //custom29, custom30
+            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom29; propid <= WSProfileAttributeID.imProfileCustom30; propid++)
             {
                 SetStringProp(writer, propid, string.Format("custom{0}", custom++), docprofile);
             }
@@ -1114,20 +1110,20 @@ namespace Com.daldaTia.iwCommandUtilities
                 String.Compare(docprofile.DocExtension, "msg", StringComparison.OrdinalIgnoreCase) == 0)
             {
                 //custom13 
-                SetStringProp(writer, docprofile.GetAttributeValueByID(WSProfileAttributeID.imProfileCustom27) as string, string.Format("custom{0}", 13));
+                SetStringProp(writer, docprofile.GetAttributeValueByID(WSProfileAttributeID.imProfileCustom13) as string, string.Format("custom{0}", 13));
                 // custom14
-                SetStringProp(writer, docprofile.GetAttributeValueByID(WSProfileAttributeID.imProfileCustom28) as string, string.Format("custom{0}", 14));
+                SetStringProp(writer, docprofile.GetAttributeValueByID(WSProfileAttributeID.imProfileCustom14) as string, string.Format("custom{0}", 14));
                 // custom15
-                SetStringProp(writer, docprofile.GetAttributeValueByID(WSProfileAttributeID.imProfileCustom29) as string, string.Format("custom{0}", 15));
+                SetStringProp(writer, docprofile.GetAttributeValueByID(WSProfileAttributeID.imProfileCustom15) as string, string.Format("custom{0}", 15));
                 // custom16
-                SetStringProp(writer, docprofile.GetAttributeValueByID(WSProfileAttributeID.imProfileCustom30) as string, string.Format("custom{0}", 16));
+                SetStringProp(writer, docprofile.GetAttributeValueByID(WSProfileAttributeID.imProfileCustom16) as string, string.Format("custom{0}", 16));
 
                 //custom21
-                SetDateTimeProp(writer, WSProfileAttributeID.imProfileCustom35, string.Format("custom{0}", 21), docprofile);
+                SetDateTimeProp(writer, WSProfileAttributeID.imProfileCustom21, string.Format("custom{0}", 21), docprofile);
                 // custom22
-                SetDateTimeProp(writer, WSProfileAttributeID.imProfileCustom36, string.Format("custom{0}", 22), docprofile);
+                SetDateTimeProp(writer, WSProfileAttributeID.imProfileCustom22, string.Format("custom{0}", 22), docprofile);
                 //custom25
-                SetBoolProp(writer, WSProfileAttributeID.imProfileCustom39, string.Format("custom{0}", 25), docprofile);
+                SetBoolProp(writer, WSProfileAttributeID.imProfileCustom25, string.Format("custom{0}", 25), docprofile);
 
                 SetStringProp(writer, WSProfileAttributeID.imProfileMessageID, "msg_id", docprofile);
                 SetDateTimeProp(writer, WSProfileAttributeID.imProfileSentDate, "sent_date", docprofile);
@@ -1585,19 +1581,17 @@ namespace Com.daldaTia.iwCommandUtilities
             wDoc.SetAttributeByID(WSProfileAttributeID.imProfileVersion, profile?.SelectToken("version"));
             wDoc.Parent_ID = (profileObject.SelectToken("parent_id"))?.ToString();
             int custom = 1;
-            // Reads imProfileCustom15..44 as custom1..custom30. This is the same offset of 14 the
-            // writer uses, so custom21 lands in imProfileCustom35.
-            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom15; propid <= WSProfileAttributeID.imProfileCustom44; propid++)
+            // Reads imProfileCustom1..30 from custom1..custom30, as the writer writes them.
+            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom1; propid <= WSProfileAttributeID.imProfileCustom30; propid++)
             {
                 wDoc.SetAttributeByID(propid, profile?.SelectToken(string.Format("custom{0}", custom++)));
             }
             custom = 1;
-            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom1; propid <= WSProfileAttributeID.imProfileCustom14; propid++)
+            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom1Description; propid <= WSProfileAttributeID.imProfileCustom30Description; propid++)
             {
                 wDoc.SetAttributeByID(propid, profile?.SelectToken(string.Format("custom{0}_description", custom++)));
-                // Mirrors the writer: imProfileCustom1..12 come from
-                // custom1_description..custom12_description, and imProfileCustom13..14 come from
-                // custom29_description and custom30_description.
+                // Mirrors the writer: imProfileCustom29Description and imProfileCustom30Description
+                // come from custom29_description and custom30_description.
                 if (custom == 13) custom = 29;
             }
 
@@ -1674,16 +1668,16 @@ namespace Com.daldaTia.iwCommandUtilities
             (ws as WWorkspace).SetAttributeByID(WSProfileAttributeID.imProfileCreateDate, obj["create_date"]);
 
             int custom = 1;
-            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom15;
-                propid <= WSProfileAttributeID.imProfileCustom44;
+            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom1;
+                propid <= WSProfileAttributeID.imProfileCustom30;
                 propid++)
             {
                 string custname = string.Format("custom{0}", custom++);
                 (ws as WWorkspace).SetAttributeByID(propid, obj[custname]);
             }
             custom = 1;
-            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom1;
-                propid <= WSProfileAttributeID.imProfileCustom14;
+            for (WSProfileAttributeID propid = WSProfileAttributeID.imProfileCustom1Description;
+                propid <= WSProfileAttributeID.imProfileCustom30Description;
                 propid++)
             {
                 (ws as WWorkspace).SetAttributeByID(propid, obj[string.Format("custom{0}_description", custom++)]);
@@ -2230,7 +2224,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 // id are kept. An id that is an existing file path is replaced by the profile read
                 // from that file, and any other entry is dropped.
                 string id = doc.ID;
-                if (WDocument.IsWellFormedIdString(id, WDocument.WDocumentIdKind.DocNumber))
+                if (WDocument.IsWellFormedIdString(id, WDocument.WDocumentIdKind.OnlineOrOffline))
                 {
                     tmp.AddItem(item);
                     continue;

@@ -1013,15 +1013,21 @@ namespace Com.daldaTia.iwCommandUtilities
                     name = "{" + name + "}";
                     if (newString.IndexOf(name) < 0)
                     {
-                        name = "{" + string.Format("{0}", k.ToString()) + "}";
-                        if (newString.IndexOf(name) < 0)
+                        // A value has several names: look for a placeholder naming any of them,
+                        // with or without the prefix.
+                        name = null;
+                        foreach (Match m in Regex.Matches(newString, @"\{(\w+)\}"))
                         {
-                            name = "{" + string.Format("{0}",
-                                k.ToString().Replace(prfAttributePrefix, "")) + "}";
-                            if (newString.IndexOf(name) < 0)
+                            WSProfileAttributeID id;
+                            if ((Enum.TryParse(m.Groups[1].Value, out id) || Enum.TryParse(prfAttributePrefix + m.Groups[1].Value, out id)) && id == k)
                             {
-                                continue;
+                                name = m.Value;
+                                break;
                             }
+                        }
+                        if (name == null)
+                        {
+                            continue;
                         }
                     }
 
@@ -1457,7 +1463,7 @@ namespace Com.daldaTia.iwCommandUtilities
             }
 
             // DMS id
-            retDoc.IWL = WDocProfileManager.GetIWLFromWDocument(retDoc);
+            retDoc.IWL = WDocProfileManager.GetIWLFromWDocument(retDoc, false);
 
             // get file path.
             retDoc.FilePath = GetDocumentFullPath(retDoc, wOptions);

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using Jaldenex.Worksite.Common.OLELink;
 using IWINTERFACENAMESPACE = daldaTia.IWInterfaces;
 using daldaTia.Utilities;
+using NativeMethods = daldaTia.Utilities.NativeMethods;
 using daldaTia.iwObjects;
 
 namespace Com.daldaTia.iwCommandUtilities
@@ -57,7 +58,7 @@ namespace Com.daldaTia.iwCommandUtilities
             {
                 Jaldenex.Worksite.Common.OLELink.FileFormat format;
                 var value = GetOpenXMLDocFileValues(out format);
-                if (format == Jaldenex.Worksite.Common.OLELink.FileFormat.NoFormat || string.IsNullOrEmpty(value))
+                if (format == Jaldenex.Worksite.Common.OLELink.FileFormat.Unknown || string.IsNullOrEmpty(value))
                     return string.Empty;
 
                 return value;
@@ -82,7 +83,7 @@ namespace Com.daldaTia.iwCommandUtilities
             if (_wDoc.IsCompoundFile)           // .doc, .xls, .ppt family
                 return GetLinkFromCompoundFile(true);
             else
-                return GetOpenedXMLDocFileValues(Jaldenex.Worksite.Common.OLELink.FileFormat.PowerPoint);
+                return GetOpenedXMLDocFileValues(Jaldenex.Worksite.Common.OLELink.FileFormat.PPT);
         }
 
         public IWINTERFACENAMESPACE.IWObjects GetLinkedPartialDocuments(out string links)
@@ -120,7 +121,7 @@ namespace Com.daldaTia.iwCommandUtilities
         {
             bool fileOpened = false;
             WSCompoundDocument cpdDoc = null;
-            lFileFormat = Jaldenex.Worksite.Common.OLELink.FileFormat.NoFormat;
+            lFileFormat = Jaldenex.Worksite.Common.OLELink.FileFormat.Unknown;
             try
             {
                 cpdDoc = new WSCompoundDocument();

@@ -253,6 +253,19 @@ namespace Com.daldaTia.iwCommandUtilities
         }
 
         /// <summary>
+        /// Get the integer value for one option, return defaultValue when the value is missing or not an integer.
+        /// </summary>
+        public static int GetOptionValueAsInt(
+            global::daldaTia.IWInterfaces.IWOptions wOptions,
+            string optionName,
+            string optionKey,
+            int defaultValue)
+        {
+            int value;
+            return int.TryParse(GetOptionValue(wOptions, optionName, optionKey, defaultValue.ToString()), out value) ? value : defaultValue;
+        }
+
+        /// <summary>
         /// Get IWOptionKeys from one option, return null when the option is not existing.
         /// </summary>
         /// <param name="wOptions">

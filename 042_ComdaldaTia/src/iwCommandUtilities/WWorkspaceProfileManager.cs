@@ -144,9 +144,9 @@ namespace Com.daldaTia.iwCommandUtilities
             SetStringProp(writer, WSProfileAttributeID.wsTypeAttribute, "type", profile);
             SetStringProp(writer, WSProfileAttributeID.wsVersionAttribute, "version", profile);
 
-            // Only the enum name is stored; the reader restores just the NRT conversation type and
-            // leaves every other type at the object default.
-            SetStringProp(writer, profile.WSType.ToString(), "wstype", profile);
+            // The reader restores just the NRT conversation type and leaves every other type at the
+            // object default; the type name is written as a constant, the enum's names have aliases.
+            SetStringProp(writer, profile.WSType == WSTypes.wsNRTConversation ? nameof(WSTypes.wsNRTConversation) : WObjectTypes.TYPE_WORKSPACE, "wstype", profile);
 
             writer.WriteEndObject();
             writer.WriteEndObject();

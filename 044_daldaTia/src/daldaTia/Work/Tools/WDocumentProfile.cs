@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
 using IWInterfaces = daldaTia.IWInterfaces;
-using IWto = daldaTia.IWto;
-using Com = daldaTia.iwCommandUtilities;
+using CmdUtil = Com.daldaTia.iwCommandUtilities;
 using Utilities = daldaTia.Utilities;
 using Log = daldaTia.Utilities.Log;
 using daldaTia.iwObjects;
@@ -138,16 +137,16 @@ namespace daldaTia.Work.Tools
         {
             // The parse also yields the number and version, which are discarded here. The returned
             // library name keeps the casing used by the profile manager.
-            return Com.WDocProfileManager.GetDBNumVerFromID(docID, out long dbNum, out long version); // returns dbname with case matching
+            return CmdUtil.WDocProfileManager.GetDBNumVerFromID(docID, out long dbNum, out long version); // returns dbname with case matching
         }
         private long GetDocNumberFromDocID (string docID)
         {   // docID is in format #dbname!docnum.version
-            _ = Com.WDocProfileManager.GetDBNumVerFromID(docID, out long docNum, out long _);
+            _ = CmdUtil.WDocProfileManager.GetDBNumVerFromID(docID, out long docNum, out long _);
             return docNum; 
         }
         private long GetDocVersionFromDocID(string docID)
         {   // docID is in format #dbname!docnum.version
-            _ = Com.WDocProfileManager.GetDBNumVerFromID(docID, out long _, out long version);
+            _ = CmdUtil.WDocProfileManager.GetDBNumVerFromID(docID, out long _, out long version);
             return version;
         }
 

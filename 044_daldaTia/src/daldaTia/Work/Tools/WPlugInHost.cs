@@ -476,7 +476,17 @@ namespace daldaTia.Work.Tools
         // Notification map
         //////////////////////
 
-        public enum SupportedNotifications { OnDocumentBeforeDownload, OnDocumentAfterDownload, OnDocumentBeforeUpload, OnDocumentAfterUpload, OnDocumentProfileChanged };
+        public enum SupportedNotifications
+        {
+            OnDocumentBeforeDownload, OnDocumentAfterDownload, OnDocumentBeforeUpload, OnDocumentAfterUpload, OnDocumentProfileChanged,
+            // the names the REST client and the add-in commands raise
+            BeforeFileDownloaded = OnDocumentBeforeDownload,
+            AfterFileDownloaded = OnDocumentAfterDownload,
+            WFileDownloading = OnDocumentBeforeUpload,
+            WFileDownloaded = OnDocumentAfterUpload,
+            WObjectUpdated = OnDocumentProfileChanged,
+            DocumentSaved = OnDocumentProfileChanged
+        };
 
         /// <summary>
         /// entry-point for raising all notifications to HOST

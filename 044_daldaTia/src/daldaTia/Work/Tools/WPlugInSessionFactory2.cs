@@ -9,7 +9,6 @@ namespace daldaTia.Work.Tools
     using daldaTia.RestService;
     using daldaTia.iwObjects;
     using daldaTia.IWInterfaces;
-    using daldaTia.Work.Model;
 
     ///  <summary>
     ///  factory class for plugin session

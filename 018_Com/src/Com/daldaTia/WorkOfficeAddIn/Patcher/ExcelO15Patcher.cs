@@ -10,7 +10,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Reflection;
 using daldaTia.Work.Integration.Objects;
-using daldaTia.Work.Integration.Utilities;
 using IManCommon = daldaTia.Common;
 using IManIS = daldaTia.IWInterfaces;
 using IManUL = daldaTia.Utilities;

@@ -1,6 +1,7 @@
 namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 {
     using Com.daldaTia.iwAddinObjects;
+    using Com.daldaTia.iwAddinExtension;
     using System;
     using System.Runtime.InteropServices;
     using Microsoft.Office.Interop.Excel;
@@ -50,7 +51,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
         /* Public Methods */
 
-        public override bool Load()
+        internal override bool Load()
         {
             bool returnResult = true;
             try
@@ -109,7 +110,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         /// Writes the base settings, then this subkey; any exception turns the result false even if
         /// the base write succeeded.
         /// </summary>
-        public override bool Persist()
+        internal override bool Persist()
         {
             bool returnResult = true;
 

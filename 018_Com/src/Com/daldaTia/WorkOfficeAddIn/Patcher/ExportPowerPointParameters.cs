@@ -1,6 +1,7 @@
 namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 {
     using Com.daldaTia.iwAddinObjects;
+    using Com.daldaTia.iwAddinExtension;
     using System;
     using System.Runtime.InteropServices;
     using Microsoft.Office.Interop.PowerPoint;
@@ -54,7 +55,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
         /* Public Methods */
 
-        public override bool Load()
+        internal override bool Load()
         {
             bool returnResult = true;
             try
@@ -102,7 +103,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         /// Saves base settings first, then this subkey; an exception anywhere makes the result
         /// false.
         /// </summary>
-        public override bool Persist()
+        internal override bool Persist()
         {
             bool returnResult = true;
 

@@ -1,6 +1,7 @@
 namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 {
     using Com.daldaTia.iwAddinObjects;
+    using Com.daldaTia.iwAddinExtension;
     using System;
     using System.Runtime.InteropServices;
     using Microsoft.Office.Interop.MSProject;
@@ -33,7 +34,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
         /* Public Methods */
 
-        public override bool Load()
+        internal override bool Load()
         {
             bool returnResult = true;
             try
@@ -84,7 +85,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         /// <summary>
         /// Saves base settings first, then this subkey; any exception makes the result false.
         /// </summary>
-        public override bool Persist()
+        internal override bool Persist()
         {
             bool returnResult = true;
 

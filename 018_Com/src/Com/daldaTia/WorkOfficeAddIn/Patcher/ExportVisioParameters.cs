@@ -1,6 +1,7 @@
 namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 {
     using Com.daldaTia.iwAddinObjects;
+    using Com.daldaTia.iwAddinExtension;
     using System;
     using System.Runtime.InteropServices;
     using Microsoft.Office.Interop.Visio;
@@ -41,7 +42,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
         /* Public Methods */
 
-        public override bool Load()
+        internal override bool Load()
         {
             bool returnResult = true;
             try
@@ -104,7 +105,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         /// <summary>
         /// Writes base settings and then this subkey; any exception makes the result false.
         /// </summary>
-        public override bool Persist()
+        internal override bool Persist()
         {
             bool returnResult = true;
 

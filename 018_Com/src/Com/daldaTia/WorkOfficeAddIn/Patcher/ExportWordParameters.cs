@@ -7,6 +7,7 @@ using daldaTia.Common.Properties;
 using daldaTia.IWInterfaces;
 
 using Com.daldaTia.iwAddinObjects;
+using Com.daldaTia.iwAddinExtension;
 
 namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 {
@@ -171,7 +172,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         /// Load the serialized parameters from the registry
         /// </summary>
         /// <returns>True sucessful//False Failure</returns>
-        public override bool Load()
+        internal override bool Load()
         {
             bool bReturn = true;
             bool bValue;
@@ -250,7 +251,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         /// Writes the base settings, then the Word subkey, creating it if absent. Returns false if
         /// any step throws, though values written before the failure remain.
         /// </summary>
-        public override bool Persist()
+        internal override bool Persist()
         {
             bool bReturn = true;
             try

@@ -14,12 +14,9 @@ using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using PowerPointBaseWindow = Microsoft.Office.Interop.PowerPoint.DocumentWindow;
 
 using iwProperties = daldaTia.Common.Properties;
-using Com.daldaTia.WorkOfficeAddIn.AddinCommon;
-using Com.daldaTia.WorkOfficeAddIn.Utilities;
 using daldaTia.Utilities;
 using WProdLog = daldaTia.iwObjects.WProdCloudLog;
 using daldaTia.Common.Properties;
-using Com.daldaTia.WorkOfficeAddinRes.Properties;
 using daldaTia.iwObjects;
 using daldaTia.IWInterfaces;
 using Com.daldaTia.iwCommandUtilities;

@@ -4,26 +4,22 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Access = Microsoft.Office.Interop.Access;
 using AddIn = Microsoft.Office.Core.COMAddIn;
 using Core = Microsoft.Office.Core;
 using IO = System.IO;
-using daldaTia.IManFile;
 using daldaTia.Utilities;
-using daldaTia.iwAddinInterfaces;
-using daldaTia.iwAddinObjects;
+using Com.daldaTia.IWAddinInterfaces;
+using Com.daldaTia.iwAddinObjects;
 using daldaTia.iwObjects;
-using daldaTia.iwIntegratedAppObjects;
-using daldaTia.IWCommandUtilities;
+using daldaTia.Work.Integration.Objects;
+using Com.daldaTia.iwCommandUtilities;
 using daldaTia.IWInterfaces;
 using Msg = daldaTia.Common.Properties.LocalizableResources;
 using MSP = Microsoft.Office.Interop.MSProject;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Word = Microsoft.Office.Interop.Word;
-using WIX = daldaTia.WorkOfficeAddIn.Interfaces;
 using XL = Microsoft.Office.Interop.Excel;
 using XVisio = Microsoft.Office.Interop.Visio;
-using XIW = daldaTia.iwExtensibility;
 
 namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 {

@@ -7,16 +7,14 @@ using Microsoft.Office.Core;
 namespace Microsoft.Office.Interop.MSProject
 {
 	/// <summary>
-	/// Marked with TypeIdentifier, so the runtime treats this local copy as the same type as any
-	/// other copy carrying this Guid. Changing the Guid, the DispIds or the interface kind breaks
-	/// that match and every late-bound call made through it.
+	/// The host finds this interface by its Guid. Changing the Guid, the DispIds or the interface
+	/// kind breaks every late-bound call made through it.
 	/// </summary>
 	[ComImport]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	[DefaultMember("Name")]
 	[Guid("00020B00-0000-0000-C000-000000000046")]
-	[TypeIdentifier]
-	public interface _IProjectDoc
+	public partial interface _IProjectDoc
 	{
 		/// <summary>
 		/// DispId 0 makes Name the default member, matching DefaultMember above. Late-bound access
@@ -94,8 +92,7 @@ namespace Microsoft.Office.Interop.MSProject
 	[ComImport]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	[Guid("00020AFF-0000-0000-C000-000000000046")]
-	[TypeIdentifier]
-	public interface _MSProject
+	public partial interface _MSProject
 	{
 		/// <summary>
 		/// Each member binds by its DispId through IDispatch, so declaration order does not matter
@@ -230,8 +227,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// </summary>
 	[ComImport]
 	[Guid("9149348D-5A91-11CF-8700-00AA0060263B")]
-	[TypeIdentifier]
-	public interface ActionSetting
+	public partial interface ActionSetting
 	{
 		[DispId(2003)]
 		PpActionType Action
@@ -261,8 +257,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// </summary>
 	[ComImport]
 	[Guid("9149348C-5A91-11CF-8700-00AA0060263B")]
-	[TypeIdentifier]
-	public interface ActionSettings : Collection
+	public partial interface ActionSettings : Collection
 	{
 		[DispId(0)]
 		ActionSetting this[[In] PpMouseActivation Index]
@@ -281,8 +276,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	[ComImport]
 	[Guid("91493457-5A91-11CF-8700-00AA0060263B")]
 	[DefaultMember("Caption")]
-	[TypeIdentifier]
-	public interface DocumentWindow
+	public partial interface DocumentWindow
 	{
 		[DispId(2003)]
 		Selection Selection
@@ -305,14 +299,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 	[ComImport]
 	[Guid("91493455-5A91-11CF-8700-00AA0060263B")]
-	[DefaultMember("Item")]
-	[TypeIdentifier]
-	public interface DocumentWindows : Collection
+	public partial interface DocumentWindows : Collection
 	{
-		/// <summary>
-		/// Count is the only member declared, so windows can be counted here but not enumerated or
-		/// indexed through this interface.
-		/// </summary>
 		[DispId(11)]
 		int Count
 		{
@@ -324,8 +312,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 	[ComImport]
 	[Guid("91493465-5A91-11CF-8700-00AA0060263B")]
-	[TypeIdentifier]
-	public interface Hyperlink
+	public partial interface Hyperlink
 	{
 		[DispId(2004)]
 		string Address
@@ -358,8 +345,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 	[ComImport]
 	[Guid("91493489-5A91-11CF-8700-00AA0060263B")]
-	[TypeIdentifier]
-	public interface LinkFormat
+	public partial interface LinkFormat
 	{
 		[DispId(2003)]
 		string SourceFullName
@@ -382,8 +368,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// </summary>
 	[ComImport]
 	[Guid("91493466-5A91-11CF-8700-00AA0060263B")]
-	[TypeIdentifier]
-	public interface PageSetup
+	public partial interface PageSetup
 	{
 		[DispId(2004)]
 		float SlideHeight
@@ -416,7 +401,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// is 1 and ppActionPlay is 12. Inserting a member would shift every value after it.
 	/// </summary>
 	[Guid("EB78AE17-FAD3-4EDF-8A0B-0A379069749B")]
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpActionType")]
 	public enum PpActionType
 	{
 		/// <summary>
@@ -455,7 +439,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// <summary>
 	/// Numbering starts at 1. A default(PpFixedFormatIntent) of 0 is not a defined member.
 	/// </summary>
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpFixedFormatIntent")]
 	[Guid("2CF9706B-E805-4EF6-BA87-7B7EBBD43D42")]
 	public enum PpFixedFormatIntent
 	{
@@ -468,7 +451,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// Numbering starts at 1, so XPS is 1 and PDF is 2, and 0 is not a defined type.
 	/// </summary>
 	[Guid("CD470FBB-4284-4670-87E5-F315EF63D556")]
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpFixedFormatType")]
 	public enum PpFixedFormatType
 	{
 		ppFixedFormatTypeXPS = 1,
@@ -480,7 +462,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// Starts at 1, so the zero default is not a valid index for ActionSettings.
 	/// </summary>
 	[Guid("5106E4A7-532C-413F-B2C7-8D532008F511")]
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpMouseActivation")]
 	public enum PpMouseActivation
 	{
 		ppMouseClick = 1,
@@ -488,7 +469,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 		ppMouseOver
 	}
 
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpPrintHandoutOrder")]
 	[Guid("D3A902F8-8526-4DDB-A72E-218C989128DB")]
 	public enum PpPrintHandoutOrder
 	{
@@ -501,7 +481,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// Values count up from 1 in declaration order, so ppPrintOutputOneSlideHandouts is 10. New
 	/// members may only be appended.
 	/// </summary>
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpPrintOutputType")]
 	[Guid("8D624138-9944-443C-8BE1-EB10E90DD8C6")]
 	public enum PpPrintOutputType
 	{
@@ -530,7 +509,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	/// Values are spelled out from 1 to 6, so reordering the members keeps the numbers the
 	/// application expects.
 	/// </summary>
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpPrintRangeType")]
 	[Guid("F8FB4BD4-ECE4-4009-9FA6-AC93191315EB")]
 	public enum PpPrintRangeType
 	{

@@ -10,13 +10,12 @@ namespace Microsoft.Office.Interop.PowerPoint
     using Microsoft.Office.Core;
 
     /// <summary>
-    /// The Guid with TypeIdentifier makes the runtime treat this as the same type as any
-    /// declaration with that Guid, so presentations pass between assemblies. Calls bind to vtable
-    /// slots in declaration order, so never reorder or insert members.
+    /// The host finds this interface by its Guid. Calls bind to vtable slots in declaration order,
+    /// so never reorder or insert members.
     /// </summary>
-    [Guid("9149349D-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    [Guid("9149349D-5A91-11CF-8700-00AA0060263B")]
     [ComImport]
-    public interface _Presentation
+    public partial interface _Presentation
     {
         [DispId(0x7db)]
         Slides Slides { [return: MarshalAs(UnmanagedType.Interface)] [MethodImpl(MethodImplOptions.InternalCall), DispId(0x7db)] get; }

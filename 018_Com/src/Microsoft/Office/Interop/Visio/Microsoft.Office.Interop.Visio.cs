@@ -8,14 +8,12 @@ namespace Microsoft.Office.Interop.Visio
     /// Member order sets the values: visDocExIntentScreen is 0 and visDocExIntentPrint is 1. These
     /// must equal the values Visio expects.
     /// </summary>
-    [TypeIdentifier("00021a98-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Visio.VisDocExIntent")]
     public enum VisDocExIntent
     {
         visDocExIntentScreen,
         visDocExIntentPrint
     }
 
-    [TypeIdentifier("00021a98-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Visio.VisFixedFormatTypes")]
     public enum VisFixedFormatTypes
     {
         /// <summary>
@@ -25,7 +23,7 @@ namespace Microsoft.Office.Interop.Visio
         visFixedFormatXPS
     }
 
-    [TypeIdentifier("00021a98-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Visio.VisPrintOutRange"), Guid("000D0C53-0000-0000-C000-000000000046")]
+    [Guid("000D0C53-0000-0000-C000-000000000046")]
     public enum VisPrintOutRange
     {
         visPrintAll = 0,

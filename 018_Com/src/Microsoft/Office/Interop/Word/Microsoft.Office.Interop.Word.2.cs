@@ -7,12 +7,11 @@ namespace Microsoft.Office.Interop.Word
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Embedded as a type-equivalent local definition: the CLR matches it to the word processor's
-    /// own interface by this GUID, so the GUID must stay exactly as written. Members are bound by
-    /// vtable slot, not by name.
+    /// The word processor's own interface is found by this GUID, so the GUID must stay exactly as
+    /// written. Members are bound by vtable slot, not by name.
     /// </summary>
-    [TypeIdentifier, ComImport, Guid("00020930-0000-0000-C000-000000000046"), DefaultMember("Item")]
-    public interface Fields : IEnumerable
+    [ComImport, Guid("00020930-0000-0000-C000-000000000046"), DefaultMember("Item")]
+    public partial interface Fields : IEnumerable
     {
         /// <summary>
         /// DispId -4 is the standard COM "new enumerator" member. The custom marshaler wraps the
@@ -30,8 +29,8 @@ namespace Microsoft.Office.Interop.Word
         Microsoft.Office.Interop.Word.Field Add([MarshalAs(UnmanagedType.Interface), In] Microsoft.Office.Interop.Word.Range Range, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object Type, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object Text, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object PreserveFormatting);
     }
 
-    [TypeIdentifier, ComImport, Guid("00020999-0000-0000-C000-000000000046"), DefaultMember("FormatName")]
-    public interface FileConverter
+    [ComImport, Guid("00020999-0000-0000-C000-000000000046"), DefaultMember("FormatName")]
+    public partial interface FileConverter
     {
         [DispId(0)]
         string FormatName { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.BStr)] get; }
@@ -51,8 +50,8 @@ namespace Microsoft.Office.Interop.Word
     /// This interface declares no Add or Item property, only Count, the enumerator and get_Item.
     /// Indexing is therefore done by calling get_Item with a boxed index passed by reference.
     /// </summary>
-    [TypeIdentifier, ComImport, Guid("0002099A-0000-0000-C000-000000000046")]
-    public interface FileConverters : IEnumerable
+    [ComImport, Guid("0002099A-0000-0000-C000-000000000046")]
+    public partial interface FileConverters : IEnumerable
     {
         [DispId(1)]
         int Count { [MethodImpl(MethodImplOptions.InternalCall), DispId(1)] get; }
@@ -69,8 +68,8 @@ namespace Microsoft.Office.Interop.Word
         Microsoft.Office.Interop.Word.FileConverter get_Item([MarshalAs(UnmanagedType.Struct), In] ref object Index);
     }
 
-    [DefaultMember("Range"), TypeIdentifier, ComImport, Guid("00020985-0000-0000-C000-000000000046")]
-    public interface HeaderFooter
+    [DefaultMember("Range"), ComImport, Guid("00020985-0000-0000-C000-000000000046")]
+    public partial interface HeaderFooter
     {
         [DispId(0)]
         Microsoft.Office.Interop.Word.Range Range { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
@@ -82,22 +81,22 @@ namespace Microsoft.Office.Interop.Word
     /// Only the indexer is declared here, so the enumerator is never given the EnumVariant
     /// marshaler on this interface. The index is a WdHeaderFooterIndex enum value, not a position.
     /// </summary>
-    [TypeIdentifier, ComImport, Guid("00020984-0000-0000-C000-000000000046")]
-    public interface HeadersFooters : IEnumerable
+    [ComImport, Guid("00020984-0000-0000-C000-000000000046")]
+    public partial interface HeadersFooters : IEnumerable
     {
         [DispId(0)]
         Microsoft.Office.Interop.Word.HeaderFooter this[[In] Microsoft.Office.Interop.Word.WdHeaderFooterIndex Index] { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 
-    [TypeIdentifier, ComImport, Guid("0002099D-0000-0000-C000-000000000046")]
-    public interface Hyperlink
+    [ComImport, Guid("0002099D-0000-0000-C000-000000000046")]
+    public partial interface Hyperlink
     {
         [DispId(0x3f4)]
         string TextToDisplay { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x3f4)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0x3f4)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
     }
 
-    [TypeIdentifier, ComImport, DefaultMember("Item"), Guid("0002099C-0000-0000-C000-000000000046")]
-    public interface Hyperlinks : IEnumerable
+    [ComImport, DefaultMember("Item"), Guid("0002099C-0000-0000-C000-000000000046")]
+    public partial interface Hyperlinks : IEnumerable
     {
         /// <summary>
         /// Anchor is marshalled as IDispatch, so the object passed must be a COM object such as a
@@ -108,8 +107,8 @@ namespace Microsoft.Office.Interop.Word
         Microsoft.Office.Interop.Word.Hyperlink Add([In, MarshalAs(UnmanagedType.IDispatch)] object Anchor, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object Address, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object SubAddress, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object ScreenTip, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object TextToDisplay, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object Target);
     }
 
-    [TypeIdentifier, ComImport, Guid("000209A8-0000-0000-C000-000000000046")]
-    public interface InlineShape
+    [ComImport, Guid("000209A8-0000-0000-C000-000000000046")]
+    public partial interface InlineShape
     {
         [DispId(3)]
         Microsoft.Office.Interop.Word.LinkFormat LinkFormat { [MethodImpl(MethodImplOptions.InternalCall), DispId(3)] [return: MarshalAs(UnmanagedType.Interface)] get; }
@@ -117,8 +116,8 @@ namespace Microsoft.Office.Interop.Word
         Microsoft.Office.Interop.Word.WdInlineShapeType Type { [MethodImpl(MethodImplOptions.InternalCall), DispId(6)] get; }
     }
 
-    [DefaultMember("Item"), TypeIdentifier, ComImport, Guid("000209A9-0000-0000-C000-000000000046")]
-    public interface InlineShapes : IEnumerable
+    [DefaultMember("Item"), ComImport, Guid("000209A9-0000-0000-C000-000000000046")]
+    public partial interface InlineShapes : IEnumerable
     {
         [DispId(-4), MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
@@ -132,15 +131,15 @@ namespace Microsoft.Office.Interop.Word
         Microsoft.Office.Interop.Word.InlineShape AddPicture([MarshalAs(UnmanagedType.BStr), In] string FileName, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object LinkToFile, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object SaveWithDocument, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object Range);
     }
 
-    [TypeIdentifier, ComImport, Guid("00020931-0000-0000-C000-000000000046")]
-    public interface LinkFormat
+    [ComImport, Guid("00020931-0000-0000-C000-000000000046")]
+    public partial interface LinkFormat
     {
         [DispId(0x15)]
         string SourceFullName { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x15)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0x15)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
     }
 
-    [TypeIdentifier, ComImport, Guid("000209B7-0000-0000-C000-000000000046")]
-    public interface Options
+    [ComImport, Guid("000209B7-0000-0000-C000-000000000046")]
+    public partial interface Options
     {
         [DispId(0x16)]
         bool ConfirmConversions { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x16)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0x16)] [param: In] set; }
@@ -154,8 +153,8 @@ namespace Microsoft.Office.Interop.Word
         string this[[In] Microsoft.Office.Interop.Word.WdDefaultFilePath Path] { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x41)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0x41)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
     }
 
-    [TypeIdentifier, ComImport, DefaultMember("Item"), Guid("00020986-0000-0000-C000-000000000046")]
-    public interface PageNumbers : IEnumerable
+    [ComImport, DefaultMember("Item"), Guid("00020986-0000-0000-C000-000000000046")]
+    public partial interface PageNumbers : IEnumerable
     {
         [DispId(7)]
         int StartingNumber { [MethodImpl(MethodImplOptions.InternalCall), DispId(7)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(7)] [param: In] set; }
@@ -165,29 +164,29 @@ namespace Microsoft.Office.Interop.Word
     /// This GUID does not follow the 000209xx pattern that the older interfaces share. Like every
     /// other GUID here, it must still match the host's type library exactly.
     /// </summary>
-    [TypeIdentifier, ComImport, Guid("91807402-6C6F-47CD-B8FA-C42FEE8EE924"), DefaultMember("Item")]
-    public interface Pages : IEnumerable
+    [ComImport, Guid("91807402-6C6F-47CD-B8FA-C42FEE8EE924"), DefaultMember("Item")]
+    public partial interface Pages : IEnumerable
     {
         [DispId(2)]
         int Count { [MethodImpl(MethodImplOptions.InternalCall), DispId(2)] get; }
     }
 
-    [TypeIdentifier, ComImport, Guid("00020960-0000-0000-C000-000000000046")]
-    public interface Pane
+    [ComImport, Guid("00020960-0000-0000-C000-000000000046")]
+    public partial interface Pane
     {
         [DispId(0x13)]
         Microsoft.Office.Interop.Word.Pages Pages { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x13)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 
-    [DefaultMember("Range"), TypeIdentifier, ComImport, Guid("00020957-0000-0000-C000-000000000046")]
-    public interface Paragraph
+    [DefaultMember("Range"), ComImport, Guid("00020957-0000-0000-C000-000000000046")]
+    public partial interface Paragraph
     {
         [DispId(0)]
         Microsoft.Office.Interop.Word.Range Range { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 
-    [TypeIdentifier, ComImport, Guid("00020958-0000-0000-C000-000000000046")]
-    public interface Paragraphs : IEnumerable
+    [ComImport, Guid("00020958-0000-0000-C000-000000000046")]
+    public partial interface Paragraphs : IEnumerable
     {
         [DispId(2)]
         int Count { [MethodImpl(MethodImplOptions.InternalCall), DispId(2)] get; }
@@ -199,8 +198,8 @@ namespace Microsoft.Office.Interop.Word
         Microsoft.Office.Interop.Word.Paragraph this[[In] int Index] { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 
-    [DefaultMember("Caption"), Guid("F743EDD0-9B97-4B09-89CC-77BE19B51481"), ComImport, TypeIdentifier]
-    public interface ProtectedViewWindow
+    [DefaultMember("Caption"), Guid("F743EDD0-9B97-4B09-89CC-77BE19B51481"), ComImport]
+    public partial interface ProtectedViewWindow
     {
         [DispId(0)]
         string Caption { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
@@ -217,8 +216,8 @@ namespace Microsoft.Office.Interop.Word
         Microsoft.Office.Interop.Word.Document Edit([MarshalAs(UnmanagedType.Struct), Optional, In] ref object PasswordTemplate, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object WritePasswordDocument, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object WritePasswordTemplate);
     }
 
-    [DefaultMember("Item"), TypeIdentifier, ComImport, Guid("FD0A74E8-C719-49F6-BA1B-F6D9839D1AB9")]
-    public interface ProtectedViewWindows : IEnumerable
+    [DefaultMember("Item"), ComImport, Guid("FD0A74E8-C719-49F6-BA1B-F6D9839D1AB9")]
+    public partial interface ProtectedViewWindows : IEnumerable
     {
         [DispId(-4), MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
@@ -234,8 +233,8 @@ namespace Microsoft.Office.Interop.Word
         Microsoft.Office.Interop.Word.ProtectedViewWindow Open([MarshalAs(UnmanagedType.Struct), In] ref object FileName, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object AddToRecentFiles, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object PasswordDocument, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object Visible, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object OpenAndRepair);
     }
 
-    [Guid("0002095E-0000-0000-C000-000000000046"), ComImport, TypeIdentifier]
-    public interface Range
+    [Guid("0002095E-0000-0000-C000-000000000046"), ComImport]
+    public partial interface Range
     {
         [DispId(0)]
         string Text { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
@@ -258,8 +257,8 @@ namespace Microsoft.Office.Interop.Word
         int ComputeStatistics([In] Microsoft.Office.Interop.Word.WdStatistic Statistic);
     }
 
-    [DefaultMember("Name"), Guid("00020964-0000-0000-C000-000000000046"), ComImport, TypeIdentifier]
-    public interface RecentFile
+    [DefaultMember("Name"), Guid("00020964-0000-0000-C000-000000000046"), ComImport]
+    public partial interface RecentFile
     {
         [DispId(0)]
         string Name { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.BStr)] get; }
@@ -274,8 +273,8 @@ namespace Microsoft.Office.Interop.Word
         void Delete();
     }
 
-    [TypeIdentifier, ComImport, Guid("00020963-0000-0000-C000-000000000046")]
-    public interface RecentFiles : IEnumerable
+    [ComImport, Guid("00020963-0000-0000-C000-000000000046")]
+    public partial interface RecentFiles : IEnumerable
     {
         [DispId(1)]
         int Count { [MethodImpl(MethodImplOptions.InternalCall), DispId(1)] get; }

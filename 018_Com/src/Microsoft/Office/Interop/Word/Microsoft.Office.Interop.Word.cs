@@ -10,22 +10,22 @@ namespace Microsoft.Office.Interop.Word
     using System.Runtime.Versioning;
     using System.Security;
 
-    [Guid("00020967-0000-0000-C000-000000000046"), ComImport, DefaultMember("Item"), TypeIdentifier]
-    public interface Bookmarks : IEnumerable
+    [Guid("00020967-0000-0000-C000-000000000046"), ComImport, DefaultMember("Item")]
+    public partial interface Bookmarks : IEnumerable
     {
         [DispId(2)]
         int Count { [MethodImpl(MethodImplOptions.InternalCall), DispId(2)] get; }
     }
 
-    [TypeIdentifier, ComImport, Guid("0002093D-0000-0000-C000-000000000046")]
-    public interface Comment
+    [ComImport, Guid("0002093D-0000-0000-C000-000000000046")]
+    public partial interface Comment
     {
         [DispId(0x3f4)]
         bool IsInk { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x3f4)] get; }
     }
 
-    [DefaultMember("Item"), ComImport, TypeIdentifier, Guid("00020940-0000-0000-C000-000000000046")]
-    public interface Comments : IEnumerable
+    [DefaultMember("Item"), ComImport, Guid("00020940-0000-0000-C000-000000000046")]
+    public partial interface Comments : IEnumerable
     {
         /// <summary>
         /// DispId -4 is the COM new-enumerator id. The custom marshaler wraps the returned
@@ -36,8 +36,8 @@ namespace Microsoft.Office.Interop.Word
         IEnumerator GetEnumerator();
     }
 
-    [TypeIdentifier, ComImport, Guid("0002096C-0000-0000-C000-000000000046")]
-    public interface Documents : IEnumerable
+    [ComImport, Guid("0002096C-0000-0000-C000-000000000046")]
+    public partial interface Documents : IEnumerable
     {
         /// <summary>
         /// This uses the same enumerator wiring as Comments, so foreach walks the open documents.
@@ -67,8 +67,8 @@ namespace Microsoft.Office.Interop.Word
     /// DefaultMember makes Code the target of a default-property access. This matches DispId 0 on
     /// Code.
     /// </summary>
-    [Guid("0002092F-0000-0000-C000-000000000046"), DefaultMember("Code"), TypeIdentifier, ComImport]
-    public interface Field
+    [Guid("0002092F-0000-0000-C000-000000000046"), DefaultMember("Code"), ComImport]
+    public partial interface Field
     {
         [DispId(0)]
         Range Code { [DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: MarshalAs(UnmanagedType.Interface), In] [DispId(0)] [MethodImpl(MethodImplOptions.InternalCall)] set; }

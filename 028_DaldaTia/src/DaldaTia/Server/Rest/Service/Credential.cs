@@ -1,7 +1,5 @@
-using IWInterface;
 using Newtonsoft.Json;
 using System.Diagnostics.CodeAnalysis;
-using DaldaTia.Server.Rest.Model;
 
 namespace DaldaTia.Server.Rest.Service
 {

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using IWInterface;
 using Newtonsoft.Json;
 
 namespace DaldaTia.Server.Rest.Service

@@ -1,4 +1,3 @@
-using IWInterface;
 using Newtonsoft.Json;
 using System.Diagnostics.CodeAnalysis;
 

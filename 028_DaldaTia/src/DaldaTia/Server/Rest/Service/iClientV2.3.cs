@@ -305,6 +305,8 @@ namespace DaldaTia.Server.Rest.Service
             if (JSON != null && JSON.HasValues)
             {
                 jtokens = JSON[JSON_FIELD_LABEL_DATA];
+                // As in Convert2IWObjects, the items may come wrapped in "results".
+                jtokens = jtokens?.SelectToken("results") ?? jtokens;
             }
             // objlist stays null when the response has no data items, not an empty collection.
             // Callers must check for null.

@@ -39,7 +39,7 @@ namespace DaldaTia.Server.Rest.Service
             }
 
             // The profile JSON carries properties only, and the file lock stays unchanged.
-            string sendJson = CreateJsonFromDocObject(docprofile, IWEnumSaveDisposition.IWSaveDispositionSaveProperties, IWEnumFileLockOption.IWFile_UNCHANGED, true);
+            string sendJson = CreateJsonFromDocObject(docprofile, IWEnumSaveDisposition.IWSaveDispositionSaveProperties, IWEnumFileLockOption.IWFile_UNCHANGED, true, string.Empty);
             HttpWebRequest request = this.createHttpWebRequest(url + string.Format(REST_DOCUMENT_OP, docprofile.ID));
             request.Method = "PUT";
             try

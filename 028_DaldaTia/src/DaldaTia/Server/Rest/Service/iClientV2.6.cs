@@ -20,8 +20,6 @@ namespace DaldaTia.Server.Rest.Service
   {
     #region "Internal members"
 
-    private string m_strOpId;
-
 
     /// <summary>
     /// Builds the JSON body with a nested "doc_profile" object, followed by trustees, audit,
@@ -37,7 +35,7 @@ namespace DaldaTia.Server.Rest.Service
     {
       if (docprofile == null) return string.Empty;
 
-      Log.TraceEnter(APPLOGGINGLEVEL.APPLOGGINGLEVEL_NORMAL);
+      Log.TraceEnter();
 
       DateTime dtStart = DateTime.Now;
 
@@ -369,7 +367,7 @@ namespace DaldaTia.Server.Rest.Service
       string strJSON = sr.ToString();
       writer.Close();
 
-      Log.TraceExit(string.Format("time : {0} ms.", (DateTime.Now - dtStart).TotalMilliseconds), APPLOGGINGLEVEL.APPLOGGINGLEVEL_NORMAL);
+      Log.TraceExit(string.Format("time : {0} ms.", (DateTime.Now - dtStart).TotalMilliseconds));
       return strJSON;
     }
 
@@ -817,7 +815,7 @@ namespace DaldaTia.Server.Rest.Service
     /// <returns>JObject</returns>
     protected internal virtual JObject ExecuteHttpPutRequest(WebRequest request, string strtext, bool logRequestWhenFailed = true)
     {
-      Log.TraceEnter(APPLOGGINGLEVEL.APPLOGGINGLEVEL_NORMAL);
+      Log.TraceEnter();
 
       DateTime dtStart = DateTime.Now;
 
@@ -862,7 +860,7 @@ namespace DaldaTia.Server.Rest.Service
 
           if (stream == null)
           {
-            Log.TraceExit("GetResponseStream is null.", APPLOGGINGLEVEL.APPLOGGINGLEVEL_NORMAL);
+            Log.TraceExit("GetResponseStream is null.");
             return null;
           }
 
@@ -875,8 +873,8 @@ namespace DaldaTia.Server.Rest.Service
           // handling empty body
           JObject err = !String.IsNullOrEmpty(text) ? JObject.Parse(text) : null;
 
-          Log.Debug(string.Format("time : {0} ms.", (DateTime.Now - dtStart).TotalMilliseconds), APPLOGGINGLEVEL.APPLOGGINGLEVEL_NORMAL);
-          Log.TraceExit("return : " + JsonConvert.SerializeObject(err, Newtonsoft.Json.Formatting.Indented), APPLOGGINGLEVEL.APPLOGGINGLEVEL_NORMAL);
+          Log.Debug(string.Format("time : {0} ms.", (DateTime.Now - dtStart).TotalMilliseconds));
+          Log.TraceExit("return : " + JsonConvert.SerializeObject(err, Newtonsoft.Json.Formatting.Indented));
 
           return err;
         }
@@ -884,7 +882,7 @@ namespace DaldaTia.Server.Rest.Service
         {
           _lastE = e;
 
-          Log.PublishException(ExceptionType.EXCEPTION_ERROR, e, string.Format("Put request {0}", logRequestWhenFailed ? strtext : ""), APPLOGGINGLEVEL.APPLOGGINGLEVEL_NORMAL);
+          Log.PublishException(ExceptionType.EXCEPTION_ERROR, e, string.Format("Put request {0}", logRequestWhenFailed ? strtext : ""));
           LogResponseErrorMsg(e);
 
           // If there is no response (timeout or DNS failure), the code is set to 0, so it never
@@ -921,7 +919,7 @@ namespace DaldaTia.Server.Rest.Service
         }
       }
 
-      Log.TraceExit(string.Format("no result : url : {0}, time : {1} ms.", strtext, (DateTime.Now - dtStart).TotalMilliseconds), APPLOGGINGLEVEL.APPLOGGINGLEVEL_NORMAL);
+      Log.TraceExit(string.Format("no result : url : {0}, time : {1} ms.", strtext, (DateTime.Now - dtStart).TotalMilliseconds));
 
       return null;
     }
@@ -933,7 +931,7 @@ namespace DaldaTia.Server.Rest.Service
 
       Cookie cookieForTokenSetting = new Cookie();
       // refer to cookies.cs in E15, all Restful auth interfaces use this function to collect cookie!!!!
-      this.fixCookies(webResponse, ref cookieForTokenSetting);
+      fixCookies(webResponse, ref cookieForTokenSetting);
 
       // The token and its expiry are only replaced when the collected cookie has the auth token
       // name. Any other cookie leaves the current token untouched.

@@ -12,6 +12,8 @@ using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using NativeMethods = daldaTia.Utilities.NativeMethods;
+using WServerUrlManager = Com.daldaTia.iwCommandUtilities.WServerUrlManager;
 
 namespace DaldaTia.Server.Rest.Service
 {
@@ -330,7 +332,7 @@ namespace DaldaTia.Server.Rest.Service
         private void NotifyClient(string args)
         {
             IntPtr hHostAppWnd = IntPtr.Zero;
-            hHostAppWnd = NativeMethods.FindWindow("NRTWindow", null);
+            hHostAppWnd = IWorkNativeMethods.FindWindow("NRTWindow", null);
             if (hHostAppWnd != IntPtr.Zero)
             {
                 // Add the arguments string to an atom table
@@ -343,7 +345,7 @@ namespace DaldaTia.Server.Rest.Service
             }
 
             // notifies Desktop
-            hHostAppWnd = NativeMethods.FindWindow("DaldaTiaWndClass", null);
+            hHostAppWnd = IWorkNativeMethods.FindWindow("DaldaTiaWndClass", null);
             if (hHostAppWnd != IntPtr.Zero)
             {
                 // Add the arguments string to an atom table

@@ -21,6 +21,11 @@ using daldaTia.Utilities;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using LOGINTYPE = daldaTia.Work.RestServices.LOGINTYPE;
+using LoginInput = daldaTia.Work.RestServices.LoginInput;
+using LoginResult = daldaTia.Work.RestServices.LoginResult;
+using LogoutInput = daldaTia.Work.RestServices.LogoutInput;
+using WAppToken = daldaTia.Work.RestServices.WAppToken;
 
 using System.IO;
 

@@ -17,8 +17,7 @@ namespace Microsoft.Office.Interop.Excel
     [Guid("000244CC-0000-0000-C000-000000000046")]
     [DefaultMember("_Default")]
     [ComImport, InterfaceType(2)]
-    [TypeIdentifier]
-    public interface ProtectedViewWindows : IEnumerable
+    public partial interface ProtectedViewWindows : IEnumerable
     {
         /// <summary>
         /// DispId -4 is the standard enumerator id; the marshaler adapts it to IEnumerable.
@@ -57,8 +56,7 @@ namespace Microsoft.Office.Interop.Excel
     [Guid("000244CD-0000-0000-C000-000000000046")]
     [DefaultMember("_Default")]
     [InterfaceType(2)]
-    [TypeIdentifier]
-    public interface ProtectedViewWindow
+    public partial interface ProtectedViewWindow
     {
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(277)]
@@ -78,9 +76,8 @@ namespace Microsoft.Office.Interop.Excel
     /// <summary>
     /// Partial declaration of the Excel Range interface; only the listed DispIds are reachable.
     /// </summary>
-    [TypeIdentifier]
     [ComImport, InterfaceType(2), DefaultMember("_Default"), Guid("00020846-0000-0000-C000-000000000046")]
-    public interface Range : IEnumerable
+    public partial interface Range : IEnumerable
     {
         [DispId(-4)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
@@ -118,9 +115,8 @@ namespace Microsoft.Office.Interop.Excel
     /// <summary>
     /// Index is passed through to Excel as is, so its numbering follows Excel's collection.
     /// </summary>
-    [TypeIdentifier]
     [ComImport, InterfaceType(2), Guid("00024406-0000-0000-C000-000000000046")]
-    public interface RecentFiles : IEnumerable
+    public partial interface RecentFiles : IEnumerable
     {
         [IndexerName("_Default")]
         [DispId(0)]
@@ -135,9 +131,8 @@ namespace Microsoft.Office.Interop.Excel
         int Count { [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(118)] get; }
     }
 
-    [TypeIdentifier]
     [InterfaceType(2), Guid("00024407-0000-0000-C000-000000000046"), ComImport]
-    public interface RecentFile
+    public partial interface RecentFile
     {
         [DispId(117)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
@@ -161,8 +156,7 @@ namespace Microsoft.Office.Core
     [DefaultMember("Value")]
     [ComImport]
     [Guid("2DF8D04E-5BFA-101B-BDE5-00AA0044DE52")]
-    [TypeIdentifier]
-    public interface DocumentProperty
+    public partial interface DocumentProperty
     {
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
         void Delete();
@@ -187,8 +181,7 @@ namespace Microsoft.Office.Core
 
     [ComImport]
     [Guid("2DF8D04D-5BFA-101B-BDE5-00AA0044DE52")]
-    [TypeIdentifier]
-    public interface DocumentProperties : IEnumerable
+    public partial interface DocumentProperties : IEnumerable
     {
         /// <summary>
         /// Index is a variant so a name or a number can be passed; the locale is inserted as
@@ -209,7 +202,6 @@ namespace Microsoft.Office.Core
     /// Values must match the Office type library; msoTrue is -1, not 1, so compare with the enum
     /// rather than with a bool cast.
     /// </summary>
-    [TypeIdentifier("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoTriState")]
     public enum MsoTriState
     {
         msoCTrue = 1,
@@ -223,7 +215,6 @@ namespace Microsoft.Office.Core
     /// Enum values are fixed by the type library and are not in numeric order; msoLinkedOLEObject
     /// must stay 10 for shape validation to work.
     /// </summary>
-    [TypeIdentifier("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoShapeType")]
     public enum MsoShapeType
     {
         msoAutoShape = 1,
@@ -255,7 +246,6 @@ namespace Microsoft.Office.Core
         msoShapeTypeMixed = -2
     }
 
-    [TypeIdentifier("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoDocProperties")]
     public enum MsoDocProperties
     {
         msoPropertyTypeBoolean = 2,
@@ -265,7 +255,6 @@ namespace Microsoft.Office.Core
         msoPropertyTypeString = 4
     }
 
-    [TypeIdentifier("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoScaleFrom")]
     public enum MsoScaleFrom
     {
         msoScaleFromBottomRight = 2,

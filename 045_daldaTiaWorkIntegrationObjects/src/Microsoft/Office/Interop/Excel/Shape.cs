@@ -8,9 +8,8 @@ namespace Microsoft.Office.Interop.Excel
     /// <summary>
     /// Partial Excel Shape declaration; anchor cells are returned as the locally declared Range.
     /// </summary>
-    [TypeIdentifier]
     [ComImport, Guid("00024439-0000-0000-C000-000000000046"), InterfaceType(2)]
-    public interface Shape
+    public partial interface Shape
     {
         [DispId(570)]
         int ID { [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(570)] get; }

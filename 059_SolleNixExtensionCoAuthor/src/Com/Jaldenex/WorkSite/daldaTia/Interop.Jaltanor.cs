@@ -1,3 +1,4 @@
+using imProfileAttributeID = daldaTia.IWInterfaces.WSProfileAttributeID;
 using System.Collections;
 using System.Reflection;
 using System.Runtime.CompilerServices;

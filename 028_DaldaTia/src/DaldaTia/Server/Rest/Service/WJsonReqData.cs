@@ -1,0 +1,15 @@
+// Base of the REST request bodies (LoginReqData, KerberosLoginReqData, SamlLoginReqData): written
+// from its callers; no part shipped it. Only the member the bodies override is here.
+namespace DaldaTia.Server.Rest.Service
+{
+  public abstract class WJsonReqData
+  {
+    /// <summary>
+    /// Whether a property may be sent blank; a body overrides it to refuse blank fields.
+    /// </summary>
+    protected virtual bool IsBlankJsonPropertyAllowed(string propertyName)
+    {
+      return true;
+    }
+  }
+}

@@ -1,0 +1,12 @@
+namespace daldaTia.iwObjects
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Asks the agent to offer a restart
+    /// </summary>
+    [DataContract]
+    public class WIPCRestartRequest : WIPCActivity
+    {
+    }
+}

@@ -1,0 +1,107 @@
+extern alias iwagentbackground;
+
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using daldaTia.Common.Properties;
+using daldaTia.IWInterfaces;
+using daldaTia.iwObjects;
+using daldaTia.Utilities;
+using iwagentbackground::daldaTia.iwAgent;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Tests.P037
+{
+    /// <summary>
+    /// The stand-in server with user alice, one library (Active), signed in to
+    /// through the stand-in sign-in component; its server object is the one WServerMgr lists.
+    /// </summary>
+    public sealed class AgentServerFixture : IDisposable
+    {
+        private readonly Process process;
+        public string Url { get; }
+        public IWDaldaTiaServer Server { get; }
+
+        public AgentServerFixture()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = $"http://127.0.0.1:{port}/";
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
+            process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice --password secret --workspace Matter")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            process.StandardOutput.ReadLine();
+            Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", "alice");
+            Environment.SetEnvironmentVariable("WORK_SIGNIN_PASSWORD", "secret");
+            IWorkNativeMethods.AllowSetForegroundWindow = _ => true;
+
+            string config = Path.Combine(Path.GetTempPath(), "P037 " + Guid.NewGuid().ToString("N") + ".config");
+            File.WriteAllText(config, $"<configuration><P037Server><url>{Url}</url></P037Server></configuration>");
+            WServerMgr.Instance.UserConfigureFile = config;
+            Server = WServerMgr.Instance.GetServerByUrl(Url);
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
+    }
+
+    public class TestDownloadManager : WDownloadServiceManager
+    {
+        public void Download(IWDaldaTiaServer server) => UpdateServerDownloads(server);
+    }
+
+    public class TestLibBuilder : WLibBuilderServiceManager
+    {
+        public string File => IndexFileName;
+        public void Update() => UpdateRecentDatabases(out _, true);
+    }
+
+    /// <summary>
+    /// The jobs that sign in to the stand-in server: the download round and the library index.
+    /// </summary>
+    [Collection("P037")]
+    public class AgentServerTests : IClassFixture<AgentServerFixture>
+    {
+        private readonly AgentServerFixture fixture;
+
+        public AgentServerTests(AgentServerFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public void Download_WritesTheServersCaptionsAndConfigurations()
+        {
+            Assert.Equal(0, fixture.Server.AutoLogin(out _, out _, true));
+            new TestDownloadManager().Download(fixture.Server);
+            string folder = Path.Combine(SysWorkFolder.ConfigureFolder, $@"user\{fixture.Server.Display_name}");
+            Assert.Contains("\"data\"", File.ReadAllText(Path.Combine(folder, $"{(Locale.EffectiveLocale ?? System.Globalization.CultureInfo.CurrentUICulture).LCID}.imCaptions.json")));
+            Assert.True(File.Exists(Path.Combine(folder, "typeMapping.config")));
+        }
+
+        [Fact]
+        public void LibBuilder_WritesTheRecentDatabaseIndexOfTheListedServers()
+        {
+            var builder = new TestLibBuilder();
+            builder.Update();
+            string index = File.ReadAllText(builder.File);
+            Assert.Contains($"<ServerName>{fixture.Server.Display_name}</ServerName>", index);
+            Assert.Contains("<DatabaseName>Active</DatabaseName>", index);
+        }
+    }
+}

@@ -1,0 +1,134 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using daldaTia.Utilities;
+using daldaTia.Work.RestServices;
+using Xunit;
+
+namespace Tests.P051
+{
+    /// <summary>
+    /// The stand-in document server (stubs/WorkServer) on a free loopback port, with user alice and
+    /// a workspace; sign-in goes through the stand-in sign-in component for the configured user.
+    /// </summary>
+    public sealed class ServerFixture : IDisposable
+    {
+        public const string Password = "s3cret";
+        private readonly Process server;
+
+        public string Url { get; }
+
+        public ServerFixture()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = $"http://127.0.0.1:{port}/";
+
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
+            server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice --password {Password} --workspace Matter")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            server.StandardOutput.ReadLine(); // "WorkServer listening on ..."
+
+            Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", "alice");
+            // No window to bring forward here (and no user32 under Mono).
+            IWorkNativeMethods.AllowSetForegroundWindow = _ => true;
+        }
+
+        public WRestOnlineConnector Connect(string password = Password)
+        {
+            Environment.SetEnvironmentVariable("WORK_SIGNIN_PASSWORD", password);
+            var connector = new WRestOnlineConnector();
+            connector.Initialize(Url);
+            return connector;
+        }
+
+        public void Dispose()
+        {
+            server.Kill();
+            server.WaitForExit();
+        }
+    }
+
+    public class RestServicesTests : IClassFixture<ServerFixture>
+    {
+        private readonly ServerFixture fixture;
+
+        public RestServicesTests(ServerFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public void AutoLogin_TakesTheServersUserAndLibraries_AndAWrongPasswordIsRefused()
+        {
+            var connector = fixture.Connect();
+            Assert.Equal(0, connector.AutoLogin());
+            Assert.Equal("alice", connector.LoginUser.id);
+            Assert.Equal(new[] { "Active" }, connector.Databases);
+            Assert.Equal(fixture.Url + "work/api/v2/customers/1/", connector.CustomerRestEndPoint);
+            Assert.Equal("alice", new WRestUserMe("Active") { Connector = connector }.Get().Item.UserId);
+
+            var refused = fixture.Connect("wrong");
+            Assert.Equal(-1, refused.AutoLogin());
+            Assert.Null(refused.Token);
+            Assert.Equal(401, refused.LastErrorCode);
+        }
+
+        [Fact]
+        public void ARequestRejectedWith401_SignsInAgainAndIsRetried()
+        {
+            var connector = fixture.Connect();
+            Assert.Equal(0, connector.AutoLogin());
+            string first = (string)connector.Token;
+            connector.Logout(); // the server forgets the token
+
+            var me = new WRestUserMe("Active") { Connector = connector }.Get();
+
+            Assert.Equal("alice", me?.Item.UserId);
+            Assert.NotEqual(first, connector.Token);
+        }
+
+        [Fact]
+        public void UploadedDocument_GetsVersionsAndLocks_AndReadsBack()
+        {
+            var connector = fixture.Connect();
+            Assert.Equal(0, connector.AutoLogin());
+            var workspace = new WRestWorkspaces("Active") { Connector = connector }.Get().Results.Items.Single(w => w.Name == "Matter");
+            var folder = new WRestFolderSubfolders("Active", workspace.Id) { Connector = connector }
+                .Post(new WRestFolderSubfolders.PostData { Name = "Letters" });
+
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "first draft");
+            var created = new WRestFolderDocuments("Active", folder.Id) { Connector = connector }.Post(file,
+                new WRestRequestContracts.NewDocumentUploadProfile { DocProfile = new WRestRequestContracts.DocProfileAsNewDocument { Name = "Letter", Extension = "txt" } }).Profile;
+            Assert.Equal(1, created.Version);
+
+            File.WriteAllText(file, "second draft");
+            var second = new WRestDocumentVersions("Active", created.Id) { Connector = connector }.Post(
+                new WRestRequestContracts.NewVersionUploadProfile { DocProfile = new WRestRequestContracts.DocProfileAsNewVersion() }, file).Profile;
+            Assert.Equal(2, second.Version);
+            Assert.Equal(2, new WRestDocumentVersions("Active", created.Id) { Connector = connector }.Get().Items.Length);
+
+            var lockApi = new WRestDocumentLock("Active", second.Id) { Connector = connector };
+            Assert.Equal(200, lockApi.Post(file));
+            Assert.True(new WRestDocument("Active", second.Id) { Connector = connector }.Get().Profile.IsCheckedOut);
+            Assert.Equal(200, lockApi.Delete());
+            Assert.False(new WRestDocument("Active", second.Id) { Connector = connector }.Get().Profile.IsCheckedOut);
+
+            string back = Path.GetTempFileName();
+            Assert.Equal(200, new WRestDocumentDownload("Active", created.Id) { Connector = connector }.Get(back));
+            Assert.Equal("first draft", File.ReadAllText(back));
+            File.Delete(file);
+            File.Delete(back);
+        }
+    }
+}
