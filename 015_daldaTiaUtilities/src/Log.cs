@@ -493,6 +493,14 @@ namespace daldaTia.Utilities
         }
 
         /// <summary>
+        /// Logs a trace "enter" message of the caller, at the given level.
+        /// </summary>
+        public static void TraceEnter(LogLevel level)
+        {
+            TraceEnter(1);
+        }
+
+        /// <summary>
         /// Logs a trace "enter" message to Debug log.
         /// </summary>
         /// <param name="callerStackFramePlus"></param>

@@ -1,20 +1,22 @@
 // Stand-in for the COM sign-in component CommonAuth2 (ICommonAuth2), which is not in the tree and
 // has no COM under Mono. In place of its sign-in window it signs in at the server HostUri names for
 // the user configured in the environment (WORK_SIGNIN_USER, WORK_SIGNIN_PASSWORD), then reads the
-// "/api" summary and "users/me", and hands back what WAppToken.GetToken reads.
+// "/api" summary and "users/me", and hands back what WAppToken.GetToken reads. The sign-in itself
+// runs through 035's network login agent, as the component's base class does.
 using System;
 using System.IO;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
 using Newtonsoft.Json.Linq;
+using daldaTia.Work.ADFS;
 using RS = daldaTia.Work.RestServices;
 
 namespace Com.daldaTia.iwSingleton
 {
     [Guid("400B4A08-30FA-4D1D-8458-FD4321D91366")]
     [ProgId("Com.daldaTia.iwSingleton.CommonAuth2")]
-    public class CommonAuth2 : RS.ICommonAuth2
+    public class CommonAuth2 : CommonLoginAuthBase, RS.ICommonAuth2
     {
         public string HostUri { get; set; }
         public string Reserved { set { } }
@@ -62,12 +64,17 @@ namespace Com.daldaTia.iwSingleton
                 return Fail(silent ? 401 : 0, "no user is configured for sign-in");
             }
 
-            var login = new JObject { ["user_id"] = user, ["password"] = password ?? "", ["application_name"] = RegisteredExtensionID ?? "" };
-            string token = null;
-            string reply = Send("POST", Host + "work/api/v2/session/login", login.ToString(), null, c => token = c);
-            if (reply == null || string.IsNullOrEmpty(token))
+            // The sign-in runs through the product's network login agent, one per server.
+            _hostUri = HostUri;
+            var agent = LoginAgent as WNetworkLoginAgent;
+            if (agent == null || agent.UserId != user || agent.Password != (password ?? ""))
             {
-                return null;
+                LoginAgent = agent = new WNetworkLoginAgent { HostUri = HostUri, Silent = true, UserId = user, Password = password ?? "" };
+            }
+            string token = agent.GetAppToken(RegisteredExtensionID ?? "", out _, out _);
+            if (token == null)
+            {
+                return Fail(agent.LastErrorCode, WRestLogin.ErrorMessage(agent.LastError));
             }
 
             string api = Send("GET", Host + "api", null, token);

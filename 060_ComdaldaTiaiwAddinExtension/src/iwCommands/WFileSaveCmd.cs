@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using daldaTia.IWInterfaces;
+using daldaTia.iwObjects;
+using daldaTia.Utilities;
+
+namespace daldaTia.iwCommands
+{
+    /// <summary>
+    /// Saves (uploads) a local file ("daldaTia.Local.FileFullName", else the document's FilePath) to its
+    /// document ("daldaTia.SelectedWObject", else "daldaTia.OriginalDocument"): checked in when the
+    /// document is checked out, kept locked unless "daldaTia.Save.SaveAsOption" is FileIsReadOnly; with
+    /// disposition IWEnum_SaveAsNewVersion a new version is made. Out: "daldaTia.UpdatedDocument".
+    /// </summary>
+    public class WFileSaveCmd : WBaseCommand
+    {
+        public WFileSaveCmd()
+        {
+            Name = "daldaTia.iwCommands.WFileSaveCmd";
+        }
+
+        public override long Execute()
+        {
+            base.Execute();
+            ContextItems.RemoveByName("daldaTia.UpdatedDocument");
+            try
+            {
+                var doc = (ContextItems.ObjectByName("daldaTia.SelectedWObject") ?? ContextItems.ObjectByName("daldaTia.OriginalDocument")) as IWDocument;
+                string sFile = ContextItems.ObjectByName("daldaTia.Local.FileFullName") as string ?? doc?.FilePath;
+                if (doc == null || string.IsNullOrEmpty(sFile) || !File.Exists(sFile))
+                    throw new ArgumentException("no document or local file to save");
+                IWRestDocumentAgent agent = (WServerMgr.Instance.GetServerByID(doc.ID) ?? doc.Server)?.RestAgency?.DocumentAgent;
+                if (agent == null)
+                    throw new InvalidOperationException("not connected to the server of " + doc.ID);
+
+                bool keepLocked = !(ContextItems.ObjectByName("daldaTia.Save.SaveAsOption") is IWEnumFileLockOption lockOption
+                                    && lockOption == IWEnumFileLockOption.FileIsReadOnly);
+                string comment = ContextItems.ObjectByName("daldaTia.NewVersion.Comment") as string;
+                IWDocument updated;
+                if (ContextItems.ObjectByName("daldaTia.Save.SaveDisposition") is IWEnumSaveDisposition disposition
+                    && disposition == IWEnumSaveDisposition.IWEnum_SaveAsNewVersion)
+                    updated = agent.CreateNewVersion(doc, sFile, comment, keepLocked);
+                else if (doc.IsCheckedOut)
+                    updated = agent.CheckinDocument(doc, sFile, comment, keepLocked);
+                else
+                    throw new InvalidOperationException(doc.ID + " is not checked out, it can't be saved over");
+                if (updated == null)
+                    throw new InvalidOperationException("the server did not take " + Path.GetFileName(sFile) + " for " + doc.ID);
+
+                ContextItems.Add("daldaTia.UpdatedDocument", updated);
+                CommandExecuteStatus = IWCommandExecuteStatus.iwSucceeded;
+                object ui = null;
+                IWEnumCallbackStatusType status = IWEnumCallbackStatusType.iwContinueCommand;
+                Fire_ExecuteSucceeded(ref ui, ref status);
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                Log.PublishException(ExceptionType.cCouldNotExecuteCmd, ex, Name);
+                CommandExecuteStatus = IWCommandExecuteStatus.iwFailed;
+                object ui = null;
+                IWEnumCallbackStatusType status = IWEnumCallbackStatusType.iwContinueCommand;
+                Fire_ExecuteFailed(ex, ref ui, ref status);
+                return -1;
+            }
+        }
+    }
+}
