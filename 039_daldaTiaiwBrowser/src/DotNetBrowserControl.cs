@@ -551,7 +551,7 @@ namespace daldaTia.iwBrowser
         #region AM Protocol
         private void RegisterProtocols()
         {
-            List<string> supportedProtocols = Preferences.AllowedCustomProtocols;
+            CustomProtocols supportedProtocols = Preferences.AllowedCustomProtocols;
             foreach (string protocol in supportedProtocols)
             {
                 try

@@ -5,6 +5,7 @@ using System.Web;
 using System.Windows.Forms;
 using DotNetBrowser;
 using daldaTia.Utilities;
+using iwZipHttpServer;
 
 namespace daldaTia.iwBrowser
 {

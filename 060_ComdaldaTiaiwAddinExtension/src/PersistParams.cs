@@ -113,6 +113,13 @@ namespace Com.daldaTia.iwAddinExtension
         }
 
         /// <summary>
+        /// implements "SaveDisposition" and "RelateToFixedFormatDocument" of IExportAsFixedFormatParams.
+        /// </summary>
+        public IWEnumSaveDisposition SaveDisposition { get; set; }
+
+        public bool RelateToFixedFormatDocument { get; set; }
+
+        /// <summary>
         /// implements "keepIRM" property from the IfDataobject interface.
         /// </summary>
         public bool KeepIRM

@@ -56,9 +56,9 @@ namespace Com.daldaTia.iwCommandUtilities
             }
             else                                // .docx, .xlsx, .pptx, .docm, .xlsm, .pptm family
             {
-                Jaldenex.Worksite.Common.OLELink.FileFormat format;
+                global::Jaldenex.Worksite.Common.OLELink.FileFormat format;
                 var value = GetOpenXMLDocFileValues(out format);
-                if (format == Jaldenex.Worksite.Common.OLELink.FileFormat.Unknown || string.IsNullOrEmpty(value))
+                if (format == global::Jaldenex.Worksite.Common.OLELink.FileFormat.Unknown || string.IsNullOrEmpty(value))
                     return string.Empty;
 
                 return value;
@@ -69,21 +69,21 @@ namespace Com.daldaTia.iwCommandUtilities
             if (_wDoc.IsCompoundFile)           // .doc, .xls, .ppt family
                 return GetLinkFromCompoundFile(true);
             else
-                return GetOpenedXMLDocFileValues(Jaldenex.Worksite.Common.OLELink.FileFormat.Word);
+                return GetOpenedXMLDocFileValues(global::Jaldenex.Worksite.Common.OLELink.FileFormat.Word);
         }
         public string GetLinksFromOpenedExcelFile()
         {
             if (_wDoc.IsCompoundFile)           // .doc, .xls, .ppt family
                 return GetLinkFromCompoundFile(true);
             else
-                return GetOpenedXMLDocFileValues(Jaldenex.Worksite.Common.OLELink.FileFormat.Excel);
+                return GetOpenedXMLDocFileValues(global::Jaldenex.Worksite.Common.OLELink.FileFormat.Excel);
         }
         public string GetLinksFromOpenedPowerPointFile()
         {
             if (_wDoc.IsCompoundFile)           // .doc, .xls, .ppt family
                 return GetLinkFromCompoundFile(true);
             else
-                return GetOpenedXMLDocFileValues(Jaldenex.Worksite.Common.OLELink.FileFormat.PPT);
+                return GetOpenedXMLDocFileValues(global::Jaldenex.Worksite.Common.OLELink.FileFormat.PPT);
         }
 
         public IWINTERFACENAMESPACE.IWObjects GetLinkedPartialDocuments(out string links)
@@ -117,11 +117,11 @@ namespace Com.daldaTia.iwCommandUtilities
             }
         }
 
-        private string GetOpenXMLDocFileValues(out Jaldenex.Worksite.Common.OLELink.FileFormat lFileFormat)
+        private string GetOpenXMLDocFileValues(out global::Jaldenex.Worksite.Common.OLELink.FileFormat lFileFormat)
         {
             bool fileOpened = false;
             WSCompoundDocument cpdDoc = null;
-            lFileFormat = Jaldenex.Worksite.Common.OLELink.FileFormat.Unknown;
+            lFileFormat = global::Jaldenex.Worksite.Common.OLELink.FileFormat.Unknown;
             try
             {
                 cpdDoc = new WSCompoundDocument();
@@ -155,7 +155,7 @@ namespace Com.daldaTia.iwCommandUtilities
             return string.Empty;
         }
 
-        private string GetOpenedXMLDocFileValues(Jaldenex.Worksite.Common.OLELink.FileFormat lFileFormat)
+        private string GetOpenedXMLDocFileValues(global::Jaldenex.Worksite.Common.OLELink.FileFormat lFileFormat)
         {
             string value = string.Empty;
             bool fileOpened = false;

@@ -21,7 +21,10 @@ namespace Microsoft.Office.Interop.Word
         bool Visible { get; set; }
         string Version { get; }
         string ActivePrinter { get; set; }
-        void CompareDocuments(Document OriginalDocument, Document RevisedDocument);
+        Microsoft.Office.Core.COMAddIns COMAddIns { get; }
+        bool ScreenUpdating { get; set; }
+        Document CompareDocuments(Document OriginalDocument, Document RevisedDocument, object Destination = null, object Granularity = null, bool CompareFormatting = true, bool CompareCaseChanges = true, bool CompareWhitespace = true, bool CompareTables = true, bool CompareHeaders = true, bool CompareFootnotes = true, bool CompareTextboxes = true, bool CompareFields = true, bool CompareComments = true, bool CompareMoves = true, string RevisedAuthor = "", bool IgnoreAllComparisonWarnings = false);
+        Document MergeDocuments(Document OriginalDocument, Document RevisedDocument, object Destination = null, object Granularity = null, bool CompareFormatting = true, bool CompareCaseChanges = true, bool CompareWhitespace = true, bool CompareTables = true, bool CompareHeaders = true, bool CompareFootnotes = true, bool CompareTextboxes = true, bool CompareFields = true, bool CompareComments = true, bool CompareMoves = true, string OriginalAuthor = "", string RevisedAuthor = "", object FormatFrom = null);
     }
 
     [ComImport, Guid("00020970-0000-0000-C000-000000000046")]
@@ -50,6 +53,20 @@ namespace Microsoft.Office.Interop.Word
         bool ReadOnly { get; }
         int SaveFormat { get; }
         bool Saved { get; set; }
+        WdProtectionType ProtectionType { get; }
+        bool IsMasterDocument { get; }
+        bool IsSubdocument { get; }
+        bool Final { get; set; }
+        bool ReadOnlyRecommended { get; set; }
+        Hyperlinks Hyperlinks { get; }
+        int ComputeStatistics(WdStatistic Statistic, [Optional] ref object IncludeFootnotesAndEndnotes);
+        void Merge(string FileName, [Optional] ref object MergeTarget, [Optional] ref object DetectFormatChanges, [Optional] ref object UseFormattingFrom, [Optional] ref object AddToRecentFiles);
+        void Compare(string Name, [Optional] ref object AuthorName, [Optional] ref object CompareTarget, [Optional] ref object DetectFormatChanges, [Optional] ref object IgnoreAllComparisonWarnings, [Optional] ref object AddToRecentFiles, [Optional] ref object RemovePersonalInformation, [Optional] ref object RemoveDateAndTime);
+        void Save();
+        void SaveAs([Optional] ref object FileName, [Optional] ref object FileFormat, [Optional] ref object LockComments, [Optional] ref object Password, [Optional] ref object AddToRecentFiles, [Optional] ref object WritePassword, [Optional] ref object ReadOnlyRecommended, [Optional] ref object EmbedTrueTypeFonts, [Optional] ref object SaveNativePictureFormat, [Optional] ref object SaveFormsData, [Optional] ref object SaveAsAOCELetter, [Optional] ref object Encoding, [Optional] ref object InsertLineBreaks, [Optional] ref object AllowSubstitutions, [Optional] ref object LineEnding, [Optional] ref object AddBiDiMarks);
+        void SaveAs2([Optional] ref object FileName, [Optional] ref object FileFormat, [Optional] ref object LockComments, [Optional] ref object Password, [Optional] ref object AddToRecentFiles, [Optional] ref object WritePassword, [Optional] ref object ReadOnlyRecommended, [Optional] ref object EmbedTrueTypeFonts, [Optional] ref object SaveNativePictureFormat, [Optional] ref object SaveFormsData, [Optional] ref object SaveAsAOCELetter, [Optional] ref object Encoding, [Optional] ref object InsertLineBreaks, [Optional] ref object AllowSubstitutions, [Optional] ref object LineEnding, [Optional] ref object AddBiDiMarks, [Optional] ref object CompatibilityMode);
+        void Convert();
+        void ExportAsFixedFormat(string OutputFileName, WdExportFormat ExportFormat, bool OpenAfterExport, WdExportOptimizeFor OptimizeFor, WdExportRange Range, int From, int To, WdExportItem Item, bool IncludeDocProps, bool KeepIRM, WdExportCreateBookmarks CreateBookmarks, bool DocStructureTags, bool BitmapMissingFonts, bool UseISO19005_1, [Optional] ref object FixedFormatExtClassPtr);
         void Activate();
         void Close([Optional] ref object SaveChanges, [Optional] ref object OriginalFormat, [Optional] ref object RouteDocument);
         void PrintOut([Optional] ref object Background, [Optional] ref object Append, [Optional] ref object Range, [Optional] ref object OutputFileName, [Optional] ref object From, [Optional] ref object To, [Optional] ref object Item, [Optional] ref object Copies, [Optional] ref object Pages, [Optional] ref object PageType, [Optional] ref object PrintToFile, [Optional] ref object Collate, [Optional] ref object FileName, [Optional] ref object ActivePrinterMacGX, [Optional] ref object ManualDuplexPrint, [Optional] ref object PrintZoomColumn, [Optional] ref object PrintZoomRow, [Optional] ref object PrintZoomPaperWidth, [Optional] ref object PrintZoomPaperHeight);
@@ -69,6 +86,8 @@ namespace Microsoft.Office.Interop.Word
         View View { get; }
         Document Document { get; }
         bool Visible { get; set; }
+        string Caption { get; set; }
+        WdShowSourceDocuments ShowSourceDocuments { get; set; }
         int Hwnd { get; }
         void Activate();
     }
@@ -110,15 +129,18 @@ namespace Microsoft.Office.Interop.Word
         Sections Sections { get; }
         void WholeStory();
         int Delete(object Unit = null, object Count = null);
+        void InsertFile(string FileName, [Optional] ref object Range, [Optional] ref object ConfirmConversions, [Optional] ref object Link, [Optional] ref object Attachment);
     }
 
     public interface Sections : IEnumerable
     {
         int Count { get; }
+        Section this[int Index] { get; }
     }
 
     public interface Section
     {
+        Range Range { get; }
         HeadersFooters Footers { get; }
         HeadersFooters Headers { get; }
         int Index { get; }
@@ -236,6 +258,9 @@ namespace Microsoft.Office.Interop.PowerPoint
         Microsoft.Office.Core.MsoTriState Visible { get; set; }
         string Version { get; }
         int HWND { get; }
+        string Caption { get; set; }
+        Microsoft.Office.Core.COMAddIns COMAddIns { get; }
+        Microsoft.Office.Core.CommandBars CommandBars { get; }
         void Activate();
     }
 
@@ -265,6 +290,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface ProtectedViewWindow
     {
         Presentation Presentation { get; }
+        Application Application { get; }
         int HWND { get; }
         Microsoft.Office.Core.MsoTriState Active { get; }
         void Close();
@@ -274,6 +300,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface ProtectedViewWindows : Collection
     {
         ProtectedViewWindow this[int Index] { get; }
+        ProtectedViewWindow Open(string FileName, string ReadPassword = "", Microsoft.Office.Core.MsoTriState OpenAndRepair = Microsoft.Office.Core.MsoTriState.msoFalse);
     }
 
     public partial interface DocumentWindow
@@ -320,6 +347,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface Shapes : Collection
     {
         Shape this[object Index] { get; }
+        Shape AddPicture(string FileName, Microsoft.Office.Core.MsoTriState LinkToFile, Microsoft.Office.Core.MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1);
         Shape AddOLEObject(float Left = 0, float Top = 0, float Width = -1, float Height = -1, string ClassName = "", string FileName = "", Microsoft.Office.Core.MsoTriState DisplayAsIcon = Microsoft.Office.Core.MsoTriState.msoFalse, string IconFileName = "", int IconIndex = 0, string IconLabel = "", Microsoft.Office.Core.MsoTriState Link = Microsoft.Office.Core.MsoTriState.msoFalse);
     }
 
@@ -354,7 +382,23 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         SlideRange SlideRange { get; }
         PpSelectionType Type { get; }
+        TextRange TextRange { get; }
+        ShapeRange ShapeRange { get; }
     }
+
+    public interface TextRange
+    {
+        string Text { get; set; }
+        ActionSettings ActionSettings { get; }
+        TextRange InsertAfter(string NewText = "");
+        void Select();
+    }
+
+    public interface ShapeRange : Collection
+    {
+        ActionSettings ActionSettings { get; }
+    }
+
 
     public partial interface LinkFormat
     {
@@ -401,11 +445,13 @@ namespace Microsoft.Office.Interop.MSProject
     public interface Window
     {
         int Hwnd { get; }
+        string Caption { get; set; }
         void Activate();
     }
 
     public interface Profiles
     {
+        int Count { get; }
     }
 }
 
@@ -420,11 +466,14 @@ namespace Microsoft.Office.Interop.Visio
         bool Visible { get; set; }
         string Version { get; }
         int WindowHandle32 { get; }
+        Microsoft.Office.Core.COMAddIns COMAddIns { get; }
+        Microsoft.Office.Core.CommandBars CommandBars { get; }
     }
 
     public interface Documents : IEnumerable
     {
         int Count { get; }
+        Document OpenEx(string FileName, short Flags);
     }
 
     public interface Document
@@ -436,6 +485,10 @@ namespace Microsoft.Office.Interop.Visio
         dynamic Container { get; }
         short ReadOnly { get; }
         bool Saved { get; set; }
+        System.DateTime TimeSaved { get; }
+        void Save();
+        void SaveAsEx(string FileName, short SaveFlags);
+        void ExportAsFixedFormat(VisFixedFormatTypes FixedFormat, string OutputFileName, VisDocExIntent Intent, VisPrintOutRange PrintRange, int FromPage = 1, int ToPage = -1, bool ColorAsBlack = false, bool IncludeBackground = true, bool IncludeDocumentProperties = true, bool IncludeStructureTags = true, bool UseISO19005_1 = false, object FixedFormatExtClass = null);
         void Close();
         void Print();
         void PrintOut(VisPrintOutRange PrintRange, int FromPage = 1, int ToPage = -1, bool ScaleCurrentViewToPaper = false, string PrinterName = "", bool PrintToFile = false, string OutputFilename = "", int Copies = 1, bool Collate = false, bool ColorAsBlack = false);
@@ -444,6 +497,23 @@ namespace Microsoft.Office.Interop.Visio
     public interface Window
     {
         int WindowHandle32 { get; }
+        Selection Selection { get; }
         void Activate();
+    }
+
+    public interface Selection : IEnumerable
+    {
+        int Count { get; }
+    }
+
+    public interface Shape
+    {
+        Hyperlink AddHyperlink();
+    }
+
+    public interface Hyperlink
+    {
+        string Address { get; set; }
+        string Description { get; set; }
     }
 }

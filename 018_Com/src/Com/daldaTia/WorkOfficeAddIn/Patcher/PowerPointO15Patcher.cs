@@ -348,7 +348,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 					{
 						using (new EnableThemingInScope(true))
 						{
-							daldaTia.iwObjects.iwErrorBox.Show(coExcp.Message, coExcp, "PowerPointlO15Patcher::CanInsertLink");
+							global::daldaTia.iwObjects.iwErrorBox.Show(coExcp.Message, coExcp, "PowerPointlO15Patcher::CanInsertLink");
 						}
 					}
 				}
@@ -362,7 +362,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 				{
 					using (new EnableThemingInScope(true))
 					{
-						daldaTia.iwObjects.iwErrorBox.Show(ex.Message, ex, "PowerPointlO15Patcher::CanInsertLink");
+						global::daldaTia.iwObjects.iwErrorBox.Show(ex.Message, ex, "PowerPointlO15Patcher::CanInsertLink");
 					}
 				}
 			}
@@ -836,7 +836,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
 				using (new EnableThemingInScope(true))
 				{
-					daldaTia.iwObjects.iwErrorBox.Show(coExp.Message, coExp, "PowerPointlO15Patcher::ConvertDocumentWithParams");
+					global::daldaTia.iwObjects.iwErrorBox.Show(coExp.Message, coExp, "PowerPointlO15Patcher::ConvertDocumentWithParams");
 				}
 			}
 			catch (Exception ex)
@@ -845,7 +845,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
 				using (new EnableThemingInScope(true))
 				{
-					daldaTia.iwObjects.iwErrorBox.Show(ex, "PowerPointlO15Patcher::ConvertDocumentWithParams");
+					global::daldaTia.iwObjects.iwErrorBox.Show(ex, "PowerPointlO15Patcher::ConvertDocumentWithParams");
 				}
 			}
 
@@ -2143,7 +2143,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
 					using (new EnableThemingInScope(true))
 					{
-						iwErrorBox.Show(string.Format(iwProperties.LocalizableResources.ERROR_DOCSAVEAS, newFilePath), ex, visible: uiVisible);
+						iwErrorBox.Show(string.Format(iwProperties.LocalizableResources.ERROR_DOCSAVEAS, newFilePath), ex, isUIVisible: uiVisible);
 					}
 
 					return false;

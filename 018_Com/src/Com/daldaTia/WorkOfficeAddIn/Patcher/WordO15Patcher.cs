@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;
 using System.Text.RegularExpressions;
 using System.Text;
+using Range = Microsoft.Office.Interop.Word.Range;
 
 namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 {
@@ -734,7 +735,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
                 docTotalPages = selectionRange.ComputeStatistics(WdStatistic.wdStatisticPages);  // Counts the pages in the print range.
 
-                int endPageNumber = (int)Convert.ChangeType(selectionRange.Information[WdInformation.wdActiveEndPageNumber], typeof(int));
+                int endPageNumber = (int)Convert.ChangeType(selectionRange[WdInformation.wdActiveEndPageNumber], typeof(int));
 
                 // First page of the selection: last page minus page count plus one. For a
                 // selection ending on page 7 that covers 3 pages, this gives 5, so pages 5 to 7
