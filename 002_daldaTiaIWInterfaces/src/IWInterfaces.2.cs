@@ -587,7 +587,7 @@ namespace daldaTia.IWInterfaces
         imRightsWrite = read_write,
         wsAccessRightRead = read,
         wsAccessRightWrite = read_write,
-        wsModifyRight = read_write,
+        wsModifyRight = full_access,
         wsNoAccess = none,
         wsWriteRight = read_write,
         wsaFullAccess = full_access,

@@ -14,7 +14,7 @@ namespace dalveMex
     /// requests and tasks, tracker jobs, the locations suggested for later mail) and the WCS
     /// database (marking requests of the mapped folders, known folder paths).
     /// </summary>
-    public class iwovEFSWrapper : IEFSWrapper, IDisposable
+    public class iwovEFSWrapper : IEFSWrapper, daldaTia.IWInterfaces.IWWcsRepository, IDisposable
     {
         /// <summary>The suggestion database's GUID, which queued messages carry to tell which database queued them.</summary>
         public static string DatabaseGUID { get; private set; } = string.Empty;
@@ -149,6 +149,11 @@ namespace dalveMex
         #endregion
 
         #region WCS database (IEFSWrapper)
+
+        /// <summary>The mailbox sync backlog and catch-up tables of the WCS database.</summary>
+        public object GetBusinessObject(daldaTia.IWInterfaces.EFS_BUSINESSOBJECT businessObject) =>
+            businessObject == daldaTia.IWInterfaces.EFS_BUSINESSOBJECT.MAILBOXSYNC_BACKLOG ? WCS?.WMailboxSyncBackLog
+            : businessObject == daldaTia.IWInterfaces.EFS_BUSINESSOBJECT.MAILBOXSYNC_CATCHUP ? (object)WCS?.WMailboxSyncCatchup : null;
 
         public bool Initialize()
         {

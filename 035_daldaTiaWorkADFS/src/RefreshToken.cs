@@ -2,6 +2,7 @@
 // (written from their callers: the agents, WAuto2LoginAgent, WLoginSegmentAnalytics).
 // Server: POST {host}/work/api/v2/session/login -> cookie X-Auth-Token; GET {host}/api tells the
 // versions, capabilities and whether a token is still accepted; GET .../session/logout ends it.
+// OAuth2: POST {host}/auth/oauth2/token (authorization_code or refresh_token grant) -> access_token.
 using System;
 using System.IO;
 using System.Net;
@@ -139,7 +140,26 @@ namespace daldaTia.Work.ADFS
         internal string LastRequestResponse { get; private set; } = string.Empty;
         internal int TimeOut { get; set; } = 60000;
 
+        internal string OAuthRefreshToken { get; private set; }
+
         internal bool IsValid => !string.IsNullOrEmpty(Token);
+
+        /// <summary>
+        /// An OAuth2 grant ("authorization_code" or "refresh_token") at {host}/auth/oauth2/token; the
+        /// access token is the sign-in token, the refresh token is kept for the next grant.
+        /// </summary>
+        internal bool FromOAuth2(string grantType, string value)
+        {
+            var body = new JObject { ["grant_type"] = grantType, [grantType == "refresh_token" ? "refresh_token" : "code"] = value, ["client_id"] = ClientID ?? string.Empty };
+            LastReturnCode = WRestLogin.Send("POST", WRestLogin.Host(HostUri) + "auth/oauth2/token", body.ToString(), null, out string response, out _, TimeOut);
+            LastRequestResponse = response;
+            if (LastReturnCode != 200)
+                return false;
+            var reply = JObject.Parse(response);
+            Token = (string)reply["access_token"];
+            OAuthRefreshToken = (string)reply["refresh_token"];
+            return IsValid;
+        }
 
         internal bool FromCredentials(string user, string password, string appName = null)
         {

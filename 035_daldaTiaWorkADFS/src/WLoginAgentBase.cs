@@ -2,6 +2,7 @@
 // classes in WLoginAgents.cs and WAuto2LoginAgent.cs derive from these; written from their calls).
 using System;
 using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
 using static daldaTia.Work.RestServices.WRestResponseContracts;
 
 namespace daldaTia.Work.ADFS
@@ -276,6 +277,47 @@ namespace daldaTia.Work.ADFS
         }
     }
 
+    /// <summary>
+    /// OAuth2 login for a registered client: a silent refresh-token grant while a refresh token is
+    /// held, else an authorization code from {host}/auth/oauth2/authorize exchanged at the token endpoint.
+    /// </summary>
+    internal class WOAuth2LoginAgent : WLoginAgentBase, IWRegisteredAgent
+    {
+        internal string ClientID { get; private set; }
+        internal string ExtensionID { get; private set; }
+
+        internal WOAuth2LoginAgent(string clientID, string extensionID)
+        {
+            _loginType = CommonLoginTypes.OAuth2;
+            UpdateRegisteredIDs(clientID, extensionID);
+        }
+
+        public void UpdateRegisteredIDs(string client, string extension)
+        {
+            ClientID = client;
+            ExtensionID = extension;
+        }
+
+        internal override RefreshToken CreateRefreshToken()
+        {
+            return new RefreshToken(HostUri, ClientID);
+        }
+
+        protected override bool GetRefreshToken(RefreshToken rtoken)
+        {
+            if (Token?.OAuthRefreshToken != null && rtoken.FromOAuth2("refresh_token", Token.OAuthRefreshToken))
+                return true;
+            int code = WRestLogin.Send("GET", WRestLogin.Host(HostUri) + "auth/oauth2/authorize?response_type=code&redirect_uri=urn:ietf:wg:oauth:2.0:oob&client_id="
+                + Uri.EscapeDataString(ClientID ?? string.Empty), null, null, out string response, out _, TimeOut);
+            string authCode = code == 200 ? (string)JObject.Parse(response)["data"]?["code"] : null;
+            if (authCode != null && rtoken.FromOAuth2("authorization_code", authCode))
+                return true;
+            LastErrorCode = authCode == null ? code : rtoken.LastReturnCode;
+            LastError = authCode == null ? response : rtoken.LastRequestResponse;
+            return false;
+        }
+    }
+
     internal static class WLoginAgentFactory
     {
         /// <summary>
@@ -291,13 +333,15 @@ namespace daldaTia.Work.ADFS
                 case CommonLoginTypes.Saml: return new WSamlLoginAgent();
                 case CommonLoginTypes.Auto: return new WAutoLoginAgent();
                 case CommonLoginTypes.Auto2: return new WAuto2LoginAgent(null, null);
+                case CommonLoginTypes.OAuth2: return new WOAuth2LoginAgent(null, null);
                 default: return null;
             }
         }
 
         internal static WLoginAgentBase CreateAgentWithIDs(CommonLoginTypes t, string clientID, string extensionID)
         {
-            return t == CommonLoginTypes.Auto2 ? new WAuto2LoginAgent(clientID, extensionID) : CreateAgent(t);
+            return t == CommonLoginTypes.Auto2 ? new WAuto2LoginAgent(clientID, extensionID)
+                : t == CommonLoginTypes.OAuth2 ? new WOAuth2LoginAgent(clientID, extensionID) : CreateAgent(t);
         }
     }
 }

@@ -189,6 +189,10 @@ namespace WorkServer
             {
                 return Data(new JObject { ["version"] = "10.4.0" });
             }
+            if (s.Length == 3 && s[0] == "auth" && s[1] == "oauth2")
+            {
+                return OAuth(c, s[2]);   // the OAuth2 sign-in: OAuth.cs
+            }
             // The tracker's task API, "{host}/tracker/api/customers/{cid}/libraries/{lib}/tasks"
             // (the tracker URL of imEMM.config's tracker_config is then "{host}/tracker").
             if (s.Length == 7 && s[0] == "tracker" && s[1] == "api" && s[2] == "customers" && s[4] == "libraries" && s[6] == "tasks")

@@ -188,6 +188,23 @@ namespace Tests.P035
         }
 
         [Fact]
+        public void OAuth2AgentGetsANewTokenThroughItsRefreshToken()
+        {
+            var agent = WLoginAgentFactory.CreateAgentWithIDs(CommonLoginTypes.OAuth2, "client", "ext");
+            agent.HostUri = server.Url;
+            string first = agent.GetAppToken("test", out _, out _);
+            Assert.NotNull(first);
+            string refresh = agent.CurrentToken.OAuthRefreshToken;
+            Assert.NotNull(refresh);
+
+            agent.CurrentToken.Logout(); // the server no longer takes the access token
+            string second = agent.GetAppToken("test", out _, out _);
+            Assert.NotEqual(first, second);
+            Assert.Equal(refresh, agent.CurrentToken.OAuthRefreshToken); // a refresh grant, not a new authorization
+            Assert.True(agent.CurrentToken.IsAccepted());
+        }
+
+        [Fact]
         public void Auto2AgentNeedsARegisteredClientOnAV2OnlyServer()
         {
             WNetworkLoginAgent.CreateCredentialsDialog = () => new ScriptedCredentials(LoginServer.Password);
