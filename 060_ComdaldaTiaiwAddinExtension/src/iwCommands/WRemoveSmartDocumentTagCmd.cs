@@ -1,49 +1,15 @@
-using System;
-using System.IO;
-using daldaTia.IWInterfaces;
-using daldaTia.iwObjects;
-using daldaTia.Utilities;
-
 namespace daldaTia.iwCommands
 {
     /// <summary>
-    /// Removes the smart document tag (the link to its server document, "daldaTia.SelectedWObject") from a local file ("daldaTia.Local.FileFullName", else its FilePath).
-    /// The Office part needs 018's BaseOfficeAppPatcher, which is missing: the command fetches the
-    /// document's current profile from its server and checks the local file, then logs that the
-    /// Office step was not done and fails (ExecuteFailed).
+    /// Removes the smart document tag (the link to its server document) from a local file.
     /// </summary>
-    public class WRemoveSmartDocumentTagCmd : WBaseCommand
+    public class WRemoveSmartDocumentTagCmd : WOfficeFileStepCmd
     {
         public WRemoveSmartDocumentTagCmd()
         {
             Name = "daldaTia.iwCommands.WRemoveSmartDocumentTagCmd";
         }
 
-        public override long Execute()
-        {
-            base.Execute();
-            try
-            {
-                var doc = ContextItems.ObjectByName("daldaTia.SelectedWObject") as IWDocument;
-                string sFile = ContextItems.ObjectByName("daldaTia.Local.FileFullName") as string ?? doc?.FilePath;
-                if (doc == null || string.IsNullOrEmpty(sFile) || !File.Exists(sFile))
-                    throw new ArgumentException("no document or local file to remove the smart document tag");
-                IWRestDocumentAgent agent = (WServerMgr.Instance.GetServerByID(doc.ID) ?? doc.Server)?.RestAgency?.DocumentAgent;
-                IWDocument profile = agent?.GetDocumentProfile(doc);
-                if (profile == null)
-                    throw new InvalidOperationException("no profile of " + doc.ID + " from its server");
-                Log.Warn("WRemoveSmartDocumentTagCmd: " + sFile + " (" + profile.ID + ") left as it is, the Office part (018's BaseOfficeAppPatcher) is missing");
-                throw new NotSupportedException("can't remove the smart document tag in " + Path.GetFileName(sFile) + " without the Office part");
-            }
-            catch (Exception ex)
-            {
-                Log.PublishException(ExceptionType.cCouldNotExecuteCmd, ex, Name);
-                CommandExecuteStatus = IWCommandExecuteStatus.iwFailed;
-                object ui = null;
-                IWEnumCallbackStatusType status = IWEnumCallbackStatusType.iwContinueCommand;
-                Fire_ExecuteFailed(ex, ref ui, ref status);
-                return -1;
-            }
-        }
+        protected override string Step => "remove the smart document tag";
     }
 }
