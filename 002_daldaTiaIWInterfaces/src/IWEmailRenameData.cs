@@ -10,4 +10,9 @@ namespace daldaTia.IWInterfaces
         string InitialValue { get; set; }
         string CurrentValue { get; set; }
     }
+
+    /// <summary>The rename entries of the messages being renamed, in order.</summary>
+    public interface IWEmailRenameDataSource : System.Collections.Generic.IList<IWEmailRenameData>
+    {
+    }
 }

@@ -276,7 +276,7 @@ namespace daldaTia.IWInterfaces
         fopConvOverWriteAll = 106,
         fopNone = iwAttemptOpsUnknown,
         full_read_only = iwAttemptOpenReadOnly,
-        iwAttemptCheckoutInsert = iwAttemptInsertFile,
+        iwAttemptCheckoutInsert = 123,
         iwAttemptCheckoutNoInsert = 107,
         iwAttemptDefaultOpenType = iwAttemptOpen,
         iwCOpenDefault = iwAttemptOpen,
@@ -320,6 +320,7 @@ namespace daldaTia.IWInterfaces
         export_ixw = 120,
         export_other = 121,
         open_output = 122,
+        EWEAFO_DOCPROFILE = iwAttemptGetProfileOnly,
 
     }
     #endregion
@@ -724,7 +725,7 @@ namespace daldaTia.IWInterfaces
         FileMadeReadwrite = iwKeepLock,
         IWEnumFLO_CHK_OUT_THIS = iwKeepLock,
         IWEnum_Optional = iwDeleteLock,
-        IWEnum_Prevent = iwKeepLock,
+        IWEnum_Prevent = iwDeleteLock,
         IWFile_UNCHANGED = iwKeepLock,
         IW_FILELOCK_WRITE = iwKeepLock,
         UnCheckedOut = iwDeleteLock,
@@ -812,6 +813,7 @@ namespace daldaTia.IWInterfaces
         iwcmUnknown = iwUnknownMode,
         kConnectModeOffline = iwNotConnected,
         wsOnLineMode = iwConnected,
+        ECMNONE = iwUnknownMode,
     }
     #endregion
 
@@ -974,6 +976,7 @@ namespace daldaTia.IWInterfaces
             iwstNone = iwNone,
             wEnumSelectionTypeMultiRepository = iwMultiple,
             wEnumSelectionTypeSingleRepository = iwSingle,
+            EWEST_NONE = iwNone,
         }
         #endregion
 
@@ -1012,6 +1015,7 @@ namespace daldaTia.IWInterfaces
             wDaldatia = iwBrowseContainer,
             wEnumBrowseObjectTypeDocument = iwRecentFiles,
             zzDocInDefaultFolderInSpecificDatabase = iwBrowseContainer,
+            EWTBT_REQUEST_DOCUMENT = iwGetDocInfo,
         }
         #endregion
 

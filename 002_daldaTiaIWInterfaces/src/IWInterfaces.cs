@@ -1338,6 +1338,9 @@ namespace daldaTia.IWInterfaces
         wEnumCommandExecutionNotStarted = iwUnknown,
         wEnumCommandExecutionUserAborted = iwCanceled,
         imEXECUTECANCELLED = iwCanceled,
+        EWCESUCCESS = iwSucceeded,
+        EWCEFAILED = iwFailed,
+        EWCESTOP = iwCanceled,
     }
 
     /// <summary>
@@ -1383,6 +1386,8 @@ namespace daldaTia.IWInterfaces
         iwctCustom = 25,
         kCommandTypeContextMenu = 26,
         iwPopup = iwSubmenuCommand,
+        EWCT_DYNAMIC_MENU_COMMAND_PROVIDER = 27,
+        zzPlugInCommand = 28,
     };
 
     [System.Runtime.InteropServices.ComVisible(true), Guid("8BDC3FD0-8EB2-4FB1-9EA9-8A17C788F1E5")]

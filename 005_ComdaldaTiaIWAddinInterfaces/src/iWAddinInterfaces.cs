@@ -37,7 +37,10 @@ namespace Com.daldaTia.IWAddinInterfaces{
     public enum WordGranularity
     {
         wdGranularityCharLevel = 0,
-        wdGranularityWordLevel = 1
+        wdGranularityWordLevel = 1,
+        // Names other parts use: aliases of the members above.
+        WdGranularityChar = wdGranularityCharLevel,
+        WdGranularityWord = wdGranularityWordLevel
     }
     /// <summary>
     /// Cancel is -1, and the next four members take implicit values 0 to 3 in order, so inserting a
@@ -50,7 +53,17 @@ namespace Com.daldaTia.IWAddinInterfaces{
         imNewDocument,
         imReplaceOriginal,
         imReplaceDocumentOnly,
-        imLocal = 9
+        imLocal = 9,
+        // Names other parts use: aliases of the members above, and the "no preset" value they need.
+        Canceled = imCancel,
+        NewVersion = imNewVersion,
+        NewDocument = imNewDocument,
+        saveasdispositiondialogselectionnewversion = imNewVersion,
+        saveasdispositiondialogselectionnewdocument = imNewDocument,
+        SaveAsDispositionDialogSelection_Cancel = imCancel,
+        SaveAsDispositionDialogSelection_NewVersion = imNewVersion,
+        SaveAsDispositionDialogSelection_NewDocument = imNewDocument,
+        SaveAsDispositionDialogSelection_UseDefault = -2
     }
     /// <summary>
     /// Active is 0, passive is 1 and mixed is 2, all implicit. The trailing comma adds no member.
@@ -76,6 +89,7 @@ namespace Com.daldaTia.IWAddinInterfaces{
         iwSave,
         BACKSTAGE_ACTION_NONE = iwUnknown,
         ecmIMRestBackstageViewAction_Display = 4, ecmIMRestBackstageViewAction_ActOnObject = 5,
+        eBSVActionOpenFiles = iwOpen, wsoActionExecute = 6,
     };
 
     /// <summary>
@@ -107,6 +121,20 @@ namespace Com.daldaTia.IWAddinInterfaces{
         BSViewFilterWorkFolder = 16, enumBSFilterMyWork = 17, enumBSFilterMyWorkspaces = 18,
         enumBSSaveViewRecentWorkspaces = 19, enumBSSaveViewMyWorksapces = 20,
         leftWorkSpaces = 21, leftWorkSpacesSaveView = 22, SaveView = 23, disableAll = 24,
+        // The backstage view's filters (060): recent = limited list, all open, offline; the three
+        // document views of its recent-documents menu are the three document filters.
+        BACKSTAGE_FILTER_NONE = iwViewUnknown,
+        BACKSTAGE_FILTER_OPEN_RECENT_DOCUMENT = BSViewFilterPersonalLimit,
+        BACKSTAGE_FILTER_OPEN_RECENT_ALLOPEN_DOCUMENT = BSViewFilterPersonalAll,
+        BACKSTAGE_FILTER_OPEN_RECENT_OFFLINE_DOCUMENTS = BSViewFilterPersonalOffline,
+        BACKSTAGE_FILTER_OPEN_RECENT_WORKSPACE = BSViewFilterLimit,
+        BACKSTAGE_FILTER_OPEN_RECENT_ALLOPEN_WORKSPACE = BSViewFilterAll,
+        BACKSTAGE_FILTER_OPEN_RECENT_OFFLINE_WORKSPACE = BSViewFilterMatterOffline,
+        BACKSTAGE_FILTER_OPEN_ALL_WORKSPACES = BSViewFilterFavorites,
+        BACKSTAGE_FILTER_OPEN_MYMATTERS = enumBSFilterMyMatters,
+        eBSViewOpenRecentDocuments = BACKSTAGE_FILTER_OPEN_RECENT_DOCUMENT,
+        eBSViewSaveAs = BACKSTAGE_FILTER_OPEN_RECENT_ALLOPEN_DOCUMENT,
+        eBSViewSaveAsOutlook = BACKSTAGE_FILTER_OPEN_RECENT_OFFLINE_DOCUMENTS,
     }
 
     /// <summary>
@@ -142,7 +170,20 @@ namespace Com.daldaTia.IWAddinInterfaces{
         iwRecentFileStaled = 9,
         iwOtherCheckedout = 10,
         iwBothModified = 11,
-        kNoConflict = iwNoConfict
+        kNoConflict = iwNoConfict,
+        // Names other parts use: aliases of the members above, and the one case they need that it lacked.
+        NO_CONFLICT = iwNoConfict,
+        FILE_OPENED = iwDriveFileOpened,
+        FILE_UPDATED_IN_DRIVE_ONLY = iwDriveFileModified,
+        FILE_CHECKOUT_NEED_OPEN = iwDriveFileCheckedout,
+        FILE_STALED_NEED_RELOAD = iwDriveFileOutofSync,
+        FILE_UPDATED_ONLINE = iwDriveFileNewVersion,
+        RECENT_FILE_OPENED = iwRecentFileOpened,
+        FILE_CHECKOUT_BY_ME_NEED_OPEN = iwRecentCheckedout,
+        FILE_STALED_NEED_REDOWNLOAD = iwRecentFileStaled,
+        FILE_CHECKOUT_BY_OTHERS_BUT_EXIST = iwOtherCheckedout,
+        FILE_UPDATED_IN_DRIVE_AND_RECENT = iwBothModified,
+        FILE_CHECKOUT_BY_ME_NEED_DOWNLOAD = 12
     }
 
     /// <summary>
@@ -585,6 +626,14 @@ namespace Com.daldaTia.IWAddinInterfaces{
         }
         void WriteDocumentProfile(IWDocument wDocument);
         IWDriveDocument DriveDocument
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// The co-authoring (cloud) copy of the file, when it is open for co-authoring; else null.
+        /// </summary>
+        IWNgcFile NgcFile
         {
             get;
             set;

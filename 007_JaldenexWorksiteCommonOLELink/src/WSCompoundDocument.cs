@@ -54,7 +54,7 @@ namespace Jaldenex.Worksite.Common.OLELink
 			{
 				
 				var document = WordprocessingDocument.Open(path, readWriteMode);
-				if (document != null)
+				if (IsMainPartOf(document?.MainDocumentPart, "wordprocessingml", "ms-word", document))
 				{
 					_format = FileFormat.Word;
 					_openXmlMainPart = document.MainDocumentPart;
@@ -72,7 +72,7 @@ namespace Jaldenex.Worksite.Common.OLELink
 				try
 				{
 					var document = SpreadsheetDocument.Open(path, readWriteMode);
-					if (document != null)
+					if (IsMainPartOf(document?.WorkbookPart, "spreadsheetml", "ms-excel", document))
 					{
 						_format = FileFormat.Excel;
 						_openXmlMainPart = document.WorkbookPart;
@@ -90,7 +90,7 @@ namespace Jaldenex.Worksite.Common.OLELink
 				try
 				{
 					var document = PresentationDocument.Open(path, readWriteMode);
-					if (document != null)
+					if (IsMainPartOf(document?.PresentationPart, "presentationml", "ms-powerpoint", document))
 					{
 						_format = FileFormat.PPT;
 						_openXmlMainPart = document.PresentationPart;
@@ -106,6 +106,18 @@ namespace Jaldenex.Worksite.Common.OLELink
 
 			// Runs even when no package opened; Initialize does nothing without a main part.
 			Initialize();
+		}
+
+		/// <summary>
+		/// The SDK opens a package of any kind under any document class; the main part's content
+		/// type tells the kind. A package of another kind is closed again.
+		/// </summary>
+		private static bool IsMainPartOf(OpenXmlPart main, string kind, string macroKind, OpenXmlPackage package)
+		{
+			if (main != null && (main.ContentType.Contains(kind) || main.ContentType.Contains(macroKind)))
+				return true;
+			package?.Close();
+			return false;
 		}
 
 		/// <summary>
@@ -221,9 +233,8 @@ namespace Jaldenex.Worksite.Common.OLELink
 							}
 							if (_links.Count > 0)
 							{
-								// WriteValue escapes markup, so the link elements land as escaped
-								// text inside the links element rather than as child elements.
-								writer.WriteValue(_links.ToString());
+								// The link elements are written as child elements of the links element.
+								writer.WriteRaw(_links.ToString());
 							}
 							writer.WriteEndElement();
 						}
@@ -281,10 +292,10 @@ namespace Jaldenex.Worksite.Common.OLELink
 						doc.Load(worksiteLinksPart.GetStream());
 						var nmt = new XmlNamespaceManager(doc.NameTable);
 						nmt.AddNamespace(PREFIX, NAMESPACE);
-						// Reads unqualified link elements only; a missing version, location or id
-						// attribute throws NullReferenceException, which the XmlException handler
-						// does not catch.
-						foreach (XmlNode node in doc.SelectNodes("/links/link",nmt))
+						// Reads the link elements of the namespaced links element written by Close, or
+						// of an unqualified one; a missing version, location or id attribute throws
+						// NullReferenceException, which the XmlException handler does not catch.
+						foreach (XmlNode node in doc.SelectNodes("/im:links/link|/links/link",nmt))
 						{
 							// Only an exact N marks a link as unversioned; any other value counts
 							// as versioned.

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Security;
 using System.Text;
 
 namespace Jaldenex.Worksite.Common.OLELink
@@ -29,9 +30,8 @@ namespace Jaldenex.Worksite.Common.OLELink
 			}
 			foreach (IWSLink link in _links)
 			{
-				// Values are inserted unescaped between single quotes. Example: version true gives
-				// version='Y'.
-				sb.Append(String.Format(str, link.Location, link.ID, link.Version ? "Y" : "N"));
+				// Values are escaped for the attribute. Example: version true gives version='Y'.
+				sb.Append(String.Format(str, SecurityElement.Escape(link.Location), SecurityElement.Escape(link.ID), link.Version ? "Y" : "N"));
 			}
 			return sb.ToString();
 		}

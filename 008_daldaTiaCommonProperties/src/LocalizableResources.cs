@@ -1134,5 +1134,11 @@ namespace daldaTia.Common.Properties {
                 return ResourceManager.GetString("Jaldenex_SearchWorkspace", resourceCulture);
             }
         }
+
+        public static string IDS_WORK_OFFLINE {
+            get {
+                return ResourceManager.GetString("IDS_WORK_OFFLINE", resourceCulture);
+            }
+        }
     }
 }

@@ -13,6 +13,7 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
+using IWEnumReachableStatus = daldaTia.IWInterfaces.IWServerReachableStatus;
 
 namespace Com.daldaTia.WorkOfficeAddIn
 {

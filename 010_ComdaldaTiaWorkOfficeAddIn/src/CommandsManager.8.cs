@@ -22,6 +22,7 @@ using Microsoft.Office.Core;
 using Com.daldaTia.iwCommandUtilities;
 using office = Microsoft.Office.Core;
 using workOfficeRes = daldaTia.Common.Properties.LocalizableResources;
+using IW_SERVERSTATUS = daldaTia.IWInterfaces.IWServerReachableStatus;
 
 namespace Com.daldaTia.WorkOfficeAddIn
 {

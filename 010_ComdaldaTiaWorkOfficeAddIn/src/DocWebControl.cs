@@ -262,6 +262,11 @@ namespace Com.daldaTia.WorkOfficeAddIn
         }
 
         [System.Security.SecurityCritical]
+        public void BlankOut()
+        {
+            NavigateToString("<html><body></body></html>");
+        }
+
         public void NavigateToString(string htmlToShow)
         {
             lock (_lock)

@@ -10,6 +10,13 @@ namespace Com.daldaTia.WorkOfficeAddIn
         /// </summary>
         All,
         RibbonNoBackstage,
-        BackstageOnly
+        BackstageOnly,
+        // Names the host ribbons and connect classes use.
+        eEnableCommands = All,
+        eDisableCommands = All,
+        PaneVisibilityUpdateType = RibbonNoBackstage,
+        IS_UT_MISC = RibbonNoBackstage,
+        PaneRefreshUpdateType = BackstageOnly,
+        IS_UT_WBS = BackstageOnly
     }
 }

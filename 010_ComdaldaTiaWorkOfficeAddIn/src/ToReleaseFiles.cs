@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using Com.daldaTia.IWAddinInterfaces;
 using Com.daldaTia.iwAddinObjects;
 using Com.daldaTia.iwCommandUtilities;
+using Status = daldaTia.IWInterfaces.IWServerReachableStatus;
 
 namespace Com.daldaTia.WorkOfficeAddIn
 {

@@ -18,6 +18,37 @@ namespace Com.daldaTia.WorkOfficeAddIn
     {
         protected CommandsManager _wsCmdMgr;
         protected WrapCommandsManager _wsWrpCmdMgr;
+        protected Microsoft.Office.Core.IRibbonUI _ribbon;
+        protected CustomTaskPaneURLRetriever _customTaskPaneURLRetriever;
+
+        /// <summary>Ids of the sync offline panes being added, so a second request waits.</summary>
+        private readonly HashSet<string> _panesBeingAdded = new HashSet<string>();
+
+        protected string PreprocessRibbonID(Microsoft.Office.Core.IRibbonControl control) => control.Id;
+
+        protected bool IsAddSyncOfflinePaneInProress(string id) => _panesBeingAdded.Contains(id);
+
+        protected void SetAddSyncOfflinePaneInProress(string id, bool inProgress)
+        {
+            if (inProgress)
+                _panesBeingAdded.Add(id);
+            else
+                _panesBeingAdded.Remove(id);
+        }
+
+        /// <summary>Empties a hidden document pane, so it shows no stale page when shown again.</summary>
+        protected void BlankoutTaskPane(CustomTaskPane pane)
+        {
+            if (pane != null && !pane.Visible)
+                (pane.Control as DocWebControl)?.BlankOut();
+        }
+
+        protected void BaseDispose()
+        {
+            BaseShutdown();
+            _customTaskPaneURLRetriever = null;
+            _ribbon = null;
+        }
 
         /// <summary>Document task panes, keyed by the host window they belong to.</summary>
         protected Dictionary<string, CustomTaskPane> _createdTaskPanes;

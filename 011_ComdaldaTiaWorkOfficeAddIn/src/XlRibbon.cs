@@ -1,31 +1,38 @@
+using Com.daldaTia.IWAddinInterfaces;
+using Com.daldaTia.WorkOfficeAddIn.Patcher;
+using daldaTia.IWInterfaces;
+using daldaTia.iwObjects;
+using daldaTia.Work.Tools;
+using daldaTia.Utilities;
+using Microsoft.Office.Core;
+using Microsoft.Office.Interop.Excel;
+using Microsoft.Office.Tools;
+using stdole;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using daldaTia.ExcelVstoAddIn;
+
 namespace Com.daldaTia.WorkOfficeAddIn
 {
-    using Com.daldaTia.IWAddinInterfaces;
-    using Com.daldaTia.WorkOfficeAddIn.Patcher;
-    using daldaTia.IWInterfaces;
-    using daldaTia.iwObjects;
-    using daldaTia.Work.Tools;
-    using daldaTia.Utilities;
-    using Microsoft.Office.Core;
-    using Microsoft.Office.Interop.Excel;
-    using Microsoft.Office.Tools;
-    using stdole;
-    using System;
-    using System.Collections.Generic;
-    using System.Diagnostics;
-    using System.Drawing;
-    using System.Globalization;
-    using System.IO;
-    using System.Reflection;
-    using System.Resources;
-    using System.Runtime.CompilerServices;
-    using System.Runtime.ExceptionServices;
-    using System.Runtime.InteropServices;
-    using System.Windows.Forms;
-
     [ComVisible(true), Guid("DE4F3FBF-26E1-461C-B84A-7E4CEF63052D")]
     public class XlRibbon : WRibbonBase, IRibbonExtensibility, IDisposable, IExcelRibbon
     {
+        /// <summary>The extension id the server knows Excel by.</summary>
+        internal const string EXCEL_ID = "EXCEL_EXTENSION_ID_PLACEHOLDER";
+
+        private ConnectExcel _connectHost;
+        private bool disposed;
+
         public XlRibbon()
             : base()
         {
@@ -209,7 +216,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             try
             {
-                ResourceManager resourceMgr = Properties.LocalizableResources.ResourceManager;
+                ResourceManager resourceMgr = Properties.Resources.ResourceManager;
 
                 if (resourceMgr != null)
                 {
@@ -461,7 +468,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             IWAddinFiles iwAddinFiles = null;
             object objDocumentDispatch = null;
 
-            _wsCmdMgr.OnMSOfficeAction(ribbonControl.Id, App.Visible, ref AttemptFileOperation, ref iwAddinFiles, ref objDocumentDispatch, ref CancelDefault);
+            _wsCmdMgr.OnMSOfficeAction(ribbonControl.Id, App.Visible, ref AttemptFileOperation, out iwAddinFiles, out objDocumentDispatch, ref CancelDefault);
         }
 
         public void OnWorkSiteAction(IRibbonControl ribbonControl)
@@ -501,7 +508,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             IWAddinFiles iwAddinFiles = null;
             object objDocumentDispatch = null;
 
-            _wsCmdMgr.OnCommandAction(ribbonControlId, oApp.Visible, ref AttemptFileOperation, ref iwAddinFiles, ref objDocumentDispatch);
+            _wsCmdMgr.OnCommandAction(ribbonControlId, oApp.Visible, ref AttemptFileOperation, out iwAddinFiles, out objDocumentDispatch);
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -591,7 +598,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             catch (Exception e)
             {
                 Log.PublishException(ExceptionType.USER, e, "Error on adding task pane", 0);
-                string msg = String.Format(Properties.LocalizableResources.ERROR_ADD_TASKPANE, "");
+                string msg = String.Format(global::daldaTia.Common.Properties.LocalizableResources.ERROR_ADD_TASKPANE, "");
                 using (new EnableThemingInScope(true))
                     iwErrorBox.Show(msg, e);
             }
@@ -639,7 +646,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             catch (Exception e)
             {
                 Log.PublishException(ExceptionType.USER, e, "Error on upgrading document", 0);
-                string msg = String.Format(Properties.LocalizableResources.ERROR_UPGRADE_DOCUMENT, "");
+                string msg = String.Format(global::daldaTia.Common.Properties.LocalizableResources.ERROR_UPGRADE_DOCUMENT, "");
                 using (new EnableThemingInScope(true))
                     iwErrorBox.Show(msg, e);
             }
@@ -823,7 +830,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             try
             {
-                img = _wsCmdMgr.GetWBSControlImage(ribbonControl);
+                img = _wsCmdMgr.GetWBSControlImage(ribbonControl) as Image;
                 if (img == null)
                 {
                     return null;
@@ -856,7 +863,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 AttemptFileOperation = IWEnumAttemptFileOperation.AttemptFileOp_None;
                 App = Globals.ThisAddIn.Application;
 
-                this._wsCmdMgr.OnWBSControlAction(ribbonControl.Id, App.Visible, ref AttemptFileOperation, ref iwAddinFiles, ref objDocumentDispatch);
+                this._wsCmdMgr.OnWBSControlAction(ribbonControl.Id, App.Visible, ref AttemptFileOperation, out iwAddinFiles, out objDocumentDispatch);
             }
             catch (Exception exception)
             {
@@ -1095,7 +1102,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             catch (Exception e)
             {
                 Log.PublishException(ExceptionType.USER, e, String.Format("Error on adding task pane: id: {0}, file : {1}", id, BaseOfficeAppPatcher.GetDocumentFullName(App, null, wb)), 0);
-                string msg = String.Format(Properties.LocalizableResources.ERROR_ADD_TASKPANE, BaseOfficeAppPatcher.GetDocumentFullName(App, null, wb));
+                string msg = String.Format(global::daldaTia.Common.Properties.LocalizableResources.ERROR_ADD_TASKPANE, BaseOfficeAppPatcher.GetDocumentFullName(App, null, wb));
                 using (new EnableThemingInScope(true))
                     iwErrorBox.Show(msg, e);
             }

@@ -11,7 +11,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
   using Com.daldaTia.IWAddinInterfaces;
   using global::daldaTia.Utilities;
 
-  using global::daldaTia.iwIntegratedAppObjects;
+  using global::daldaTia.ExcelVstoAddIn;
 
   /// <summary>
   /// This class implements code for the Excel AddIn

@@ -19,6 +19,8 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using daldaTia.PowerPointVstoAddIn;
+using WOptionsManager = Com.daldaTia.iwCommandUtilities.WOptionsManager;
 
 namespace Com.daldaTia.WorkOfficeAddIn;
 
@@ -437,8 +439,8 @@ public partial class ConnectPowerPoint : IDisposable
             // whatever attempt the caller passed.
             _wsCmdMgr.HandleOpenedFile(wAddinFile, ref status, 
                 (!visible || pres.ReadOnly == MsoTriState.msoTrue) ? IWEnumAttemptFileOperation.eAttemptToReadOnly : IWEnumAttemptFileOperation.eAttemptToWriteAccess,
-                ref outNewFile, ref wAddinDetectFile,
-                ref activeFileClosed);
+                out outNewFile, out wAddinDetectFile,
+                out activeFileClosed);
 
             if (status == IWCommandExecuteStatus.eOpenExistingFile && outNewFile != null)
             {
@@ -717,7 +719,7 @@ public partial class ConnectPowerPoint : IDisposable
             IWCommandExecuteStatus status = IWCommandExecuteStatus.eOK;
             object pres = wAddinFile.Object; // pointer to the presentation may be changed/re-init after calling HandleOpenedSmartDocument
             IWAddinFile newWAddinFile = null;
-            _wsCmdMgr.HandleOpenedSmartDocument(wAddinFile, ref status, ref newWAddinFile);
+            _wsCmdMgr.HandleOpenedSmartDocument(wAddinFile, ref status, out newWAddinFile);
             if (status == IWCommandExecuteStatus.eOpenExistingFile && newWAddinFile != null)
             {
                 activeFileClosed = true;
@@ -772,7 +774,7 @@ public partial class ConnectPowerPoint : IDisposable
             return;
 
         IWAddinDetectConflictWithDrive wAddinDetectFile = null;
-        if (_wsCmdMgr.DetectConflictWithDrive(addinFile, op, ref wAddinDetectFile, ref activeFileClosed)
+        if (_wsCmdMgr.DetectConflictWithDrive(addinFile, op, out wAddinDetectFile, out activeFileClosed)
             && wAddinDetectFile != null)
         {
             HandleConflictWithDrive(addinFile, wAddinDetectFile, op, out activeFileClosed);
@@ -1023,7 +1025,7 @@ public partial class ConnectPowerPoint : IDisposable
         {
             if (!withAll)
             {
-                _wsCmdMgr.FilePrintOut(wAddinFile);
+                _wsCmdMgr.FilePrintOut(wAddinFile, 1);
             }
             else
             {
@@ -1736,7 +1738,7 @@ public partial class ConnectPowerPoint : IDisposable
         IWCommandExecuteStatus status = IWCommandExecuteStatus.eOK;
         IWAddinFile wAddinFile = _wsCmdMgr.GetOrAddWAddinFile(pres, pres.FullName, false);
         IWAddinFile newWAddinFile = null;
-        _wsCmdMgr.HandleOpenedSmartDocument(wAddinFile, ref status, ref newWAddinFile);
+        _wsCmdMgr.HandleOpenedSmartDocument(wAddinFile, ref status, out newWAddinFile);
 
         if (status == IWCommandExecuteStatus.eOpenExistingFile && newWAddinFile != null)
         {
@@ -1865,7 +1867,7 @@ public partial class ConnectPowerPoint : IDisposable
         wAddinFile.DriveDocument = wDriveDocument;
 
         IWAddinDetectConflictWithDrive wAddinDetectFile = null;
-        if (_wsCmdMgr.DetectConflictWithDrive(wAddinFile, IWEnumAttemptFileOperation.eAttemptToWriteAccess, ref wAddinDetectFile, ref activeFileClosed)
+        if (_wsCmdMgr.DetectConflictWithDrive(wAddinFile, IWEnumAttemptFileOperation.eAttemptToWriteAccess, out wAddinDetectFile, out activeFileClosed)
             && wAddinDetectFile != null)
         {
             HandleConflictWithDrive(wAddinFile, wAddinDetectFile, IWEnumAttemptFileOperation.eAttemptToWriteAccess, out activeFileClosed);

@@ -23,6 +23,7 @@ using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
 using Com.daldaTia.IWAddinInterfaces;
 
+using daldaTia.PowerPointVstoAddIn;
 
 namespace Com.daldaTia.WorkOfficeAddIn
 {
@@ -30,6 +31,12 @@ namespace Com.daldaTia.WorkOfficeAddIn
     [System.Runtime.InteropServices.GuidAttribute("271BFF9A-24E8-4094-8E98-B175FB4E09BA")]
     public class pptRibbon : WRibbonBase, IRibbonExtensibility, IDisposable, global::daldaTia.Work.Tools.IPowerPointRibbon
     {
+        /// <summary>The extension id the server knows PowerPoint by.</summary>
+        private const string PPT_ID = "POWERPOINT_EXTENSION_ID_PLACEHOLDER";
+
+        private readonly PptThisAddIn _pptThisAddIn;
+        private ConnectPowerPoint _connectHost;
+
         public pptRibbon()
         {
             this._createdTaskPanes = new Dictionary<string, CustomTaskPane>();
@@ -236,7 +243,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             stdole.IPictureDisp pictureDisp = null;
             try
             {
-                ResourceManager resMgr = Com.daldaTia.WorkOfficeAddIn.Properties.LocalizableResources.ResourceManager;
+                ResourceManager resMgr = Properties.Resources.ResourceManager;
                 if (null != resMgr)
                 {
                     object resObj = resMgr.GetObject(imageID, CultureInfo.CurrentUICulture);
@@ -446,8 +453,8 @@ namespace Com.daldaTia.WorkOfficeAddIn
             this._wsCmdMgr.OnMSOfficeAction(ribbonControl.Id, 
                                         this._pptThisAddIn.Application.Visible == MsoTriState.msoTrue, 
                                         ref eAttempt,
-                                        ref addinfiles,
-                                        ref activeObject,
+                                        out addinfiles,
+                                        out activeObject,
                                         ref CancelDefault);
         }
 
@@ -496,7 +503,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             this._wsCmdMgr.OnCommandAction(ribbonControlId,
                                 this._pptThisAddIn.Application.Visible == MsoTriState.msoTrue,
-                                ref eAttempt, ref addinfiles, ref activeObject);
+                                ref eAttempt, out addinfiles, out activeObject);
         }
 
         public void OnCompareAction(IRibbonControl ribbonControl)
@@ -625,7 +632,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 Log.PublishException(ExceptionType.ETFatal, e, "Error on adding task pane");
                 using (new EnableThemingInScope(true))
                 {
-                    iwErrorBox.Show(string.Format(Properties.LocalizableResources.ERROR_ADD_TASKPANE, ""), e);
+                    iwErrorBox.Show(string.Format(global::daldaTia.Common.Properties.LocalizableResources.ERROR_ADD_TASKPANE, ""), e);
                 }
             }
             finally
@@ -681,7 +688,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 Log.PublishException(ExceptionType.ETFatal, ex, "Error on upgrading document");
                 using (new EnableThemingInScope(true))
                 {
-                    iwErrorBox.Show(string.Format(Properties.LocalizableResources.ERROR_UPGRADE_DOCUMENT, ""), ex);
+                    iwErrorBox.Show(string.Format(global::daldaTia.Common.Properties.LocalizableResources.ERROR_UPGRADE_DOCUMENT, ""), ex);
                 }
             }
             finally
@@ -854,7 +861,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             Image Image = null;
             try
             {
-                Image = this._wsCmdMgr.GetWBSControlImage(ribbonControl);
+                Image = this._wsCmdMgr.GetWBSControlImage(ribbonControl) as System.Drawing.Image;
                 if (Image == null)
                 {
                     return null;
@@ -882,7 +889,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 IWAddinFiles addinfiles = default(IWAddinFiles);
                 object activeObject = null;
                 this._wsCmdMgr.OnWBSControlAction(ribbonControl.Id, this._pptThisAddIn.Application.Visible == MsoTriState.msoTrue,
-                    ref eAttempt, ref addinfiles, ref activeObject);
+                    ref eAttempt, out addinfiles, out activeObject);
             }
             catch (Exception e)
             {
@@ -1048,9 +1055,9 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
                 if (this._wsCmdMgr.OfficeApplication.GetFileCount(true) == 0)
                 {
-                    iwMessageBox.Show(string.Format(Properties.LocalizableResources.IDS_NO_ACTIVE_DOCUMENT,
-                       Properties.LocalizableResources.IDS_DOCUMENT),
-                       Properties.LocalizableResources._DALDATIA_NORMAL,
+                    iwMessageBox.Show(string.Format(global::daldaTia.Common.Properties.LocalizableResources.IDS_NO_ACTIVE_DOCUMENT,
+                       global::daldaTia.Common.Properties.LocalizableResources.IDS_DOCUMENT),
+                       global::daldaTia.Common.Properties.LocalizableResources._DALDATIA_NORMAL,
                        MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return true;
                 }
@@ -1167,7 +1174,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 Log.PublishException(ExceptionType.ETFatal, e, $"Error on adding task pane: id: {windowID}, file : {pres?.FullName}");
                 using (new EnableThemingInScope(true))
                 {
-                    iwErrorBox.Show(string.Format(Properties.LocalizableResources.ERROR_ADD_TASKPANE,
+                    iwErrorBox.Show(string.Format(global::daldaTia.Common.Properties.LocalizableResources.ERROR_ADD_TASKPANE,
                             pres?.FullName), e);
                 }
             }

@@ -37,9 +37,10 @@ namespace daldaTia.Utilities
 		{
 			if (enable)
 			{
-				// When themes are missing or the context could not be created, nothing is
-				// activated and the cookie stays 0, so Dispose skips deactivation.
-				if (OSFeature.Feature.IsPresent(OSFeature.Themes) && EnsureActivateContextCreated())
+				// When themes are missing, activation contexts are not there (not Windows: Mono) or the
+				// context could not be created, nothing is activated and the cookie stays 0, so
+				// Dispose skips deactivation.
+				if (Environment.OSVersion.Platform == PlatformID.Win32NT && OSFeature.Feature.IsPresent(OSFeature.Themes) && EnsureActivateContextCreated())
 				{
 					if (!NativeMethods.ActivateActCtx(hActCtx, out this.cookie))
 					{

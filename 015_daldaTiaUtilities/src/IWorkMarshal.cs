@@ -13,13 +13,14 @@ namespace daldaTia.Utilities
     [ExcludeFromCodeCoverage]
     public static class IWorkMarshal
     {
-        public static readonly System.Func<string, object> GetActiveObject = ( progID ) => Marshal.GetActiveObject( progID );
+        public static System.Func<string, object> GetActiveObject { get; set; } = ( progID ) => Marshal.GetActiveObject( progID );
         /// <summary>
         /// The returned count is what is left of the runtime callable wrapper's references. At
         /// zero, the wrapper can no longer be used.
         /// </summary>
         public static readonly System.Func<object, int> ReleaseComObject = ( o ) => Marshal.ReleaseComObject( o );
         public static readonly System.Func<System.Type, int> SizeOfType = ( t ) => Marshal.SizeOf( t );
+        public static readonly System.Func<System.Type, int> SizeOf = ( t ) => Marshal.SizeOf( t );
         public static readonly System.Func<object, int> SizeOfObject = ( o ) => Marshal.SizeOf( o );
         public static readonly System.Func<int, System.IntPtr> AllocHGlobal = ( cb ) => Marshal.AllocHGlobal( cb );
         public static readonly System.Action<System.IntPtr> FreeHGlobal = ( hglobal ) => Marshal.FreeHGlobal( hglobal );

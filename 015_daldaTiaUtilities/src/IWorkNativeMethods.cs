@@ -19,6 +19,26 @@ namespace daldaTia.Utilities
 
         public delegate TResult Func_T1_outT2<in T1, T2, out TResult>( T1 arg1, out T2 arg2 );
 
+        public delegate IntPtr SHGetFileInfoFunc(string pszPath, uint dwFileAttributes, out NativeMethods.SHFILEINFO psfi, uint cbFileInfo, NativeMethods.SHGFI uFlags);
+
+        /// <summary>Simple MAPI send; off Windows (no mapi32) it returns MAPI_E_FAILURE (2).</summary>
+        public static System.Func<IntPtr, IntPtr, NativeMethods.MapiMessage, int, int, int> MAPISendMail { get; set; } =
+            (session, hwnd, message, flags, reserved) =>
+            {
+                try { return NativeMethods.MAPISendMail(session, hwnd, message, flags, reserved); }
+                catch (DllNotFoundException) { return 2; }
+                catch (EntryPointNotFoundException) { return 2; }
+            };
+
+        /// <summary>The shell's information (icon) of a file or, with UseFileAttributes, of a file type; none off Windows.</summary>
+        public static SHGetFileInfoFunc SHGetFileInfo { get; set; } =
+            (string pszPath, uint dwFileAttributes, out NativeMethods.SHFILEINFO psfi, uint cbFileInfo, NativeMethods.SHGFI uFlags) =>
+            {
+                try { return NativeMethods.SHGetFileInfo(pszPath, dwFileAttributes, out psfi, cbFileInfo, uFlags); }
+                catch (DllNotFoundException) { psfi = default(NativeMethods.SHFILEINFO); return IntPtr.Zero; }
+                catch (EntryPointNotFoundException) { psfi = default(NativeMethods.SHFILEINFO); return IntPtr.Zero; }
+            };
+
         public delegate TResult Func_T1ref_T2_TResult<T1, in T2, out TResult>( ref T1 arg1, T2 arg2 );
 
         /// <summary>
@@ -31,6 +51,10 @@ namespace daldaTia.Utilities
         /// Restores a window that was maximized before being minimized to its maximized state
         /// before bringing it forward.
         /// </summary>
+        /// <summary>ShowWindowAsync (user32); false where there is no user32.</summary>
+        public static System.Func<IntPtr, int, bool> ShowWindowAsync { get; set; } =
+            ( hwnd, cmdShow ) => { try { return NativeMethods.ShowWindowAsync( hwnd, cmdShow ); } catch( EntryPointNotFoundException ) { return false; } catch( DllNotFoundException ) { return false; } };
+
         public static System.Func<IntPtr, bool> SetForegroundWindow { get; set; } =
             ( hwnd ) =>
             {

@@ -11,6 +11,9 @@ namespace daldaTia.Utilities
     [ExcludeFromCodeCoverage]
     public static class IWorkPath
     {
+        /// <summary>Creates an empty temporary file and returns its path.</summary>
+        public static readonly Func<string> GetTempFileName = () => Path.GetTempFileName();
+
         // Getting around the mockableabs issue not being able to mock this call.
         public static readonly Func<string> GetTempPath = () =>
         {

@@ -12,6 +12,85 @@ namespace daldaTia.Utilities
     /// </summary>
     public static class NativeMethods
     {
+        #region shell file info and owner windows (co-authoring extension)
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+        public struct SHFILEINFO
+        {
+            public IntPtr hIcon;
+            public int iIcon;
+            public uint dwAttributes;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)] public string szDisplayName;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)] public string szTypeName;
+        }
+
+        [Flags]
+        public enum SHGFI : uint
+        {
+            Icon = 0x100, LargeIcon = 0x0, SmallIcon = 0x1, ShellIconize = 0x4, UseFileAttributes = 0x10
+        }
+
+        [DllImport("shell32.dll", CharSet = CharSet.Auto)]
+        public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, out SHFILEINFO psfi, uint cbFileInfo, SHGFI uFlags);
+
+        /// <summary>Simple MAPI: a message for MAPISendMail.</summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        public class MapiMessage
+        {
+            public int reserved;
+            public string subject;
+            public string noteText;
+            public string messageType;
+            public string dateReceived;
+            public string conversationID;
+            public int flags;
+            public IntPtr originator;
+            public int recipCount;
+            public IntPtr recips;
+            public int fileCount;
+            public IntPtr files;
+        }
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        public class MapiRecipDesc
+        {
+            public int reserved;
+            public int recipClass;
+            public string name;
+            public string address;
+            public int eIDSize;
+            public IntPtr entryID;
+        }
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        public class MapiFileDesc
+        {
+            public int reserved;
+            public int flags;
+            public int position;
+            public string path;
+            public string name;
+            public IntPtr type;
+        }
+
+        public enum MapiRecipClass { Orig = 0, To = 1, Cc = 2, Bcc = 3 }
+
+        [Flags]
+        public enum MapiSendMailFlags { MapiLogonUi = 0x1, MapiDialogModeless = 0x4 | 0x8, MapiDialog = 0x8 }
+
+        [DllImport("mapi32.dll", CharSet = CharSet.Ansi)]
+        public static extern int MAPISendMail(IntPtr session, IntPtr hwnd, MapiMessage message, int flags, int reserved);
+
+        /// <summary>A window handle given as the owner of a dialog.</summary>
+        public class WindowWrapper : System.Windows.Forms.IWin32Window
+        {
+            public WindowWrapper(IntPtr handle) { Handle = handle; }
+
+            public IntPtr Handle { get; private set; }
+        }
+
+        #endregion
+
         #region activation context (visual styles)
 
         public enum ACTCTX_FLAG : uint
@@ -97,6 +176,10 @@ namespace daldaTia.Utilities
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool SetForegroundWindow(IntPtr hWnd);
+
+        [DllImport("user32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool ShowWindowAsync(IntPtr hWnd, int nCmdShow);
 
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]

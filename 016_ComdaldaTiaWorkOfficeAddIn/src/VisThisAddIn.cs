@@ -1,29 +1,15 @@
 using System;
 using System.Windows.Forms;
-using Patcher = daldaTia.WorkOfficeAddIn.Patcher;
 using Visio = Microsoft.Office.Interop.Visio;
 using Microsoft.Office.Core;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
-using Microsoft.Office.Tools.Ribbon;
-using Com.daldaTia.IWInterfaces;
 using Office = Microsoft.Office.Core;
 using daldaTia.Work.Tools;
-using daldaTia.VisFileIdentificationStrategy;
-using Com.daldaTia.Work.AddinAutomation;
-using Com.daldaTia.Work.DocCommands;
 using Com.daldaTia.IWAddinInterfaces;
 using daldaTia.iwObjects;
-using DAB = Com.daldaTia.IWInterfaces.WrapDeskApiBridge;
-using daldaTia.Work.Tools.Helpers;
-using Com.daldaTia.Work.WrapCommandsUtility;
 using daldaTia.Utilities;
-using static Com.daldaTia.Work.WrapCommandsUtility.WrapCommandsManager;
 using System.Collections.Concurrent;
-using Com.daldaTia.Common.Controls;
-using Com.daldaTia.Extensions;
-using static Com.daldaTia.Work.WrapCommandsUtility.Wrap15Commands;
-using static Com.daldaTia.Work.WrapCommandsUtility.SaveFileManager;
-using daldaTia.iwIntegratedAppObjects.Observable;
+using daldaTia.VisioVstoAddIn;
 
 namespace Com.daldaTia.WorkOfficeAddIn
 {

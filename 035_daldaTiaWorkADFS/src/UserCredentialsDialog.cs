@@ -33,6 +33,9 @@ namespace daldaTia.Work.ADFS
 
     public class UserCredentialsDialog : IfUserCredentialsDialog
     {
+        /// <summary>Makes the dialog; settable so a caller's tests can answer it.</summary>
+        public static Func<IfUserCredentialsDialog> CreateInstance { get; set; } = () => new UserCredentialsDialog();
+
         public string User { get; set; }
         public SecureString Password { get; set; }
         public string Domain { get; set; }

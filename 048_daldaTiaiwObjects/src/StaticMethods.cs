@@ -41,7 +41,10 @@ namespace daldaTia.iwObjects
         public static Func<string, string, IntPtr> FindWindow { get; set; } =
             delegate (string className, string windowTitle)
             {
-                return NativeMethods.FindWindow(className, windowTitle);
+                // No user32 (Mono on Linux): no client window to find, as in 015's IWorkNativeMethods.
+                try { return NativeMethods.FindWindow(className, windowTitle); }
+                catch (EntryPointNotFoundException) { return IntPtr.Zero; }
+                catch (DllNotFoundException) { return IntPtr.Zero; }
             };
 
         public static Func<string, short> GlobalAddAtom { get; set; } =

@@ -13,6 +13,12 @@ namespace daldaTia.Work.Tools
         SaveAs,
         SaveAndSync,
         SaveAsNewVersion,
-        SaveAsPDF
+        SaveAsPDF,
+        // The names the Excel ribbon uses.
+        BTN_OPEN_FROM_DALDATIA = Open,
+        BTN_SAVE_AS_DALDATIA = SaveAs,
+        BTN_SAVE_DALDATIA_NSYNC = SaveAndSync,
+        BTN_SAVE_AS_NEW_VERSION = SaveAsNewVersion,
+        BTN_SAVE_NSYNC_AS_PDF = SaveAsPDF
     }
 }

@@ -9,7 +9,13 @@ namespace daldaTia.Work.Tools
 		SaveAs,
 		SaveAndSync,
 		SaveAsNewVersion,
-		SaveAsPDF
+		SaveAsPDF,
+		// The names the PowerPoint ribbon uses.
+		BUTTON_OPEN = Open,
+		BUTTON_SAVEAS = SaveAs,
+		BUTTON_SAVENSYNC = SaveAndSync,
+		BUTTON_SAVEASVERSION = SaveAsNewVersion,
+		BUTTON_SAVEASFIXEDFORMATDOCUMENT = SaveAsPDF
 	}
 
 	public interface IPowerPointRibbon

@@ -3,11 +3,6 @@ namespace SolleNix.Extension.CoAuthor
 {
     using System;
 
-    using calleRelRes;
-
-    using daldaTia.iwCoauthorExt;
-
-    using calleRel.Controls;
     using SolleNix.Extension.CoAuthor.Properties;
 
     /// <summary>
@@ -76,10 +71,10 @@ namespace SolleNix.Extension.CoAuthor
           BringFrontProcessWindow();
 
         // Check if it is being executed as part of ICommand
-        calledFromICommand = WContext.Item<bool>("LanleBex.CalledFromICommand", false);
+        calledFromICommand = WContext.Item<bool>("IManExt.CalledFromICommand", false);
 
         // Any non-zero value disables the replace-original option.
-        int preserveOldVersion = WContext.Item<int>("LanleBex.PreserveOldVersion", 0);
+        int preserveOldVersion = WContext.Item<int>("IManExt.PreserveOldVersion", 0);
 
         IfIWorkDocument odDocument = this.GetSelectedDocument(WContext);
         // This goes to the outer catch, which logs it and hides the cursor.
@@ -125,7 +120,7 @@ namespace SolleNix.Extension.CoAuthor
         // Notify ICommand that the command has been handled
         // so that ICommand does not bother itself to route the command
         if (calledFromICommand)
-          WContext.Set("LanleBex.ICommandHandled", true);
+          WContext.Set("IManExt.ICommandHandled", true);
 
               // Documents that are not the online-drive kind end the command silently.
               IfOneDriveDocument iwDoc = CoauthorDocumentFactory.NewDocument(odDocument) as IfOneDriveDocument;
@@ -243,12 +238,12 @@ namespace SolleNix.Extension.CoAuthor
           IWorkLogger.Error(x);
         }
 
-        WContext.Set("LanleBex.Refresh", true);
+        WContext.Set("IManExt.Refresh", true);
         // A folder refresh and site notification happen only when a new object was created and
         // reports OK.
         if ((hNewDocument || hNewVersion) && iwRetDoc.IsOK)
         {
-          WContext.Set("LanleBex.RefreshFolder", true);
+          WContext.Set("IManExt.RefreshFolder", true);
           NotifyClients.NotifyFileSite(iwRetDoc);
         }
 
@@ -364,9 +359,9 @@ namespace SolleNix.Extension.CoAuthor
                             // the command runs and removed after it, so they do not carry over to
                             // later commands.
                             IfIWorkContextItems oCtxItems = WContext;
-                            WContext.Set("LanleBex.Import.FileName", localCheckoutPathString);
-                            WContext.Set("LanleBex.Import.DocDescription", odDoc.WorkDocument.Description);
-                            WContext.Set("LanleBex.Import.DuplicateProfileFromDoc", odDoc.WorkDocument.DocumentObject);
+                            WContext.Set("IManExt.Import.FileName", localCheckoutPathString);
+                            WContext.Set("IManExt.Import.DocDescription", odDoc.WorkDocument.Description);
+                            WContext.Set("IManExt.Import.DuplicateProfileFromDoc", odDoc.WorkDocument.DocumentObject);
                             // A stale ImportedDocument is cleared so the read after the command
                             // reflects only this import.
                             WContext.Remove("ImportedDocument");
@@ -374,9 +369,9 @@ namespace SolleNix.Extension.CoAuthor
                             if (WContext.Item("IManDestinationObject") == null)
                                 WContext.Set("IManDestinationObject", odDoc.WorkDocument.WhereUsed);
                             ExecuteCommand("lanleBex2.NewImportCmd", oCtxItems);
-                            WContext.Remove("LanleBex.Import.FileName");
-                            WContext.Remove("LanleBex.Import.DocDescription");
-                            WContext.Remove("LanleBex.Import.DuplicateProfileFromDoc");
+                            WContext.Remove("IManExt.Import.FileName");
+                            WContext.Remove("IManExt.Import.DocDescription");
+                            WContext.Remove("IManExt.Import.DuplicateProfileFromDoc");
                             object retValue = WContext.Item("ImportedDocument");
                             WContext.Remove("ImportedDocument");
                             if (retValue != null)
@@ -384,7 +379,7 @@ namespace SolleNix.Extension.CoAuthor
                                 // Only a successful import unlocks the original. Without an
                                 // imported object, null is returned and the original stays as it
                                 // is.
-                                iwRetDoc = IWorkDocument.CreateInstance(retValue);
+                                iwRetDoc = IWorkObjectFactory.CreateWorkDocument(retValue);
 
                                 // unlock this document immediately
                                 odDoc.WorkDocument.Unlock();

@@ -22,6 +22,9 @@ namespace SolleNix.Extension.CoAuthor
         protected const int tempShift = 0x40000;
         protected const int tempControl = 0x80000;
         protected const int tempAlt = 0x100000;
+        /// <summary>Status values: on is enabled (0), off is disabled (1).</summary>
+        protected const int IMPORTANCE_LEVEL_ON = (int)IWORK_COMMAND_STATUS.IWORK_COMMAND_STATUS_ENABLED;
+        protected const int IMPORTANCE_LEVEL_OFF = (int)IWORK_COMMAND_STATUS.IWORK_COMMAND_STATUS_DISABLED;
         #endregion
 
         #region property of ICommand for COM API

@@ -7,11 +7,6 @@ using System.Reflection;
 using System.Diagnostics.CodeAnalysis;
 #endregion
 #region Dependecies
-using iw = SolleNix.Interface;
-using SolleNix.Library.Utilities;
-using SolleNix.Interface;
-using SolleNix.API;
-using SolleNix.Library.Execute;
 #endregion
 
 namespace SolleNix.Extension.CoAuthor

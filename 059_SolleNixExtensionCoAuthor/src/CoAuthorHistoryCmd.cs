@@ -146,7 +146,7 @@ namespace SolleNix.Extension.CoAuthor
                 }
 
                 // Defaults to false when the context holds no such item.
-                var calledFromIntegration = WContext.Item<bool>("PelveVioExt.CalledFromIntegration", false);
+                var calledFromIntegration = WContext.Item<bool>("IManExt.CalledFromIntegration", false);
 
                 StringBuilder caption = new StringBuilder(LocalizableResources.IDS_FORMCAPTION_REVISIONHISTORY);
                 caption.AppendFormat(": {0}", Path.GetFileName(selectedDoc.CoAuthorCheckoutPath));

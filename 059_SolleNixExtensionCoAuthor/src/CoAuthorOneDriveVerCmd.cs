@@ -68,7 +68,7 @@ namespace SolleNix.Extension.CoAuthor
 					throw new MissingFieldException(string.Format("missing context item '{0}'", "ImportedDocument"));
 				}
 
-				IfIWorkDocument iwImportedDoc = IWorkDocument.CreateInstance(itmOriginalDoc);
+				IfIWorkDocument iwImportedDoc = IWorkObjectFactory.CreateWorkDocument(itmOriginalDoc);
 
 				// Unsupported file types return without error and add no history.
 				if (!OfficeInspector.IsCoAuthoringSupported(iwImportedDoc.FileExtension))

@@ -242,7 +242,7 @@ namespace SolleNix.Extension.CoAuthor
 				_dictAutocomplete?.Save();
 
 				// Is user cancel the dialog?
-				if (frm.SelectedAction == DIALOG_ACTION.DIALOG_ACTION_CANCAL)
+				if (frm.SelectedAction == CoAuthorShareUxForm.Action.Cancelled)
 				{
 					IWorkLogger.CallReturn("user cancalled operation");
 					return;
@@ -321,7 +321,7 @@ namespace SolleNix.Extension.CoAuthor
 						{
 							WContext.Remove("IManExt.CheckedoutVersion");
 
-							doc = IWorkDocument.CreateInstance(checkedoutVersion);
+							doc = IWorkObjectFactory.CreateWorkDocument(checkedoutVersion);
 						}
 
 						odDoc = CoauthorDocumentFactory.NewDocument(doc) as IfOneDriveDocument;

@@ -109,7 +109,31 @@ namespace SolleNix.Extension.CoAuthor
         /// <summary>
         /// The owner argument is ignored; the dialog is shown without an owner window.
         /// </summary>
-        public DialogResult ShowDialog(IWin32Window owner) { return ShowDialog(); }
+        public DialogResult ShowDialog(IWin32Window owner)
+        {
+            // Without UI the editors and viewers given by the caller are shared at once.
+            if (NoUI)
+            {
+                foreach (string editor in Editors ?? new string[0])
+                    AddSharing(new OneDriveSharing { UserEmail = editor, UserDisplayName = editor, ReadOnly = false });
+                foreach (string viewer in Viewers ?? new string[0])
+                    AddSharing(new OneDriveSharing { UserEmail = viewer, UserDisplayName = viewer, ReadOnly = true });
+                SelectedAction = Action.Share;
+                return DialogResult.OK;
+            }
+            return ShowDialog();
+        }
+
+        /// <summary>Adds a recipient, replacing an earlier one with the same e-mail address.</summary>
+        public void AddSharing(OneDriveSharing sharing)
+        {
+            var list = new System.Collections.Generic.List<OneDriveSharing>(Sharings ?? new OneDriveSharing[0]);
+            list.RemoveAll(s => string.Equals(s.UserEmail, sharing.UserEmail, StringComparison.OrdinalIgnoreCase));
+            list.Add(sharing);
+            Sharings = list.ToArray();
+        }
+
+        public static Func<IfCoAuthorShareUxForm> CreateInstance { get; set; } = () => new CoAuthorShareUxForm();
         #endregion
         #region IfAutoCompleteUxHost
         // Used by the AC agent to determine if its controls have been loaded/closed

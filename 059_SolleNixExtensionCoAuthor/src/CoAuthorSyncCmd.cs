@@ -1,5 +1,4 @@
 using daldaTia.Utilities;
-using SolleNix.Extension.CoAuthoring;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -84,8 +84,8 @@ namespace SolleNix.Extension.CoAuthor
 
                 // Menu invocations suppress the error prompts below, as does the no-UI flag; noUI
                 // also skips the confirmation, wait cursor and notification.
-                isMenuCommand = WContext.Item("LanleBex.CalledFromICommand", false);
-                noUI = WContext.Item("LanleBex.CmdNoUI", false);
+                isMenuCommand = WContext.Item("IManExt.CalledFromICommand", false);
+                noUI = WContext.Item("IManExt.CmdNoUI", false);
 
                 // check select item
                 var document = GetSelectedDocument(WContext);
@@ -119,7 +119,7 @@ namespace SolleNix.Extension.CoAuthor
                 // Tells the menu host that this command took care of the request.
                 if (isMenuCommand == true)
                 {
-                    WContext.Set("LanleBex.ICommandHandled", true);
+                    WContext.Set("IManExt.ICommandHandled", true);
                 }
 
                 var onlineDocument = CoauthorDocumentFactory.NewDocument(document) as IfOneDriveDocument;
@@ -175,7 +175,7 @@ namespace SolleNix.Extension.CoAuthor
                     onlineDocument.Unlock();
 
                     // Asks the host to refresh so the document's lock state updates.
-                    WContext.Set("LanleBex.Refresh", true);
+                    WContext.Set("IManExt.Refresh", true);
                     if (noUI == false)
                     {
                         CoAuthorWaitCursor.Hide();
@@ -225,7 +225,7 @@ namespace SolleNix.Extension.CoAuthor
             WContext = ctx;
             Update();
 
-            if (Status != IMPORTANCE_LEVEL_OFF)
+            if (Status != IMPORTANCE_LEVEL_ON)
             {
                 IWorkMessage.ShowError(LocalizableResources.IDS_ERROR_STOP_COAUTHORING, LocalizableResources.IDS_PRODUCT);
                 return;

@@ -45,12 +45,29 @@ namespace SolleNix.Extension.CoAuthor
             DeleteOnlineDocument = 4,
             ShareDocument = 5,
             AddDocument = 6,
-            CheckRevisionHistory = 7
+            CheckRevisionHistory = 7,
+            Open = 8,
+            Sync = 9,
+            OpenRevision = 10,
+            CompareRevision = 11,
+            None = Cancelled,
+            Share = ShareDocument,
+            Finish = CheckIn,
+            Unlock = DeleteOnlineDocument
         };
+
+        /// <summary>The keys the revision list sorts by.</summary>
+        public enum SortBy
+        {
+            RevisionEditor,
+            RevisionEditDate
+        };
+
+        public static Func<IfCoAuthorWorklistUxForm> CreateInstance { get; set; } = () => new CoAuthorWorklistUxForm();
 
         public event WFileCompareNotificationHandler CompareFile = null;
 
-        void onFileComparison(object sender, WFileCompareEventArgs e)
+        void onFileComparison(object sender, WFileCompareNotificationArgs e)
         {
             if (CompareFile != null) CompareFile(sender, e);
         }
@@ -89,14 +106,15 @@ namespace SolleNix.Extension.CoAuthor
         {
             m_WorkDocument = iwDoc;
             m_documentListView.Items.Add(new ListViewItem());
+            m_SelectedOneDriveDocument = CoauthorDocumentFactory.NewDocument(iwDoc) as IfOneDriveDocument;
             List<OneDriveFileVersion> versions = new List<OneDriveFileVersion>();
-            foreach (OneDriveFileVersion version in m_WorkDocument.Versions)
+            foreach (OneDriveFileVersion version in m_SelectedOneDriveDocument?.Versions ?? new OneDriveFileVersion[0])
             {
                 versions.Add(version);
             }
             // The version list is copied so later changes to the document's Versions do not reach
             // the history control.
-            OneDriveFileRevisions revList = new OneDriveFileRevisions(m_WorkDocument.LocalCheckoutPath, versions.ToArray());
+            OneDriveFileRevisions revList = new OneDriveFileRevisions(m_SelectedOneDriveDocument?.LocalCheckoutPath, versions.ToArray());
             m_checkoutHistoryUx.AddDocument(iwDoc, null, revList);
 
             if (DisabledActions != null)
@@ -144,6 +162,8 @@ namespace SolleNix.Extension.CoAuthor
         {
             get
             {
+                if (m_checkoutHistoryUx.SelectedRevision != null)
+                    return m_checkoutHistoryUx.SelectedRevision;
                 if (this.m_documentListView.SelectedItems.Count == 0)
                     return null;
                 return this.m_documentListView.SelectedItems[0];

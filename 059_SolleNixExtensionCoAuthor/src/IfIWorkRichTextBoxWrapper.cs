@@ -18,4 +18,18 @@ namespace SolleNix.Extension.CoAuthor
 
     }
 
+
+    /// <summary>The rich text box of a co-authoring dialog, behind its interface.</summary>
+    public class IWorkRichTextBoxWrapper : IfIWorkRichTextBoxWrapper
+    {
+        public IWorkRichTextBoxWrapper(RichTextBox o) { Object = o; }
+
+        public RichTextBox Object { get; private set; }
+
+        public IntPtr Handle { get { return Object.Handle; } }
+
+        public Font Font { get { return Object.Font; } set { Object.Font = value; } }
+
+        public static Func<RichTextBox, IfIWorkRichTextBoxWrapper> CreateInstance { get; set; } = (o) => new IWorkRichTextBoxWrapper(o);
+    }
 }

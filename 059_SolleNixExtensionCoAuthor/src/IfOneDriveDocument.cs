@@ -67,3 +67,11 @@ namespace SolleNix.Extension.CoAuthor
         bool SaveAsNewDocument { get; set; }
     }
 }
+
+namespace SolleNix.Extension.CoAuthor
+{
+    /// <summary>A document co-authored in SharePoint on premises.</summary>
+    public interface IfOneDriveOnPremDocument : IfOneDriveDocument
+    {
+    }
+}

@@ -1,5 +1,4 @@
 using daldaTia.Utilities;
-using SolleNix.Extension.CoAuthor.Resources;
 using Microsoft.Win32;
 using System;
 using System.Diagnostics.CodeAnalysis;
@@ -102,7 +101,7 @@ namespace SolleNix.Extension.CoAuthor
                 // run's value from being used.
                 if (objDoc != null)
                 {
-                    IfIWorkDocument iwDoc = IWorkDocument.CreateInstance(objDoc);
+                    IfIWorkDocument iwDoc = IWorkObjectFactory.CreateWorkDocument(objDoc);
                     switch (CoauthorDocument.GetSchema(iwDoc.FileExtension))
                     {
                         case CoauthorDocument.Schema.FileShare:

@@ -1,4 +1,3 @@
-using SolleNix.Extension.CoAuthor.Resources;
 using Microsoft.Win32;
 using System;
 using System.Diagnostics.CodeAnalysis;

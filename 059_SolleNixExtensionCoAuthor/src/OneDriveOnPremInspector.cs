@@ -1528,6 +1528,122 @@ namespace SolleNix.Extension.CoAuthor
       }
 
       /// <summary>
+      /// The users an item is shared with: its role assignments, read only unless a binding
+      /// grants more than reading. Null when the item can't be read.
+      /// </summary>
+      private static OneDriveSharing[] InternalGetItemSharings(string itemWebUrl)
+      {
+         IWorkLogger.CallEnter(MethodBase.GetCurrentMethod(), () => itemWebUrl);
+         OneDriveSharing[] sharings = null;
+         try
+         {
+            if (!Connect())
+            {
+               IWorkLogger.CallReturn(null);
+               return null;
+            }
+
+            IfSharePointRoleAssignmentCollection assignments = _clientContext.Web
+               .GetFileByServerRelativeUrl(new Uri(itemWebUrl).AbsolutePath).ListItemAllFields.RoleAssignments;
+            _clientContext.Load(assignments.Object);
+            _clientContext.ExecuteQuery();
+
+            List<OneDriveSharing> list = new List<OneDriveSharing>();
+            for (int i = 0; i < assignments.Count; i++)
+            {
+               IfSharePointRoleAssignment assignment = assignments[i];
+               bool readOnly = true;
+               for (int j = 0; j < assignment.RoleDefinitionBindings.Count; j++)
+               {
+                  RoleType role = assignment.RoleDefinitionBindings[j].RoleTypeKind;
+                  if (role != RoleType.Reader && role != RoleType.Guest && role != RoleType.None)
+                     readOnly = false;
+               }
+               list.Add(new OneDriveSharing { UserEmail = assignment.Member.LoginName, UserDisplayName = assignment.Member.Title, ReadOnly = readOnly });
+            }
+            sharings = list.ToArray();
+         }
+         catch (Exception e)
+         {
+            IWorkLogger.Error(e);
+         }
+
+         IWorkLogger.CallReturn(sharings);
+         return sharings;
+      }
+
+      /// <summary>
+      /// The earlier versions of an item, oldest first. Null when the item can't be read.
+      /// </summary>
+      private static OneDriveFileVersion[] InternalGetItemVersions(string itemWebUrl)
+      {
+         IWorkLogger.CallEnter(MethodBase.GetCurrentMethod(), () => itemWebUrl);
+         OneDriveFileVersion[] versions = null;
+         try
+         {
+            if (!Connect())
+            {
+               IWorkLogger.CallReturn(null);
+               return null;
+            }
+
+            IfSharePointFileVersionCollection odVersions = _clientContext.Web.GetFileByServerRelativeUrl(new Uri(itemWebUrl).AbsolutePath).Versions;
+            _clientContext.Load(odVersions.Object);
+            _clientContext.ExecuteQuery();
+
+            List<OneDriveFileVersion> list = new List<OneDriveFileVersion>();
+            for (int i = 0; i < odVersions.Count; i++)
+            {
+               IfSharePointFileVersion v = odVersions[i];
+               list.Add(new OneDriveFileVersion
+               {
+                  ItemUrl = itemWebUrl,
+                  VersionLabel = v.VersionLabel,
+                  Created = v.Created,
+                  Length = v.Length,
+                  Creator = new OneDriveUser { Email = v.CreatedBy?.Email, DisplayName = v.CreatedBy?.Title }
+               });
+            }
+            versions = list.ToArray();
+         }
+         catch (Exception e)
+         {
+            IWorkLogger.Error(e);
+         }
+
+         IWorkLogger.CallReturn(versions);
+         return versions;
+      }
+
+      /// <summary>
+      /// Adds the web address of every file in a folder and its subfolders to the list.
+      /// </summary>
+      private static void InternalRecursiveGetItemsInFolder(List<string> documentList, string folderWebUrl)
+      {
+         try
+         {
+            if (!Connect())
+               return;
+
+            IfSharePointFolder folder = _clientContext.Web.GetFolderByServerRelativeUrl(new Uri(folderWebUrl).AbsolutePath);
+            IfSharePointFileCollection files = folder.Files;
+            IfSharePointFolderCollection folders = folder.Folders;
+            _clientContext.Load(files.Object);
+            _clientContext.Load(folders.Object);
+            _clientContext.ExecuteQuery();
+
+            for (int i = 0; i < files.Count; i++)
+               documentList.Add(folderWebUrl.TrimEnd('/') + "/" + files[i].Name);
+            for (int i = 0; i < folders.Count; i++)
+               InternalRecursiveGetItemsInFolder(documentList, folderWebUrl.TrimEnd('/') + "/" + folders[i].Name);
+         }
+         catch (Exception e)
+         {
+            IWorkLogger.Error(e);
+         }
+      }
+
+      /// <summary>
       /// returns the sharepoint item link with the specific user permission (as user mode)
       /// sample itemPath: /Documents/Alpha
       /// trick: use sharepoint api "GetWOPIFrameUrl" to gurantee as user mode

@@ -16,6 +16,8 @@ namespace SolleNix.Extension.CoAuthor
     {
         public string UserEmail { get; set; }
 
+        public string UserDisplayName { get; set; }
+
         public bool ReadOnly { get; set; }
     }
 }

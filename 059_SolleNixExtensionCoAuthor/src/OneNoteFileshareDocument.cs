@@ -1,5 +1,4 @@
 using daldaTia.Utilities;
-using SolleNix.Extension.CoAuthor.Resources;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;

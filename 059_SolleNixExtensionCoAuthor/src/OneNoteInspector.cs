@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Windows.Forms;
-using iwCoauthorExt;
+using Application = Microsoft.Office.Interop.OneNote.Application;
 using Microsoft.Office.Interop.OneNote;
 using System.Xml;
 

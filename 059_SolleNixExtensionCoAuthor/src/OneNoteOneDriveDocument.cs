@@ -1,5 +1,4 @@
 using daldaTia.Utilities;
-using SolleNix.Extension.CoAuthor.Resources;
 using Microsoft.Office.Interop.OneNote;
 using System;
 using System.Diagnostics.CodeAnalysis;
@@ -273,7 +272,7 @@ namespace SolleNix.Extension.CoAuthor
                     downloadFileName = Path.Combine(IWorkPath.GetTempPath(), @"BrivaVo", Path.GetFileName(IWorkPath.GetTempFileName()));
                     downloadFileName = Path.ChangeExtension(downloadFileName, Path.GetExtension(FileName));
                 }
-                IWorkFileOp.EnsureFolderExistence(downloadFileName, containsFile: false);
+                IWorkFileOp.EnsureFolderExistence(downloadFileName, false, false);
 
                 bool bRet = false;
                 using (OneNoteInspector oneNoteInspector = new OneNoteInspector())

@@ -115,11 +115,11 @@ namespace Com.daldaTia.iwAddinExtension
                             {
                                 case WPortableManager.PortableDocumentType.PDT_DOCUMENT:
                                     formatString = WDocumentManager.GetFormatByType(((IWCommand)Container).Options,
-                                    IWEnumCaptionFormatType.eDocument).Replace("%offline%", m_keyOffline);
+                                    IWEnumCaptionFormatType.eDocument, string.Empty).Replace("%offline%", m_keyOffline);
                                     break;
                                 case WPortableManager.PortableDocumentType.PDT_COMMUNITY:
                                     formatString = WDocumentManager.GetFormatByType(((IWCommand)Container).Options
-                                        , IWEnumCaptionFormatType.eDocumentInCommunityMsgInBox).Replace("%offline%", m_keyOffline);
+                                        , IWEnumCaptionFormatType.eDocumentInCommunityMsgInBox, string.Empty).Replace("%offline%", m_keyOffline);
                                     break;
                                 default:
                                     // Documents that are neither plain nor community documents get
@@ -129,10 +129,10 @@ namespace Com.daldaTia.iwAddinExtension
                                     if (controlPrefix != ID_grpBoxWorkSiteOpenRecentDocumentsWhereUsed)
                                     {
                                         formatString = WDocumentManager.GetFormatByType(((IWCommand)Container).Options
-                                            , IWEnumCaptionFormatType.eDocumentInCabinet);
+                                            , IWEnumCaptionFormatType.eDocumentInCabinet, string.Empty);
 
                                         AuthorformatString = WDocumentManager.GetFormatByType(((IWCommand)Container).Options
-                                            , IWEnumCaptionFormatType.ePaneDescendingAuthorDescription);
+                                            , IWEnumCaptionFormatType.ePaneDescendingAuthorDescription, string.Empty);
                                     }
                                     break;
                             }

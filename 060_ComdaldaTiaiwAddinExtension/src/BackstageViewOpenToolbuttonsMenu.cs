@@ -1,4 +1,3 @@
-using daldaTia.WorkOfficeAddIn.ObjectModel;
 using System.Collections.Generic;
 
 using IWAddinInterfaces = Com.daldaTia.IWAddinInterfaces;

@@ -5,11 +5,23 @@ namespace Com.daldaTia.iwAddinExtension
 {
 	internal static class DateTimeExtensions
 	{
+		/// <summary>Short date in the user interface culture.</summary>
+		internal static string ToShortDateUIString(this DateTime dt)
+		{
+			return dt.ToString("d", System.Globalization.CultureInfo.CurrentUICulture);
+		}
+
+		/// <summary>Short time in the user interface culture.</summary>
+		internal static string ToShortTimeUIString(this DateTime dt)
+		{
+			return dt.ToString("t", System.Globalization.CultureInfo.CurrentUICulture);
+		}
+
 		/// <summary>
 		/// Returns midnight on the most recent first day of the week at or before dt; a null day
 		/// falls back to the current culture.
 		/// </summary>
-		internal static DateTime StartOfWeek(this DateTime dt, DayOfWeek? firstDayOfWeek)
+		internal static DateTime StartOfWeek(this DateTime dt, DayOfWeek? firstDayOfWeek = null)
 		{
 			var dayOfWeek = firstDayOfWeek ?? Thread.CurrentThread.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
 			// With a Monday start and a Sunday date the difference is -1, and adding 7 gives 6

@@ -3,8 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using daldaTia.iwAddinExtensionRes.WLinksToFiles;
-using daldaTia.iwAddinObjects;
+using Com.daldaTia.iwAddinObjects;
 using daldaTia.iwObjects;
 
 using daldaTia.IWInterfaces;
@@ -12,7 +11,7 @@ using daldaTia.Utilities;
 using daldaTia.Common.Properties;
 using daldaTia.Work.Integration.Objects;
 
-using daldaTia.iwAddinInterfaces;
+using Com.daldaTia.IWAddinInterfaces;
 
 namespace Com.daldaTia.iwAddinExtension
 {

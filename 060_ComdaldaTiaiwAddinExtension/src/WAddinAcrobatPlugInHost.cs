@@ -31,7 +31,7 @@ namespace Com.daldaTia.iwAddinExtension
         public WAddinAcrobatPlugInHost()
         {
             Name = "daldaTia.iwCommands.WAddinAcrobatPlugInHost";
-            this.CommandType = IWEnumCommandType.zzPlugInCommand;
+            this.CommandType = IWCommandType.zzPlugInCommand;
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System.Reflection;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using daldaTia.WorkOfficeAddIn.Patcher;
+using Com.daldaTia.WorkOfficeAddIn.Patcher;
 
 using Com.daldaTia.IWAddinInterfaces;
 using Com.daldaTia.iwAddinExtension.Properties;
@@ -731,7 +731,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     if (_pptFilter == null || !ReferenceEquals(_pptFilter.Server, _server))
                     {
-                        _pptFilter = new PowerPointOpenFilters(_server, Options, false, openFilters, isLoggedIn: true, preferPropertiesFilter: true);
+                        _pptFilter = new PowerPointOpenFilters(_server, Options, false, openFilters, true, true);
                     }
                     openFilters = _pptFilter.FilterList;
                 }
@@ -739,7 +739,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     if (_pptExtFilter == null || !ReferenceEquals(_pptExtFilter.Server, _server))
                     {
-                        _pptExtFilter = new PowerPointOpenFilters(_server, Options, false, openFilters, isLoggedIn: true, preferPropertiesFilter: false);
+                        _pptExtFilter = new PowerPointOpenFilters(_server, Options, false, openFilters, true, false);
                     }
                     openFilters = _pptExtFilter.FilterList;
                 }
@@ -750,7 +750,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     if (_visFilter == null || !ReferenceEquals(_visFilter.Server, _server))
                     {
-                        _visFilter = new VisioOpenFilters(_server, Options, false, openFilters, isLoggedIn: true, preferPropertiesFilter: true);
+                        _visFilter = new VisioOpenFilters(_server, Options, false, openFilters, true, true);
                     }
                     openFilters = _visFilter.FilterList;
                 }
@@ -758,7 +758,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     if (_visExtFilter == null || !ReferenceEquals(_visExtFilter.Server, _server))
                     {
-                        _visExtFilter = new VisioOpenFilters(_server, Options, false, openFilters, isLoggedIn: true, preferPropertiesFilter: false);
+                        _visExtFilter = new VisioOpenFilters(_server, Options, false, openFilters, true, false);
                     }
                     openFilters = _visExtFilter.FilterList;
                 }
@@ -769,7 +769,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     if (_pjFilter == null || !ReferenceEquals(_pjFilter.Server, _server))
                     {
-                        _pjFilter = new ProjectOpenFilters(_server, Options, false, openFilters, isLoggedIn: true, preferPropertiesFilter: true);
+                        _pjFilter = new ProjectOpenFilters(_server, Options, false, openFilters, true, true);
                     }
                     openFilters = _pjFilter.FilterList;
                 }
@@ -777,7 +777,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     if (_pjExtFilter == null || !ReferenceEquals(_pjExtFilter.Server, _server))
                     {
-                        _pjExtFilter = new ProjectOpenFilters(_server, Options, false, openFilters, isLoggedIn: true, preferPropertiesFilter: false);
+                        _pjExtFilter = new ProjectOpenFilters(_server, Options, false, openFilters, true, false);
                     }
                     openFilters = _pjExtFilter.FilterList;
                 }

@@ -5,19 +5,14 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Com.daldaTia.IWAddinInterfaces;
-using Com.daldaTia.IWAddinInterfaces.Utilities;
-using Com.daldaTia.iwAddinExtensionRes;
 using Com.daldaTia.iwAddinObjects;
 using Com.daldaTia.iwCommandUtilities;
-using Com.daldaTia.iwCommands;
-using Com.daldaTia.iwObjects;
-using Com.daldaTia.iwto.Utils;
 using Com.daldaTia.WorkOfficeAddIn.Patcher;
 using daldaTia.Common.Properties;
+using daldaTia.Ulilities.Extension;
 using daldaTia.IWInterfaces;
 using daldaTia.iwCommands;
 using daldaTia.iwObjects;
-using daldaTia.Ulilities.Extension;
 using daldaTia.Utilities;
 
 namespace Com.daldaTia.iwAddinExtension
@@ -156,7 +151,7 @@ namespace Com.daldaTia.iwAddinExtension
             if (CommandExecuteStatus == IWCommandExecuteStatus.IWCommandStatus_CancelPressed)
                 return 1;
             if (CommandExecuteStatus == IWCommandExecuteStatus.IWCommandStatus_Success)
-                WDocProfileManager.RestoreDocumentProfile(wAddinFile?.FullName);
+                WDocProfileManager.RestoreDocumentProfile(wAddinFile?.FullName, true);
 
             return 0;
         }
@@ -370,7 +365,7 @@ namespace Com.daldaTia.iwAddinExtension
                 var saveFormat = BaseOfficeAppPatcher.GetFileSavedFormat(ApplicationObject, ActiveFile.Object);
                 BaseOfficeAppPatcher.SaveDocumentWatchFormatInstalled(ApplicationObject, ActiveFile.Object, ReturnWDocument.WDocument.FilePath, saveFormat);
                 WDocProfileManager.WriteDocumentProfile(ReturnWDocument.WDocument, ReturnWDocument.WDocument.FilePath);
-                WDocProfileManager.RestoreDocumentProfile(ReturnWDocument.WDocument.FilePath);
+                WDocProfileManager.RestoreDocumentProfile(ReturnWDocument.WDocument.FilePath, true);
 
                 // SaveAsNewVersion returns -1 when no new-version document came back. The close
                 // still reports success and keeps the original file as the result.
@@ -386,7 +381,7 @@ namespace Com.daldaTia.iwAddinExtension
                     // ActiveFile now points at the newly filed version.
                     if (IntegratedApplication is IWOfficeApplication integratedApplication)
                     {
-                        integratedApplication.RemoveFromFileMRU(ActiveFile.WDocument.FilePath);
+                        integratedApplication.RemoveFromFileMRU(ActiveFile.WDocument.FilePath, false);
                     }
                     else
                         BaseOfficeAppPatcher.RemoveFromFileMRU(ApplicationObject, ActiveFile.WDocument.FilePath);
@@ -548,7 +543,7 @@ namespace Com.daldaTia.iwAddinExtension
                 }
 
                 WDocProfileManager.WriteDocumentProfile(ReturnWDocument.WDocument, ReturnWDocument.WDocument.FilePath);
-                WDocProfileManager.RestoreDocumentProfile(ReturnWDocument.WDocument.FilePath);
+                WDocProfileManager.RestoreDocumentProfile(ReturnWDocument.WDocument.FilePath, true);
 
                 // -1 means the import produced no document. The close still succeeds and keeps the
                 // original file.
@@ -562,7 +557,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     if (IntegratedApplication is IWOfficeApplication integratedApplication)
                     {
-                        integratedApplication.RemoveFromFileMRU(ActiveFile.WDocument.FilePath);
+                        integratedApplication.RemoveFromFileMRU(ActiveFile.WDocument.FilePath, false);
                     }
                     else
                         BaseOfficeAppPatcher.RemoveFromFileMRU(ApplicationObject, ActiveFile.WDocument.FilePath);
@@ -952,7 +947,7 @@ namespace Com.daldaTia.iwAddinExtension
             bool ignore = false;
             // Detection is skipped only when the flag converts to true. Unconvertible values leave
             // detection on.
-            if (ignoreConflictDetection != null && ExtensionMethods.ToBoolean(ignoreConflictDetection, out ignore) && ignore)
+            if (ignoreConflictDetection != null && global::daldaTia.Utilities.ExtensionMethods.ToBoolean(ignoreConflictDetection, out ignore) && ignore)
             {
                 return false;
             }

@@ -90,7 +90,7 @@ namespace Com.daldaTia.iwAddinExtension
                         var integratedApplication = this.IntegratedApplication as IWOfficeApplication;
                         if (integratedApplication != null)
                         {
-                            integratedApplication.RemoveFromFileMRU(this._fullName);
+                            integratedApplication.RemoveFromFileMRU(this._fullName, true);
                         }
                         else
                         {
@@ -137,7 +137,7 @@ namespace Com.daldaTia.iwAddinExtension
                 if (!_miscUtil.IsSupportedOfficeAddin(this.ApplicationObject))
                     return false;
                 // Only the owner of the co-authored document may stop co-authoring.
-                return WCoauthoredDocument.IsOwnedCoauthoredDocument(this.ActiveFile.FullName, _miscUtil.GetLoginUser()?.id);
+                return WCoauthoredDocument.IsOwnedCoauthoredDocument(this.ActiveFile.FullName, _miscUtil.GetLoginUser(false)?.id);
             }
         }
 

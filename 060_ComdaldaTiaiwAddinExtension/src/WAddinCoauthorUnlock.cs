@@ -95,7 +95,7 @@ namespace Com.daldaTia.iwAddinExtension
                         var integratedApplication = this.IntegratedApplication as IWOfficeApplication;
                         if (integratedApplication != null)
                         {
-                            integratedApplication.RemoveFromFileMRU(this._fullName);
+                            integratedApplication.RemoveFromFileMRU(this._fullName, true);
                         }
                         else
                         {
@@ -143,7 +143,7 @@ namespace Com.daldaTia.iwAddinExtension
                     return false;
                 // Only the logged-in owner may unlock; a null user id is passed through when no
                 // login user is known.
-                return WCoauthoredDocument.IsOwnedCoauthoredDocument(this.ActiveFile.FullName, _miscUtil.GetLoginUser()?.id);
+                return WCoauthoredDocument.IsOwnedCoauthoredDocument(this.ActiveFile.FullName, _miscUtil.GetLoginUser(false)?.id);
             }
         }
 

@@ -122,7 +122,7 @@ namespace Com.daldaTia.iwAddinExtension
                 if (!_miscUtil.IsSupportedOfficeAddin(this.ApplicationObject))
                     return false;
                 // History is offered only to the logged-in owner of the co-authored document.
-                return WCoauthoredDocument.IsOwnedCoauthoredDocument(this.ActiveFile.FullName, _miscUtil.GetLoginUser()?.id);
+                return WCoauthoredDocument.IsOwnedCoauthoredDocument(this.ActiveFile.FullName, _miscUtil.GetLoginUser(false)?.id);
             }
         }
 

@@ -406,7 +406,7 @@ namespace Com.daldaTia.iwAddinExtension
             // The active file is refreshed from the host only when at least one document is open;
             // an empty path asks for the host's active document. An existing ActiveFile object is
             // reused and filled in place.
-            if (officeAddin != null && officeAddin.GetFileCount() > 0)
+            if (officeAddin != null && officeAddin.GetFileCount(true) > 0)
             {
                 IWAddinInterfaces.IWAddinFile activeFile = ActiveFile;
                 if (activeFile == null)
@@ -514,6 +514,8 @@ namespace Com.daldaTia.iwAddinExtension
                         }
 
                         CommandExecuteStatus = IWCommandExecuteStatus.eIWCommandExecuteStatusComplete;
+                        // The host's post-execute step compares the two documents on this operation.
+                        AttemptFileOperation = IWEnumAttemptFileOperation.WIAttemptFileOperationCompareDocument;
                         if (SelectedFiles == null)
                         {
                             SelectedFiles = new IWAddinObjects.WAddinFiles();

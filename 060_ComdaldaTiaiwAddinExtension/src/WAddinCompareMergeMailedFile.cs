@@ -66,7 +66,7 @@ namespace Com.daldaTia.iwAddinExtension
             _enumAttFileOps = (IW_ATTEMPT_FILE_OPERATION_SAVE | IW_ATTEMPT_FILE_OPERATION_WSAVEAS |
                 IW_ATTEMPT_FILE_EXCLUDE_OPEN_FILES | IW_ATTEMPT_FILE_CLOSE_OPEN_FILE);
 
-            string sMailedProp = BaseOfficeAppPatcher.GetWMailFileProperties(ApplicationObject, _wsFile.Object, _miscUtil.GetLoginUser()?.email);
+            string sMailedProp = BaseOfficeAppPatcher.GetWMailFileProperties(ApplicationObject, _wsFile.Object, _miscUtil.GetLoginUser(true)?.email);
             if (string.IsNullOrWhiteSpace(sMailedProp))
             {
                 CommandExecuteStatus = IWCommandExecuteStatus.IW_COMMAND_EXECUTE_ERROR;
@@ -348,7 +348,7 @@ namespace Com.daldaTia.iwAddinExtension
                 FileUtil.DeleteFile(tobeRemove);
             }
 
-            contextItems.Clear();
+            contextItems.Clear(null);
 
             // Success is judged only by ReturnWDocument, not by the command's return code, and
             // ReturnWDocument is never cleared between runs.

@@ -86,7 +86,7 @@ namespace Com.daldaTia.iwAddinExtension
                 Log.TraceExit();
                 return (-1);
             }
-            IWDocument wDoc = (this.ActiveFile as IWAddinFileCache)?.CachedWDocument ?? this.ActiveFile.WDocument;
+            IWDocument wDoc = (this.ActiveFile as IWAddinFileCache)?.CachedWDocument ?? this.ActiveFile.WDocument ?? this.ActiveFile.NgcFile?.GetWDocument();
             if (wDoc == null)
             {
                 Log.TraceExit();
@@ -131,7 +131,7 @@ namespace Com.daldaTia.iwAddinExtension
             try
             {
                 // Stored in the field so Enabled can later close the modeless form.
-                _copyLink = CopyLinkForm2.CreateInstance(GetLinkInfo(wDoc), WOptionsSettings.Accessibility.Enhanced);
+                _copyLink = CopyLinkForm2.CreateInstance(NgcLinkInfo ?? GetLinkInfo(wDoc), WOptionsSettings.Accessibility.Enhanced);
                 if (_copyLink == null)
                 {
                     return false;
@@ -146,9 +146,30 @@ namespace Com.daldaTia.iwAddinExtension
         }
         private void CopyLink(IWDocument wDoc)
         {
-            Clipboard.SetText(WDocProfileManager.GetHttpLinkFromWDocument(wDoc, false));
+            Clipboard.SetText(NgcFileLink ?? WDocProfileManager.GetHttpLinkFromWDocument(wDoc, false));
         }
+
+        /// <summary>
+        /// The link of the file's co-authoring copy that a co-authoring command copies in place of
+        /// the document's link; null: the document's link.
+        /// </summary>
+        public virtual string NgcFileLink => null;
+
+        /// <summary>The text the popup shows for the co-authoring link; null: the usual one.</summary>
+        public virtual string NgcLinkInfo => null;
+
+        /// <summary>The popup text for the co-authoring copy's document, from the given format.</summary>
+        protected string GetNgcLinkInfo(string format)
+        {
+            return GetLinkInfo(this.ActiveFile?.NgcFile?.GetWDocument(), format);
+        }
+
         private string GetLinkInfo(IWDocument wDoc)
+        {
+            return GetLinkInfo(wDoc, LocalizableResources.LINK_COPIED_TO_CLIPBOARD);
+        }
+
+        private string GetLinkInfo(IWDocument wDoc, string format)
         {
             if (wDoc == null)
             {
@@ -158,7 +179,7 @@ namespace Com.daldaTia.iwAddinExtension
                 IWEnumCaptionFormatType.IWENUM_CAPTION_FORMAT_FULL_EXTENSION);
             // Example: a 150-character name becomes its first 120 characters plus "...", 123 in
             // all.
-            return string.Format(LocalizableResources.LINK_COPIED_TO_CLIPBOARD, $"{(displayName.Length > MAX_LENGTH ? displayName.Substring(0, MAX_LENGTH) + "..." : displayName)}");
+            return string.Format(format, $"{(displayName.Length > MAX_LENGTH ? displayName.Substring(0, MAX_LENGTH) + "..." : displayName)}");
         }
     }
 }

@@ -4,6 +4,13 @@ using Com.daldaTia.iwAddinObjects;
 using daldaTia.IWInterfaces;
 using Com.daldaTia.IWAddinInterfaces;
 using daldaTia.Utilities;
+using EnumCommandExecuteStatus = daldaTia.IWInterfaces.IWCommandExecuteStatus;
+using EnumCommandType = daldaTia.IWInterfaces.IWCommandType;
+using EnumSelectionType = daldaTia.IWInterfaces.IWEnumSelectionType;
+using EnumConnectionMode = daldaTia.IWInterfaces.IWEnumConnectionMode;
+using EnumBrowseObjectType = daldaTia.IWInterfaces.IWEnumBrowseObjectType;
+using EnumAttemptFileOperation = daldaTia.IWInterfaces.IWEnumAttemptFileOperation;
+
 namespace Com.daldaTia.iwAddinExtension
 {
     [Guid("A87808E9-909A-4262-9D38-78F784CE9CA6")]

@@ -9,6 +9,13 @@ using daldaTia.iwCommands;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 
+using EnumCommandExecuteStatus = daldaTia.IWInterfaces.IWCommandExecuteStatus;
+using EnumCommandType = daldaTia.IWInterfaces.IWCommandType;
+using EnumSelectionType = daldaTia.IWInterfaces.IWEnumSelectionType;
+using EnumConnectionMode = daldaTia.IWInterfaces.IWEnumConnectionMode;
+using EnumBrowseObjectType = daldaTia.IWInterfaces.IWEnumBrowseObjectType;
+using EnumAttemptFileOperation = daldaTia.IWInterfaces.IWEnumAttemptFileOperation;
+
 namespace Com.daldaTia.iwAddinExtension
 {
     [Guid("df0bb8bf-b528-40c3-bda1-c63a2f573ac5")]

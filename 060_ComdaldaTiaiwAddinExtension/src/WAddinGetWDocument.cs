@@ -10,6 +10,13 @@ using daldaTia.iwCommands;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 
+using EnumCommandExecuteStatus = daldaTia.IWInterfaces.IWCommandExecuteStatus;
+using EnumCommandType = daldaTia.IWInterfaces.IWCommandType;
+using EnumSelectionType = daldaTia.IWInterfaces.IWEnumSelectionType;
+using EnumConnectionMode = daldaTia.IWInterfaces.IWEnumConnectionMode;
+using EnumBrowseObjectType = daldaTia.IWInterfaces.IWEnumBrowseObjectType;
+using EnumAttemptFileOperation = daldaTia.IWInterfaces.IWEnumAttemptFileOperation;
+
 namespace Com.daldaTia.iwAddinExtension
 {
     [Guid("53a39b22-2423-4B6c-bd57-95727051c326")]

@@ -12,6 +12,13 @@ using daldaTia.iwCommands;
 using daldaTia.iwObjects;
 using daldaTia.Common.Properties;
 
+using EnumCommandExecuteStatus = daldaTia.IWInterfaces.IWCommandExecuteStatus;
+using EnumCommandType = daldaTia.IWInterfaces.IWCommandType;
+using EnumSelectionType = daldaTia.IWInterfaces.IWEnumSelectionType;
+using EnumConnectionMode = daldaTia.IWInterfaces.IWEnumConnectionMode;
+using EnumBrowseObjectType = daldaTia.IWInterfaces.IWEnumBrowseObjectType;
+using EnumAttemptFileOperation = daldaTia.IWInterfaces.IWEnumAttemptFileOperation;
+
 namespace Com.daldaTia.iwAddinExtension
 {
     [ExcludeFromCodeCoverage]

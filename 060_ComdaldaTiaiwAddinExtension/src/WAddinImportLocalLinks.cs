@@ -11,10 +11,8 @@ using daldaTia.Common.Properties;
 using daldaTia.iwCommands;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
-using daldaTia.Work.Integration.Extensions;
 using Com.daldaTia.IWAddinInterfaces;
 using daldaTia.IWInterfaces;
-using iwAddinExtensionRes;
 using daldaTia.Work.Integration.Objects;
 
 namespace Com.daldaTia.iwAddinExtension

@@ -7,7 +7,8 @@ using Com.daldaTia.IWAddinInterfaces;
 using Com.daldaTia.iwAddinObjects;
 using daldaTia.Common.Properties;
 using daldaTia.IWInterfaces;
-using daldaTia.iwCommandUtilities;
+using Com.daldaTia.iwCommandUtilities;
+using WOptionsManager = Com.daldaTia.iwCommandUtilities.WOptionsManager;
 using daldaTia.iwCommands;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
@@ -530,7 +531,7 @@ namespace Com.daldaTia.iwAddinExtension
                             {
                                 if (IsUIVisible && ContextItems.ObjectByName("daldaTia.UnitTest") == null)
                                 {
-                                    iwMessageBox.Show(string.Format(LocalizableResources.W_INSERT_OFFLINE_FILE, WDocumentManager.GetFormattedFileName(DocWIntoInsert, Options)), LocalizableResources._WORKSITE, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                    iwMessageBox.Show(string.Format(LocalizableResources.W_INSERT_OFFLINE_FILE, WDocumentManager.GetFormattedFileName(DocWIntoInsert, Options, IWEnumCaptionFormatType.IWENUM_CAPTION_FORMAT_FULL_EXTENSION)), LocalizableResources._WORKSITE, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 }
                             }
                             else

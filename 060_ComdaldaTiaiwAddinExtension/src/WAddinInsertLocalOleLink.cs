@@ -12,7 +12,6 @@ using daldaTia.Work.Integration.Objects;
 using Microsoft.Win32;
 using IfiwForm = daldaTia.IWInterfaces.IfiwForm;
 using IfiwLocalOpenFileDialog = daldaTia.IWInterfaces.IfiwLocalOpenFileDialog;
-using iwForms = daldaTia.iwForms.iwForms;
 
 namespace Com.daldaTia.iwAddinExtension
 {

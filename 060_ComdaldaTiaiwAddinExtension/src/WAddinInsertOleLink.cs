@@ -7,7 +7,6 @@ namespace Com.daldaTia.iwAddinExtension
     using System.Windows.Forms;
     using Com.daldaTia.iwAddinObjects;
     using Com.daldaTia.IWAddinInterfaces;
-    using Utilities;
     using global::daldaTia.Common.Properties;
     using global::daldaTia.iwCommands;
     using global::daldaTia.iwObjects;
@@ -652,7 +651,7 @@ namespace Com.daldaTia.iwAddinExtension
                     {
                         // Saves and closes a linked document that is open but hidden. A visible
                         // one is left open. The wrapper is disposed in both cases.
-                        officeDoc.Close(SaveChanges: true);
+                        officeDoc.Close(true);
                     }
                     officeDoc?.Dispose();
                 }

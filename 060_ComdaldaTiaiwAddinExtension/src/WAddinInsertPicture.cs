@@ -1,5 +1,4 @@
 using Com.daldaTia.iwAddinObjects;
-using Com.daldaTia.iwAddinObjects.Properties;
 using Com.daldaTia.IWAddinInterfaces;
 using daldaTia.Common.Properties;
 using daldaTia.IWInterfaces;
@@ -261,7 +260,7 @@ namespace Com.daldaTia.iwAddinExtension
             // The connection mode is read before the inner command runs, so the post-execute
             // update is given the state as it was when the browse started.
             IWEnumConnectionMode connectionModeProbed = base.ConnectionMode;
-            _FileOpenCmd.Initialize(contextItems: ContextItems);
+            _FileOpenCmd.Initialize(ContextItems);
             _FileOpenCmd.IsUIVisible = IsUIVisible;
             _FileOpenCmd.SelectionType = SelectionType;
             _FileOpenCmd.Options = Options;
@@ -501,7 +500,7 @@ namespace Com.daldaTia.iwAddinExtension
             ContextItems.Add("daldaTia.Browse.Caption", string.Format("{0} [{1}]",
                 IDS_INSERT_PICTURE_DIALOG_CAPTION, KEY_PRODUCT_MODE_OFFLINE));
             
-            _PortableFileOpenCmd.Initialize(contextItems: ContextItems);
+            _PortableFileOpenCmd.Initialize(ContextItems);
             _PortableFileOpenCmd.IsUIVisible = IsUIVisible;
             _PortableFileOpenCmd.SelectionType = SelectionType;
             _PortableFileOpenCmd.FileOperation = AttemptFileOperation;            

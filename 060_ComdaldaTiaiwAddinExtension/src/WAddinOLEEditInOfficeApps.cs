@@ -11,7 +11,6 @@ using Com.daldaTia.iwAddinObjects;
 using daldaTia.Utilities;
 using daldaTia.iwObjects;
 using Com.daldaTia.WorkOfficeAddIn.Patcher;
-using daldaTia.MSOffice;
 
 
 namespace Com.daldaTia.iwAddinExtension

@@ -92,10 +92,10 @@ namespace Com.daldaTia.iwAddinExtension
                     Log.TraceExit("ReopeniManDriveFile is not enabled.");
                     return -1;
                 }
-                IWDriveDocument woDrvDoc = new WDriveDocument(FileName);
+                IWDriveDocument woDrvDoc = WDriveDocumentFactory.Instance.CreateDocumentByFilePath(FileName);
                 // A drive file needs a valid profile with a positive document number to map back
                 // to a server document.
-                if (!woDrvDoc.IsValid ||woDrvDoc.DriveProfile == null || woDrvDoc.DriveProfile.DocNum <= 0)
+                if (woDrvDoc == null || woDrvDoc.DocumentProfile == null || woDrvDoc.DocumentProfile.DocNum <= 0)
                 {
                     Log.TraceExit(FileName + " is not a drive file.");
                     return -1;
@@ -157,7 +157,7 @@ namespace Com.daldaTia.iwAddinExtension
                     else
                     {
                         // OfficeApplication cannot be null here, so only the first branch can run.
-                        if ((OfficeApplication != null && OfficeApplication.RemoveFromFileMRU(FileName)) ||
+                        if ((OfficeApplication != null && OfficeApplication.RemoveFromFileMRU(FileName, false)) ||
                                 (OfficeApplication == null && BaseOfficeAppPatcher.RemoveFromFileMRU(ApplicationObject, FileName)))
 
                         {

@@ -13,6 +13,8 @@ using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 
+using WOptionsManager = daldaTia.iwObjects.WOptionsManager;
+
 namespace Com.daldaTia.iwAddinExtension
 {
 

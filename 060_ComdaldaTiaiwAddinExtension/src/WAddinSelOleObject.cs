@@ -7,12 +7,8 @@ using daldaTia.Common.Properties;
 using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
 using daldaTia.Work.Integration.Objects;
-using daldaTia.iwAddinObjects.Helper;
-using daldaTia.iwobjects.CheckpointHelper;
 using Com.daldaTia.IWAddinInterfaces;
 using Com.daldaTia.iwAddinObjects;
-using daldaTia.Work.Interop.Edoc;
-using daldaTia.Work.UI.Object;
 
 
 namespace Com.daldaTia.iwAddinExtension

@@ -127,6 +127,12 @@ namespace Com.daldaTia.iwAddinExtension
             }
         }
 
+        /// <summary>
+        /// The link of the file's co-authoring copy that a co-authoring command sends in place of
+        /// the document's link; null: the document's link.
+        /// </summary>
+        public virtual string NgcFileLink => null;
+
         #endregion // Public Property
 
         #region IWAddinFileHandler Interface Implementation
@@ -269,6 +275,10 @@ namespace Com.daldaTia.iwAddinExtension
                 //Set context item as fasle so that SendLink cmd can use latest version
                 ctxItems.Add("daldaTia.SendLatestVersion", false);
                 ctxItems.Add("ApplicationName", ApplicationName);
+                if (NgcFileLink != null)
+                {
+                    ctxItems.Add("daldaTia.LinkToSend", NgcFileLink);
+                }
 
                 // Initialize with the selected context items.
                 WSendLinkCmd SendDocLinkCmd = new WSendLinkCmd()

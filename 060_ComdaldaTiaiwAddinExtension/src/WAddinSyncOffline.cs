@@ -115,7 +115,7 @@ namespace Com.daldaTia.iwAddinExtension
                 // event fires, and it returns -1.
                 if (null == ContextItems || null == ApplicationObject)
                 {
-                    daldaTia.iwObjects.WGlobals.FeatureCheckpoint.EmitOnFailure(EnumCheckpointEnabledFeature.SyncOffline);
+                    global::daldaTia.iwObjects.WGlobals.FeatureCheckpoint.EmitOnFailure(EnumCheckpointEnabledFeature.SyncOffline);
 
                     CommandExecuteStatus = IWCommandExecuteStatus.InitializeFailed;
 
@@ -140,7 +140,7 @@ namespace Com.daldaTia.iwAddinExtension
                 // else fails initialization.
                 if (null == parent)
                 {
-                    daldaTia.iwObjects.WGlobals.FeatureCheckpoint.EmitOnFailure(EnumCheckpointEnabledFeature.SyncOffline);
+                    global::daldaTia.iwObjects.WGlobals.FeatureCheckpoint.EmitOnFailure(EnumCheckpointEnabledFeature.SyncOffline);
 
                     CommandExecuteStatus = IWCommandExecuteStatus.InitializeFailed;
 
@@ -160,7 +160,7 @@ namespace Com.daldaTia.iwAddinExtension
                 // DocsInUse, which only repeat documents already counted in the buckets.
                 ContextItems.Add("daldaTia.OfflineDocumentCount", syncOfflineCtrl.DocsToday.Count + syncOfflineCtrl.DocsLastWeek.Count + syncOfflineCtrl.DocsThisWeek.Count + syncOfflineCtrl.DocsOlder.Count);
 
-                daldaTia.iwObjects.WGlobals.FeatureCheckpoint.EmitOnComplete(EnumCheckpointEnabledFeature.SyncOffline, null);
+                global::daldaTia.iwObjects.WGlobals.FeatureCheckpoint.EmitOnComplete(EnumCheckpointEnabledFeature.SyncOffline, null);
 
                 CommandExecuteStatus = IWCommandExecuteStatus.ExecuteSucceeded;
 
@@ -171,7 +171,7 @@ namespace Com.daldaTia.iwAddinExtension
             }
             catch (Exception ex)
             {
-                daldaTia.iwObjects.WGlobals.FeatureCheckpoint.EmitOnException(EnumCheckpointEnabledFeature.SyncOffline, ex);
+                global::daldaTia.iwObjects.WGlobals.FeatureCheckpoint.EmitOnException(EnumCheckpointEnabledFeature.SyncOffline, ex);
 
                 WProdCloudLog.PublishException(ExceptionType.WAddinException, ex);
                 using (new EnableThemingInScope(true))

@@ -7,7 +7,6 @@ using daldaTia.iwObjects;
 using daldaTia.IWInterfaces;
 using Com.daldaTia.iwAddinObjects;
 using daldaTia.Utilities;
-using daldaTia.Work.UI.Object;
 
 namespace Com.daldaTia.iwAddinExtension
 {

@@ -994,6 +994,37 @@ namespace Com.daldaTia.iwAddinExtension
         }
 
         public string InspectorName => "daldaTia.Work.LinksToFilesPane.Inspector";
+
+        /// <summary>The data GetData gives.</summary>
+        public daldaTia.IWInterfaces.EnumAutomationInspectorCapability[] InspectorCapabilities => new[]
+        {
+            daldaTia.IWInterfaces.EnumAutomationInspectorCapability.GetLinkSourcesList,
+            daldaTia.IWInterfaces.EnumAutomationInspectorCapability.LastTaskPaneAction
+        };
+
+        /// <summary>The actions RunAction runs.</summary>
+        public daldaTia.IWInterfaces.EnumAutomationTaskPaneAction[] InspectorActions => new[]
+        {
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.InsertNewWorkLink,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.InsertNewWorkLinkAsIcon,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.InsertNewLocalLink,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.InsertNewLocalLinkAsIcon,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.NavigateSourceProperties,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.NavigateSourceTimeline,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.OpenSourceForReadOnly,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.UpdateSource,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.BreakLink,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.ChangeSource,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.OpenSourceForEdit,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.ViewSource,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.ConvertLink,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.ImportSource,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.UpdateWorkLinks,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.ConvertClassicLinks,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.ImportNativeLinks,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.ForceRefresh,
+            daldaTia.IWInterfaces.EnumAutomationTaskPaneAction.GotoInstance
+        };
         /// <summary>
         /// Zero once the view has been destroyed, because Unhook clears View.
         /// </summary>

@@ -14,7 +14,7 @@ namespace Com.daldaTia.iwAddinExtension
     /// Banner that reports how many linked files were found and can be driven by automation; an
     /// automation action may run at most one at a time.
     /// </summary>
-    public class WLinksToFilesBannerControl : LocalizableLinksToFilesBannerControl, ILinksToFilesBannerControl
+    public class WLinksToFilesBannerControl : LocalizableLinksToFilesBannerControl, ILinksToFilesBannerControl, IWTaskPaneInspector
     {
         #region IWTaskPaneInspector
 

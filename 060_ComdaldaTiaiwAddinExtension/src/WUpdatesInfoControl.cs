@@ -6,6 +6,8 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
+using LocalizableResources = daldaTia.Common.Properties.LocalizableResources;
+
 namespace Com.daldaTia.iwAddinExtension
 {
 	/// <summary>

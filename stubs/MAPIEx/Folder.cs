@@ -44,6 +44,9 @@ namespace MAPIEx
         private IEnumerable<Message> Scope()
         {
             string scope = Mailbox.FromEntryId("F", m_store.Root, (string)Criteria["scope"]) ?? m_store.Root;
+            // The store's root folder holds the whole store: the mailbox folder sits below it.
+            if (scope == Path.Combine(m_store.Root, Mailbox.StoreRootFolder))
+                scope = m_store.Root;
             return Messages(scope, true);
         }
 
@@ -71,11 +74,13 @@ namespace MAPIEx
                     string db = (string)c["dbguid"];
                     return found.Where(m => m.FilingStatusCode == 1 && (db == null || m.FilingDatabaseGUID == db));
                 case "retry":
-                    return found.Where(m => m.Json["Custom"]?["RetryFiling"] != null || m.Json["Custom"]?["RetryFilingMappedFolder"] != null);
+                    return found.Where(MarkedForRetry);
                 default:
                     return found;
             }
         }
+
+        private static bool MarkedForRetry(Message m) => m.Json["Custom"]?["RetryFiling"] != null || m.Json["Custom"]?["RetryFilingMappedFolder"] != null;
 
         private static object Batch(IEnumerable<Message> messages) => messages.Cast<MAPIExMessage>().ToArray();
 
@@ -216,7 +221,8 @@ namespace MAPIEx
         public object GetItemsFromMBSSearchFoldBasedOnMSGID(object vtMSGIdArray)
         {
             var ids = new HashSet<string>(((Array)vtMSGIdArray).Cast<object>().Select(o => o?.ToString()), StringComparer.OrdinalIgnoreCase);
-            return Batch(SearchResults().Where(m => ids.Contains(m.MessageId)));
+            // The ids come in their header form, in angle brackets.
+            return Batch(SearchResults().Where(m => ids.Contains("<" + m.MessageId + ">")));
         }
 
         /// <summary>Each entry is "subject" and "sender" joined by a tab, or a two-element array.</summary>
@@ -242,7 +248,9 @@ namespace MAPIEx
             return true;
         }
 
-        public object GetItemsForRetryFiling(int ItemsToFetch) => Batch(SearchResults().Take(ItemsToFetch));
+        /// <summary>The messages marked for another filing try: a retry search folder's, else this folder's own.</summary>
+        public object GetItemsForRetryFiling(int ItemsToFetch) =>
+            Batch((IsSearchCriteriaEmpty ? Messages(m_dir, false).Where(MarkedForRetry) : SearchResults()).Take(ItemsToFetch));
 
         // ---- properties ----
 

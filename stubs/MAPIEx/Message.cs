@@ -197,7 +197,8 @@ namespace MAPIEx
         public string SearchKey => Text("SearchKey");
         public string Subject => Text("Subject");
         public string ConversationIndex => Text("ConversationIndex");
-        public string MessageId => Text("MessageId");
+        /// <summary>The internet message id without its angle brackets (the header "MessageId" keeps them).</summary>
+        public string MessageId => Text("MessageId").Trim('<', '>');
         public string SenderSMTPAddress { get => Text("From"); set => m_json["From"] = value; }
         public string SenderName => (string)m_json["FromName"] ?? Text("From");
         public string DisplayTo => string.Join("; ", Addresses("To"));

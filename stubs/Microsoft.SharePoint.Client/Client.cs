@@ -13,6 +13,7 @@ using System.Net;
 namespace Microsoft.SharePoint.Client
 {
     public enum ClientAuthenticationMode { Default = 0, FormsAuthentication = 1, Anonymous = 2 }
+    public enum CheckOutType { Online = 0, Offline = 1, None = 2 }
     public enum RoleType { None = 0, Guest = 1, Reader = 2, Contributor = 3, WebDesigner = 4, Administrator = 5, Editor = 6 }
 
     public class WebRequestEventArgs : EventArgs
@@ -85,7 +86,7 @@ namespace Microsoft.SharePoint.Client
     {
         internal readonly List<Action> Pending = new List<Action>();
         internal Store Store;
-        public ClientRuntimeContext(string webFullUrl) { Url = webFullUrl.TrimEnd('/'); Store = new Store(Url); }
+        public ClientRuntimeContext(string webFullUrl) { Url = webFullUrl.TrimEnd('/'); Store = new Store(Url); StoreWebRequestCreator.Register(Url, Store); }
         public string Url { get; private set; }
         public ICredentials Credentials { get; set; }
         public ClientAuthenticationMode AuthenticationMode { get; set; }
@@ -110,7 +111,7 @@ namespace Microsoft.SharePoint.Client
 
         public void ExecuteQuery()
         {
-            ExecutingWebRequest?.Invoke(this, new WebRequestEventArgs((HttpWebRequest)WebRequest.Create(Url)));
+            ExecutingWebRequest?.Invoke(this, new WebRequestEventArgs(WebRequest.CreateHttp(Url)));
             ServerVersion = new Version(16, 0, 0, 0);
             List<Action> run = new List<Action>(Pending);
             Pending.Clear();
@@ -313,6 +314,7 @@ namespace Microsoft.SharePoint.Client
         public User LockedByUser { get { return lockedBy ?? (lockedBy = new User(Context, Context.Store.ReadMeta(Path0, "lock").TryGetValue("lockedBy", out string u) ? u : null)); } }
         public User CheckedOutByUser { get { return checkedOutBy ?? (checkedOutBy = new User(Context, Context.Store.ReadMeta(Path0, "lock").TryGetValue("checkedOutBy", out string u) ? u : null)); } }
         public FileVersionCollection Versions { get { return new FileVersionCollection(Ctx, this); } }
+        public CheckOutType CheckOutType { get { return string.IsNullOrEmpty(CheckedOutByUser.LoginName) ? CheckOutType.None : CheckOutType.Online; } }
         public ListItem ListItemAllFields { get { return new ListItem(Ctx, Path0); } }
 
         public ClientResult<Stream> OpenBinaryStream()
@@ -366,7 +368,16 @@ namespace Microsoft.SharePoint.Client
         public string VersionLabel { get; private set; }
         public DateTime Created { get { return System.IO.File.GetLastWriteTimeUtc(disk); } }
         public User CreatedBy { get { return new User(Context, Context.CurrentLogin); } }
-        public string Url { get { return "_vti_history/" + VersionLabel + "/" + System.IO.Path.GetFileName(System.IO.Path.GetDirectoryName(disk)); } }
+        // As SharePoint gives it: relative to the web, <web>/_vti_history/<label>/<web-relative file path>.
+        public string Url
+        {
+            get
+            {
+                string file = Store.ServerRelative(System.IO.Path.GetDirectoryName(disk).Substring(Context.Store.Root.Length + ".versions".Length + 1));
+                string web = new Uri(Context.Url).AbsolutePath.TrimEnd('/');
+                return "_vti_history/" + VersionLabel + "/" + (file.StartsWith(web + "/") ? file.Substring(web.Length + 1) : file.TrimStart('/'));
+            }
+        }
         public long Length { get { return new FileInfo(disk).Length; } }
         public int Size { get { return (int)Length; } }
         public ClientResult<Stream> OpenBinaryStream()

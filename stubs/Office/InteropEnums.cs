@@ -62,6 +62,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     }
     public enum PpSelectionType { ppSelectionNone = 0, ppSelectionSlides = 1, ppSelectionShapes = 2, ppSelectionText = 3 }
     public enum PpUpdateOption { ppUpdateOptionMixed = -2, ppUpdateOptionManual = 1, ppUpdateOptionAutomatic = 2 }
+    public enum PpProtectedViewCloseReason { ppProtectedViewCloseNormal = 0, ppProtectedViewCloseEdit = 1, ppProtectedViewCloseForced = 2 }
 }
 
 namespace Microsoft.Office.Interop.MSProject

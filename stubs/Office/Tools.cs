@@ -18,8 +18,28 @@ namespace Microsoft.Office.Tools
 
         public UserControl Control { get; }
         public string Title { get; }
-        public object Window { get; }
-        public bool Visible { get; set; }
+        /// <summary>The host's document window the pane is docked in (late bound, as through embedded interop types).</summary>
+        public dynamic Window { get; }
+
+        private bool _visible;
+        public bool Visible
+        {
+            get => _visible;
+            set
+            {
+                if (_visible == value)
+                    return;
+                _visible = value;
+                VisibleChanged?.Invoke(this, System.EventArgs.Empty);
+            }
+        }
+
+        public event System.EventHandler VisibleChanged;
+
+        public void Dispose()
+        {
+            Control?.Dispose();
+        }
         public int Width { get; set; }
         public int Height { get; set; }
         public MsoCTPDockPosition DockPosition { get; set; } = MsoCTPDockPosition.msoCTPDockPositionRight;

@@ -32,6 +32,9 @@ namespace WorkServer
         // The folder of the app extension packages (--extensions), or null for none.
         public string ExtensionsFolder { get; set; }
 
+        /// <summary>Statuses the next document uploads are refused with, one each (429 asks to wait a second), as a busy server or gateway does.</summary>
+        public Queue<int> RefusedUploads { get; } = new Queue<int>();
+
         public Api(Store store, string user, string password, string[] libraries, string customer, ICollection<string> features)
         {
             this.store = store;
@@ -92,6 +95,7 @@ namespace WorkServer
             public byte[] Body;
             public string ContentType = "application/json; charset=utf-8";
             public string Cookie;
+            public int? RateLimitReset;
         }
 
         public void Handle(HttpListenerContext context)
@@ -143,6 +147,10 @@ namespace WorkServer
                 if (reply.Cookie != null)
                 {
                     res.AppendHeader("Set-Cookie", reply.Cookie);
+                }
+                if (reply.RateLimitReset != null)
+                {
+                    res.AppendHeader("x-ratelimit-reset", reply.RateLimitReset.ToString());
                 }
                 byte[] body = reply.Body ?? new byte[0];
                 res.ContentLength64 = body.Length;
@@ -453,6 +461,11 @@ namespace WorkServer
                             ? string.Equals((string)u["email"], email, StringComparison.OrdinalIgnoreCase)
                             : ((string)u["id"]).IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0));
                     }
+                    if (s.Length > 2 && (s[2] == "my-matters" || s[2] == "my-favorites"))
+                    {
+                        // users/{id}/my-matters|my-favorites/children: the signed-in user's lists.
+                        return Library(c, lib, s.Skip(2).ToArray());
+                    }
                     string id = s[1] == "me" ? c.User : s[1];
                     return store.Users.TryGetValue(id, out JObject found) ? Data(found) : Error(404, "no such user: " + id);
                 case "my-matters":
@@ -609,6 +622,11 @@ namespace WorkServer
                     }
                     Apply(store.Docs[key], (JObject)replaced.Item1?["doc_profile"]);
                     SetContent(key, replaced.Item2, c.User);
+                    // A check-in: the lock stays only when the upload asks to keep it.
+                    if ((bool?)replaced.Item1?["keep_locked"] != true)
+                    {
+                        store.Checkouts.Remove(key);
+                    }
                     store.Audit(key, c.User, "replace", null);
                     return Data(View(key));
                 case "versions":
@@ -824,6 +842,13 @@ namespace WorkServer
 
         private Reply Upload(Call c, string lib, string folderId)
         {
+            if (RefusedUploads.Count > 0)
+            {
+                int status = RefusedUploads.Dequeue();
+                Reply refused = Error(status, "the server is busy");
+                refused.RateLimitReset = status == 429 ? 1 : (int?)null;
+                return refused;
+            }
             var parts = Multipart(c);
             if (parts.Item1 == null || parts.Item2 == null)
             {
@@ -883,18 +908,32 @@ namespace WorkServer
             return List(found.Select(p => View((string)p["id"])).Take(Limit(c)), true);
         }
 
+        /// <summary>
+        /// The filed e-mails (documents with a msg_id) created in the filter's create-date range
+        /// whose sender or recipients hold one of its addresses, newest first. An e-mail's sender,
+        /// recipients and dates are the profile fields the client files them in (custom13 from,
+        /// custom14 to, custom15 cc, custom21 sent, custom22 received); addresses go out comma-separated.
+        /// </summary>
         private Reply MailboxSearch(Call c, string lib)
         {
             JObject body = c.Json;
-            var addresses = (body["filters"]?["email_addresses"] as JArray)?.Select(a => (string)a).ToList();
-            var found = store.Docs.Values.Where(p => (string)p["database"] == lib && p["msg_id"] != null)
-                .Where(p => addresses == null || addresses.Any(a => new[] { "from", "to", "cc" }.Any(f => ((string)p[f] ?? "").IndexOf(a, StringComparison.OrdinalIgnoreCase) >= 0)))
+            JToken filters = body["filters"];
+            var addresses = (filters?["email_addresses"] as JArray)?.Select(a => (string)a).Where(a => !string.IsNullOrEmpty(a)).ToList();
+            DateTime? Date(JToken t) => t == null || t.Type == JTokenType.Null ? (DateTime?)null : ((DateTime)t).ToUniversalTime();
+            DateTime? after = Date(filters?["create_date_from"]), before = Date(filters?["create_date_to"]);
+            string Addresses(JToken t) => string.Join(",", ((string)t ?? "").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(a => a.Trim()));
+            var found = store.Docs.Values.Where(p => (string)p["database"] == lib && !string.IsNullOrEmpty((string)p["msg_id"]))
+                .Where(p => (after == null || Date(p["create_date"]) >= after) && (before == null || Date(p["create_date"]) <= before))
+                .Where(p => addresses == null || addresses.Any(a => new[] { "custom13", "custom14", "custom15" }.Any(f => ((string)p[f] ?? "").IndexOf(a, StringComparison.OrdinalIgnoreCase) >= 0)))
+                .OrderByDescending(p => Date(p["create_date"]))
                 .Select(p => new JObject
                 {
-                    ["msg_id"] = p["msg_id"], ["subject"] = p["name"], ["sent_date"] = p["sent_date"], ["received_date"] = p["received_date"],
-                    ["from"] = p["from"], ["to"] = p["to"], ["cc"] = p["cc"],
+                    ["id"] = p["id"], ["database"] = p["database"], ["document_number"] = p["document_number"], ["create_date"] = p["create_date"],
+                    ["msg_id"] = p["msg_id"], ["subject"] = p["name"], ["sent_date"] = p["custom21"], ["received_date"] = p["custom22"],
+                    ["from"] = Addresses(p["custom13"]), ["to"] = Addresses(p["custom14"]), ["cc"] = Addresses(p["custom15"]),
+                    ["has_attachment"] = p["has_attachment"],
                 }).ToList();
-            int limit = (int?)body["limit"] ?? int.MaxValue;
+            int limit = (int?)body["limit"] is int n && n > 0 ? n : int.MaxValue;
             return Data(new JArray(found.Take(limit)), 200, new JObject { ["overflow"] = found.Count > limit });
         }
 

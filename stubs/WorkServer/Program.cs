@@ -8,6 +8,7 @@
 // Usage: mono WorkServer.exe --port N --user NAME --password PW [--library Active] [--customer 1]
 //        [--data FOLDER] [--workspace NAME]... [--feature NAME]...
 //        [--config KEY=VALUE]...  (system/config entries) [--extensions FOLDER] (app extension *.zip)
+//        [--refuse-upload STATUS]...  (the next uploads are refused with these statuses, one each)
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +47,10 @@ namespace WorkServer
                 api.Configure(settings.Select(s => s.Split(new[] { '=' }, 2)).ToDictionary(kv => kv[0], kv => kv.Length > 1 ? kv[1] : ""));
             }
             api.ExtensionsFolder = Option("extensions", null);
+            foreach (string status in options.TryGetValue("refuse-upload", out var refused) ? refused : new List<string>())
+            {
+                api.RefusedUploads.Enqueue(int.Parse(status));
+            }
             if (options.TryGetValue("workspace", out var workspaces))
             {
                 foreach (string name in workspaces)

@@ -15,7 +15,6 @@ namespace Tests.P056
     /// The iwWCS program, started as a new user would, files a stand-in mailbox's inbox to the stand-in
     /// server: messages to a folder's email address and one with a luggage tag go to their folders and
     /// are marked filed; one for an unknown folder is left unfiled with its error.
-    /// (Pending: needs iwWCS.exe in the test folder, a ProjectReference to 056_iwWCS/iwWCS.csproj.)
     /// </summary>
     public class InboxFilingTests
     {

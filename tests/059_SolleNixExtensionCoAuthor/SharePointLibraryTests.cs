@@ -8,6 +8,7 @@ namespace Tests.P059
 {
     // The co-authoring extension's SharePoint wrappers (upload, version history, lock check) over
     // the SharePoint CSOM stand-in, which keeps its library in SHAREPOINT_STANDIN_ROOT.
+    [Collection("P059 SharePoint folder")]
     public class SharePointLibraryTests : IDisposable
     {
         readonly string root = Path.Combine(Path.GetTempPath(), "p059-" + Guid.NewGuid().ToString("N"));

@@ -8,7 +8,7 @@ namespace daldaTia.iwCommands
 {
     /// <summary>
     /// Files an e-mail saved as a file ("daldaTia.Import.FileName") into a server folder
-    /// ("DestinationObject"), with the profile the context carries (description, e-mail custom
+    /// ("DestinationObject"), with the profile the context carries (description as the document name, message id, e-mail custom
     /// fields, author, privacy). Out: "ImportedDocument" (the new document), and on failure
     /// "LastReturnCode" and "XRateLimit" (seconds the server asks to wait) and ExecuteFailed.
     /// </summary>
@@ -19,7 +19,8 @@ namespace daldaTia.iwCommands
 
         private static readonly (string Key, WSProfileAttributeID Attribute)[] s_profileItems =
         {
-            ("daldaTia.Import.DocDescription", WSProfileAttributeID.imProfileDescription),
+            ("daldaTia.Import.DocDescription", WSProfileAttributeID.wsName),
+            ("daldaTia.Import.MessageID", WSProfileAttributeID.wsInternetMessageId),
             ("daldaTia.Import.Custom13", WSProfileAttributeID.imProfileCustom13),
             ("daldaTia.Import.Custom14", WSProfileAttributeID.imProfileCustom14),
             ("daldaTia.Import.Custom15", WSProfileAttributeID.imProfileCustom15),

@@ -140,6 +140,20 @@ namespace Com.daldaTia.iwCommandUtilities
             OnlineDocument,
             OfflineNewDocument,
             OfflineNewVersion,
+            // Names other parts use: aliases of the members above, and the shared checkout,
+            // supplemental and layout kinds, which GetPortableDocumentType never gives.
+            New = OfflineNewDocument,
+            NewDocument = OfflineNewDocument,
+            NewVersion = OfflineNewVersion,
+            NewDocumentVersion = OfflineNewVersion,
+            UnmodifiedDocument = OnlineDocument,
+            OnlineCheckedOut = OnlineDocument,
+            PortableCheckout = OnlineDocument,
+            SharedPortableCheckout = 4,
+            Supplemental = 5,
+            Layout = 6,
+            PDT_DOCUMENT = 7,
+            PDT_COMMUNITY = 8,
         }
 
         public static PortableDocumentType GetPortableDocumentType(IWDocument wDoc)

@@ -37,6 +37,7 @@ namespace Com.daldaTia.iwAddinObjects
                 WDocument = other.WDocument,
                 LinkDisplayText = other.LinkDisplayText,
                 DriveDocument = other.DriveDocument,
+                NgcFile = other.NgcFile,
                 CachedOfficeDocument = (other as IWAddinFileCache)?.CachedOfficeDocument
             };
         }
@@ -81,13 +82,27 @@ namespace Com.daldaTia.iwAddinObjects
 
         public string DefaultDescription { get; set; }
 
-        public IWDocument WDocument { get; set; }
+        private IWDocument _wDocument;
+
+        /// <summary>The server document; when not set, the profile kept with the local file is read once.</summary>
+        public IWDocument WDocument
+        {
+            get
+            {
+                if (_wDocument == null && !string.IsNullOrEmpty(FullName) && File.Exists(FullName))
+                    _wDocument = WDocProfileManager.GetWDocumentFromPath(FullName);
+                return _wDocument;
+            }
+            set { _wDocument = value; }
+        }
 
         public string LinkDisplayText { get; set; }
 
         public DateTime LastCachedUtcTime { get; private set; }
 
         public IWDriveDocument DriveDocument { get; set; }
+
+        public IWNgcFile NgcFile { get; set; }
 
         public void WriteDocumentProfile(IWDocument wDocument)
         {

@@ -9,12 +9,12 @@ using daldaTia.Utilities;
 namespace daldaTia.iwCommands
 {
     /// <summary>
-    /// Base of the inner open commands: takes the selected documents ("daldaTia.SelectedWObject" or
+    /// Base of the inner open commands, and the browse of the link commands: takes the selected documents ("daldaTia.SelectedWObject" or
     /// "daldaTia.SelectedWObjects"), gets each to a local file (GetLocalFile) and hands the local
     /// paths back in "daldaTia.Open.DownloadedFileFullNames", then raises ExecuteSucceeded; with
     /// nothing selected it raises OnCancel.
     /// </summary>
-    public abstract class WFileBrowseCmd : WBaseCommand
+    public class WFileBrowseCmd : WBaseCommand
     {
         public const string DownloadedFileFullNames = "daldaTia.Open.DownloadedFileFullNames";
 
@@ -26,7 +26,14 @@ namespace daldaTia.iwCommands
             ContextItems.Add(name, value);
         }
 
-        protected abstract string GetLocalFile(IWDaldaTiaServer server, IWDocument doc);
+        /// <summary>
+        /// What stands for the document in "daldaTia.Open.DownloadedFileFullNames": here, a browse
+        /// that only picks documents (e.g. to link to them), its link; the open commands download it.
+        /// </summary>
+        protected virtual string GetLocalFile(IWDaldaTiaServer server, IWDocument doc)
+        {
+            return WDocProfileManager.GetHttpLinkFromWDocument(doc, false);
+        }
 
         public override long Execute()
         {
@@ -42,6 +49,7 @@ namespace daldaTia.iwCommands
             }
             if (objects == null || objects.Count == 0)
             {
+                CommandExecuteStatus = IWCommandExecuteStatus.iwCanceled;
                 Fire_OnCancel();
                 return -1;
             }
@@ -66,12 +74,14 @@ namespace daldaTia.iwCommands
                 }
                 Put(DownloadedFileFullNames, paths);
                 Put("daldaTia.SelectedWObjects", docs);
+                CommandExecuteStatus = IWCommandExecuteStatus.iwSucceeded;
                 Fire_ExecuteSucceeded(ref ui, ref status);
                 return 0;
             }
             catch (Exception e)
             {
                 Log.Error("open failed", e);
+                CommandExecuteStatus = IWCommandExecuteStatus.iwFailed;
                 Fire_ExecuteFailed(e, ref ui, ref status);
                 return -1;
             }
@@ -94,7 +104,27 @@ namespace daldaTia.iwCommands
                 return null;
             if (File.Exists(path))
                 File.SetAttributes(path, FileAttributes.Normal);
-            return server.RestAgency.DocumentAgent.DownloadDocument(doc, path, IWEnumAttemptFileOperation.iwAttemptDownload) ? path : null;
+            if (IsCheckout(FileOperation))
+            {
+                // The open types that check out (the add-in's default "check out and open") lock the
+                // document to this local path on the server while downloading it.
+                IWCheckoutInfo info = new WCheckoutInfo { checkout_path = path, app_name = System.Diagnostics.Process.GetCurrentProcess().ProcessName };
+                if (!server.RestAgency.DocumentAgent.CheckoutDocument(doc, info)
+                    || !server.RestAgency.DocumentAgent.DownloadDocument(doc, path, IWEnumAttemptFileOperation.checkout))
+                    return null;
+            }
+            else if (!server.RestAgency.DocumentAgent.DownloadDocument(doc, path, IWEnumAttemptFileOperation.iwAttemptDownload))
+                return null;
+            // The local file keeps the profile of its server document, so the add-in knows it again.
+            doc.FilePath = path;
+            WDocProfileManager.WriteDocumentProfile(doc, path);
+            return path;
+        }
+
+        private static bool IsCheckout(IWEnumAttemptFileOperation op)
+        {
+            return op == IWEnumAttemptFileOperation.iwAttemptCheckout || op == IWEnumAttemptFileOperation.iwAttemptCheckoutInsert
+                   || op == IWEnumAttemptFileOperation.iwAttemptCheckoutNoInsert;
         }
     }
 

@@ -19,14 +19,49 @@ namespace daldaTia.iwCommands
             Name = "daldaTia.iwCommands.WFileSaveCmd";
         }
 
+        /// <summary>The server's current profile of the document (from conflict detection); saved over when set.</summary>
+        public IWDocument ServerDocument { get; set; }
+
         public override long Execute()
         {
             base.Execute();
             ContextItems.RemoveByName("daldaTia.UpdatedDocument");
             try
             {
-                var doc = (ContextItems.ObjectByName("daldaTia.SelectedWObject") ?? ContextItems.ObjectByName("daldaTia.OriginalDocument")) as IWDocument;
-                string sFile = ContextItems.ObjectByName("daldaTia.Local.FileFullName") as string ?? doc?.FilePath;
+                // The save dialog ("daldaTia.GetNewDocumentPath") without UI: the local file becomes a
+                // virtual new document in the chosen destination folder ("DestinationObject"), named
+                // "daldaTia.Save.FileName". Out: "daldaTia.Save.VirtualDocument" for the import.
+                if (!IsUIVisible && ContextItems.ObjectByName("daldaTia.GetNewDocumentPath") is bool askPath && askPath
+                    && ContextItems.ObjectByName("DestinationObject") is IWFolder destination)
+                {
+                    string localFile = ContextItems.ObjectByName("daldaTia.Local.FileFullName") as string;
+                    if (string.IsNullOrEmpty(localFile) || !File.Exists(localFile))
+                        throw new FileNotFoundException("no local file to save", localFile);
+                    var virtualDoc = new WDocument
+                    {
+                        Database = destination.Database,
+                        Class = ContextItems.ObjectByName("daldaTia.Import.DocClass") as string ?? "DOC",
+                        DocExtension = Path.GetExtension(localFile).TrimStart('.'),
+                        Description = ContextItems.ObjectByName("daldaTia.Save.FileName") as string ?? Path.GetFileNameWithoutExtension(localFile),
+                        IsVirtual = true,
+                        // The document number reserved on the destination's server ("database!num.ver").
+                        VirtualID = (WServerMgr.Instance.GetServerByID(destination.ID) ?? destination.Server)?.RestAgency?.DocumentAgent?.GetVirtualDocument(destination.Database),
+                        FilePath = localFile,
+                    };
+                    if (string.IsNullOrEmpty(virtualDoc.VirtualID))
+                        throw new InvalidOperationException("no document number reserved in " + destination.Database);
+                    ContextItems.RemoveByName("daldaTia.Save.VirtualDocument");
+                    ContextItems.Add("daldaTia.Save.VirtualDocument", virtualDoc);
+                    CommandExecuteStatus = IWCommandExecuteStatus.iwSucceeded;
+                    object dialog = null;
+                    IWEnumCallbackStatusType next = IWEnumCallbackStatusType.iwContinueCommand;
+                    Fire_ExecuteSucceeded(ref dialog, ref next);
+                    return 0;
+                }
+
+                var local = (ContextItems.ObjectByName("daldaTia.SelectedWObject") ?? ContextItems.ObjectByName("daldaTia.OriginalDocument")) as IWDocument;
+                var doc = ServerDocument ?? local;
+                string sFile = ContextItems.ObjectByName("daldaTia.Local.FileFullName") as string ?? local?.FilePath ?? doc?.FilePath;
                 if (doc == null || string.IsNullOrEmpty(sFile) || !File.Exists(sFile))
                     throw new ArgumentException("no document or local file to save");
                 IWRestDocumentAgent agent = (WServerMgr.Instance.GetServerByID(doc.ID) ?? doc.Server)?.RestAgency?.DocumentAgent;

@@ -7,7 +7,8 @@ using daldaTia.Utilities;
 namespace daldaTia.iwCommands
 {
     /// <summary>
-    /// Creates a new version of a document ("daldaTia.OriginalDocument", else "daldaTia.SelectedWObject")
+    /// Creates a new version of a document ("daldaTia.OriginalDocument", else "daldaTia.SelectedWObject",
+    /// else "daldaTia.Save.VirtualDocument")
     /// from a local file ("daldaTia.Local.FileFullName"), with the comment "daldaTia.NewVersion.Comment".
     /// Out: "daldaTia.NewVersion.Document" and ExecuteSucceeded, or ExecuteFailed.
     /// </summary>
@@ -25,7 +26,8 @@ namespace daldaTia.iwCommands
             try
             {
                 string sFile = ContextItems.ObjectByName("daldaTia.Local.FileFullName") as string;
-                var original = (ContextItems.ObjectByName("daldaTia.OriginalDocument") ?? ContextItems.ObjectByName("daldaTia.SelectedWObject")) as IWDocument;
+                var original = (ContextItems.ObjectByName("daldaTia.OriginalDocument") ?? ContextItems.ObjectByName("daldaTia.SelectedWObject")
+                    ?? ContextItems.ObjectByName("daldaTia.Save.VirtualDocument")) as IWDocument;
                 if (string.IsNullOrEmpty(sFile) || !File.Exists(sFile) || original == null)
                     throw new ArgumentException("no file or document to make a new version of");
                 IWRestDocumentAgent agent = (WServerMgr.Instance.GetServerByID(original.ID) ?? original.Server)?.RestAgency?.DocumentAgent;

@@ -9,11 +9,11 @@ namespace daldaTia.iwCommands
     /// <summary>
     /// The Office step on the local file ("daldaTia.Local.FileFullName", else its FilePath) of a
     /// document ("daldaTia.SelectedWObject"), shared by WUpdateFooterCmd and WRemoveSmartDocumentTagCmd.
-    /// That step needs 018's BaseOfficeAppPatcher, which is missing: the command fetches the
+    /// That step is not joined to the Office document wrappers (045) yet: the command fetches the
     /// document's current profile from its server and checks the local file, then logs that the
     /// Office step was not done and fails (ExecuteFailed).
     /// </summary>
-    public abstract class WOfficeFileStepCmd : WBaseCommand
+    public abstract class WOfficeFileStepCmd : WEditActionCmd
     {
         /// <summary>What the step does, as in "can't {Step} in file".</summary>
         protected abstract string Step { get; }
@@ -31,7 +31,7 @@ namespace daldaTia.iwCommands
                 IWDocument profile = agent?.GetDocumentProfile(doc);
                 if (profile == null)
                     throw new InvalidOperationException("no profile of " + doc.ID + " from its server");
-                Log.Warn(GetType().Name + ": " + sFile + " (" + profile.ID + ") left as it is, the Office part (018's BaseOfficeAppPatcher) is missing");
+                Log.Warn(GetType().Name + ": " + sFile + " (" + profile.ID + ") left as it is, the Office step is not joined");
                 throw new NotSupportedException("can't " + Step + " in " + Path.GetFileName(sFile) + " without the Office part");
             }
             catch (Exception ex)

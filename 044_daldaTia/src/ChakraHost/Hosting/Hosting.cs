@@ -6,9 +6,13 @@ using System.Runtime.InteropServices;
 using Jint;
 using Jint.Native;
 using Jint.Runtime;
+using Jint.Runtime.Interop;
 
 namespace ChakraHost.Hosting
 {
+    /// <summary>A native function the script calls: arguments[0] is `this`.</summary>
+    public delegate JavaScriptValue JavaScriptNativeFunction(JavaScriptValue callee, [MarshalAs(UnmanagedType.U1)] bool isConstructCall, JavaScriptValue[] arguments, ushort argumentCount, IntPtr callbackData);
+
     public enum JavaScriptErrorCode : uint
     {
         NoError = 0,
@@ -42,6 +46,12 @@ namespace ChakraHost.Hosting
 
         internal JavaScriptValue? Exception { get; set; }
 
+        /// <summary>Runs a script in this context; a script error is thrown as Jint's JavaScriptException.</summary>
+        public JavaScriptValue RunScript(string script)
+        {
+            return new JavaScriptValue(Engine.Evaluate(script));
+        }
+
         internal IntPtr Pin(string s)
         {
             GCHandle h = GCHandle.Alloc(s, GCHandleType.Pinned);
@@ -59,6 +69,7 @@ namespace ChakraHost.Hosting
     public struct JavaScriptPropertyId
     {
         public JavaScriptPropertyId(string name) { Name = name; }
+        public static JavaScriptPropertyId FromString(string name) { return new JavaScriptPropertyId(name); }
         public string Name { get; }
     }
 
@@ -73,6 +84,39 @@ namespace ChakraHost.Hosting
         public static JavaScriptValue True => new JavaScriptValue(JsBoolean.True);
 
         public static JavaScriptValue FromString(string value) { return new JavaScriptValue(new JsString(value)); }
+        public static JavaScriptValue GlobalObject => new JavaScriptValue(Context.Engine.Global);
+        public static JavaScriptValue CreateObject() { return new JavaScriptValue(new JsObject(Context.Engine)); }
+
+        /// <summary>A host object the script reaches through its public members.</summary>
+        public static JavaScriptValue FromObject(object value) { return new JavaScriptValue(JsValue.FromObject(Context.Engine, value)); }
+
+        /// <summary>A script function calling the native one; an exception the native function set is thrown into the script.</summary>
+        public static JavaScriptValue CreateFunction(JavaScriptNativeFunction function, IntPtr callbackData)
+        {
+            JavaScriptContext context = Context;
+            JavaScriptValue callee = Undefined;
+            callee = new JavaScriptValue(new ClrFunction(context.Engine, string.Empty, (self, args) =>
+            {
+                var all = new JavaScriptValue[args.Length + 1];
+                all[0] = new JavaScriptValue(self);
+                for (int i = 0; i < args.Length; i++) all[i + 1] = new JavaScriptValue(args[i]);
+                JavaScriptValue result = function(callee, false, all, (ushort)all.Length, callbackData);
+                if (context.Exception != null)
+                {
+                    JsValue error = context.Exception.Value.Value;
+                    context.Exception = null;
+                    throw new JavaScriptException(error);
+                }
+                return result.Value;
+            }));
+            return callee;
+        }
+
+        public bool IsFunction => Value is Jint.Native.Function.Function;
+
+        public JavaScriptValue GetProperty(JavaScriptPropertyId id) { return new JavaScriptValue(Value.AsObject().Get(id.Name)); }
+
+        public void SetProperty(JavaScriptPropertyId id, JavaScriptValue value, bool useStrictRules) { Value.AsObject().Set(id.Name, value.Value, useStrictRules); }
 
         public static JavaScriptValue CreateError(JavaScriptValue message)
         {

@@ -1,6 +1,5 @@
 using Microsoft.Office.Interop.MSProject;
 using Microsoft.Office.Tools;
-using IWInterface = IManWrapCom;
 using System;
 using Tools = Microsoft.Office.Tools;
 using Microsoft.Office.Core;
@@ -8,6 +7,7 @@ using System.Windows.Forms;
 using Com.daldaTia.IWAddinInterfaces;
 using Microsoft.Win32;
 using daldaTia.Work.Tools;
+using daldaTia.ProjectVstoAddIn;
 namespace Com.daldaTia.WorkOfficeAddIn
 {
     /// <summary>
@@ -70,7 +70,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             }
             catch (System.Exception exc)
             {
-                daldaTia.iwObjects.WProdCloudLog.PublishException(daldaTia.Utilities.ExceptionType.pQFATAL, exc, "CreateRibbonExtensibilityObject");
+                global::daldaTia.iwObjects.WProdCloudLog.PublishException(global::daldaTia.Utilities.ExceptionType.pQFATAL, exc, "CreateRibbonExtensibilityObject");
             }
             // If building the ribbon threw, the error is only logged and the returned ribbon may
             // be null.
@@ -122,7 +122,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             {
                 _addinCmdMgr = _ribbon.GetWrapCommandsManager() as WrapCommandsManager;
 
-                daldaTia.Work.Tools.WPlugInHostFactory.CreateProjectPlugInHost(_addinCmdMgr.getWOptions(), true);
+                global::daldaTia.Work.Tools.WPlugInHostFactory.CreateProjectPlugInHost(_addinCmdMgr.getWOptions(), true);
                 // This runs after the factory call, so it links whichever host ThisHost holds at
                 // that point.
                 if (_ribbon != null)

@@ -27,7 +27,7 @@ namespace Microsoft.Office.Interop.Word
         Document MergeDocuments(Document OriginalDocument, Document RevisedDocument, object Destination = null, object Granularity = null, bool CompareFormatting = true, bool CompareCaseChanges = true, bool CompareWhitespace = true, bool CompareTables = true, bool CompareHeaders = true, bool CompareFootnotes = true, bool CompareTextboxes = true, bool CompareFields = true, bool CompareComments = true, bool CompareMoves = true, string OriginalAuthor = "", string RevisedAuthor = "", object FormatFrom = null);
     }
 
-    [ComImport, Guid("00020970-0000-0000-C000-000000000046")]
+    [ComImport, Guid("00020970-0000-0000-C000-000000000046"), CoClass(typeof(ApplicationClass))]
     public interface Application : _Application
     {
     }
@@ -59,6 +59,8 @@ namespace Microsoft.Office.Interop.Word
         bool Final { get; set; }
         bool ReadOnlyRecommended { get; set; }
         Hyperlinks Hyperlinks { get; }
+        Windows Windows { get; }
+        MailMerge MailMerge { get; }
         int ComputeStatistics(WdStatistic Statistic, [Optional] ref object IncludeFootnotesAndEndnotes);
         void Merge(string FileName, [Optional] ref object MergeTarget, [Optional] ref object DetectFormatChanges, [Optional] ref object UseFormattingFrom, [Optional] ref object AddToRecentFiles);
         void Compare(string Name, [Optional] ref object AuthorName, [Optional] ref object CompareTarget, [Optional] ref object DetectFormatChanges, [Optional] ref object IgnoreAllComparisonWarnings, [Optional] ref object AddToRecentFiles, [Optional] ref object RemovePersonalInformation, [Optional] ref object RemoveDateAndTime);
@@ -90,6 +92,22 @@ namespace Microsoft.Office.Interop.Word
         WdShowSourceDocuments ShowSourceDocuments { get; set; }
         int Hwnd { get; }
         void Activate();
+    }
+
+    public interface Windows : IEnumerable
+    {
+        int Count { get; }
+    }
+
+    public interface MailMerge
+    {
+        MailMergeDataSource DataSource { get; }
+        void OpenDataSource(string Name, object Format = null, object ConfirmConversions = null, object ReadOnly = null, object LinkToSource = null, object AddToRecentFiles = null);
+    }
+
+    public interface MailMergeDataSource
+    {
+        string Name { get; }
     }
 
     public interface Panes : IEnumerable
@@ -247,8 +265,13 @@ namespace Microsoft.Office.Interop.PowerPoint
         int Count { get; }
     }
 
+    public interface Hyperlinks : Collection
+    {
+    }
+
     public interface _Application
     {
+        string Name { get; }
         Presentations Presentations { get; }
         Presentation ActivePresentation { get; }
         DocumentWindow ActiveWindow { get; }
@@ -264,8 +287,31 @@ namespace Microsoft.Office.Interop.PowerPoint
         void Activate();
     }
 
+    public delegate void EApplication_PresentationEventHandler(Presentation Pres);
+    public delegate void EApplication_PresentationCancelEventHandler(Presentation Pres, ref bool Cancel);
+    public delegate void EApplication_WindowEventHandler(Presentation Pres, DocumentWindow Wn);
+    public delegate void EApplication_WindowSelectionChangeEventHandler(Selection Sel);
+    public delegate void EApplication_ProtectedViewWindowOpenEventHandler(ProtectedViewWindow Pvw);
+    public delegate void EApplication_ProtectedViewWindowBeforeEditEventHandler(ProtectedViewWindow Pvw, ref bool Cancel);
+    public delegate void EApplication_ProtectedViewWindowBeforeCloseEventHandler(ProtectedViewWindow Pvw, PpProtectedViewCloseReason ProtectedViewCloseReason, ref bool Cancel);
+
+    [ComImport, Guid("91493442-5A91-11CF-8700-00AA0060263B"), CoClass(typeof(ApplicationClass))]
     public interface Application : _Application
     {
+        event EApplication_PresentationEventHandler AfterNewPresentation;
+        event EApplication_PresentationEventHandler PresentationOpen;
+        event EApplication_PresentationCancelEventHandler PresentationBeforeSave;
+        event EApplication_PresentationEventHandler PresentationSave;
+        event EApplication_PresentationEventHandler PresentationPrint;
+        event EApplication_PresentationCancelEventHandler PresentationBeforeClose;
+        event EApplication_PresentationEventHandler PresentationClose;
+        event EApplication_PresentationEventHandler PresentationCloseFinal;
+        event EApplication_WindowEventHandler WindowActivate;
+        event EApplication_WindowEventHandler WindowDeactivate;
+        event EApplication_WindowSelectionChangeEventHandler WindowSelectionChange;
+        event EApplication_ProtectedViewWindowOpenEventHandler ProtectedViewWindowOpen;
+        event EApplication_ProtectedViewWindowBeforeEditEventHandler ProtectedViewWindowBeforeEdit;
+        event EApplication_ProtectedViewWindowBeforeCloseEventHandler ProtectedViewWindowBeforeClose;
     }
 
     public partial interface _Presentation
@@ -330,6 +376,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface Slide
     {
         Shapes Shapes { get; }
+        Hyperlinks Hyperlinks { get; }
         int SlideIndex { get; }
         SlideShowTransition SlideShowTransition { get; }
     }
@@ -410,6 +457,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 namespace Microsoft.Office.Interop.MSProject
 {
+    [ComImport, Guid("00020AA1-0000-0000-C000-000000000046"), CoClass(typeof(ApplicationClass))]
     public interface Application : _MSProject
     {
     }
@@ -457,8 +505,10 @@ namespace Microsoft.Office.Interop.MSProject
 
 namespace Microsoft.Office.Interop.Visio
 {
+    [ComImport, Guid("00021A20-0000-0000-C000-000000000046"), CoClass(typeof(ApplicationClass))]
     public interface Application
     {
+        string Name { get; }
         Documents Documents { get; }
         Document ActiveDocument { get; }
         Window ActiveWindow { get; }

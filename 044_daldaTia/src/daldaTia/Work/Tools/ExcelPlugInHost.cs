@@ -22,6 +22,7 @@ namespace daldaTia.Work.Tools
       OnWorkbookBeforeClose,
       OnWorkbookBeforePrint,
       OnWorkbookSaveAs,
+      SaveAs = OnWorkbookSaveAs,
     };
 
     public enum SupportedNotifications

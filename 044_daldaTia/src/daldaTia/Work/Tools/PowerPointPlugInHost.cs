@@ -30,7 +30,17 @@ namespace daldaTia.Work.Tools
             OnPresentationCloseFinal,
             OnPresentationPrint,
             OnPresentationCompare,
-            OnPresentationSaveAs
+            OnPresentationSaveAs,
+            // the names the PowerPoint add-in raises
+            OnNewPresentation = OnAfterNewPresentation,
+            OnOpenPresentation = OnPresentationOpen,
+            OnBeforeSave = OnPresentationBeforeSave,
+            OnSavePresentation = OnPresentationSave,
+            OnClosePresentation = OnPresentationBeforeClose,
+            OnCloseFinal = OnPresentationClose,
+            OnClosePresentationFinal = OnPresentationCloseFinal,
+            OnPrint = OnPresentationPrint,
+            SaveAs = OnPresentationSaveAs
         };
 
         /// <summary>

@@ -19,6 +19,7 @@ namespace daldaTia.Work.Tools
       OnProjectBeforeClose,
       OnProjectBeforePrint,
       OnProjectBeforeSave,
+      SaveAs = OnProjectBeforeSave,
     };
 
     public enum SupportedNotifications

@@ -18,6 +18,7 @@ namespace daldaTia.Work.Tools
       OnBeforeDocumentClose,
       OnDocumentCloseCanceled,
       OnDocumentSaveAs,
+      SaveAs = OnDocumentSaveAs,
     };
 
     public enum SupportedNotifications

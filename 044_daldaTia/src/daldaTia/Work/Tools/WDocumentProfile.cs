@@ -82,7 +82,7 @@ namespace daldaTia.Work.Tools
             }
             catch (Exception x)
             {
-                Log.PublishException(Utilities.ExceptionType.Fatal, x, string.Format("{0}::{1}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name));
+                Log.PublishException(daldaTia.Utilities.ExceptionType.Fatal, x, string.Format("{0}::{1}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name));
             }
 
             Log.TraceExit(string.Format("{0}: value is {1}", attrID, retValue?.GetType()));

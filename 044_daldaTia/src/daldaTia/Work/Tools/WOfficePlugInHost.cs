@@ -27,7 +27,12 @@ namespace daldaTia.Work.Tools
             OnSendAsAttachment,
             OnSendAsLink,
             OnSendAsPdf,
-            OnCoauthoringShare
+            OnCoauthoringShare,
+            // the names the add-in commands raise
+            SendAttachment = OnSendAsAttachment,
+            SendCopy = OnSendAsPdf,
+            saDocSendLink = OnSendAsLink,
+            kCoAuthorShare = OnCoauthoringShare
         };
 
         /// <summary>

@@ -17,6 +17,11 @@ namespace daldaTia.Work.Tools
             return Init(new VisioPlugInHost(), options, loadPlugIns);
         }
 
+        public static WPlugInHost CreatePowerPointPlugInHost(IWOptions options, bool loadPlugIns)
+        {
+            return Init(new PowerPointPlugInHost(), options, loadPlugIns);
+        }
+
         public static WPlugInHost CreateProjectPlugInHost(IWOptions options, bool loadPlugIns)
         {
             return Init(new ProjectPlugInHost(), options, loadPlugIns);

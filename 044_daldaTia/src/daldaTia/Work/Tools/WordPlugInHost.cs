@@ -43,7 +43,11 @@ namespace daldaTia.Work.Tools
             OnDocumentCombine,
             OnDocumentSaveAs,
             OnInsertFooter,
-            OnUpdateCustomDocumentProperties
+            OnUpdateCustomDocumentProperties,
+            // the names the add-in commands raise
+            SaveAs = OnDocumentSaveAs,
+            INSERT_FOOTER = OnInsertFooter,
+            UpdateCustomDocumentProperties = OnUpdateCustomDocumentProperties
         }
 
         public enum SupportedNotifications

@@ -76,7 +76,7 @@ namespace Microsoft.Office.Interop.Excel
     /// <summary>
     /// Partial declaration of the Excel Range interface; only the listed DispIds are reachable.
     /// </summary>
-    [ComImport, InterfaceType(2), DefaultMember("_Default"), Guid("00020846-0000-0000-C000-000000000046")]
+    [ComImport, InterfaceType(2), Guid("00020846-0000-0000-C000-000000000046")] // default member: the _Default indexer (StandInHostTypes.cs)
     public partial interface Range : IEnumerable
     {
         [DispId(-4)]

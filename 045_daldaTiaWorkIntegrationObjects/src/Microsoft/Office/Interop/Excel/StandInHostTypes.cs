@@ -7,6 +7,7 @@ namespace Microsoft.Office.Interop.Excel
 {
     public interface _Application
     {
+        string Name { get; }
         Workbooks Workbooks { get; }
         Workbook ActiveWorkbook { get; }
         Window ActiveWindow { get; }
@@ -19,10 +20,29 @@ namespace Microsoft.Office.Interop.Excel
         bool Visible { get; set; }
         int Hwnd { get; }
         string Version { get; }
+        bool DisplayAlerts { get; set; }
+        string DefaultFilePath { get; set; }
+        dynamic ActiveSheet { get; }
+        Chart ActiveChart { get; }
+        CommandBars CommandBars { get; }
+        COMAddIns COMAddIns { get; }
     }
 
+    public delegate void AppEvents_WorkbookEventHandler(Workbook Wb);
+    public delegate void AppEvents_WorkbookBeforeSaveEventHandler(Workbook Wb, bool SaveAsUI, ref bool Cancel);
+    public delegate void AppEvents_WorkbookAfterSaveEventHandler(Workbook Wb, bool Success);
+    public delegate void AppEvents_WorkbookCancelEventHandler(Workbook Wb, ref bool Cancel);
+    public delegate void AppEvents_WindowActivateEventHandler(Workbook Wb, Window Wn);
+
+    [System.Runtime.InteropServices.ComImport, System.Runtime.InteropServices.Guid("000208D5-0000-0000-C000-000000000046"), System.Runtime.InteropServices.CoClass(typeof(ApplicationClass))]
     public interface Application : _Application
     {
+        event AppEvents_WorkbookEventHandler WorkbookOpen;
+        event AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave;
+        event AppEvents_WorkbookAfterSaveEventHandler WorkbookAfterSave;
+        event AppEvents_WorkbookCancelEventHandler WorkbookBeforePrint;
+        event AppEvents_WorkbookCancelEventHandler WorkbookBeforeClose;
+        event AppEvents_WindowActivateEventHandler WindowActivate;
     }
 
     public interface Workbooks : IEnumerable
@@ -58,6 +78,12 @@ namespace Microsoft.Office.Interop.Excel
         void BreakLink(string Name, XlLinkType Type);
         void ChangeLink(string Name, string NewName, XlLinkType Type = XlLinkType.xlLinkTypeExcelLinks);
         void UpdateLink(object Name = null, object Type = null);
+        bool IsAddin { get; set; }
+        bool MultiUserEditing { get; }
+        dynamic BuiltinDocumentProperties { get; }
+        void SaveAs(object Filename = null, object FileFormat = null, object Password = null, object WriteResPassword = null, object ReadOnlyRecommended = null, object CreateBackup = null, XlSaveAsAccessMode AccessMode = XlSaveAsAccessMode.xlNoChange, object ConflictResolution = null, object AddToMru = null, object TextCodepage = null, object TextVisualLayout = null, object Local = null);
+        void SaveCopyAs(object Filename = null);
+        void ExportAsFixedFormat(XlFixedFormatType Type, object Filename = null, object Quality = null, object IncludeDocProperties = null, object IgnorePrintAreas = null, object From = null, object To = null, object OpenAfterPublish = null, object FixedFormatExtClassPtr = null);
     }
 
     public interface Workbook : _Workbook
@@ -76,6 +102,7 @@ namespace Microsoft.Office.Interop.Excel
         Range UsedRange { get; }
         Shapes Shapes { get; }
         void Activate();
+        void ExportAsFixedFormat(XlFixedFormatType Type, object Filename = null, object Quality = null, object IncludeDocProperties = null, object IgnorePrintAreas = null, object From = null, object To = null, object OpenAfterPublish = null, object FixedFormatExtClassPtr = null);
     }
 
     public interface Windows : IEnumerable
@@ -87,6 +114,7 @@ namespace Microsoft.Office.Interop.Excel
 
     public interface Window
     {
+        object Caption { get; set; }
         bool Visible { get; set; }
         int Hwnd { get; }
         void Activate();
@@ -96,5 +124,25 @@ namespace Microsoft.Office.Interop.Excel
     {
         int Count { get; }
         Shape AddOLEObject(object ClassType = null, object Filename = null, object Link = null, object DisplayAsIcon = null, object IconFileName = null, object IconIndex = null, object IconLabel = null, object Left = null, object Top = null, object Width = null, object Height = null);
+    }
+
+    public interface Chart
+    {
+        string Name { get; set; }
+    }
+
+    public partial interface ProtectedViewWindow
+    {
+        string Caption { get; set; }
+        Workbook Edit(object WriteResPassword = null, object UpdateLinks = null);
+    }
+
+    public partial interface Range
+    {
+        Range Cells { get; }
+        int Count { get; }
+        object Text { get; }
+        [System.Runtime.CompilerServices.IndexerName("_Default")]
+        object this[object RowIndex, object ColumnIndex = null] { get; set; }
     }
 }

@@ -1,0 +1,63 @@
+// The PowerPoint add-in's VSTO start: the ThisAddIn and Globals that the VSTO designer generates and
+// that PowerPoint starts through the VSTO runtime. It hands Startup, Shutdown, the ribbon and the
+// automation request to PptThisAddIn.
+using System;
+using Com.daldaTia.WorkOfficeAddIn;
+using Microsoft.Office.Core;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+
+namespace daldaTia.PowerPointVstoAddIn
+{
+    [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObject(0)]
+    public sealed partial class ThisAddIn : Microsoft.Office.Tools.AddInBase
+    {
+        internal Microsoft.Office.Tools.CustomTaskPaneCollection CustomTaskPanes;
+        internal PowerPoint.Application Application;
+
+        public ThisAddIn(Microsoft.Office.Tools.Factory factory, IServiceProvider serviceProvider)
+            : base(factory, serviceProvider, "AddIn", "ThisAddIn")
+        {
+            Globals.Factory = factory;
+        }
+
+        public override void Initialize(IServiceProvider serviceProvider)
+        {
+            base.Initialize(serviceProvider);
+            Application = GetHostItem<PowerPoint.Application>(typeof(PowerPoint.Application), "Application");
+            Globals.ThisAddIn = this;
+            CustomTaskPanes = Globals.Factory.CreateCustomTaskPaneCollection(null, null, "CustomTaskPanes", "CustomTaskPanes", this);
+        }
+
+        public override void FinishInitialization()
+        {
+            Startup += ThisAddIn_Startup;
+            Shutdown += ThisAddIn_Shutdown;
+        }
+
+        private void ThisAddIn_Startup(object sender, EventArgs e)
+        {
+            PptThisAddIn.Instance.OnStartup();
+        }
+
+        private void ThisAddIn_Shutdown(object sender, EventArgs e)
+        {
+            PptThisAddIn.Instance.OnShutdown();
+        }
+
+        protected override IRibbonExtensibility CreateRibbonExtensibilityObject()
+        {
+            return PptThisAddIn.Instance.CreateRibbonExtensibilityObject();
+        }
+
+        protected override object RequestComAddInAutomationService()
+        {
+            return PptThisAddIn.Instance.RequestComAddInAutomationService();
+        }
+    }
+
+    internal sealed partial class Globals
+    {
+        internal static ThisAddIn ThisAddIn { get; set; }
+        internal static Microsoft.Office.Tools.Factory Factory { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Com.daldaTia.iwAddinExtension.Properties
+{
+    /// <summary>
+    /// The add-in extension's localized strings: the same string table as 008's
+    /// daldaTia.Common.Properties.LocalizableResources (its static members are reached through this name).
+    /// </summary>
+    public class LocalizableResources : global::daldaTia.Common.Properties.LocalizableResources
+    {
+        internal LocalizableResources()
+        {
+        }
+    }
+}

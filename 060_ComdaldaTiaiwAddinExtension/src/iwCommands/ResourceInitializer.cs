@@ -1,0 +1,15 @@
+using daldaTia.Utilities;
+
+namespace daldaTia.iwCommands
+{
+    /// <summary>
+    /// Puts the commands' shared strings (008's LocalizableResources) in the user's custom UI culture.
+    /// </summary>
+    public static class ResourceInitializer
+    {
+        public static void InitializeLocale()
+        {
+            global::daldaTia.Common.Properties.LocalizableResources.Culture = Locale.CustomUICulture;
+        }
+    }
+}
