@@ -3,7 +3,7 @@
 # (Mono's WinForms keeps to one UI thread per process), and each test class of the namespaces in
 # "each" in its own process too; the rest together. Run under xvfb-run -a.
 cd "$(dirname "$0")"
-ui="P021 P035 P036 P037 P055 P059"
+ui="P019 P021 P035 P036 P037 P048 P055 P059"
 each="060_ComdaldaTiaiwAddinExtension"
 filters=""
 for c in $ui; do filters="$filters Tests.$c."; done

@@ -46,6 +46,8 @@ namespace Com.daldaTia.WorkOfficeAddIn
         /// <summary>Gives the command the file to work on; commands without an active file ignore it.</summary>
         internal void SetActiveFile(IWAddinBaseInterface3 command, IWAddinFile file)
         {
+            if (file == null) // none given (the enabled/visible checks): the active document's file
+                GetActiveDocument4WAddinFile(WOptions, ref file, false);
             switch (command)
             {
                 case IWAddinFileHandler c: c.ActiveFile = file; break;

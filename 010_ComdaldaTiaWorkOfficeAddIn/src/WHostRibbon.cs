@@ -96,6 +96,11 @@ namespace Com.daldaTia.WorkOfficeAddIn
             return _wsCmdMgr == null ? string.Empty : _wsCmdMgr.GetWControlSupertip(ribbonControl.Id);
         }
 
+        public string GetWControlContent(IRibbonControl ribbonControl)
+        {
+            return _wsCmdMgr == null ? string.Empty : _wsCmdMgr.GetWControlContent(ribbonControl.Id);
+        }
+
         public bool GetWControlEnabled(IRibbonControl ribbonControl)
         {
             return _wsCmdMgr != null && _wsCmdMgr.GetWControlEnabled(ribbonControl.Id);

@@ -19,7 +19,7 @@ namespace daldaTia.Utilities
         public void Invoke( System.Action callback )
         {
             // Synchronous. Blocks until the callback has run on the dispatcher's thread.
-            Dispatcher.Invoke( callback );
+            Dispatcher.Invoke( DispatcherPriority.Normal, callback );
         }
 
         /// <summary>

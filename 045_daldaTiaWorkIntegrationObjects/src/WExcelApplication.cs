@@ -459,6 +459,24 @@ namespace daldaTia.Work.Integration.Objects
             return bPrinted;
         }
 
+        /// <summary>The workbook in the active protected view window, else the active workbook; the caller disposes it.</summary>
+        public override IWOfficeDocument ActiveDocument
+        {
+            get
+            {
+                try
+                {
+                    Workbook wb = NativeApplication.ActiveProtectedViewWindow?.Workbook ?? NativeApplication.ActiveWorkbook;
+                    return WExcelDocument.CreateComReleaseInstance(wb, NativeApplication) as IWOfficeDocument;
+                }
+                catch (Exception ex)
+                {
+                    WProdCloudLog.PublishException(ExceptionType.Debug, ex, "ActiveDocument");
+                }
+                return null;
+            }
+        }
+
         public override IWOfficeDocument GetOfficeDocument(string fileName, bool includeProtectedFile)
         {
             Log.TraceEnter();

@@ -75,7 +75,7 @@ namespace daldaTia.iwObjects
             profile.DocProfile = new CompactDocProfile()
             {
                 Extension = wDoc.DocExtension,
-                Name = wDoc.GetAttributeValueByID(WSProfileAttributeID.wsName)?.ToString(),
+                Name = (wDoc.GetAttributeValueByID(WSProfileAttributeID.wsName) ?? wDoc.GetAttributeValueByID(WSProfileAttributeID.imProfilename))?.ToString(),
                 Type = wDoc.Type,
                 Content_Type = wDoc.content_type
             };
@@ -112,7 +112,7 @@ namespace daldaTia.iwObjects
             profile.DocProfile = new CompactDocProfile()
             {
                 Extension = wDoc.DocExtension,
-                Name = wDoc.GetAttributeValueByID(WSProfileAttributeID.wsName)?.ToString(),
+                Name = (wDoc.GetAttributeValueByID(WSProfileAttributeID.wsName) ?? wDoc.GetAttributeValueByID(WSProfileAttributeID.imProfilename))?.ToString(),
                 Type = wDoc.Type,
                 Comment = wDoc.GetAttributeValueByID(WSProfileAttributeID.wsComment)?.ToString(),
                 Content_Type = wDoc.content_type
@@ -392,7 +392,7 @@ namespace daldaTia.iwObjects
             docProfile.Custom30 = From(wDoc, WSProfileAttributeID.wsCustom30);
             docProfile.Database = From(wDoc, WSProfileAttributeID.wsDatabase);
             docProfile.DefaultSecurity = From<string>(wDoc, WSProfileAttributeID.wsDefaultSecurity);
-            docProfile.Name = From(wDoc, WSProfileAttributeID.wsName);
+            docProfile.Name = From(wDoc, WSProfileAttributeID.wsName) ?? From(wDoc, WSProfileAttributeID.imProfilename);
             docProfile.Extension = From<string>(wDoc, WSProfileAttributeID.wsDocExtension);
             docProfile.FileCreateDate = wDoc.FileCreateDate;
             docProfile.FileEditDate = wDoc.FileModifyDate;

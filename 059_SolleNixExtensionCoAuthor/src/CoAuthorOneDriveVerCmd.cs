@@ -13,8 +13,14 @@ namespace SolleNix.Extension.CoAuthor
 	[Guid("962D0187-F2D6-48AB-8C04-A43D90282CC1")]
 	[ProgId("CalleRel.CoAuthorOneDriveVerCmd")]
 	[ClassInterface(ClassInterfaceType.None)]
-	public class CoAuthorOneDriveVerCmd : CoAuthorCommandImpl
+	public class CoAuthorOneDriveVerCmd : CoAuthorCommandImpl, IfIWorkManagedCommand
 	{
+		public void Execute(IfIWorkContextItems ctx, IfWorkOptions options)
+		{
+			IWorkConfigure.TurnOffClassic(options);
+			WContext = ctx;
+			Execute();
+		}
 
 		/// <summary>
 		/// public constructor for creating IfIWorkManagedCommand

@@ -163,7 +163,9 @@ namespace SolleNix.Extension.CoAuthor
             IfCoAuthorFinishTransformer t = CoAuthorFinishTransformer.CreateInstance();
             t.OriginalDocumentObject = WorkDocument;
             t.NewDocumentOjbect = iwNewDoc;
-            Notify(TemplateFinish, arrRecipients, t as IfIWorkEmailTransformer, iwNewDoc ?? WorkDocument, coauthorOwner);
+            if (t is IWorkEmailTransformer finish)
+                finish.NewDocIwl = iwNewDoc?.DocumentLink?.Iwl;
+            Notify(TemplateFinish, arrRecipients, t as IfIWorkEmailTransformer, WorkDocument, coauthorOwner);
         }
 
         public void CoAuthorTemplateNotifyOnCancel(OneDriveSharing[] arrRecipients, IfIWorkUser coauthorOwner)

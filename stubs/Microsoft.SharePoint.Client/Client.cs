@@ -40,9 +40,21 @@ namespace Microsoft.SharePoint.Client
             if (Uri.TryCreate(p, UriKind.Absolute, out Uri u) && u.Scheme.StartsWith("http")) p = u.AbsolutePath;
             return Uri.UnescapeDataString(p).Trim('/').Replace('/', Path.DirectorySeparatorChar);
         }
-        public string PathOf(string url) { return Path.Combine(Root, Rel(url)); }
-        public string VersionsDir(string url) { return Path.Combine(Root, ".versions", Rel(url)); }
-        public string MetaOf(string url, string kind) { return Path.Combine(Root, ".meta", Rel(url) + "." + kind); }
+        public string PathOf(string url) { return Match(Root, Rel(url)); }
+        public string VersionsDir(string url) { return Match(Path.Combine(Root, ".versions"), Rel(url)); }
+        public string MetaOf(string url, string kind) { return Match(Path.Combine(Root, ".meta"), Rel(url) + "." + kind); }
+        /// <summary>SharePoint addresses ignore case: an existing entry that differs only in case is the one meant.</summary>
+        static string Match(string dir, string rel)
+        {
+            foreach (string part in rel.Split(Path.DirectorySeparatorChar))
+            {
+                string next = Path.Combine(dir, part);
+                if (!System.IO.File.Exists(next) && !Directory.Exists(next) && Directory.Exists(dir))
+                    next = Directory.EnumerateFileSystemEntries(dir).FirstOrDefault(e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) ?? next;
+                dir = next;
+            }
+            return dir;
+        }
         public static string ServerRelative(string url) { return "/" + Rel(url).Replace(Path.DirectorySeparatorChar, '/'); }
 
         public void Save(string url, byte[] data, bool overwrite)

@@ -85,14 +85,24 @@ namespace OfficeHostExample
 
         private XElement Element(string id)
         {
-            return RibbonXml?.Descendants().FirstOrDefault(e => (string)e.Attribute("id") == id || (string)e.Attribute("idMso") == id);
+            return RibbonXml?.Descendants().FirstOrDefault(e => (string)e.Attribute("id") == id || (string)e.Attribute("idMso") == id)
+                ?? DynamicMenuContent().FirstOrDefault(e => (string)e.Attribute("id") == id);
         }
 
-        /// <summary>The ids of the add-in's own controls (buttons) in its ribbon.</summary>
+        /// <summary>The controls of the dynamic menus, as Office asks their getContent callbacks when a menu opens.</summary>
+        private IEnumerable<XElement> DynamicMenuContent()
+        {
+            foreach (XElement menu in RibbonXml?.Descendants(CustomUI + "dynamicMenu") ?? Enumerable.Empty<XElement>())
+                if (Get((string)menu.Attribute("id"), "getContent") is string xml && xml.Length > 0)
+                    foreach (XElement control in XElement.Parse(xml).Descendants())
+                        yield return control;
+        }
+
+        /// <summary>The ids of the add-in's own controls (buttons) in its ribbon, with those its dynamic menus list.</summary>
         public IEnumerable<string> ControlIds()
         {
             return RibbonXml == null ? Enumerable.Empty<string>() :
-                RibbonXml.Descendants(CustomUI + "button").Select(e => (string)e.Attribute("id"));
+                RibbonXml.Descendants(CustomUI + "button").Concat(DynamicMenuContent().Where(e => e.Name.LocalName == "button")).Select(e => (string)e.Attribute("id"));
         }
 
         /// <summary>Asks the ribbon a control's attribute through its callback (getLabel, getEnabled, ...).</summary>
@@ -133,8 +143,20 @@ namespace OfficeHostExample
             while (DateTime.UtcNow < until)
             {
                 System.Windows.Forms.Application.DoEvents();
+                RunDispatcherQueue();
                 System.Threading.Thread.Sleep(20);
             }
+        }
+
+        /// <summary>
+        /// Runs the work other threads queued on this thread's WPF dispatcher (the add-in's task panes
+        /// use it): on Windows the same message loop serves it, under Mono it has a queue of its own.
+        /// </summary>
+        private static void RunDispatcherQueue()
+        {
+            var frame = new System.Windows.Threading.DispatcherFrame();
+            System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => frame.Continue = false));
+            System.Windows.Threading.Dispatcher.PushFrame(frame);
         }
 
         /// <summary>Opens a file in the host application, which raises its document events.</summary>

@@ -201,6 +201,10 @@ namespace WorkServer
             {
                 return OAuth(c, s[2]);   // the OAuth2 sign-in: OAuth.cs
             }
+            if (s.Length > 2 && s[0] == "graph" && s[1] == "v1.0")
+            {
+                return Graph(c);   // the Graph id translation: Graph.cs
+            }
             // The tracker's task API, "{host}/tracker/api/customers/{cid}/libraries/{lib}/tasks"
             // (the tracker URL of imEMM.config's tracker_config is then "{host}/tracker").
             if (s.Length == 7 && s[0] == "tracker" && s[1] == "api" && s[2] == "customers" && s[4] == "libraries" && s[6] == "tasks")
@@ -647,10 +651,18 @@ namespace WorkServer
                         foreach (JObject item in Items(audit))
                         {
                             store.Audit(key, c.User, (string)item["activity_code"], (string)item["comments"]);
+                            if (item["pages_printed"] != null) store.History[key].Last["pages_printed"] = item["pages_printed"];
                         }
                         return Data(new JObject(), 201);
                     }
                     return List(store.History.TryGetValue(key, out JArray history) ? history.Reverse() : new JToken[0]);
+                case "history/import-multiple":
+                    JToken imported = JToken.Parse(Encoding.UTF8.GetString(c.Body));
+                    foreach (JObject item in Items(imported is JObject wrapped ? wrapped["data"] : imported))
+                    {
+                        store.Audit(key, (string)item["user"] ?? c.User, (string)item["activity_code"], (string)item["comments"]);
+                    }
+                    return Data(new JObject(), 201);
                 case "security":
                     return Data(new JArray(new JObject
                     {

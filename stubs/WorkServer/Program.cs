@@ -5,6 +5,7 @@
 //   {host}/work/api/v2/customers/{cid}/...       customer level and libraries/{lib}/...
 //   {host}/work/web/version-info
 //   {host}/auth/oauth2/authorize|token          OAuth2 code and refresh-token grants (OAuth.cs)
+//   {host}/graph/v1.0/users/{id}/translateExchangeIds   Graph's Exchange id translation (Graph.cs)
 // Usage: mono WorkServer.exe --port N --user NAME --password PW [--library Active] [--customer 1]
 //        [--data FOLDER] [--workspace NAME]... [--feature NAME]...
 //        [--config KEY=VALUE]...  (system/config entries) [--extensions FOLDER] (app extension *.zip)

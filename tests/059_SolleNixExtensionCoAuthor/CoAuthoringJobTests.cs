@@ -38,6 +38,7 @@ namespace Tests.P059
         readonly WRestOnlineConnector connector = new WRestOnlineConnector();
         readonly IWDaldaTiaServer registered;
         readonly string workspaceId;
+        readonly string url;
 
         public CoAuthoringJobTests()
         {
@@ -45,7 +46,7 @@ namespace Tests.P059
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string url = $"http://127.0.0.1:{port}/";
+            url = $"http://127.0.0.1:{port}/";
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
             server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice@example.com --password secret --workspace Matter") { UseShellExecute = false, RedirectStandardOutput = true });
             server.StandardOutput.ReadLine();
@@ -63,7 +64,7 @@ namespace Tests.P059
             Directory.CreateDirectory(Path.Combine(root, "sync"));
             daldaTia.Utilities.IWorkNativeMethods.AllowSetForegroundWindow = _ => true;
             StaticMethods.FindWindow = (className, title) => IntPtr.Zero; // no user32 (client windows to notify) under Mono
-            daldaTia.Utilities.IWorkNativeMethods.MAPISendMail = (session, hwnd, message, flags, reserved) => { mails.Add(message.subject); return 0; };
+            daldaTia.Utilities.IWorkNativeMethods.MAPISendMail = (session, hwnd, message, flags, reserved) => { mails.Add(message.subject + "\n" + message.noteText); return 0; };
             IWorkMessageBox.Show = (text, caption, buttons, icon) => buttons == MessageBoxButtons.OK ? DialogResult.OK : DialogResult.Yes;
 
             connector.Initialize(url);
@@ -228,5 +229,151 @@ namespace Tests.P059
             Assert.True(Reload(doc.Id).IsCheckedOut);
             Assert.Matches("carol@example.com\tContributor", Sharing("Brief P059"));
         }
+
+        [Fact]
+        public void RequestingAccessFromALink_MailsTheOwnerANoticeWithTheMessage()
+        {
+            var doc = NewDocument("Access P059", "text");
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+
+            long rc = daldaTia.Work.Link.IwlLinkHandler.CreateInstance().Execute(
+                $"iwl:dms={registered.Display_name}&lib=Active&num={doc.DocumentNumber}&ver=1&command=CoAuthorRequestAccessCmd&suffix=CoAuthor&param=May%20I%20edit%3F");
+
+            Assert.Equal(0, rc);
+            Assert.Equal(2, mails.Count); // the share notice, then the request
+            Assert.Matches("^alice@example.com asks for access to .*Access P059", mails.Last());
+            Assert.Contains("asks <a href = 'mailto:alice@example.com'>", mails.Last()); // the owner
+            Assert.Contains("May I edit?", mails.Last());
+        }
+
+        /// <summary>Answers each dialog of type T once, on its own thread, while a command shows it.</summary>
+        static System.Threading.Timer Answering<T>(Action<T> answer) where T : Form
+        {
+            var answered = new System.Collections.Generic.HashSet<Form>();
+            return new System.Threading.Timer(_ =>
+            {
+                foreach (T f in Application.OpenForms.OfType<T>().ToList())
+                    if (f.IsHandleCreated && answered.Add(f))
+                        f.BeginInvoke(new Action(() => answer(f)));
+            }, null, 500, 300);
+        }
+
+        /// <summary>Shares a document and saves Bob's online edits through the site (each keeps the text before it as a version).</summary>
+        string ShareAndEditOnline(string name, params string[] edits)
+        {
+            var doc = NewDocument(name, "first draft");
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            string online = OnlineFiles(name).Single();
+            string host = Directory.GetDirectories(sharepoint).Single(d => online.StartsWith(d + "/"));
+            foreach (string text in edits)
+                using (var site = new Microsoft.SharePoint.Client.ClientContext("http://" + Path.GetFileName(host) + "/"))
+                using (var edit = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text)))
+                    Microsoft.SharePoint.Client.File.SaveBinaryDirect(site, online.Substring(host.Length), edit, true);
+            return doc.Id;
+        }
+
+        string Get(string path)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(url + "work/api/v2/customers/1/libraries/Active/" + path);
+            request.Headers.Add(HttpRequestHeader.Cookie, "X-Auth-Token=" + registered.Token);
+            using (var reader = new StreamReader(request.GetResponse().GetResponseStream()))
+                return reader.ReadToEnd();
+        }
+
+        [Fact]
+        public void TheVersionHistory_ComparesTwoRevisionsDownloadedFromTheSharePointHost()
+        {
+            string id = ShareAndEditOnline("Compare P059", "second draft", "third draft");
+            var opened = new System.Collections.Generic.List<string>();
+            var start = daldaTia.Utilities.IWorkProcess.StartWithFileName;
+            daldaTia.Utilities.IWorkProcess.StartWithFileName = f => { opened.Add(File.ReadAllText(f)); return null; };
+            try
+            {
+                using (Answering<CoAuthorWorklistUxForm>(f =>
+                {
+                    foreach (ListViewItem i in ((ListView)f.Controls.Find("m_revisionListView", true).Single()).Items)
+                        i.Selected = true;
+                    ((Button)f.Controls.Find("m_compareButton", true).Single()).PerformClick();
+                }))
+                    Run(new WCoAuthorHistoryCmd(), id);
+            }
+            finally
+            {
+                daldaTia.Utilities.IWorkProcess.StartWithFileName = start;
+            }
+            // The compare command opens the older revision, then the newer one.
+            Assert.Equal(new[] { "first draft", "second draft" }, opened);
+        }
+
+        [Fact]
+        public void TheWorklist_ListsTheDocument_AndItsRowMenuCancelsCoAuthoringWithANotice()
+        {
+            var doc = NewDocument("Worklist P059", "text");
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            string title = null;
+            int rows = 0;
+            using (Answering<CoAuthorWorklistUxForm>(f =>
+            {
+                title = f.Controls.Find("m_TitleLabel", true).Single().Text;
+                var list = (ListView)f.Controls.Find("m_documentListView", true).Single();
+                rows = list.Items.Count;
+                list.ContextMenuStrip.Items["Unlock"].PerformClick();
+            }))
+            using (Answering<CoAuthorPromptForm>(f => ((Button)f.AcceptButton).PerformClick())) // cancel co-authoring? yes
+                Run(new WCoAuthorWorklistCmd(), doc.Id);
+
+            Assert.Contains("Worklist P059", title);
+            Assert.Equal(1, rows);
+            Assert.False(Reload(doc.Id).IsCheckedOut);
+            Assert.Empty(OnlineFiles("Worklist P059"));
+            Assert.Matches("^Co-authoring of .*Worklist P059.* was cancelled", mails.Last());
+        }
+
+        [Fact]
+        public void CheckingInReplacingTheOriginal_KeepsTheVersionNumber_AndSendsTheFinishNotice()
+        {
+            string id = ShareAndEditOnline("Replace P059", "edited by bob");
+            using (Answering<CoAuthorCheckinForm>(f =>
+            {
+                ((RadioButton)f.Controls.Find("radioButtonReplaceOriginal", true).Single()).Checked = true;
+                ((Button)f.AcceptButton).PerformClick();
+            }))
+                Run(new WCoAuthorCheckinCmd(), id);
+
+            IWDocument latest = Reload(id);
+            Assert.Equal(id, registered.RestAgency.DocumentAgent.GetLatestVersionId(latest));
+            Assert.Equal("Replace P059", latest.Description); // the name goes back with the file
+            Assert.False(latest.IsCheckedOut);
+            Assert.Equal("edited by bob", Text(latest));
+            Assert.Empty(OnlineFiles("Replace P059"));
+            Assert.Matches("^Co-authoring of .*Replace P059.* has finished", mails.Last());
+        }
+
+        [Fact]
+        public void CheckingInAsANewDocument_ImportsTheOnlineCopy_RecordsItsOnlineEditors_AndUnlocksTheOriginal()
+        {
+            string id = ShareAndEditOnline("Fork P059", "edited by bob");
+            using (Answering<CoAuthorCheckinForm>(f =>
+            {
+                ((RadioButton)f.Controls.Find("radioButtonNewDocument", true).Single()).Checked = true;
+                ((Button)f.AcceptButton).PerformClick();
+            }))
+                Run(new WCoAuthorCheckinCmd(), id);
+
+            IWDocument original = Reload(id);
+            Assert.False(original.IsCheckedOut);
+            Assert.Equal("first draft", Text(original));
+            var created = Newtonsoft.Json.Linq.JObject.Parse(Get("folders/" + workspaceId + "/documents"))["data"]
+                .Where(d => (string)d["id"] != id).ToList();
+            IWDocument copy = Reload((string)created.Single()["id"]);
+            Assert.False(copy.IsCheckedOut);
+            Assert.Equal("edited by bob", Text(copy));
+            Assert.Contains("Modified by ", Get("documents/" + copy.ID + "/history"));
+            Assert.Empty(OnlineFiles("Fork P059"));
+            Assert.Matches("^Co-authoring of .*Fork P059.* has finished", mails.Last());
+            Assert.Contains("doc=" + copy.ID + "\"", mails.Last()); // the link to the new document
+        }
     }
 }
+
+

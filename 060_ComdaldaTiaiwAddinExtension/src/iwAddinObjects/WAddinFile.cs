@@ -72,7 +72,10 @@ namespace Com.daldaTia.iwAddinObjects
 
         public EnumFileType FileType { get; set; }
 
-        public object Object { get; set; }
+        private object _object;
+
+        /// <summary>The Office object; when not set, that of the cached Office document (the add-in's file cache sets only that).</summary>
+        public object Object { get => _object ?? CachedOfficeDocument?.NativeObject; set => _object = value; }
 
         public string ObjectID { get; set; }
 

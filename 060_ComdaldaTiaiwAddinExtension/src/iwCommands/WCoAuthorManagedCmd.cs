@@ -107,7 +107,38 @@ namespace daldaTia.iwCommands
     {
         public WCoAuthorCheckinCmd() : base("WCoAuthorCheckinCmd") { }
 
-        protected override IfIWorkManagedCommand CreateCommand() { return new CoAuthorCheckinCmd(); }
+        protected override IfIWorkManagedCommand CreateCommand()
+        {
+            var cmd = new CoAuthorCheckinCmd();
+            cmd.CheckinAsNewDocument += OnCheckinAsNewDocument;
+            return cmd;
+        }
+
+        /// <summary>
+        /// Check-in as a new document, as the Classic import does: the online copy's download is
+        /// imported where the original is filed, with its profile; the extension's OneDrive
+        /// version command records the online editors on it; the original is unlocked.
+        /// </summary>
+        private void OnCheckinAsNewDocument(object sender, WCheckinAsNewDocumentNotificationArgs e)
+        {
+            var profile = new WDocument();
+            profile.Clone(e.Document.DocumentObject as IWDocument);
+            var items = new WContextItems();
+            items.Add("daldaTia.Save.VirtualDocument", profile);
+            items.Add("daldaTia.Local.FileFullName", e.CheckinFileName);
+            items.Add("DestinationObject", e.Document.WhereUsed);
+            items.Add("daldaTia.Import.DocDescription", e.Document.Description);
+            items.Add("daldaTia.Save.SaveAsOption", e.KeepCheckedout ? IWEnumFileLockOption.iwKeepLock : IWEnumFileLockOption.FileIsReadOnly);
+            if (new WDocImportCmd { ContextItems = items, Options = Options }.Execute() != 0)
+                return;
+            var newDoc = (IWDocument)items.ObjectByName("daldaTia.NewDocument");
+            IfIWorkContextItems ctx = Com.daldaTia.iwCommandUtilities.IWorkContextItems.CreateInstance(new WContextItems());
+            ctx.Add("IManExt.Import.FileName", e.Document.CheckedoutPath);
+            ctx.Add("ImportedDocument", newDoc);
+            new CoAuthorOneDriveVerCmd().Execute(ctx, IWorkOptions.CreateInstance(newDoc.Server, Options));
+            e.NewDocument = IWorkDocument.CreateInstance(newDoc, newDoc.Server);
+            e.Document.Unlock();
+        }
     }
 
     /// <summary>Cancels co-authoring: unlocks the document and removes the online copy.</summary>
@@ -148,6 +179,37 @@ namespace daldaTia.iwCommands
             string param = LinkParam();
             if (!string.IsNullOrEmpty(param))
                 ctx.Set("IManExt.Viewers", param.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+    }
+
+    /// <summary>
+    /// Asks the owner of a co-authored document for access: the request-access notice goes to
+    /// the co-authoring owner, with the link's "param" as the requester's message.
+    /// </summary>
+    public class WCoAuthorRequestAccessCmd : WCoAuthorManagedCmd
+    {
+        public WCoAuthorRequestAccessCmd() : base("WCoAuthorRequestAccessCmd") { }
+
+        protected override IfIWorkManagedCommand CreateCommand() { return null; }
+
+        public override long Execute()
+        {
+            if (ContextItems == null)
+                return -1;
+            IfIWorkDocument document = SelectedDocument(out IWDaldaTiaServer server);
+            IfIWorkUser owner = document != null && document.IsCoAuthorCheckedOut ? document.CoAuthoringOwner : null;
+            IfOneDriveDocument online = owner != null && CoAuthorInspector.Connect()
+                ? CoauthorDocumentFactory.NewDocument(document) as IfOneDriveDocument : null;
+            if (online == null)
+            {
+                CommandExecuteStatus = IWCommandExecuteStatus.iwFailed;
+                return -1;
+            }
+            IWorkConfigure.TurnOffClassic(IWorkOptions.CreateInstance(server, Options));
+            online.CoAuthorTemplateNotifyOnRequestAccess(
+                new[] { new OneDriveSharing { UserEmail = owner.Email, UserDisplayName = owner.FullName } }, LinkParam());
+            CommandExecuteStatus = IWCommandExecuteStatus.iwSucceeded;
+            return 0;
         }
     }
 

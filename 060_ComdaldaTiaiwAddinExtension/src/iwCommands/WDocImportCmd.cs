@@ -40,6 +40,8 @@ namespace daldaTia.iwCommands
                 profile.DocExtension = string.IsNullOrEmpty(sExt) ? Path.GetExtension(sFile).TrimStart('.') : sExt;
                 if (string.IsNullOrEmpty(profile.Type))
                     profile.Type = profile.DocExtension.ToUpperInvariant();
+                if (string.IsNullOrEmpty(profile.Class)) // the server takes no new document without a class (as WFileSaveCmd)
+                    profile.Class = ContextItems.ObjectByName("daldaTia.Import.DocClass") as string ?? "DOC";
                 object description = ContextItems.ObjectByName("daldaTia.Import.DocDescription");
                 profile.SetAttributeByID(WSProfileAttributeID.imProfileDescription, description ?? Path.GetFileNameWithoutExtension(sFile));
 

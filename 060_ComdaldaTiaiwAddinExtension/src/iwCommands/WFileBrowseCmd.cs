@@ -20,6 +20,27 @@ namespace daldaTia.iwCommands
 
         public IWEnumAttemptFileOperation FileOperation { get; set; }
 
+        /// <summary>
+        /// The browse dialog, asked when the context names no document and the UI is visible: gives
+        /// the documents the user picks in it (none: the browse is cancelled). By default the open
+        /// form over the connected server.
+        /// </summary>
+        public static Func<IWContextItems, IWObjects> PickDocuments { get; set; } = context =>
+        {
+            var server = context?.ObjectByName("daldaTia.DocServer") as IWDaldaTiaServer ?? WServerMgr.Instance.PreferredServer;
+            if (server == null || WServerMgr.Instance.SnapConnect(server.Display_name, ref server, context) != 0) // connects on demand
+                return null;
+            IfiwFileOpenForm form = global::iwForms.iwFileOpenForm.CreateInstance(server);
+            try
+            {
+                return form.ShowForm() == System.Windows.Forms.DialogResult.OK ? (form as global::iwForms.iwFileOpenForm)?.SelectedDocuments : null;
+            }
+            finally
+            {
+                form.DisposeForm();
+            }
+        };
+
         private void Put(string name, object value)
         {
             ContextItems.RemoveByName(name);
@@ -41,12 +62,16 @@ namespace daldaTia.iwCommands
             if (ContextItems == null)
                 Initialize(null);
             IWObjects objects = ContextItems.ObjectByName("daldaTia.SelectedWObjects") as IWObjects;
+            if (objects == null || objects.Count == 0) // the documents handed to the open command (e.g. by the add-in's download and reopen)
+                objects = ContextItems.ObjectByName("daldaTia.Open.SelectedDocuments") as IWObjects;
             if ((objects == null || objects.Count == 0) && ContextItems.ObjectByName("daldaTia.SelectedWObject") is IWObject one)
             {
                 var list = new WObjects();
                 list.AddItem(one);
                 objects = list;
             }
+            if ((objects == null || objects.Count == 0) && IsUIVisible)
+                objects = PickDocuments(ContextItems);
             if (objects == null || objects.Count == 0)
             {
                 CommandExecuteStatus = IWCommandExecuteStatus.iwCanceled;

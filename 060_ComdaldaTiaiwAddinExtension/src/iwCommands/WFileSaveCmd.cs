@@ -28,26 +28,65 @@ namespace daldaTia.iwCommands
             ContextItems.RemoveByName("daldaTia.UpdatedDocument");
             try
             {
-                // The save dialog ("daldaTia.GetNewDocumentPath") without UI: the local file becomes a
-                // virtual new document in the chosen destination folder ("DestinationObject"), named
-                // "daldaTia.Save.FileName". Out: "daldaTia.Save.VirtualDocument" for the import.
-                if (!IsUIVisible && ContextItems.ObjectByName("daldaTia.GetNewDocumentPath") is bool askPath && askPath
-                    && ContextItems.ObjectByName("DestinationObject") is IWFolder destination)
+                // The save dialog ("daldaTia.GetNewDocumentPath"): the local file becomes a virtual new
+                // document in the destination folder the user picks in the save form (without UI:
+                // "DestinationObject"), named as given there (without UI: "daldaTia.Save.FileName").
+                // Out: "daldaTia.Save.VirtualDocument" for the import.
+                bool showForm = IsUIVisible && ContextItems.ObjectByName("daldaTia.UnitTest") == null;
+                if (ContextItems.ObjectByName("daldaTia.GetNewDocumentPath") is bool askPath && askPath
+                    && (showForm || ContextItems.ObjectByName("DestinationObject") is IWFolder))
                 {
                     string localFile = ContextItems.ObjectByName("daldaTia.Local.FileFullName") as string;
                     if (string.IsNullOrEmpty(localFile) || !File.Exists(localFile))
                         throw new FileNotFoundException("no local file to save", localFile);
+                    var destination = ContextItems.ObjectByName("DestinationObject") as IWFolder;
+                    string name = ContextItems.ObjectByName("daldaTia.Save.FileName") as string ?? Path.GetFileNameWithoutExtension(localFile);
+                    if (showForm)
+                    {
+                        IWDaldaTiaServer server = WServerMgr.Instance.PreferredServer;
+                        if (SnapConnect(ref server) != 0) // connects on demand; a cancelled or failed sign-in is reported there
+                            return -1;
+                        IfiwFileSaveForm form = global::iwForms.iwFileSaveForm.CreateInstance(server);
+                        try
+                        {
+                            form.SavedFileName = name;
+                            destination = form.ShowForm() == System.Windows.Forms.DialogResult.OK ? (form as global::iwForms.iwFileSaveForm)?.Destination : null;
+                            name = form.SavedFileName;
+                        }
+                        finally
+                        {
+                            form.DisposeForm();
+                        }
+                        if (destination == null)
+                        {
+                            CommandExecuteStatus = IWCommandExecuteStatus.iwCanceled;
+                            Fire_OnCancel();
+                            return -1;
+                        }
+                        // The import (WDocImportCmd) takes the folder and name from these.
+                        ContextItems.RemoveByName("DestinationObject");
+                        ContextItems.Add("DestinationObject", destination);
+                        ContextItems.RemoveByName("daldaTia.Import.DocDescription");
+                        ContextItems.Add("daldaTia.Import.DocDescription", name);
+                    }
                     var virtualDoc = new WDocument
                     {
                         Database = destination.Database,
                         Class = ContextItems.ObjectByName("daldaTia.Import.DocClass") as string ?? "DOC",
                         DocExtension = Path.GetExtension(localFile).TrimStart('.'),
-                        Description = ContextItems.ObjectByName("daldaTia.Save.FileName") as string ?? Path.GetFileNameWithoutExtension(localFile),
+                        Description = name,
                         IsVirtual = true,
                         // The document number reserved on the destination's server ("database!num.ver").
                         VirtualID = (WServerMgr.Instance.GetServerByID(destination.ID) ?? destination.Server)?.RestAgency?.DocumentAgent?.GetVirtualDocument(destination.Database),
                         FilePath = localFile,
                     };
+                    // Saved as another type (the chosen one of "daldaTia.Browse.FilterType.Extensions", e.g. a PDF):
+                    // a new file of that type beside the local file.
+                    if (ContextItems.ObjectByName("daldaTia.Browse.FilterType.Extensions") is string[] types && types.Length > 0)
+                    {
+                        virtualDoc.DocExtension = types[Math.Min(types.Length - 1, Math.Max(0, Convert.ToInt32(ContextItems.ObjectByName("daldaTia.Browse.TypesIndex") ?? 0)))].TrimStart('*', '.');
+                        virtualDoc.FilePath = Path.ChangeExtension(localFile, virtualDoc.DocExtension);
+                    }
                     if (string.IsNullOrEmpty(virtualDoc.VirtualID))
                         throw new InvalidOperationException("no document number reserved in " + destination.Database);
                     ContextItems.RemoveByName("daldaTia.Save.VirtualDocument");

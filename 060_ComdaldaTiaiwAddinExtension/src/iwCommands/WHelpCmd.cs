@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
@@ -41,7 +40,7 @@ namespace daldaTia.iwCommands
             Log.Debug("opening help " + target);
             ContextItems.RemoveByName("daldaTia.HelpFileFullName");
             ContextItems.Add("daldaTia.HelpFileFullName", target);
-            Process.Start(new ProcessStartInfo(target) { UseShellExecute = true });
+            IWorkProcess.StartWithFileName(target);
             CommandExecuteStatus = daldaTia.IWInterfaces.IWCommandExecuteStatus.iwSucceeded;
             return 0;
         }

@@ -1,7 +1,10 @@
+using daldaTia.IWInterfaces;
+
 namespace daldaTia.iwCommands
 {
     /// <summary>
-    /// Removes the smart document tag (the link to its server document) from a local file.
+    /// Removes the smart document tag (the link to its server document: the mail-filing properties
+    /// matching the server user's e-mail domain) from a local file.
     /// </summary>
     public class WRemoveSmartDocumentTagCmd : WOfficeFileStepCmd
     {
@@ -11,5 +14,14 @@ namespace daldaTia.iwCommands
         }
 
         protected override string Step => "remove the smart document tag";
+
+        protected override bool DoStep(IWOfficeDocument officeDoc, IWDocument profile, IWDaldaTiaServer server)
+        {
+            string email = server?.RestService?.LoginUser?.email;
+            if (string.IsNullOrEmpty(email))
+                return false;
+            officeDoc.RemoveWMailFileProperties(email);
+            return true;
+        }
     }
 }

@@ -1,7 +1,11 @@
+using Com.daldaTia.iwCommandUtilities;
+using daldaTia.IWInterfaces;
+
 namespace daldaTia.iwCommands
 {
     /// <summary>
-    /// Updates the footer of the local file of a document with the document's profile.
+    /// Updates the footer of the local file of a document with the document's profile (the footer
+    /// text the add-in's footer command gives, written into the file's existing footer fields).
     /// </summary>
     public class WUpdateFooterCmd : WOfficeFileStepCmd
     {
@@ -11,5 +15,10 @@ namespace daldaTia.iwCommands
         }
 
         protected override string Step => "update the footer";
+
+        protected override bool DoStep(IWOfficeDocument officeDoc, IWDocument profile, IWDaldaTiaServer server)
+        {
+            return profile != null && officeDoc.UpdateFooter(WDocumentManager.GetFormattedFileName(profile, Options, IWEnumCaptionFormatType.PullDown));
+        }
     }
 }

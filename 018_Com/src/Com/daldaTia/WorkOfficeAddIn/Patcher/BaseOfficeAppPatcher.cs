@@ -343,6 +343,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 case PowerPoint.Application ppt: return PowerPointO15Patcher.GetPresentationSaveAsTypes(ppt, fileFullName, byExtension, ref extensions, ref lSaveAsTypesIndex, ref bEnableSaveAsType);
                 case MSP.Application pj: return ProjectO15Patcher.GetProjectSaveAsTypes(pj, fileFullName, ref extensions, ref lSaveAsTypesIndex, ref bEnableSaveAsType);
                 case Visio.Application vs: return VisioO15Patcher.GetDocumentSaveAsTypes(fileFullName, ref extensions, ref lSaveAsTypesIndex, ref bEnableSaveAsType);
+                case global::Com.daldaTia.iwAddinObjects.WAddinAcrobatApp _: return AcrobatPatcher.GetDocumentSaveAsTypes(oApp, fileFullName, ref extensions, ref lSaveAsTypesIndex, ref bEnableSaveAsType);
             }
             extensions = GetExtensions(oApp, true) ?? extensions;
             bEnableSaveAsType = true;
@@ -528,6 +529,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 case PowerPoint.Application ppt: return PowerPointO15Patcher.OpenPresentation(ppt, fileName, wsOpenType, ref Cancel);
                 case MSP.Application pj: return ProjectO15Patcher.OpenProject(pj, fileName, wsOpenType, ref Cancel);
                 case Visio.Application vs: return VisioO15Patcher.OpenDocument(vs, fileName, wsOpenType, ref Cancel);
+                case global::Com.daldaTia.iwAddinObjects.WAddinAcrobatApp acrobat: return acrobat.OpenDocument(fileName);
             }
             return -1;
         }

@@ -1961,6 +1961,9 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                         return false;
                     }
 
+                    // The insert-hyperlink command hands on its web-link operation (as PowerPoint's patcher takes it).
+                    if (enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.iwsrtid_InsertWebLink) enumAttemptFileOperation = IManIS.IWEnumAttemptFileOperation.InsertLink;
+
                     if (enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.InsertLink ||      //Bug#529182, 526553, 528075
                         enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.InsertXlCharts ||
                          enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.InsertPictureAsLink)           //Bug#529477                              

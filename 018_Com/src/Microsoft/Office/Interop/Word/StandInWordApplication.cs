@@ -301,6 +301,7 @@ namespace Microsoft.Office.Interop.Word
 
         public void Close(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument)
         {
+            if (SaveChanges is bool save) SaveChanges = save ? -1 : 0; // COM passes True as -1 (wdSaveChanges)
             if (SaveChanges != null && SaveChanges != Type.Missing && System.Convert.ToInt32(SaveChanges) == -1 && !Saved)
                 Save();
             app.docs.Remove(this);
@@ -740,7 +741,7 @@ namespace Microsoft.Office.Interop.Word
         public Field Field => null;
         public OLEFormat OLEFormat => null;
         public Range Range => Where;
-        public void Delete() { }
+        public void Delete() { if ((Where as RangeClass)?.doc.pictures.Remove(this) == true) ((RangeClass)Where).doc.Saved = false; }
         public void Select() => Where?.Select();
     }
 
