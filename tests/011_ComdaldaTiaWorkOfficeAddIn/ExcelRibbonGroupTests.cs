@@ -11,6 +11,7 @@ using daldaTia.Work.RestServices;
 using DocumentFormat.OpenXml.Packaging;
 using Newtonsoft.Json.Linq;
 using OfficeHostExample;
+using Tests.P013;
 using Tests.P051;
 using Xunit;
 using S = DocumentFormat.OpenXml.Spreadsheet;
@@ -121,28 +122,14 @@ namespace Tests.P011
             Assert.Equal(0, connector.AutoLogin());
             var workspace = new WRestWorkspaces("Active") { Connector = connector }.Get().Results.Items.Single(w => w.Name == "Matter");
 
-            AppDomain domain = AppDomain.CreateDomain("P011 Excel " + job, null, AppDomain.CurrentDomain.SetupInformation);
-            domain.SetData("url", fixture.Url);
-            domain.SetData("workspace", workspace.Id);
-            domain.SetData("job", job);
-            domain.DoCallBack(InDomain);
-            string failure = (string)domain.GetData("failure");
-            Assert.True(failure == null, failure);
+            AddInDomain.Run("P011 Excel " + job, InDomain, ("url", fixture.Url), ("workspace", workspace.Id), ("job", job));
         }
 
-        private static void InDomain()
+        private static void InDomain() => AddInDomain.Guard(() =>
         {
-            var d = AppDomain.CurrentDomain;
-            try
-            {
-                using (var s = new Session((string)d.GetData("url"), (string)d.GetData("workspace")))
-                    typeof(ExcelRibbonGroupTests).GetMethod((string)d.GetData("job"), BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { s });
-            }
-            catch (Exception e)
-            {
-                d.SetData("failure", (e is TargetInvocationException ? e.InnerException : e).ToString());
-            }
-        }
+            using (var s = new Session(AddInDomain.Data("url"), AddInDomain.Data("workspace")))
+                typeof(ExcelRibbonGroupTests).GetMethod(AddInDomain.Data("job"), BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { s });
+        });
 
         /// <summary>The hidden Excel with the add-in started, signed in to the server.</summary>
         private sealed class Session : IDisposable

@@ -58,29 +58,14 @@ namespace Tests.P013
             var workspace = new WRestWorkspaces("Active") { Connector = connector }.Get().Results.Items.Single(w => w.Name == "Matter");
 
             // Not unloaded afterwards: a task pane's request thread may still wait for the (gone) UI thread.
-            AppDomain domain = AppDomain.CreateDomain("P013 " + job, null, AppDomain.CurrentDomain.SetupInformation);
-            domain.SetData("url", fixture.Url);
-            domain.SetData("workspace", workspace.Id);
-            domain.SetData("job", job);
-            domain.SetData("argument", argument);
-            domain.DoCallBack(Enter);
-            string failure = (string)domain.GetData("failure");
-            Assert.True(failure == null, failure);
+            AddInDomain.Run("P013 " + job, Enter, ("url", fixture.Url), ("workspace", workspace.Id), ("job", job), ("argument", argument));
         }
 
-        private static void Enter()
+        private static void Enter() => AddInDomain.Guard(() =>
         {
-            try
-            {
-                var d = AppDomain.CurrentDomain;
-                using (var s = new Session((string)d.GetData("url"), (string)d.GetData("workspace")))
-                    typeof(AddInJobsTests).GetMethod((string)d.GetData("job"), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { s });
-            }
-            catch (Exception e)
-            {
-                AppDomain.CurrentDomain.SetData("failure", (e is System.Reflection.TargetInvocationException ? e.InnerException : e).ToString());
-            }
-        }
+            using (var s = new Session(AddInDomain.Data("url"), AddInDomain.Data("workspace")))
+                typeof(AddInJobsTests).GetMethod(AddInDomain.Data("job"), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { s });
+        });
 
         /// <summary>Open, before save / save, print and window activate through the stand-in PowerPoint's events.</summary>
         private static void HostEvents(Session s)

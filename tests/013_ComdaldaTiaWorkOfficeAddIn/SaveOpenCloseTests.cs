@@ -36,26 +36,10 @@ namespace Tests.P013
             Assert.Equal(0, connector.AutoLogin());
             var workspace = new WRestWorkspaces("Active") { Connector = connector }.Get().Results.Items.Single(w => w.Name == "Matter");
 
-            // A domain of its own, as a process of its own in Office: the add-in keeps its host in statics.
-            AppDomain domain = AppDomain.CreateDomain("P013 PowerPoint", null, AppDomain.CurrentDomain.SetupInformation);
-            domain.SetData("url", fixture.Url);
-            domain.SetData("workspace", workspace.Id);
-            domain.DoCallBack(SaveOpenClose);
-            string failure = (string)domain.GetData("failure");
-            Assert.True(failure == null, failure);
+            AddInDomain.Run("P013 PowerPoint", SaveOpenClose, ("url", fixture.Url), ("workspace", workspace.Id));
         }
 
-        private static void SaveOpenClose()
-        {
-            try
-            {
-                SaveOpenClose((string)AppDomain.CurrentDomain.GetData("url"), (string)AppDomain.CurrentDomain.GetData("workspace"));
-            }
-            catch (Exception e)
-            {
-                AppDomain.CurrentDomain.SetData("failure", e.ToString());
-            }
-        }
+        private static void SaveOpenClose() => AddInDomain.Guard(() => SaveOpenClose(AddInDomain.Data("url"), AddInDomain.Data("workspace")));
 
         private static void SaveOpenClose(string url, string workspaceId)
         {

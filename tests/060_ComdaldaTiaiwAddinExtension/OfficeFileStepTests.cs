@@ -59,12 +59,7 @@ namespace Tests.P060
         {
             DocumentCommandsTests.Connect(fixture);
             string id = DocumentCommandsTests.Upload(fixture, "Footer P060", "docx", DocxWithFooterField("old footer"));
-            var open = new WAddinOpenFiles { ApplicationName = "Microsoft Word", IsUIVisible = false };
-            open.Initialize(new WContextItems());
-            open.ContextItems.Add("daldaTia.UnitTest", true);
-            open.ContextItems.Add("daldaTia.SelectedWObject", new WDocument { ID = id, Database = "Active" });
-            Assert.Equal(0, open.Execute());
-            IWAddinFile local = open.FilesToOpen.ItemByIndex(0);
+            IWAddinFile local = OleLinkTests.Open(id);
 
             var word = new Word.Application();
             var savedActive = IWorkMarshal.GetActiveObject;

@@ -52,23 +52,6 @@ namespace Tests.P060
             public string TryGetProcessFileName() => self.TryGetProcessFileName();
         }
 
-        private static IWAddinFile Open(string id)
-        {
-            var open = new WAddinOpenFiles { ApplicationName = "Microsoft Word", IsUIVisible = false };
-            open.Initialize(new WContextItems());
-            open.ContextItems.Add("daldaTia.UnitTest", true);
-            open.ContextItems.Add("daldaTia.SelectedWObject", new WDocument { ID = id, Database = "Active" });
-            Assert.Equal(0, open.Execute());
-            return open.FilesToOpen.ItemByIndex(0);
-        }
-
-        private string UploadText(string name, string text)
-        {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, text);
-            return DocumentCommandsTests.Upload(fixture, name, "txt", file);
-        }
-
         [Fact]
         public void ChangeLinkSource_AndImportLocalLinks_UpdateTheLinksAndTheLinkMap()
         {
@@ -83,16 +66,16 @@ namespace Tests.P060
             IWorkMarshal.GetActiveObject = progId => progId == "Word.Application" ? word : savedActive(progId);
             try
             {
-                string firstId = UploadText("First source P060", "first");
-                string secondId = UploadText("Second source P060", "second");
+                string firstId = SendAsPdfTests.Upload(fixture, "First source P060", "txt", "first");
+                string secondId = SendAsPdfTests.Upload(fixture, "Second source P060", "txt", "second");
                 string memo = Path.GetTempFileName();
                 using (var d = WordprocessingDocument.Create(memo, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
                     d.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("Memo")))));
                 string memoId = DocumentCommandsTests.Upload(fixture, "Linking memo P060", "docx", memo);
 
-                IWAddinFile container = Open(memoId);
-                IWAddinFile first = Open(firstId);
-                IWAddinFile second = Open(secondId);
+                IWAddinFile container = OleLinkTests.Open(memoId);
+                IWAddinFile first = OleLinkTests.Open(firstId);
+                IWAddinFile second = OleLinkTests.Open(secondId);
                 Word.Document doc = word.Documents.Open(container.FullName);
                 var handler = WOfficeDocumentFactory.CreateComReleaseOleLinkHandler(doc, word);
                 var application = (IWIntegratedApplication)WWordApplication.CreateInstance(word);

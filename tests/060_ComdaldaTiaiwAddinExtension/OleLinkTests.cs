@@ -52,7 +52,7 @@ namespace Tests.P060
         }
 
         /// <summary>Opens the server document through the add-in, as the user would; gives the local file.</summary>
-        private static IWAddinFile Open(string id)
+        internal static IWAddinFile Open(string id)
         {
             var open = new WAddinOpenFiles { ApplicationName = "Microsoft Word", IsUIVisible = false };
             open.Initialize(new WContextItems());

@@ -36,12 +36,7 @@ namespace Tests.P060
             using (var d = WordprocessingDocument.Create(docx, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
                 d.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("Brief")))));
             string id = DocumentCommandsTests.Upload(fixture, "Brief P060", "docx", docx);
-            var open = new WAddinOpenFiles { ApplicationName = "Microsoft Word", IsUIVisible = false };
-            open.Initialize(new WContextItems());
-            open.ContextItems.Add("daldaTia.UnitTest", true);
-            open.ContextItems.Add("daldaTia.SelectedWObject", new WDocument { ID = id, Database = "Active" });
-            Assert.Equal(0, open.Execute());
-            IWAddinFile local = open.FilesToOpen.ItemByIndex(0);
+            IWAddinFile local = OleLinkTests.Open(id);
             var word = new Word.Application();
             Word.Document doc = word.Documents.Open(local.FullName);
             var file = new WAddinFile { FullName = local.FullName, Object = doc, WDocument = local.WDocument };

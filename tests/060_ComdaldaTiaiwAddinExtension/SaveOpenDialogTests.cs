@@ -40,26 +40,10 @@ namespace Tests.P060
             var folder = new WRestFolderSubfolders("Active", workspace.Id) { Connector = connector }
                 .Post(new WRestFolderSubfolders.PostData { Name = "Decks P060" });
 
-            // A domain of its own, as a process of its own in Office: the add-in keeps its host in statics.
-            AppDomain domain = AppDomain.CreateDomain("P060 PowerPoint dialogs", null, AppDomain.CurrentDomain.SetupInformation);
-            domain.SetData("url", fixture.Url);
-            domain.SetData("folder", folder.Id);
-            domain.DoCallBack(SaveAndOpen);
-            string failure = (string)domain.GetData("failure");
-            Assert.True(failure == null, failure);
+            Tests.P013.AddInDomain.Run("P060 PowerPoint dialogs", SaveAndOpen, ("url", fixture.Url), ("folder", folder.Id));
         }
 
-        private static void SaveAndOpen()
-        {
-            try
-            {
-                SaveAndOpen((string)AppDomain.CurrentDomain.GetData("url"), (string)AppDomain.CurrentDomain.GetData("folder"));
-            }
-            catch (Exception e)
-            {
-                AppDomain.CurrentDomain.SetData("failure", e.ToString());
-            }
-        }
+        private static void SaveAndOpen() => Tests.P013.AddInDomain.Guard(() => SaveAndOpen(Tests.P013.AddInDomain.Data("url"), Tests.P013.AddInDomain.Data("folder")));
 
         /// <summary>The user at the dialogs: each tick acts on the open form (the other forms are noted and closed).</summary>
         private static Timer User(Action<Form> act, Action<string> unexpected)

@@ -43,13 +43,9 @@ namespace Tests.P060
         /// <summary>Puts a new document into the stand-in server's workspace "Matter"; gives its id.</summary>
         internal static string Upload(ServerFixture fixture, string name, string extension, string content)
         {
-            var connector = fixture.Connect();
-            Assert.Equal(0, connector.AutoLogin());
-            var workspace = new WRestWorkspaces("Active") { Connector = connector }.Get().Results.Items.Single(w => w.Name == "Matter");
             string local = Path.GetTempFileName();
             File.WriteAllText(local, content);
-            return new WRestFolderDocuments("Active", workspace.Id) { Connector = connector }.Post(local,
-                new WRestRequestContracts.NewDocumentUploadProfile { DocProfile = new WRestRequestContracts.DocProfileAsNewDocument { Name = name, Extension = extension } }).Profile.Id;
+            return DocumentCommandsTests.Upload(fixture, name, extension, local);
         }
     }
 }

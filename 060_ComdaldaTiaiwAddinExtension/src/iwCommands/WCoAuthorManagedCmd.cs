@@ -51,6 +51,14 @@ namespace daldaTia.iwCommands
             return IWorkDocument.CreateInstance(doc, server);
         }
 
+        /// <summary>The online copy of the selected co-authored document, null when there is none.</summary>
+        protected IfOneDriveDocument SelectedOnlineDocument(out IfIWorkDocument document, out IWDaldaTiaServer server)
+        {
+            document = SelectedDocument(out server);
+            return document != null && document.IsCoAuthorCheckedOut && CoAuthorInspector.Connect()
+                ? CoauthorDocumentFactory.NewDocument(document) as IfOneDriveDocument : null;
+        }
+
         public override long Execute()
         {
             base.Execute();
@@ -196,11 +204,9 @@ namespace daldaTia.iwCommands
         {
             if (ContextItems == null)
                 return -1;
-            IfIWorkDocument document = SelectedDocument(out IWDaldaTiaServer server);
-            IfIWorkUser owner = document != null && document.IsCoAuthorCheckedOut ? document.CoAuthoringOwner : null;
-            IfOneDriveDocument online = owner != null && CoAuthorInspector.Connect()
-                ? CoauthorDocumentFactory.NewDocument(document) as IfOneDriveDocument : null;
-            if (online == null)
+            IfOneDriveDocument online = SelectedOnlineDocument(out IfIWorkDocument document, out IWDaldaTiaServer server);
+            IfIWorkUser owner = online == null ? null : document.CoAuthoringOwner;
+            if (owner == null)
             {
                 CommandExecuteStatus = IWCommandExecuteStatus.iwFailed;
                 return -1;
@@ -224,9 +230,7 @@ namespace daldaTia.iwCommands
         {
             if (ContextItems == null)
                 return -1;
-            IfIWorkDocument document = SelectedDocument(out _);
-            IfOneDriveDocument online = document != null && document.IsCoAuthorCheckedOut && CoAuthorInspector.Connect()
-                ? CoauthorDocumentFactory.NewDocument(document) as IfOneDriveDocument : null;
+            IfOneDriveDocument online = SelectedOnlineDocument(out IfIWorkDocument document, out _);
             if (online == null)
             {
                 CommandExecuteStatus = IWCommandExecuteStatus.iwFailed;

@@ -7,45 +7,29 @@ using daldaTia.IWInterfaces;
 
 namespace iwForms
 {
-    public class iwFileSaveForm : Form, IfiwFileSaveForm
+    public class iwFileSaveForm : iwWorkTreeForm, IfiwFileSaveForm
     {
         private readonly TextBox _name = new TextBox { Dock = DockStyle.Fill };
 
-        public iwFileSaveForm(IWDaldaTiaServer server)
+        public iwFileSaveForm(IWDaldaTiaServer server) : base(LocalizableResources.IDS_SAVE_DIALOG_TITLE, server, false)
         {
-            Text = LocalizableResources.IDS_SAVE_DIALOG_TITLE;
-            StartPosition = FormStartPosition.CenterScreen;
-            ShowInTaskbar = false;
-            Width = 480;
-            Height = 420;
-            Tree = new iwWorkTree(server, false);
-            var ok = new Button { Text = LocalizableResources.IDS_OK };
-            var cancel = new Button { Text = LocalizableResources.IDS_CANCEL, DialogResult = DialogResult.Cancel };
-            ok.Click += (s, e) =>
-            {
-                Destination = Tree.SelectedNode?.Tag as IWFolder;
-                if (Destination != null && !string.IsNullOrWhiteSpace(SavedFileName))
-                    DialogResult = DialogResult.OK;
-            };
             var name = new TableLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true, ColumnCount = 2 };
             name.Controls.Add(new Label { Text = "Name:", AutoSize = true, Anchor = AnchorStyles.Left });
             name.Controls.Add(_name);
             name.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             name.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
-            buttons.Controls.AddRange(new Control[] { cancel, ok });
-            Controls.Add(Tree);
             Controls.Add(name);
-            Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Load += (s, e) => Tree.Fill();
+            Controls.SetChildIndex(name, 1); // between the tree and the buttons
+        }
+
+        protected override bool Accept()
+        {
+            Destination = Tree.SelectedNode?.Tag as IWFolder;
+            return Destination != null && !string.IsNullOrWhiteSpace(SavedFileName);
         }
 
         /// <summary>Replaceable factory: the save dialog over the given server.</summary>
         public static Func<IWDaldaTiaServer, IfiwFileSaveForm> CreateInstance { get; set; } = server => new iwFileSaveForm(server);
-
-        public iwWorkTree Tree { get; }
 
         /// <summary>The workspace or folder chosen when OK was pressed.</summary>
         public IWFolder Destination { get; private set; }
@@ -55,10 +39,5 @@ namespace iwForms
         public string StartingDoc { get; set; }
         public string StartingProfile { get; set; }
         public string FolderType { get; set; }
-
-        public DialogResult ShowForm() => ShowDialog();
-        public DialogResult ShowForm(IWin32Window owner) => ShowDialog(owner);
-        public void CloseForm() => Close();
-        public void DisposeForm() => Dispose();
     }
 }
