@@ -62,7 +62,16 @@ namespace MAPIEx
         public static void WriteJson(string file, JObject json)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, json.ToString());
+            // written beside and moved in, so a reader never sees half a message
+            File.WriteAllText(file + ".tmp", json.ToString());
+            if (File.Exists(file))
+            {
+                File.Replace(file + ".tmp", file, null);
+            }
+            else
+            {
+                File.Move(file + ".tmp", file);
+            }
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Tests.P056
                 rig.StartWcs();
 
                 var ids = new[] { "m1", "m2", "m3" };
-                rig.WaitFor(() => ids.All(id => rig.Status("Inbox", id) == "Filed"));
+                rig.WaitFor(() => ids.All(id => rig.Status("Inbox", id) == "Filed") && rig.Status("Inbox", "m4") != null);
 
                 Assert.Equal(new[] { email, email, tagged }, ids.Select(id => (string)rig.Read("Inbox", id)["Custom"]?["FilingLocations"]));
                 Assert.All(ids, id => Assert.Equal(2, (int)rig.Read("Inbox", id)["Custom"]["FilingStatusCode"]));
