@@ -7,16 +7,7 @@ using System.Windows.Forms;
 
 namespace SolleNix.Extension.CoAuthor
 {
-    /// <summary>
-    /// The operation applied to each queued document when the background check-in runs.
-    /// </summary>
-    public enum CoAuthorBackgroundOperation { CheckinAsNewVersion, CheckinReplaceOriginal, DeleteOnline };
-    public interface IfCoAuthorBackgroundCheckinForm
-    {
-        Form Object { get; }
-        void AddDocument(IfOneDriveDocument odDoc, CoAuthorBackgroundOperation op);
-        DialogResult ShowDialog();
-    }
+    // its enum and interface stand in CoAuthorFormContracts.cs, which is built
     public partial class CoAuthorBackgroundCheckinForm : Form, IfCoAuthorBackgroundCheckinForm
     {
         /////////////////////////////////////////////////////////////////

@@ -4,51 +4,7 @@ using System.Windows.Forms;
 
 namespace SolleNix.Extension.CoAuthor
 {
-    public interface IfCoAuthorCheckinFormView 
-    {
-
-        void CloseView(DialogResult result);
-        bool IsOptionReplaceOriginalChecked();
-        void EnableOptionReplaceOriginal(bool enable);
-        void CheckOptionReplaceOriginal(bool check);
-
-        bool IsOptionNewVersionChecked();
-        void EnableOptionNewVersion(bool enable);
-        void CheckOptionNewVersion(bool check);
-
-        bool IsOptionNewDocumentChecked();
-        void EnableOptionNewDocument(bool enable);
-        void CheckOptionNewDocument(bool check);
-
-        bool IsOptionEmailPreviewChecked();
-        void CheckOptionEmailPreview(bool check);
-        void MaximizeMessageBox();
-
-        void ShowMessage(string message);
-
-        void SuspendViewLayout();
-        void ResumeViewLayout();
-
-        SizeF MeasureString(string message);
-        Size GetMessageBoxSize();
-
-        void ResizeView(int wDelta, int hDelta);
-
-        void MoveYesButton(int hDist, int wDist);
-
-        void MoveNoButton(int hDist, int wDist);
-
-        void MoveOptionBoxEmailPreview(int hDist, int wDist);
-
-        void MoveOptionsGroup(int hDist, int wDist);
-
-        event EventHandler ViewLoad;
-        event FormClosingEventHandler ViewClosing;
-
-        event EventHandler ButtonNoClicked;
-        event EventHandler ButtonYesClicked;
-
-    }
+    // its interface stands in CoAuthorFormContracts.cs, which is built
     public partial class CoAuthorCheckinFormView : Form, IfCoAuthorCheckinFormView
     {
         public IfCoAuthorCheckinForm Form { get; set; } = null;

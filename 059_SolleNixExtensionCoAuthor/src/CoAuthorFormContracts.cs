@@ -1,20 +1,20 @@
-// The co-authoring dialogs' contracts (form and view of each), as the second designs of the
-// forms (*.2.cs, IfCoAuthorCheckinForm.cs) and the *FormView.cs files declare them; the fuller
-// main forms implement them.
+// The co-authoring dialogs' contracts (form and view of each), moved here from the second designs
+// of the forms (*.2.cs, IfCoAuthorCheckinForm.cs) and the *FormView.cs files, which are left out of
+// the build; the fuller main forms implement them.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace SolleNix.Extension.CoAuthor
 {
-    // from CoAuthorPromptForm.2.cs
+    // moved here from CoAuthorPromptForm.2.cs
     public interface IfCoAuthorPromptForm
     {
         string Message { get; set; }
         System.Windows.Forms.DialogResult ShowDialog();
     }
 
-    // from CoAuthorProgressForm.2.cs
+    // moved here from CoAuthorProgressForm.2.cs
     public interface IfCoAuthorProgressForm
     {
         string Message { get; set; }
@@ -23,7 +23,7 @@ namespace SolleNix.Extension.CoAuthor
 
     }
 
-    // from IfCoAuthorCheckinForm.cs
+    // moved here from IfCoAuthorCheckinForm.cs
     public interface IfCoAuthorCheckinForm
     {
         bool ReplaceOriginalEnabled { get; set; }
@@ -38,7 +38,7 @@ namespace SolleNix.Extension.CoAuthor
         DialogResult ShowDialog();
     }
 
-    // from CoAuthorBackgroundCheckinForm.2.cs
+    // moved here from CoAuthorBackgroundCheckinForm.2.cs
     /// <summary>
     /// The operation applied to each queued document when the background check-in runs.
     /// </summary>
@@ -50,7 +50,7 @@ namespace SolleNix.Extension.CoAuthor
         DialogResult ShowDialog();
     }
 
-    // from CoAuthorPromptFormView.cs
+    // moved here from CoAuthorPromptFormView.cs
     public interface IfCoAuthorPromptFormView 
     {
         void SuspendViewLayout();
@@ -83,7 +83,7 @@ namespace SolleNix.Extension.CoAuthor
         void MaximizeMessageBox();
     }
 
-    // from CoAuthorProgressFormView.cs
+    // moved here from CoAuthorProgressFormView.cs
     public interface IfCoAuthorProgressFormView 
     {
         bool IsViewHandleCreated();
@@ -112,7 +112,7 @@ namespace SolleNix.Extension.CoAuthor
         event EventHandler ViewTerminate;
     }
 
-    // from CoAuthorCheckinFormView.cs
+    // moved here from CoAuthorCheckinFormView.cs
     public interface IfCoAuthorCheckinFormView 
     {
 

@@ -3,14 +3,7 @@ using System.Windows.Forms;
 
 namespace SolleNix.Extension.CoAuthor
 {
-    public interface IfCoAuthorProgressForm
-    {
-        string Message { get; set; }
-        System.Windows.Forms.DialogResult ShowDialog();
-        void Terminate();
-
-    }
-
+    // its interface stands in CoAuthorFormContracts.cs, which is built
     public partial class CoAuthorProgressForm : Form, IfCoAuthorProgressForm
     {
         public IfCoAuthorProgressFormView FormView { get; set; }

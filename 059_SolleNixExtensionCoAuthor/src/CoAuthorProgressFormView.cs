@@ -4,34 +4,7 @@ using System.Windows.Forms;
 
 namespace SolleNix.Extension.CoAuthor
 {
-    public interface IfCoAuthorProgressFormView 
-    {
-        bool IsViewHandleCreated();
-
-        void CloseView();
-
-        void SuspendViewLayout();
-
-        void ResumeViewLayout();
-
-        void CenterViewToScreen();
-
-        void LoadImage(int dpi);
-
-        void RelocateImage(System.Drawing.Point location, System.Drawing.Size dimension);
-
-        void ShowMessage(string message);
-
-        SizeF MeasureMessage(string message);
-
-        void RelocateMessageBox(System.Drawing.Point location);
-
-        void SetViewClientSize(System.Drawing.Size dimension);
-        event EventHandler ViewLoad;
-
-        event EventHandler ViewTerminate;
-    }
-
+    // its interface stands in CoAuthorFormContracts.cs, which is built
     public partial class CoAuthorProgressFormView : Form, IfCoAuthorProgressFormView
     {
         public IfCoAuthorProgressForm Form { get; set; } = null;

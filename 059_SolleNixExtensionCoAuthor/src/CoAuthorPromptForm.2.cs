@@ -4,12 +4,7 @@ using System.Windows.Forms;
 
 namespace SolleNix.Extension.CoAuthor
 {
-    public interface IfCoAuthorPromptForm
-    {
-        string Message { get; set; }
-        System.Windows.Forms.DialogResult ShowDialog();
-    }
-
+    // its interface stands in CoAuthorFormContracts.cs, which is built
     public partial class CoAuthorPromptForm : Form, IfCoAuthorPromptForm
     {
         public CoAuthorPromptFormView FormView { get; set; }

@@ -4,38 +4,7 @@ using System.Windows.Forms;
 
 namespace SolleNix.Extension.CoAuthor
 {
-    public interface IfCoAuthorPromptFormView 
-    {
-        void SuspendViewLayout();
-        void ResumeViewLayout();
-
-        SizeF MeasureString(string message);
-        Size GetMessageBoxSize();
-        void ResizeView(int wDelta, int hDelta);
-
-        void MoveYesButton(int hDist, int wDist);
-
-        void MoveNoButton(int hDist, int wDist);
-
-        void MoveOptionBox(int hDist, int wDist);
-
-        void CheckOptionBox(bool check);
-
-        bool IsOptionBoxChecked();
-
-        void ShowMessage(string message);
-
-        void CloseView(DialogResult result);
-
-        event EventHandler ViewLoad;
-        event FormClosingEventHandler ViewClosing;
-
-        event EventHandler ButtonNoClicked;
-        event EventHandler ButtonYesClicked;
-
-        void MaximizeMessageBox();
-    }
-
+    // its interface stands in CoAuthorFormContracts.cs, which is built
     public partial class CoAuthorPromptFormView : Form, IfCoAuthorPromptFormView
     {
         public IfCoAuthorPromptForm Form { get; set; } = null;

@@ -2,20 +2,7 @@ using System.Windows.Forms;
 
 namespace SolleNix.Extension.CoAuthor
 {
-    public interface IfCoAuthorCheckinForm
-    {
-        bool ReplaceOriginalEnabled { get; set; }
-        bool NewVersionEnabled { get; set; }
-        bool NewDocumentEnabled { get; set; }
-
-        string Message { get; set; }
-
-        bool ReplaceOriginalChecked { get; set; }
-        bool NewVersionChecked { get; set; }
-        bool NewDocumentChecked { get; set; }
-        DialogResult ShowDialog();
-    }
-
+    // its interface stands in CoAuthorFormContracts.cs, which is built
     public partial class CoAuthorCheckinForm : Form, IfCoAuthorCheckinForm
     {
         public IfCoAuthorCheckinFormView FormView { get; set; }
