@@ -128,7 +128,7 @@ namespace daldaTia.iwAgent
 	/// <summary>
 	/// Detail of synchronous checkin request result.
 	/// </summary>
-	public class WSyncCheckinDetail
+	public partial class WSyncCheckinDetail
 	{
 		/// <summary>
 		/// File path.
@@ -180,7 +180,7 @@ namespace daldaTia.iwAgent
 	/// <summary>
 	/// Detail of synchronous checkin checkout overdue result.
 	/// </summary>
-	public class WSyncCheckinCheckoutOverdueDetail : WSyncCheckinDetail
+	public partial class WSyncCheckinCheckoutOverdueDetail : WSyncCheckinDetail
 	{
 		/// <summary>
 		/// Checkedout duration.

@@ -2,7 +2,6 @@ using System;
 
 namespace daldaTia.iwAgent
 {
-#if IWAGENT_REPEATS // repeat of WServiceEventArgs.cs's WServiceEventArgs, that copy is built (the tray reads MessageId/Timestamp)
     public enum WServiceEventType
     {
         ErrorCriticalEvent,
@@ -10,6 +9,7 @@ namespace daldaTia.iwAgent
         InformationEvent
     }
 
+#if IWAGENT_SECOND_WSERVICEEVENTARGS // kept out: see 036/part.props
     public class WServiceEventArgs : EventArgs
     {
         private WServiceEventType type;

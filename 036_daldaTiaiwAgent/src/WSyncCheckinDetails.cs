@@ -1,27 +1,17 @@
 namespace daldaTia.iwAgent
 {
-#if IWAGENT_REPEATS // repeat of WServiceEventArgs.cs's WSyncCheckinCheckoutOverdueDetail, that copy is built (the tray sets FilePath/Text/CheckedoutDuration)
     /// <summary>
     /// Base detail for an overdue checkout notice; the unlock and open variants add their own IWL
     /// strings on top of these fields.
     /// </summary>
-    public class WSyncCheckinCheckoutOverdueDetail
+    public partial class WSyncCheckinCheckoutOverdueDetail
     {
-        public string ClientID { get; set; }
-        public string DocNum { get; set; }
-        public string DocDescr { get; set; }
-        public string DocVersion { get; set; }
-        public string DocExt { get; set; }
-        public string DocState { get; set; }
-        public string DocSecurityLevel { get; set; }
-        public string AppName { get; set; }
-        public string AppVersion { get; set; }
+        // ClientID ... AppVersion come from WSyncCheckinDetail, the base in WServiceEventArgs.cs.
         /// <summary>
         /// Carried as a plain number; the unit is not fixed by this type.
         /// </summary>
         public double CheckoutDuration { get; set; }
     }
-#endif
     public class WSyncCheckinUnlockOverdueDetail : WSyncCheckinCheckoutOverdueDetail
     {
         public string OpenIWL { get; set; }
@@ -32,12 +22,11 @@ namespace daldaTia.iwAgent
         public string OpenIWL { get; set; }
     }
 
-#if IWAGENT_REPEATS // repeat of WServiceEventArgs.cs's WSyncCheckinDetail, that copy is built
     /// <summary>
     /// Same document fields as the overdue detail but without a duration, for notices that carry no
     /// overdue time.
     /// </summary>
-    public class WSyncCheckinDetail
+    public partial class WSyncCheckinDetail
     {
         public string ClientID { get; set; }
         public string DocNum { get; set; }
@@ -49,7 +38,6 @@ namespace daldaTia.iwAgent
         public string AppName { get; set; }
         public string AppVersion { get; set; }
     }
-#endif
     public class WSyncCheckinDocCloseReminderDetail : WSyncCheckinDetail
     {
         /// <summary>

@@ -25,7 +25,16 @@ namespace SecureSendExample
             }
             string url = args[0].EndsWith("/") ? args[0] : args[0] + "/";
             var client = new iwRestClient(url);
-            string sso = client.GetSSOToken(url.Replace("api/v2/", "services/authenticationserver"), args[1], args[2]);
+            string sso;
+            try
+            {
+                sso = client.GetSSOToken(url.Replace("api/v2/", "services/authenticationserver"), args[1], args[2]);
+            }
+            catch (System.Net.WebException ex)
+            {
+                Console.Error.WriteLine("sign-in refused: " + ex.Message);
+                return 1;
+            }
 
             int rc = 1;
             var form = new Form { Text = "Secure send", Width = 340, Height = 480 };

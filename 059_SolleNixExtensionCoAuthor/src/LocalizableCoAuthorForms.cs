@@ -47,7 +47,7 @@ namespace SolleNix.Extension.CoAuthor
         public LocalizableCoAuthorPromptForm()
         {
             labelMessage = new Label { Name = "labelMessage", Bounds = new Rectangle(12, 12, 396, 40) };
-            checkBoxReviewInOutlook = new CheckBox { Name = "checkBoxReviewInOutlook", Bounds = new Rectangle(12, 60, 396, 20), Text = LocalizableResources.IDS_CHECKBOX_UNCHECKED };
+            checkBoxReviewInOutlook = new CheckBox { Name = "checkBoxReviewInOutlook", Bounds = new Rectangle(12, 60, 396, 20), Text = "Review the e-mail before it is sent" };
             buttonYes = new Button { Name = "buttonYes", Bounds = new Rectangle(252, 92, 75, 26), Text = "&Yes" };
             buttonNo = new Button { Name = "buttonNo", Bounds = new Rectangle(333, 92, 75, 26), Text = "&No" };
             Controls.AddRange(new Control[] { labelMessage, checkBoxReviewInOutlook, buttonYes, buttonNo });

@@ -94,15 +94,9 @@ namespace Microsoft.Office.Interop.Word
         void Activate();
     }
 
-    public interface Windows : IEnumerable
-    {
-        int Count { get; }
-    }
-
-    public interface MailMerge
+    public partial interface MailMerge
     {
         MailMergeDataSource DataSource { get; }
-        void OpenDataSource(string Name, object Format = null, object ConfirmConversions = null, object ReadOnly = null, object LinkToSource = null, object AddToRecentFiles = null);
     }
 
     public interface MailMergeDataSource

@@ -501,7 +501,7 @@ namespace Microsoft.Office.Interop.Word
         public string Name { get; private set; } = string.Empty;
         public MailMergeDataSource DataSource => this;
 
-        public void OpenDataSource(string Name, object Format = null, object ConfirmConversions = null, object ReadOnly = null, object LinkToSource = null, object AddToRecentFiles = null)
+        public void OpenDataSource(string Name, ref object Format, ref object ConfirmConversions, ref object ReadOnly, ref object LinkToSource, ref object AddToRecentFiles, ref object PasswordDocument, ref object PasswordTemplate, ref object Revert, ref object WritePasswordDocument, ref object WritePasswordTemplate, ref object Connection, ref object SQLStatement, ref object SQLStatement1, ref object OpenExclusive, ref object SubType)
         {
             string full = System.IO.Path.GetFullPath(Name);
             if (!File.Exists(full))

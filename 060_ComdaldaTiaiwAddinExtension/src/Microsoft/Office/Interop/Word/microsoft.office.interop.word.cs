@@ -7,33 +7,12 @@ namespace Microsoft.Office.Interop.Word
   
   
   /// <summary>
-  /// The _Documents interface provides properties and methods for accessing individual Document objects and for creating new documents. The Documents collection consists of all the currently open documents.There are two ways to work with the Documents collection: Use the Add method to create a new blank document or a new document based on a template. Use the Open method to open an existing document.When returning a Documents collection for one document, use Documents(index), where index is the name or index number of the document in the document list.NoteWhen you type an argument name in the Object Browser, Microsoft Word automatically converts the first character to uppercase.
-  /// </summary>
-  [ComImport]
-  [TypeIdentifierAttribute()]
-  [GuidAttribute("0002096C-0000-0000-C000-000000000046")]
-  [DefaultMemberAttribute("Item")]
-  public interface Documents : global::System.Collections.IEnumerable
-  {
-    
-    /// <summary>
-    /// DispId -4 is the COM new-enum member, so foreach over Documents works through the enumerator
-    /// marshaler.
-    /// </summary>
-    [DispIdAttribute(-4)]
-    [return: MarshalAsAttribute(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
-    [MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-    new global::System.Collections.IEnumerator GetEnumerator();
-  }
-  
-  /// <summary>
   /// Embedded COM interop type with only the members used, matched to the Word interface by its
   /// GUID.
   /// </summary>
   [ComImport]
-  [TypeIdentifierAttribute()]
   [GuidAttribute("00020920-0000-0000-C000-000000000046")]
-  public interface MailMerge
+  public partial interface MailMerge
   {
       
       /// <summary>
@@ -48,50 +27,10 @@ namespace Microsoft.Office.Interop.Word
   }
   
   /// <summary>
-  /// A recent-file entry; Name is the default member at DispId 0.
-  /// </summary>
-  [ComImport]
-  [TypeIdentifierAttribute()]
-  [GuidAttribute("00020964-0000-0000-C000-000000000046")]
-  [DefaultMemberAttribute("Name")]
-  public interface RecentFile
-  {
-    
-    /// <summary>
-    /// DispId values must match the Word type library, or late-bound calls would reach the wrong
-    /// member.
-    /// </summary>
-    [DispIdAttribute(0)]
-    string Name
-    {
-      [DispIdAttribute(0)]
-      [return: MarshalAsAttribute(UnmanagedType.BStr)]
-      [MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-      get;
-    }
-    
-    /// <summary>
-    /// The folder path of the recent file, separate from its name.
-    /// </summary>
-    [DispIdAttribute(3)]
-    string Path
-    {
-      [DispIdAttribute(3)]
-      [return: MarshalAsAttribute(UnmanagedType.BStr)]
-      [MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-      get;
-    }
-  }
-  
-  /// <summary>
   /// The RecentFiles collection contains the four most recently opened (or saved) documents listed at the bottom of the File menu. There are two ways to work with the RecentFiles collection:
   /// Use Item(index) , where index is the index number of the recent file, to return a single RecentFile .
   /// </summary>
-  [ComImport]
-  [TypeIdentifierAttribute()]
-  [GuidAttribute("00020963-0000-0000-C000-000000000046")]
-  [DefaultMemberAttribute("Item")]
-  public interface RecentFiles : global::System.Collections.IEnumerable
+  public partial interface RecentFiles : global::System.Collections.IEnumerable
   {
     
     /// <summary>
@@ -108,10 +47,9 @@ namespace Microsoft.Office.Interop.Word
   /// When returning a Windows collection for the whole desktop or for a document, use the Windows property; the following example returns the Window object for the active window.
   /// </summary>
   [ComImport]
-  [TypeIdentifierAttribute()]
   [GuidAttribute("00020961-0000-0000-C000-000000000046")]
   [DefaultMemberAttribute("Item")]
-  public interface Windows : global::System.Collections.IEnumerable
+  public partial interface Windows : global::System.Collections.IEnumerable
   {
     
     /// <summary>
