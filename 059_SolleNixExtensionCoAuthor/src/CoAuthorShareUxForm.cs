@@ -3,6 +3,9 @@ using CoAuthUMSWrapper;
 using SolleNix.Extension.CoAuthor;
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Microsoft.Graph;
 
@@ -74,6 +77,11 @@ namespace SolleNix.Extension.CoAuthor
         public string _NameOrEmail = null;
         #endregion
         #region Public Methods
+
+        public CoAuthorShareUxForm()
+        {
+            InitializeComponent();
+        }
 
         /// <summary>
         /// Exposed so a host without a Form reference can set window behaviour through the
@@ -162,6 +170,88 @@ namespace SolleNix.Extension.CoAuthor
         {
             // Copy to a local before invoking if the handler can be removed on another thread.
             if (UserLookup != null) UserLookup(sender, e);
+        }
+
+        void onAutoCompleteRequest(string pattern)
+        {
+            if (AutoCompleteRequest != null) AutoCompleteRequest(this, new AutoCompleteRequestEventArgs { ListBox = IWorkListBox.CreateInstance(listBoxAutocomplete), Pattern = pattern });
+        }
+
+        /// <summary>Shows the cue, the message and the current sharings (those added before the dialog is shown).</summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            richTextBoxPeople.Cue = TextboxCueBanner;
+            richTextBoxPeople.ShowCue(true);
+            textBoxMessage.Text = Message;
+            foreach (OneDriveSharing sharing in Sharings ?? new OneDriveSharing[0])
+                listBoxSharings.Items.Add((sharing.ReadOnly ? LocalizableResources.IDS_VIEWERS_MESSAGE_ONE : LocalizableResources.IDS_EDITORS_MESSAGE_ONE).Replace("%1", sharing.UserDisplayName));
+            // The people box shows its suggestions only once their list has a window.
+            _ = listBoxAutocomplete.Handle;
+            AutoCompleteHostIsLoaded = true;
+        }
+
+        /// <summary>
+        /// Turns each typed entry of the people box into a person: an e-mail address as it is, a name
+        /// through the user lookup (not while validating silently). False when an entry stays unknown.
+        /// </summary>
+        bool ValidatePeople(bool silent)
+        {
+            bool valid = true;
+            List<CoAuthorRichTextBox.Entry> entries = richTextBoxPeople.GetParsedEntries();
+            // Backwards, so replacing an entry keeps the places of the ones before it.
+            for (int i = entries.Count - 1; i >= 0; i--)
+            {
+                CoAuthorRichTextBox.Entry entry = entries[i];
+                string text = entry.Text.Trim().TrimEnd(';').Trim();
+                if (!entry.IsValidated && text.Length > 0)
+                {
+                    entry.ValidatedUser = LookupPerson(text, silent);
+                    valid &= entry.ValidatedUser != null;
+                }
+                richTextBoxPeople.UpdateValidatedEntry(entry);
+            }
+            if (!valid && !silent)
+                IWorkMessage.ShowError(LocalizableResources.IDS_ERROR_INVALIDINVITEENTRY, LocalizableResources.IDS_PRODUCT);
+            return valid;
+        }
+
+        object LookupPerson(string text, bool silent)
+        {
+            if (Regex.IsMatch(text, @"^[^@\s;]+@[^@\s;]+$"))
+                return new OneDriveUser { Email = text, DisplayName = text };
+            if (silent || UserLookup == null)
+                return null;
+            var args = new WUserLookupNotificationArgs { ParentWindow = Handle, Library = WorkDocument?.Library, FormCaption = LocalizableResources.IDS_FORMCAPTION_USERLOOKUP, LookupString = text };
+            onUserLookup(this, args);
+            return args.Selections?.OfType<IfIWorkUser>().FirstOrDefault();
+        }
+
+        /// <summary>Share: the people of the box, with the chosen permission, become the sharings; their names are kept for autocomplete.</summary>
+        void OnShare()
+        {
+            if (!ValidatePeople(false))
+                return;
+            bool readOnly = comboBoxPermission.SelectedIndex == 1;
+            var recipients = new List<OneDriveSharing>();
+            for (int i = 0; i < richTextBoxPeople.GetValidatedUserCount(); i++)
+            {
+                CoAuthorValidatedUserObject user = richTextBoxPeople.GetValidatedUser(i);
+                if (recipients.Exists(r => string.Equals(r.UserEmail, user.ID, StringComparison.OrdinalIgnoreCase)))
+                    continue;
+                string name = string.IsNullOrEmpty(user.Name) ? user.ID : user.Name;
+                recipients.Add(new OneDriveSharing { UserEmail = user.ID, UserDisplayName = name, ReadOnly = readOnly });
+                if (AutoCompletePersist != null) AutoCompletePersist(this, new AutoCompletePersistEventArgs { EntryName = user.ID, EntryValue = name });
+            }
+            if (recipients.Count == 0)
+            {
+                IWorkMessage.ShowError(LocalizableResources.IDS_ERROR_INVALIDINVITEENTRY, LocalizableResources.IDS_PRODUCT);
+                return;
+            }
+            Sharings = recipients.ToArray();
+            Message = textBoxMessage.Text;
+            SelectedAction = Action.Share;
+            DialogResult = DialogResult.OK;
         }
         #endregion
     }

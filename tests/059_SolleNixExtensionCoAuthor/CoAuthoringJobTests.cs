@@ -246,6 +246,56 @@ namespace Tests.P059
             Assert.Contains("May I edit?", mails.Last());
         }
 
+        /// <summary>Fills the share dialog's people box, permission and message as a user would, and clicks Share.</summary>
+        static Action<CoAuthorShareUxForm> Filling(string people, int permission, string message, Action<CoAuthorShareUxForm> look = null)
+        {
+            return f =>
+            {
+                look?.Invoke(f);
+                f.Controls.Find("richTextBoxPeople", true).Single().Text = people;
+                ((ComboBox)f.Controls.Find("comboBoxPermission", true).Single()).SelectedIndex = permission;
+                f.Controls.Find("textBoxMessage", true).Single().Text = message;
+                ((Button)f.Controls.Find("buttonShare", true).Single()).PerformClick();
+            };
+        }
+
+        long Link(WRestResponseContracts.DocProfile doc, string command)
+        {
+            return daldaTia.Work.Link.IwlLinkHandler.CreateInstance().Execute(
+                $"iwl:dms={registered.Display_name}&lib=Active&num={doc.DocumentNumber}&ver=1&command={command}&suffix=CoAuthor");
+        }
+
+        [Fact]
+        public void TheShareLink_ShowsTheShareDialog_AndSharesWithThePersonTypedIntoIt()
+        {
+            var doc = NewDocument("Invite P059", "text");
+            string cue = null;
+            using (Answering(Filling("bob@example.com", 0, "Please have a look", f => cue = f.Controls.Find("richTextBoxPeople", true).Single().Text)))
+                Assert.Equal(0, Link(doc, "CoAuthorShareCmd"));
+
+            Assert.Equal("Enter e-mail addresses", cue);
+            Assert.True(Reload(doc.Id).IsCheckedOut);
+            Assert.Matches("bob@example.com\tContributor", Sharing("Invite P059"));
+            Assert.Matches("^alice@example.com shared .*Invite P059", mails.Single());
+            Assert.Contains("Please have a look", mails.Single());
+        }
+
+        [Fact]
+        public void InvitingPeopleToASharedDocument_ListsItsSharings_AndSharesOnlyWithTheNewViewer()
+        {
+            var doc = NewDocument("Viewers P059", "text");
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            string[] listed = null;
+            using (Answering(Filling("carol@example.com", 1, "", f => listed = ((ListBox)f.Controls.Find("listBoxSharings", true).Single()).Items.Cast<string>().ToArray())))
+                Assert.Equal(0, Link(doc, "InvitePeopleCmd"));
+
+            Assert.Equal(new[] { "bob@example.com can edit" }, listed);
+            Assert.Matches("carol@example.com\tReader", Sharing("Viewers P059"));
+            Assert.Equal(2, mails.Count); // the first share's notice, then carol's alone
+            Assert.Contains("carol@example.com", mails.Last());
+            Assert.DoesNotContain("bob@example.com", mails.Last());
+        }
+
         /// <summary>Answers each dialog of type T once, on its own thread, while a command shows it.</summary>
         static System.Threading.Timer Answering<T>(Action<T> answer) where T : Form
         {
