@@ -459,7 +459,7 @@ namespace WorkServer
                 case "users":
                     if (s.Length == 1)
                     {
-                        string filter = c.Query["alias"] ?? c.Query["name"] ?? c.Query["user_id"] ?? "";
+                        string filter = c.Query["alias"] ?? c.Query["name"] ?? c.Query["user_id"] ?? c.Query["query"] ?? "";
                         string email = c.Query["email"];
                         return List(store.Users.Values.Where(u => email != null
                             ? string.Equals((string)u["email"], email, StringComparison.OrdinalIgnoreCase)
