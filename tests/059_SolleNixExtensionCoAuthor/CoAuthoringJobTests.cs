@@ -17,11 +17,13 @@ namespace Tests.P059
 {
     /// <summary>
     /// Co-authoring a document of the stand-in document server (stubs/WorkServer) in the SharePoint
-    /// stand-in's library, through the inner commands the co-author buttons and iwl links run.
+    /// stand-in's library, through the inner commands the co-author buttons and iwl links run; the
+    /// commands sign in to the server themselves (nothing signs the program in first).
     /// </summary>
     [Collection("P059 SharePoint folder")]
-    public class CoAuthoringJobTests : IDisposable
+    public class CoAuthoringJobTests : IDisposable, IClassFixture<Tests.P046.IwlBackgroundFixture>
     {
+        readonly Tests.P046.IwlBackgroundFixture iwlbackground;
         const string Key = @"software\daldatia\work\10.0\client\CoAuthoring";
         readonly string root = Path.Combine(Path.GetTempPath(), "p059-" + Guid.NewGuid().ToString("N"));
         // The SharePoint sign-in (and so its folder) is kept for the process, as the extension keeps it.
@@ -40,8 +42,9 @@ namespace Tests.P059
         readonly string workspaceId;
         readonly string url;
 
-        public CoAuthoringJobTests()
+        public CoAuthoringJobTests(Tests.P046.IwlBackgroundFixture iwlbackground)
         {
+            this.iwlbackground = iwlbackground;
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -70,11 +73,9 @@ namespace Tests.P059
             connector.Initialize(url);
             Assert.Equal(0, connector.AutoLogin());
             workspaceId = new WRestWorkspaces("Active") { Connector = connector }.Get().Results.Items.Single(w => w.Name == "Matter").Id;
-            File.WriteAllText(config, $"<configuration><P059Server><url>{url}</url></P059Server></configuration>");
+            File.WriteAllText(config, $"<configuration><P059Server><url>{url}</url><databases>Active</databases></P059Server></configuration>");
             WServerMgr.Instance.UserConfigureFile = config;
             registered = WServerMgr.Instance.GetServerByUrl(url);
-            for (int i = 0; i < 100 && registered.AutoLogin(out _, out _, true) != 0; i++)
-                System.Threading.Thread.Sleep(100);
         }
 
         public void Dispose()
@@ -222,10 +223,10 @@ namespace Tests.P059
         {
             var doc = NewDocument("Brief P059", "brief");
 
-            long rc = daldaTia.Work.Link.IwlLinkHandler.CreateInstance().Execute(
-                $"iwl:dms={registered.Display_name}&lib=Active&num={doc.DocumentNumber}&ver=1&command=GrantEditAccessCmd&suffix=CoAuthor&param=carol@example.com");
+            int result = iwlbackground.RunLink(
+                $"iwl:dms=127.0.0.1&lib=Active&num={doc.DocumentNumber}&ver=1&command=GrantEditAccessCmd&suffix=CoAuthor&param=carol@example.com");
 
-            Assert.Equal(0, rc);
+            Assert.Equal((int)iwZipHttpServer.EIWLResult.eIWLResult_Succeeded, result);
             Assert.True(Reload(doc.Id).IsCheckedOut);
             Assert.Matches("carol@example.com\tContributor", Sharing("Brief P059"));
         }

@@ -34,14 +34,14 @@ namespace daldaTia.iwCommands
             return custom?.ObjectByName("param") as string;
         }
 
-        /// <summary>The selected document as the extension sees it, null when there is none.</summary>
+        /// <summary>The selected document as the extension sees it (its server connected first), null when there is none.</summary>
         protected IfIWorkDocument SelectedDocument(out IWDaldaTiaServer server)
         {
             // The add-ins give one object, the iwl links a list of them.
             var selected = ContextItems?.ObjectByName("daldaTia.SelectedWObject") as IWObject;
             if (selected == null && ContextItems?.ObjectByName("daldaTia.SelectedWObjects") is IWObjects list && list.Count > 0)
                 selected = list.Item(0);
-            server = selected?.Server;
+            server = selected == null ? null : WServerMgr.Instance.Connect2DocServerByWObject(selected, ContextItems);
             IWDocument doc = server?.RestAgency.DocumentAgent.GetDocument(selected, true, true);
             if (doc == null)
             {
