@@ -204,12 +204,19 @@ namespace daldaTia.Utilities
         };
 
         /// <summary>
-        /// Names are given without the .exe extension. No match gives an empty array.
+        /// Names are given without the .exe extension. No match gives an empty array. Under Mono a
+        /// program run as "mono NAME.exe" bears the runtime's name, so those runtime processes whose
+        /// program file is NAME.exe are found too.
         /// </summary>
         public static Func<string, IfIWorkProcess[]> GetProcessesByName { get; set; } = (processName) =>
         {
             var ifIWorkProcesses = new List<IfIWorkProcess>();
             var procs = Process.GetProcessesByName(processName);
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                string runtime = System.IO.Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule.FileName);
+                procs = procs.Concat(Process.GetProcessesByName(runtime).Where(p => RunsProgram(p.Id, processName + ".exe"))).ToArray();
+            }
             if (procs != null)
             {
                 foreach (var proc in procs)
@@ -220,6 +227,20 @@ namespace daldaTia.Utilities
 
             return ifIWorkProcesses.ToArray();
         };
+
+        // The program file of a Mono process: its first argument after the runtime's own options.
+        private static bool RunsProgram(int processId, string fileName)
+        {
+            try
+            {
+                string program = System.IO.File.ReadAllText($"/proc/{processId}/cmdline").Split('\0').Skip(1).FirstOrDefault(a => !a.StartsWith("-"));
+                return string.Equals(System.IO.Path.GetFileName(program), fileName, StringComparison.OrdinalIgnoreCase);
+            }
+            catch (Exception)
+            {
+                return false; // ended meanwhile
+            }
+        }
 
         /// <summary>
         /// Process.GetProcessById throws for an unknown or exited id; this returns null instead.

@@ -344,11 +344,11 @@ namespace allaLor
       Log.TraceEnter();
       bool isProcessRunning = false;
 
-      Process[] processes = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(processFullPath));
+      var processes = daldaTia.Utilities.IWorkProcess.GetProcessesByName(Path.GetFileNameWithoutExtension(processFullPath));
 
       if ((processes != null) && (processes.Length > 0))
       {
-        foreach (Process process in processes)
+        foreach (var process in processes)
         {
           if (process.HasExited == false)
           {

@@ -116,14 +116,14 @@ namespace allaLor
       var processName = System.IO.Path.GetFileNameWithoutExtension(executableToCheck);
 
       // See if a process with the updater's executable name is running on the system
-      Process[] daldaTiaProcesses = Process.GetProcessesByName(processName);
+      var daldaTiaProcesses = daldaTia.Utilities.IWorkProcess.GetProcessesByName(processName);
 
       if ((daldaTiaProcesses != null ? daldaTiaProcesses.Any() : (bool?) null) == true)
       {
         // daldaTiaProcess has at least one item.
         // Let's detect and kill hanging/lingering process instances for prevent the update task from being indefinitely blocked
         int count = 0;
-        foreach (Process daldaTiaProcess in daldaTiaProcesses)
+        foreach (var daldaTiaProcess in daldaTiaProcesses)
         {
           int runningTime = 0;
           try
@@ -151,7 +151,7 @@ namespace allaLor
           Log.Warn(string.Format(LogMessages.KILL_HANGING_PROCESS, processName, count));
 
           // check again
-          daldaTiaProcesses = Process.GetProcessesByName(processName);
+          daldaTiaProcesses = daldaTia.Utilities.IWorkProcess.GetProcessesByName(processName);
         }
       }
 

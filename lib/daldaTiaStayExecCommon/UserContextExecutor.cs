@@ -56,7 +56,7 @@ namespace daldaTiaStayExecCommon
 
         public static bool IsWorkAgentRunning()
         {
-            return Process.GetProcessesByName(WORK_AGENT_PROCESS_NAME).Length > 0;
+            return daldaTia.Utilities.IWorkProcess.GetProcessesByName(WORK_AGENT_PROCESS_NAME).Length > 0;
         }
     }
 }

@@ -499,6 +499,15 @@ namespace WorkServer
                     }));
                 case "config":
                     return s.Length >= 3 && s[2] == "files" ? ConfigFiles(c, lib, s[1], s.Length > 3 ? s[3] : null) : Error(404, string.Join("/", s));
+                case "recent-documents":
+                    // The user's recently used documents in this library, each with the date of the
+                    // user's last recorded activity on it (else its profile's last edit).
+                    return List(RecentOf(c.User).Where(id => store.Docs.ContainsKey(id) && (string)store.Docs[id]["database"] == lib).Select(id =>
+                    {
+                        JObject p = View(id);
+                        p["activity_date"] = (store.History.TryGetValue(id, out JArray h) ? h.LastOrDefault(a => (string)a["user"] == c.User)?["activity_date"] : null) ?? p["edit_profile_date"];
+                        return p;
+                    }).Take(Limit(c)), true);
             }
             return Error(404, "no such resource: " + string.Join("/", s));
         }

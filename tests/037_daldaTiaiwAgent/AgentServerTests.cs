@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -13,6 +14,7 @@ using daldaTia.Common.Properties;
 using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
+using daldaTia.Work.RestServices;
 using iwagentbackground::daldaTia.iwAgent;
 using Microsoft.Win32;
 using Xunit;
@@ -97,11 +99,24 @@ namespace Tests.P037
         [Fact]
         public void LibBuilder_WritesTheRecentDatabaseIndexOfTheListedServers()
         {
+            // A document alice filed just now: the library's recent documents give its last visit.
+            var connector = new WRestOnlineConnector();
+            connector.Initialize(fixture.Url);
+            Assert.Equal(0, connector.AutoLogin());
+            var workspace = new WRestWorkspaces("Active") { Connector = connector }.Get().Results.Items.Single(w => w.Name == "Matter");
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "recent");
+            new WRestFolderDocuments("Active", workspace.Id) { Connector = connector }.Post(file,
+                new WRestRequestContracts.NewDocumentUploadProfile { DocProfile = new WRestRequestContracts.DocProfileAsNewDocument { Name = "Recent P037", Extension = "txt" } });
+            File.Delete(file);
+
             var builder = new TestLibBuilder();
             builder.Update();
             string index = File.ReadAllText(builder.File);
             Assert.Contains($"<ServerName>{fixture.Server.Display_name}</ServerName>", index);
             Assert.Contains("<DatabaseName>Active</DatabaseName>", index);
+            Assert.Contains("<LastRecentDocumentsCount>1</LastRecentDocumentsCount>", index);
+            Assert.True(System.Xml.Linq.XDocument.Parse(index).Descendants("LastVisited").Select(v => (DateTime)v).Single() > DateTime.Now.AddMinutes(-5));
         }
     }
 }

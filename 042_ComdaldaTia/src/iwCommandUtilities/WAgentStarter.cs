@@ -15,7 +15,7 @@ namespace Com.daldaTia.iwCommandUtilities
         {
             string name = WConstants.WorkAgent.APPNAME_AGENT;
             int session = Process.GetCurrentProcess().SessionId;
-            foreach (Process p in Process.GetProcessesByName(name))
+            foreach (IfIWorkProcess p in IWorkProcess.GetProcessesByName(name))
             {
                 if (p.SessionId == session)
                     return true;
