@@ -54,7 +54,7 @@ namespace daldaTia.iwCommands
             return 0;
         }
 
-        private static string NameOf(IWDocument document) =>
+        internal static string NameOf(IWDocument document) =>
             string.IsNullOrEmpty(document.DocExtension) ? document.Description : document.Description + "." + document.DocExtension;
     }
 }
