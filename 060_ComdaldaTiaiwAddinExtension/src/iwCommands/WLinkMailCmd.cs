@@ -31,7 +31,7 @@ namespace daldaTia.iwCommands
         protected override bool Run(IWDaldaTiaServer server, List<IWDocument> documents)
         {
             var copies = new List<string>();
-            foreach (IWDocument doc in AttachCopies ? documents : new List<IWDocument>())
+            foreach (IWDocument doc in documents.Where(_ => AttachCopies))
             {
                 var copy = new WMailDocument(doc);
                 Directory.CreateDirectory(Path.GetDirectoryName(copy.MailFilePath));
