@@ -89,6 +89,7 @@ namespace daldaTia.Work.ADFS
             }
             if ( retainInner )
             {
+               InnerAgent.Silent = Silent;
                if ( InnerAgent.GetRefreshToken( ) ) return true;
                LastErrorCode = InnerAgent.LastErrorCode;
                LastError = InnerAgent.LastError;

@@ -44,6 +44,11 @@ namespace daldaTia.Work.ADFS
         internal CommonLoginTypes LoginType => _loginType;
 
         /// <summary>
+        /// A silent agent signs in without asking: no credentials dialog or login form.
+        /// </summary>
+        internal bool Silent { get; set; }
+
+        /// <summary>
         /// The token this agent got; agents that sign in through another agent hand on its token.
         /// </summary>
         internal RefreshToken Token { get; set; }
@@ -159,6 +164,7 @@ namespace daldaTia.Work.ADFS
         {
             agent.HostUri = this.HostUri;
             agent.TimeOut = this.TimeOut;
+            agent.Silent = this.Silent;
         }
 
         protected override bool GetRefreshToken(RefreshToken rtoken)
@@ -188,7 +194,6 @@ namespace daldaTia.Work.ADFS
 
         internal string UserId { get; set; }
         internal string Password { get; set; }
-        internal bool Silent { get; set; }
 
         internal WNetworkLoginAgent()
         {
@@ -256,6 +261,12 @@ namespace daldaTia.Work.ADFS
 
         protected override bool GetRefreshToken(RefreshToken rtoken)
         {
+            if (Silent)
+            {
+                LastErrorCode = 401;
+                LastError = "SAML login needs the login form";
+                return false;
+            }
             var form = CreateLoginForm();
             form.LoginUrl = HostUri;
             form.Timeout = TimeOut;

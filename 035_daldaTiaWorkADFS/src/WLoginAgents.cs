@@ -25,6 +25,8 @@ namespace daldaTia.Work.ADFS
             {//if the agent succeeded previously, just go for it
                 // This reuses the agent that last worked. If it now fails, the full sequence runs
                 // again and may pick a different method.
+                if (LastSucceededAgent != null)
+                    LastSucceededAgent.Silent = Silent;
                 if (LastSucceededAgent != null && LastSucceededAgent.GetRefreshToken())
                     return true;
             }
@@ -93,6 +95,7 @@ namespace daldaTia.Work.ADFS
         {
             agent.HostUri = this.HostUri;
             agent.TimeOut = this.TimeOut;
+            agent.Silent = this.Silent;
         }
     }
 

@@ -1,8 +1,10 @@
 // Stand-in for the COM sign-in component CommonAuth2 (ICommonAuth2), which is not in the tree and
-// has no COM under Mono. In place of its sign-in window it signs in at the server HostUri names for
-// the user configured in the environment (WORK_SIGNIN_USER, WORK_SIGNIN_PASSWORD), then reads the
-// "/api" summary and "users/me", and hands back what WAppToken.GetToken reads. The sign-in itself
-// runs through 035's network login agent, as the component's base class does.
+// has no COM under Mono. Like the component, it derives from 035's CommonLoginAuthBase and hands each
+// sign-in at the server HostUri names to the 035 login agent that LOGINTYPE selects (kept per host),
+// silent for SilentExecute, asking through the agent's own dialog or form for Execute. A user in the
+// environment (WORK_SIGNIN_USER, WORK_SIGNIN_PASSWORD) signs in by network login without a window
+// (headless runs, CI). It then reads the "/api" summary and "users/me", and hands back what
+// WAppToken.GetToken reads.
 using System;
 using System.IO;
 using System.Net;
@@ -53,27 +55,19 @@ namespace Com.daldaTia.iwSingleton
 
         private string Host => HostUri.TrimEnd('/') + "/";
 
+        // The component's own client id, under which it signs in for OAuth2.
+        private const string ClientID = "400B4A08-30FA-4D1D-8458-FD4321D91366";
+
         private string SignIn(bool silent)
         {
-            string user = Environment.GetEnvironmentVariable("WORK_SIGNIN_USER");
-            string password = Environment.GetEnvironmentVariable("WORK_SIGNIN_PASSWORD");
-            if (string.IsNullOrEmpty(user))
-            {
-                // Nobody to sign in: an interactive prompt would have been closed unanswered.
-                LoginCancelled = !silent;
-                return Fail(silent ? 401 : 0, "no user is configured for sign-in");
-            }
-
-            // The sign-in runs through the product's network login agent, one per server.
             _hostUri = HostUri;
-            var agent = LoginAgent as WNetworkLoginAgent;
-            if (agent == null || agent.UserId != user || agent.Password != (password ?? ""))
-            {
-                LoginAgent = agent = new WNetworkLoginAgent { HostUri = HostUri, Silent = true, UserId = user, Password = password ?? "" };
-            }
+            _silentLogin = silent;
+            _loginType = (CommonLoginTypes)LOGINTYPE;
+            var agent = SelectAgent();
             string token = agent.GetAppToken(RegisteredExtensionID ?? "", out _, out _);
             if (token == null)
             {
+                LoginCancelled = agent.LoginCancelled;
                 return Fail(agent.LastErrorCode, WRestLogin.ErrorMessage(agent.LastError));
             }
 
@@ -93,13 +87,45 @@ namespace Com.daldaTia.iwSingleton
             UserEmail = (string)data["user"]["email"];
             PreferredLibrary = (string)data["work"]?["preferred_library"];
             RestUserMeJsonData = Send("GET", $"{CustomerRestEndPoint}libraries/{PreferredLibrary}/users/me", null, token);
-            if (LOGINTYPE == RS.LOGINTYPE.Undefined || LOGINTYPE == RS.LOGINTYPE.Auto)
-            {
-                LOGINTYPE = RS.LOGINTYPE.Virtual;
-            }
+            // The login type that worked (the auto agents report the one they picked).
+            LOGINTYPE = Enum.IsDefined(typeof(RS.LOGINTYPE), (int)agent.LoginType) ? (RS.LOGINTYPE)agent.LoginType : RS.LOGINTYPE.Virtual;
             LastErrorCode = 0;
             LastError = string.Empty;
             return token;
+        }
+
+        // The host's kept agent when it serves the login type, else a new one from 035's factory: the
+        // agent of the login type; for auto, or a type that leaves the choice (undefined, virtual), the
+        // auto agent of a registered client (Auto2: OAuth2 when offered or chosen for the server);
+        // network login for the user in the environment.
+        private WLoginAgentBase SelectAgent()
+        {
+            string user = Environment.GetEnvironmentVariable("WORK_SIGNIN_USER");
+            string password = Environment.GetEnvironmentVariable("WORK_SIGNIN_PASSWORD") ?? "";
+            var kept = LoginAgent;
+            if (!string.IsNullOrEmpty(user))
+            {
+                if (!(kept is WNetworkLoginAgent network) || network.UserId != user || network.Password != password)
+                {
+                    network = (WNetworkLoginAgent)WLoginAgentFactory.CreateAgent(CommonLoginTypes.Network);
+                    network.HostUri = HostUri;
+                    network.UserId = user;
+                    network.Password = password;
+                    LoginAgent = network;
+                }
+                network.Silent = true;
+                return network;
+            }
+
+            var agent = (_loginType == CommonLoginTypes.Auto ? null : WLoginAgentFactory.CreateAgentWithIDs(_loginType, ClientID, RegisteredExtensionID))
+                ?? WLoginAgentFactory.CreateAgentWithIDs(CommonLoginTypes.Auto2, ClientID, RegisteredExtensionID);
+            if (kept != null && (kept.LoginType == _loginType || kept.GetType() == agent.GetType()))
+            {
+                agent = kept;
+            }
+            agent.HostUri = HostUri;
+            agent.Silent = _silentLogin;
+            return LoginAgent = agent;
         }
 
         private string Fail(int code, string message)

@@ -5,8 +5,8 @@ namespace daldaTia.iwCommands
 {
     /// <summary>
     /// The connect command WServerMgr.SnapConnect runs: logs in to the server handed in, else to
-    /// the one the "daldaTia.Selected.ServerName" context item names, else to the preferred one
-    /// (silently when the command has no UI), and hands back the connected server.
+    /// the one the "daldaTia.Selected.ServerName" context item names, else to the preferred one,
+    /// and hands back the connected server. The sign-in asks when it needs to (the user can cancel).
     /// </summary>
     public class WConnectCmd : WBaseCommand, IWRequestServer
     {
@@ -32,7 +32,7 @@ namespace daldaTia.iwCommands
                 return -1;
             }
 
-            int ret = server.AutoLogin(out _, out _, !IsUIVisible);
+            int ret = server.AutoLogin(out _, out _);
             if (ret == 1)
             {
                 CommandExecuteStatus = IWCommandExecuteStatus.iwCanceled;
