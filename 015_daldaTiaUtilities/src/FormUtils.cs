@@ -313,11 +313,21 @@ namespace daldaTia.Utilities
             string ratio;
             using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
             {
+                // Without gdi32 (Mono) the Graphics' own resolution stands.
+                int LogicalScreenHeight = (int)g.DpiX, LogicalScreenWidth = (int)g.DpiY;
                 IntPtr desktop = g.GetHdc();
-                int LogicalScreenHeight = NativeMethods.GetDeviceCaps(desktop, NativeMethods.LOGPIXELSX);
-                int LogicalScreenWidth = NativeMethods.GetDeviceCaps(desktop, NativeMethods.LOGPIXELSY);
-                // The HDC must be released before the Graphics object is disposed.
-                g.ReleaseHdc(desktop);
+                try
+                {
+                    LogicalScreenHeight = NativeMethods.GetDeviceCaps(desktop, NativeMethods.LOGPIXELSX);
+                    LogicalScreenWidth = NativeMethods.GetDeviceCaps(desktop, NativeMethods.LOGPIXELSY);
+                }
+                catch (EntryPointNotFoundException) { }
+                catch (DllNotFoundException) { }
+                finally
+                {
+                    // The HDC must be released before the Graphics object is disposed.
+                    g.ReleaseHdc(desktop);
+                }
                 ratio = LogicalScreenHeight.ToString() + "x" + LogicalScreenWidth.ToString();
             }
 

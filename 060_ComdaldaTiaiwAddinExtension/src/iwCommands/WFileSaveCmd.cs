@@ -76,6 +76,7 @@ namespace daldaTia.iwCommands
                         DocExtension = Path.GetExtension(localFile).TrimStart('.'),
                         Description = name,
                         IsVirtual = true,
+                        VersionNumber = 1, // a new document's first version, as in its VirtualID ("database!num.1")
                         // The document number reserved on the destination's server ("database!num.ver").
                         VirtualID = (WServerMgr.Instance.GetServerByID(destination.ID) ?? destination.Server)?.RestAgency?.DocumentAgent?.GetVirtualDocument(destination.Database),
                         FilePath = localFile,
