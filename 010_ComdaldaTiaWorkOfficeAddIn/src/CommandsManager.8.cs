@@ -75,7 +75,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             {
                 IWAddinFiles wFiles;
                 object wRecords;
-                OnWorkSiteAction( controlId, false, ref preFileOperationCheck, out wFiles, out wRecords );
+                OnWorkSiteAction( controlId, BaseOfficeAppPatcher.IsApplicationVisible( Application ), ref preFileOperationCheck, out wFiles, out wRecords );
             }
         }
 

@@ -689,6 +689,8 @@ namespace Com.daldaTia.iwAddinExtension
                         _FileOpenCmd.ExecuteSucceeded -= FileOpenCmd_ExecuteSucceeded;
                         _FileOpenCmd.ExecuteFailed    -= FileOpenCmd_ExecuteFailed;
                         _FileOpenCmd.OnCancel         -= FileOpenCmd_OnCancel;
+                        // The host's post-execute step merges the picked presentation into the open one on this operation.
+                        AttemptFileOperation = IWEnumAttemptFileOperation.WIAttemptFileOperationCompare;
 
                         _miscUtil.UpdateCommandCommonPropertiesPostExecute(this, _FileOpenCmd, connectionMode);
 

@@ -51,6 +51,19 @@ namespace Tests.P013
         [Fact]
         public void AutomationObject_FromCOMAddIns_ListsTheServers_AndRunsCopyLink() => Run(nameof(Automation));
 
+        [Fact]
+        public void SaveAsPdf_ThroughTheForm_IsANewDocumentRelatedToTheOpenOne() => Run(nameof(SaveAsPdf));
+
+        [Fact]
+        public void Compare_ThePresentationPickedFromTheServer_IsMergedIntoTheOpenOne()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "P013 other " + Guid.NewGuid().ToString("N") + ".pptx");
+            Session.WritePresentation(file, "Other plan");
+            string id = Tests.P060.DocumentCommandsTests.Upload(fixture, "Other plan", "pptx", file);
+            File.Delete(file);
+            Run(nameof(Compare), id);
+        }
+
         private void Run(string job, string argument = null)
         {
             var connector = fixture.Connect();
@@ -171,6 +184,77 @@ namespace Tests.P013
             Assert.Equal(WDocProfileManager.GetHttpLinkFromWDocument(s.Saved, true), Clipboard.GetText());
         }
 
+        /// <summary>The user at the visible forms: each tick acts on a shown form; other modal forms are noted and closed.</summary>
+        private static Timer User(Func<Form, bool> act, Action<string> unexpected)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (o, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+                    if (!act(form) && form.Modal)
+                    {
+                        unexpected(form.GetType().Name + " \"" + form.Text + "\"");
+                        form.Close();
+                    }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static bool PickMatter(Form form, params string[] below)
+        {
+            var tree = (form as iwForms.iwFileSaveForm)?.Tree ?? (form as iwForms.iwFileOpenForm)?.Tree;
+            if (tree == null)
+                return false;
+            TreeNode node = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Matter");
+            foreach (string name in below)
+            {
+                node.Expand();
+                node = node.Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+            }
+            tree.SelectedNode = node;
+            form.AcceptButton.PerformClick();
+            return true;
+        }
+
+        /// <summary>Save as PDF through its form ("new document", "relate"), then the save form (Matter).</summary>
+        private static void SaveAsPdf(Session s)
+        {
+            s.Manager.ContextItems.RemoveByName("daldaTia.UnitTest"); // the user's forms
+            string unexpected = null;
+            using (User(form =>
+            {
+                if (!(form is SaveAsFixedFormatDocumentForm))
+                    return PickMatter(form);
+                T Find<T>(string name) where T : Control => (T)form.Controls.Find(name, true).Single();
+                Find<RadioButton>("radioBtnNewDocument").Checked = true;
+                Find<CheckBox>("checkBoxRelate").Checked = true;
+                Find<CheckBox>("chkBxViewDocAfterPublish").Checked = false;
+                Find<Button>("btnnOk").PerformClick();
+                return true;
+            }, f => unexpected = unexpected ?? f))
+                s.Host.Click("daldaTia.WorkSiteSaveAsFixedFormatDoc");
+            Assert.Null(unexpected);
+
+            var related = s.Get("related-documents").ToList();
+            Assert.Single(related);
+            Assert.Equal("pdf", (string)related[0]["extension"]);
+            Assert.NotEqual(s.Saved.DocNum, (long)related[0]["document_number"]);
+            Assert.Single(s.Get("versions")); // the original's versions unchanged
+        }
+
+        /// <summary>Compare: the open form; the user picks the other presentation; it is merged into the open one.</summary>
+        private static void Compare(Session s)
+        {
+            dynamic app = s.App;
+            string unexpected = null;
+            using (User(form => PickMatter(form, "Other plan"), f => unexpected = unexpected ?? f))
+                s.Host.Click("daldaTia.WorkSiteCompareDocuments");
+            Assert.Null(unexpected);
+            dynamic open = ((System.Collections.IEnumerable)app.Presentations).Cast<dynamic>().Single(p => (string)p.FullName == s.Local);
+            Assert.True((bool)open.InMergeMode);
+        }
+
         /// <summary>
         /// The add-in started in the example host (hidden) with the user's server, and a new presentation
         /// saved to the server through the ribbon's Save As and opened again through Open (its local copy
@@ -224,9 +308,12 @@ namespace Tests.P013
             }
 
             /// <summary>The history entries of the saved document on the server.</summary>
-            public System.Collections.Generic.IEnumerable<Newtonsoft.Json.Linq.JToken> History()
+            public System.Collections.Generic.IEnumerable<Newtonsoft.Json.Linq.JToken> History() => Get("history");
+
+            /// <summary>A list of the saved document on the server (e.g. "history", "versions").</summary>
+            public System.Collections.Generic.IEnumerable<Newtonsoft.Json.Linq.JToken> Get(string list)
             {
-                var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url + "work/api/v2/customers/1/libraries/Active/documents/" + Saved.ID + "/history");
+                var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url + "work/api/v2/customers/1/libraries/Active/documents/" + Saved.ID + "/" + list);
                 request.Headers.Add(System.Net.HttpRequestHeader.Cookie, "X-Auth-Token=" + Server.Token);
                 using (var reader = new StreamReader(request.GetResponse().GetResponseStream()))
                     return Newtonsoft.Json.Linq.JObject.Parse(reader.ReadToEnd())["data"];
@@ -236,15 +323,25 @@ namespace Tests.P013
             public string NewPresentation()
             {
                 string file = Path.Combine(Path.GetTempPath(), "P013 " + Guid.NewGuid().ToString("N") + ".pptx");
+                WritePresentation(file);
+                files.Add(file);
+                return file;
+            }
+
+            /// <summary>A one-slide presentation file, with a text box when text is given.</summary>
+            public static void WritePresentation(string file, string text = null)
+            {
                 using (var d = PresentationDocument.Create(file, DocumentFormat.OpenXml.PresentationDocumentType.Presentation))
                 {
                     var part = d.AddPresentationPart();
                     var slide = part.AddNewPart<SlidePart>("rId2");
-                    slide.Slide = new P.Slide(new P.CommonSlideData(new P.ShapeTree()));
+                    var shapes = new P.ShapeTree();
+                    if (text != null)
+                        shapes.Append(new P.Shape(new P.NonVisualShapeProperties(new P.NonVisualDrawingProperties { Id = 2U, Name = "Text" }, new P.NonVisualShapeDrawingProperties(), new P.ApplicationNonVisualDrawingProperties()),
+                                                  new P.ShapeProperties(), new P.TextBody(new DocumentFormat.OpenXml.Drawing.BodyProperties(), new DocumentFormat.OpenXml.Drawing.Paragraph(new DocumentFormat.OpenXml.Drawing.Run(new DocumentFormat.OpenXml.Drawing.Text(text))))));
+                    slide.Slide = new P.Slide(new P.CommonSlideData(shapes));
                     part.Presentation = new P.Presentation(new P.SlideIdList(new P.SlideId { Id = 256U, RelationshipId = "rId2" }));
                 }
-                files.Add(file);
-                return file;
             }
 
             public void Dispose()
