@@ -24,10 +24,19 @@ namespace Tests.P036
         private readonly Thread ui;
         public readonly List<string> Started = new List<string>();
         private readonly Func<string, IfIWorkProcess> start = IWorkProcess.Start;
+        private readonly Func<string, string, IfIWorkProcess> startWithArguments = IWorkProcess.StartWithArguments;
+        private readonly List<IfIWorkProcess> companions = new List<IfIWorkProcess>();
 
         public AgentFixture()
         {
             IWorkProcess.Start = path => { lock (Started) Started.Add(path); return null; };
+            // The agent starts iwagentbackground and iwlbackground on load; they are ended with it.
+            IWorkProcess.StartWithArguments = (file, arguments) =>
+            {
+                var p = startWithArguments(file, arguments);
+                if (p != null) lock (companions) companions.Add(p);
+                return p;
+            };
             var loaded = new ManualResetEventSlim();
             Exception failure = null;
             ui = new Thread(() =>
@@ -86,6 +95,13 @@ namespace Tests.P036
                 Form.Close();
             });
             ui.Join(10000);
+            IWorkProcess.StartWithArguments = startWithArguments;
+            lock (companions)
+                foreach (var p in companions.Where(p => !p.HasExited))
+                {
+                    try { p.Kill(); } catch (InvalidOperationException) { } // ended meanwhile
+                    p.WaitForExit();
+                }
         }
     }
 

@@ -1,5 +1,8 @@
 using System;
+using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -87,6 +90,7 @@ namespace Tests.P046
             File.WriteAllText(config, "<configuration><work><url>http://127.0.0.1:9/</url><databases>Matters</databases></work></configuration>");
             string previous = WServerMgr.Instance.UserConfigureFile;
             WServerMgr.Instance.UserConfigureFile = config;
+            var started = DateTime.Now;
             try
             {
                 Assert.Equal((int)EIWLResult.eIWLResult_Succeeded, fixture.RunLink("iwl:dms=work&lib=Matters&num=1&ver=1&verb=WLogoutCmd"));
@@ -96,7 +100,29 @@ namespace Tests.P046
             {
                 WServerMgr.Instance.UserConfigureFile = previous;
                 File.Delete(config);
+                EndAgentsStartedSince(started);
             }
+        }
+
+        /// <summary>
+        /// Ends the tray agent that the refused link's report started (the link handler starts
+        /// iwagent from this folder, as it finds none running by name under Mono) and the two
+        /// companions the agent starts on load; the agent first, so that it starts no more.
+        /// </summary>
+        private static void EndAgentsStartedSince(DateTime since)
+        {
+            foreach (string exe in new[] { "iwagent", "iwagentbackground", "iwlbackground" })
+                foreach (var p in Process.GetProcesses())
+                    using (p)
+                        try
+                        {
+                            if (p.StartTime >= since && File.ReadAllText($"/proc/{p.Id}/cmdline").Split('\0').Contains(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe + ".exe")))
+                            {
+                                p.Kill();
+                                p.WaitForExit();
+                            }
+                        }
+                        catch (Exception e) when (e is InvalidOperationException || e is IOException || e is Win32Exception) { } // ended meanwhile
         }
 
         [Fact]
