@@ -193,8 +193,7 @@ namespace Tests.P036
             Assert.True(WIPCClient<WIPCActivityCounting>.Send(StatusPipe, new WIPCActivityCounting { ActivityType = WIPCActivityType.PRINT, CurrentCount = 2, TotalCount = 5 }));
             agent.WaitFor(() => ((Control)AgentFixture.Field(Block("Printing 5 documents"), "labelCounter")).Text == "2 / 5", "the counter");
             Assert.True(WIPCClient<WIPCActivityEnd>.Send(StatusPipe, new WIPCActivityEnd { ActivityType = WIPCActivityType.PRINT, ResultDescription = "Printed 5 documents" }));
-            agent.WaitFor(() => Block("Printed 5 documents") != null, "the result");
-            Assert.Null(Block("Printing 5 documents"));
+            agent.WaitFor(() => Block("Printed 5 documents") != null && Block("Printing 5 documents") == null, "the result in place of the activity");
         }
 
         [Fact]

@@ -90,7 +90,7 @@ namespace Tests.P046
             File.WriteAllText(config, "<configuration><work><url>http://127.0.0.1:9/</url><databases>Matters</databases></work></configuration>");
             string previous = WServerMgr.Instance.UserConfigureFile;
             WServerMgr.Instance.UserConfigureFile = config;
-            var started = DateTime.Now;
+            var started = DateTime.Now.AddSeconds(-1); // start times are read coarser than the clock
             try
             {
                 Assert.Equal((int)EIWLResult.eIWLResult_Succeeded, fixture.RunLink("iwl:dms=work&lib=Matters&num=1&ver=1&verb=WLogoutCmd"));
