@@ -106,7 +106,7 @@ namespace Tests.P046
 
         /// <summary>
         /// Ends the tray agent that the refused link's report started (the link handler starts
-        /// iwagent from this folder, as it finds none running by name under Mono) and the two
+        /// iwagent from this folder when none runs) and the two
         /// companions the agent starts on load; the agent first, so that it starts no more.
         /// </summary>
         private static void EndAgentsStartedSince(DateTime since)
