@@ -3,6 +3,10 @@
 # (Mono's WinForms keeps to one UI thread per process), and each test class of the namespaces in
 # "each" in its own process too; the rest together. Run under xvfb-run -a.
 cd "$(dirname "$0")"
+# The tests keep settings, registry and documents under HOME: each run starts from a new one.
+export NUGET_PACKAGES="${NUGET_PACKAGES:-$HOME/.nuget/packages}"
+export HOME="$(mktemp -d)"
+trap 'rm -rf "$HOME"' EXIT
 ui="P019 P021 P035 P036 P037 P048 P055 P059"
 each="060_ComdaldaTiaiwAddinExtension"
 filters=""
