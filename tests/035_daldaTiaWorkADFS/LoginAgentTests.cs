@@ -147,6 +147,17 @@ namespace Tests.P035
         {
             var agent = Agent(CommonLoginTypes.Network, null);
             WNetworkLoginAgent.CreateCredentialsDialog = () => new UserCredentialsDialog();
+            string shownAfterRefusal = AnswerCredentialsDialog(() => Assert.True(agent.GetRefreshToken(), agent.LastError));
+            Assert.Equal("invalid user name or password", shownAfterRefusal);
+            Assert.True(agent.CurrentToken.IsAccepted());
+        }
+
+        /// <summary>
+        /// The user at the credentials dialog while the sign-in runs: a wrong password first, then the
+        /// right one; gives the message the dialog showed after the refusal.
+        /// </summary>
+        internal static string AnswerCredentialsDialog(Action signIn)
+        {
             string shownAfterRefusal = null;
             int round = 0;
             using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
@@ -163,10 +174,9 @@ namespace Tests.P035
                     ((Button)form.AcceptButton).PerformClick();
                 };
                 timer.Start();
-                Assert.True(agent.GetRefreshToken(), agent.LastError);
+                signIn();
             }
-            Assert.Equal("invalid user name or password", shownAfterRefusal);
-            Assert.True(agent.CurrentToken.IsAccepted());
+            return shownAfterRefusal;
         }
 
         [Fact]

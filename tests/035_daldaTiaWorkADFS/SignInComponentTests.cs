@@ -62,24 +62,7 @@ namespace Tests.P035
             Assert.Equal(-1, s.AutoLogin(out _, out _, true));
             Assert.Equal(0, shown);
 
-            string shownAfterRefusal = null;
-            int round = 0;
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (o, e) =>
-                {
-                    var form = Form.ActiveForm ?? (Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null);
-                    if (form == null || !form.Visible)
-                        return;
-                    if (round++ == 1)
-                        shownAfterRefusal = form.Controls["message"].Text;
-                    form.Controls["user"].Text = LoginServer.User;
-                    form.Controls["password"].Text = round == 1 ? "wrong" : LoginServer.Password;
-                    ((Button)form.AcceptButton).PerformClick();
-                };
-                timer.Start();
-                Assert.Equal(0, Connect(s));
-            }
+            string shownAfterRefusal = LoginAgentTests.AnswerCredentialsDialog(() => Assert.Equal(0, Connect(s)));
             Assert.Equal(2, shown);
             Assert.Equal("invalid user name or password", shownAfterRefusal);
             Assert.True(s.Connected);

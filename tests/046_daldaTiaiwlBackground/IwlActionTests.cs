@@ -1,14 +1,13 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using Com.daldaTia.iwCommandUtilities;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using daldaTia.Work.RestServices;
 using iwZipHttpServer;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P046
@@ -20,27 +19,17 @@ namespace Tests.P046
     /// </summary>
     public sealed class ActionServerFixture : IDisposable
     {
-        private readonly Process server;
+        private readonly ServerFixture server = new ServerFixture();
         private readonly string config = Path.GetTempFileName();
         private readonly string previous = WServerMgr.Instance.UserConfigureFile;
 
-        public WRestOnlineConnector Connector { get; } = new WRestOnlineConnector();
+        public WRestOnlineConnector Connector { get; }
 
         public ActionServerFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice --password secret --workspace Matter") { UseShellExecute = false, RedirectStandardOutput = true });
-            server.StandardOutput.ReadLine();
-            Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", "alice");
-            Environment.SetEnvironmentVariable("WORK_SIGNIN_PASSWORD", "secret");
-            IWorkNativeMethods.AllowSetForegroundWindow = _ => true; // no user32 under Mono
-            File.WriteAllText(config, $"<configuration><P046Actions><url>http://127.0.0.1:{port}/</url></P046Actions></configuration>");
+            File.WriteAllText(config, $"<configuration><P046Actions><url>{server.Url}</url></P046Actions></configuration>");
             WServerMgr.Instance.UserConfigureFile = config;
-            Connector.Initialize($"http://127.0.0.1:{port}/");
+            Connector = server.Connect();
             Assert.Equal(0, Connector.AutoLogin());
         }
 
@@ -67,7 +56,7 @@ namespace Tests.P046
         {
             WServerMgr.Instance.UserConfigureFile = previous;
             File.Delete(config);
-            server.Kill();
+            server.Dispose();
         }
     }
 

@@ -32,26 +32,6 @@ namespace Tests.P060
             this.fixture = fixture;
         }
 
-        private sealed class WordProcess : IfIWorkProcess
-        {
-            private readonly IfIWorkProcess self = IWorkProcess.CreateInstance(System.Diagnostics.Process.GetCurrentProcess());
-            public string ProcessName => "WINWORD";
-            public System.Diagnostics.Process Object => self.Object;
-            public IfIWorkProcessModule MainModule => self.MainModule;
-            public int Id => self.Id;
-            public IntPtr MainWindowHandle => self.MainWindowHandle;
-            public string MainWindowTitle => self.MainWindowTitle;
-            public void Refresh() => self.Refresh();
-            public bool HasExited => self.HasExited;
-            public void Kill() => self.Kill();
-            public IntPtr Handle => self.Handle;
-            public int SessionId => self.SessionId;
-            public void WaitForExit() => self.WaitForExit();
-            public int HandleCount => self.HandleCount;
-            public DateTime StartTime => self.StartTime;
-            public string TryGetProcessFileName() => self.TryGetProcessFileName();
-        }
-
         [Fact]
         public void ChangeLinkSource_AndImportLocalLinks_UpdateTheLinksAndTheLinkMap()
         {
@@ -62,7 +42,7 @@ namespace Tests.P060
             var word = new Word.Application();
             var savedActive = IWorkMarshal.GetActiveObject;
             var savedProcess = IWorkProcess.GetCurrentProcess;
-            IWorkProcess.GetCurrentProcess = () => new WordProcess();
+            IWorkProcess.GetCurrentProcess = () => new OleLinkTests.WordProcess();
             IWorkMarshal.GetActiveObject = progId => progId == "Word.Application" ? word : savedActive(progId);
             try
             {

@@ -31,7 +31,7 @@ namespace Tests.P060
         }
 
         /// <summary>The add-in runs inside Word: the current process, named as Word's.</summary>
-        private sealed class WordProcess : IfIWorkProcess
+        internal sealed class WordProcess : IfIWorkProcess
         {
             private readonly IfIWorkProcess self = IWorkProcess.CreateInstance(System.Diagnostics.Process.GetCurrentProcess());
             public string ProcessName => "WINWORD";
