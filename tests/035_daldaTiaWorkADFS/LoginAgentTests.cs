@@ -7,6 +7,7 @@ using System.Security;
 using System.Threading;
 using System.Windows.Forms;
 using daldaTia.Work.ADFS;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P035
@@ -24,18 +25,7 @@ namespace Tests.P035
 
         public LoginServer()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = $"http://127.0.0.1:{port}/";
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user {User} --password {Password} --workspace Matter")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            server.StandardOutput.ReadLine(); // "WorkServer listening on ..."
+            (server, Url) = ServerFixture.StartWorkServer($"--user {User} --password {Password} --workspace Matter");
         }
 
         public void Dispose()

@@ -17,6 +17,7 @@ using daldaTia.Utilities;
 using daldaTia.Work.RestServices;
 using iwagentbackground::daldaTia.iwAgent;
 using Microsoft.Win32;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P037
@@ -33,18 +34,7 @@ namespace Tests.P037
 
         public AgentServerFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = $"http://127.0.0.1:{port}/";
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice --password secret --workspace Matter")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            process.StandardOutput.ReadLine();
+            (process, Url) = ServerFixture.StartWorkServer("--user alice --password secret --workspace Matter");
             Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", "alice");
             Environment.SetEnvironmentVariable("WORK_SIGNIN_PASSWORD", "secret");
             IWorkNativeMethods.AllowSetForegroundWindow = _ => true;

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using daldaTia.Work.Tools;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P040
@@ -80,21 +81,14 @@ namespace Tests.P040
                 Directory.Delete(cached, true);
             }
 
-            int port = FreePort();
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            Process server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice --password secret --workspace Matter --extensions \"{extensions}\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
+            var (server, url) = ServerFixture.StartWorkServer($"--user alice --password secret --workspace Matter --extensions \"{extensions}\"");
             try
             {
-                server.StandardOutput.ReadLine(); // "WorkServer listening on ..."
                 Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", "alice");
                 Environment.SetEnvironmentVariable("WORK_SIGNIN_PASSWORD", "secret");
                 IWorkNativeMethods.AllowSetForegroundWindow = _ => true;
 
-                Assert.Equal(0, Run(out string output, "/s", $"http://127.0.0.1:{port}"));
+                Assert.Equal(0, Run(out string output, "/s", url.TrimEnd('/')));
 
                 Assert.True(File.Exists(Path.Combine(cached, WPluginRepo.PluginsManifestFileName)), output);
                 Assert.Contains("\"Acme_Clock\"", output);

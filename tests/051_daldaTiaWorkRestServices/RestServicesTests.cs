@@ -24,23 +24,31 @@ namespace Tests.P051
 
         public ServerFixture()
         {
+            (server, Url) = StartWorkServer($"--user alice --password {Password} --workspace Matter");
+
+            Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", "alice");
+            // No window to bring forward here (and no user32 under Mono).
+            IWorkNativeMethods.AllowSetForegroundWindow = _ => true;
+        }
+
+        /// <summary>
+        /// Starts the stand-in server on a free loopback port with these arguments; gives it, once it
+        /// listens, and its address.
+        /// </summary>
+        internal static (Process Server, string Url) StartWorkServer(string arguments)
+        {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Url = $"http://127.0.0.1:{port}/";
-
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice --password {Password} --workspace Matter")
+            var server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} {arguments}")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             });
             server.StandardOutput.ReadLine(); // "WorkServer listening on ..."
-
-            Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", "alice");
-            // No window to bring forward here (and no user32 under Mono).
-            IWorkNativeMethods.AllowSetForegroundWindow = _ => true;
+            return (server, $"http://127.0.0.1:{port}/");
         }
 
         public WRestOnlineConnector Connect(string password = Password)

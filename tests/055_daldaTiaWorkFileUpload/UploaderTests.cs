@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using daldaTia.Share.Rest;
 using daldaTia.Work.FileUpload;
 using iwSecureSend;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P055
@@ -27,18 +28,9 @@ namespace Tests.P055
 
         public ShareFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            ShareUrl = $"http://127.0.0.1:{port}/share/api/v2/";
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice --password pw")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            server.StandardOutput.ReadLine();
+            string serverUrl;
+            (server, serverUrl) = ServerFixture.StartWorkServer("--user alice --password pw");
+            ShareUrl = serverUrl + "share/api/v2/";
 
             // Ids of uploads are their paths; the files sit in "up/" under this folder.
             Folder = Path.Combine(Path.GetTempPath(), "p055-" + Guid.NewGuid().ToString("N"));

@@ -8,6 +8,7 @@ using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using dalveMex;
 using Newtonsoft.Json.Linq;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P056
@@ -25,18 +26,7 @@ namespace Tests.P056
 
         public FilingServerFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = $"http://127.0.0.1:{port}/";
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice --password secret --workspace Matter")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            process.StandardOutput.ReadLine();
+            (process, Url) = ServerFixture.StartWorkServer("--user alice --password secret --workspace Matter");
             Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", "alice");
             Environment.SetEnvironmentVariable("WORK_SIGNIN_PASSWORD", "secret");
             IWorkNativeMethods.AllowSetForegroundWindow = _ => true;

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P056
@@ -59,16 +60,8 @@ namespace Tests.P056
             Mailbox = Path.Combine(Root, "mbx");
             Directory.CreateDirectory(Path.Combine(Mailbox, "Inbox"));
             File.WriteAllText(Path.Combine(Mailbox, "mailbox.json"), "{\"owner\":\"alice@example.com\"}");
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = $"http://127.0.0.1:{port}/";
+            (server, Url) = ServerFixture.StartWorkServer($"--user alice --password secret --workspace Matter --config im.email.domain=mail.example.com {serverOptions}");
             Api = Url + "work/api/v2/customers/1/libraries/Active/";
-
-            server = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(bin, "WorkServer.exe")}\" --port {port} --user alice --password secret --workspace Matter --config im.email.domain=mail.example.com {serverOptions}")
-            { UseShellExecute = false, RedirectStandardOutput = true });
-            server.StandardOutput.ReadLine();
 
             Web.Headers[HttpRequestHeader.ContentType] = "application/json";
             Web.UploadString(Url + "work/api/v2/session/login", "{\"user_id\":\"alice\",\"password\":\"secret\"}");

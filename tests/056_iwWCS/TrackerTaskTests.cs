@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using dalveMexObjects;
 using Newtonsoft.Json.Linq;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P056
@@ -17,18 +18,7 @@ namespace Tests.P056
 
         public TrackerTaskTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            url = $"http://127.0.0.1:{port}/";
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice --password secret --workspace Matter")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            server.StandardOutput.ReadLine();
+            (server, url) = ServerFixture.StartWorkServer("--user alice --password secret --workspace Matter");
         }
 
         public void Dispose()

@@ -11,6 +11,7 @@ using daldaTia.iwObjects;
 using daldaTia.Work.RestServices;
 using Microsoft.Win32;
 using SolleNix.Extension.CoAuthor;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P059
@@ -45,14 +46,7 @@ namespace Tests.P059
         public CoAuthoringJobTests(Tests.P046.IwlBackgroundFixture iwlbackground)
         {
             this.iwlbackground = iwlbackground;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            url = $"http://127.0.0.1:{port}/";
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user alice@example.com --password secret --workspace Matter") { UseShellExecute = false, RedirectStandardOutput = true });
-            server.StandardOutput.ReadLine();
+            (server, url) = ServerFixture.StartWorkServer("--user alice@example.com --password secret --workspace Matter");
 
             Environment.SetEnvironmentVariable("SHAREPOINT_STANDIN_ROOT", sharepoint);
             Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", "alice@example.com");

@@ -13,6 +13,7 @@ using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using daldaTia.Work.RestServices;
 using DocumentFormat.OpenXml.Packaging;
+using Tests.P051;
 using Xunit;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 using Word = Microsoft.Office.Interop.Word;
@@ -32,14 +33,7 @@ namespace Tests.P060
 
         public MailedFileTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            url = $"http://127.0.0.1:{port}/";
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
-            server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --user {User} --password {Password} --workspace Matter") { UseShellExecute = false, RedirectStandardOutput = true });
-            server.StandardOutput.ReadLine();
+            (server, url) = ServerFixture.StartWorkServer($"--user {User} --password {Password} --workspace Matter");
             Environment.SetEnvironmentVariable("WORK_SIGNIN_USER", User);
             Environment.SetEnvironmentVariable("WORK_SIGNIN_PASSWORD", Password);
             IWorkNativeMethods.AllowSetForegroundWindow = _ => true;
