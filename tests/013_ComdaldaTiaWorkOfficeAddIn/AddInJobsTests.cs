@@ -184,18 +184,34 @@ namespace Tests.P013
             Assert.Equal(WDocProfileManager.GetHttpLinkFromWDocument(s.Saved, true), Clipboard.GetText());
         }
 
-        /// <summary>The user at the visible forms: each tick acts on a shown form; other modal forms are noted and closed.</summary>
-        private static Timer User(Func<Form, bool> act, Action<string> unexpected)
+        /// <summary>
+        /// The user at the visible forms: each tick acts on a shown form (a failure is noted and the form
+        /// closed); other modal forms are noted and closed.
+        /// </summary>
+        internal static Timer User(Func<Form, bool> act, Action<string> unexpected)
         {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (o, e) =>
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
-                    if (!act(form) && form.Modal)
+                {
+                    bool acted;
+                    try
+                    {
+                        acted = act(form);
+                    }
+                    catch (Exception x)
+                    {
+                        unexpected(x.Message);
+                        form.Close();
+                        continue;
+                    }
+                    if (!acted && form.Modal)
                     {
                         unexpected(form.GetType().Name + " \"" + form.Text + "\"");
                         form.Close();
                     }
+                }
             };
             timer.Start();
             return timer;
@@ -206,13 +222,7 @@ namespace Tests.P013
             var tree = (form as iwForms.iwFileSaveForm)?.Tree ?? (form as iwForms.iwFileOpenForm)?.Tree;
             if (tree == null)
                 return false;
-            TreeNode node = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Matter");
-            foreach (string name in below)
-            {
-                node.Expand();
-                node = node.Nodes.Cast<TreeNode>().Single(n => n.Text == name);
-            }
-            tree.SelectedNode = node;
+            Tests.P060.SaveOpenDialogTests.Pick(tree, new[] { "Matter" }.Concat(below).ToArray());
             form.AcceptButton.PerformClick();
             return true;
         }

@@ -45,38 +45,7 @@ namespace Tests.P060
 
         private static void SaveAndOpen() => Tests.P013.AddInDomain.Guard(() => SaveAndOpen(Tests.P013.AddInDomain.Data("url"), Tests.P013.AddInDomain.Data("folder")));
 
-        /// <summary>The user at the dialogs: each tick acts on the open form (the other forms are noted and closed).</summary>
-        private static Timer User(Action<Form> act, Action<string> unexpected)
-        {
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                {
-                    if (form is iwFileSaveForm || form is iwFileOpenForm)
-                    {
-                        try
-                        {
-                            act(form);
-                        }
-                        catch (Exception x)
-                        {
-                            unexpected(x.Message);
-                            form.Close();
-                        }
-                    }
-                    else if (form.Modal)
-                    {
-                        unexpected(form.GetType().Name + " \"" + form.Text + "\"");
-                        form.Close();
-                    }
-                }
-            };
-            timer.Start();
-            return timer;
-        }
-
-        private static void Pick(iwWorkTree tree, params string[] names)
+        internal static void Pick(iwWorkTree tree, params string[] names)
         {
             TreeNodeCollection nodes = tree.Nodes;
             TreeNode found = null;
@@ -117,13 +86,15 @@ namespace Tests.P060
 
                 // Save as: the save form; the user picks the folder, names the document and presses OK.
                 host.Open(file);
-                Timer user = User(form =>
+                Timer user = Tests.P013.AddInJobsTests.User(form =>
                 {
-                    var save = (iwFileSaveForm)form;
+                    if (!(form is iwFileSaveForm save))
+                        return false;
                     saveFormShown = true;
                     Pick(save.Tree, "Matter", "Decks P060");
                     save.SavedFileName = "Deck P060";
                     save.AcceptButton.PerformClick();
+                    return true;
                 }, f => unexpected = unexpected ?? f);
                 host.Click("daldaTia.WorkSiteSaveAs");
                 user.Dispose();
@@ -140,12 +111,14 @@ namespace Tests.P060
                 host.Idle();
 
                 // Open: the open form; the user picks that document and presses OK: it opens in PowerPoint.
-                user = User(form =>
+                user = Tests.P013.AddInJobsTests.User(form =>
                 {
-                    var open = (iwFileOpenForm)form;
+                    if (!(form is iwFileOpenForm open))
+                        return false;
                     openFormShown = true;
                     Pick(open.Tree, "Matter", "Decks P060", "Deck P060");
                     open.AcceptButton.PerformClick();
+                    return true;
                 }, f => unexpected = unexpected ?? f);
                 host.Click("daldaTia.WorkSiteOpen");
                 user.Dispose();
