@@ -184,9 +184,9 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 && (wsFilesHandler.SelectedFiles != null))
             {
                 IWEnumCallbackStatusType cbStatus = IWEnumCallbackStatusType.WICallbackStatusContinue;
-                // g_objWSExtensibility is used here without the null check that the pre-execute
+                // g_objWSExtensibility is used here with the same null check that the pre-execute
                 // call has.
-                g_objWSExtensibility.Fire_CommandPostExecuteSucceeded(wsFilesHandler, ref cbStatus);
+                g_objWSExtensibility?.Fire_CommandPostExecuteSucceeded(wsFilesHandler, ref cbStatus);
 
                 object objCompDoc = null;
                 if (wsFilesHandler.AttemptFileOperation == IWEnumAttemptFileOperation.WIAttemptFileOperationCompareDocument)
@@ -648,9 +648,16 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 object oReturnErrDetails = null;
                 if (g_objWSExtensibility != null)
                 {
-                    // In this path, unlike the files handler, a Cancel returned by pre-execute
-                    // does not stop Execute.
+                    // In this path, as in the files handler, a Cancel returned by pre-execute
+                    // stops Execute.
                     g_objWSExtensibility.Fire_CommandPreExecute(baseObject, ref oReturnErrDetails, ref cbStatus);
+                }
+                if (cbStatus == IWEnumCallbackStatusType.WICallbackStatusCancel)
+                {
+                    CancelDefault = false;
+                    Cancel = true;
+                    Log.Debug(string.Format("the command {0} has been cancelled by caller.", baseObject.Name), 0);
+                    return false;
                 }
                 baseObject.Execute();
 

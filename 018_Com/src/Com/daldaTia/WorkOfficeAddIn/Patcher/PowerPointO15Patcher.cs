@@ -1418,7 +1418,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
 				// Listeners get the chance to cancel before any merge starts. A cancel returns
 				// false with no message.
-				raiseEventExtension.Fire_MergeDocuments(activePresentation, wsFile.FullName, (int)enumAttemptFileOperation, ref cancel);
+				raiseEventExtension?.Fire_MergeDocuments(activePresentation, wsFile.FullName, (int)enumAttemptFileOperation, ref cancel);
 				if (cancel == true)
 				{
 					return false;

@@ -3101,7 +3101,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
                 int action = MergeDocumentConstants.MergeActionToDo_Compare;
                 bool cancel = false;
-                cmdExtensibility.Fire_MergeDocuments(origWDoc, options.RevisedDocument.FullName, action, ref cancel);
+                cmdExtensibility?.Fire_MergeDocuments(origWDoc, options.RevisedDocument.FullName, action, ref cancel);
                 if (cancel)
                 {
                     return null;
@@ -3204,7 +3204,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 {
                     wdMergeType = MergeDocumentConstants.MergeActionToDo_Compare;
                 }
-                raiseEventExtension.Fire_MergeDocuments(oCurDoc, wsFile.FullName, wdMergeType, ref cancel);
+                raiseEventExtension?.Fire_MergeDocuments(oCurDoc, wsFile.FullName, wdMergeType, ref cancel);
                 if (cancel)
                 {
                     return false;
@@ -3274,7 +3274,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
                 int action = MergeDocumentConstants.MergeActionToDo_Merge;
                 bool cancel = false;
-                raiseEventExtension.Fire_MergeDocuments(origWDoc, options.RevisedDocument.FullName, action, ref cancel);
+                raiseEventExtension?.Fire_MergeDocuments(origWDoc, options.RevisedDocument.FullName, action, ref cancel);
                 if (cancel)
                 {
                     return false;
