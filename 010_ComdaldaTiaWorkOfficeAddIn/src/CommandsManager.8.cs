@@ -564,12 +564,17 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     _blockTimerOnClosingPortableFile = true;
                 }
 
-                HandlePortableOriginalFile( wFile, ref Cancel, ref ExecStatus );
-
-                if( _handleCloseWithTimer )
+                try
                 {
-                    // resume the timer thread
-                    _blockTimerOnClosingPortableFile = false;
+                    HandlePortableOriginalFile( wFile, ref Cancel, ref ExecStatus );
+                }
+                finally
+                {
+                    if( _handleCloseWithTimer )
+                    {
+                        // resume the timer thread
+                        _blockTimerOnClosingPortableFile = false;
+                    }
                 }
 
                 if( Cancel || ( ExecStatus == IWCommandExecuteStatus.iWCommandStatusCancel ) )
