@@ -70,8 +70,8 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 return;
             }
 
-            // Declared outside both loops, so the delete loop below only calls GetOfficeDocument
-            // when no document is left over from the close loop.
+            // Declared outside both loops; the delete loop below looks the document up again for
+            // each file it handles.
             IWOfficeDocument? document = null;
 
             Log.TraceEnter($"FilesNeed2Close's count = {this._aFilesNeed2Close.Count}.");
@@ -79,9 +79,14 @@ namespace Com.daldaTia.WorkOfficeAddIn
             // breaks the enumerator in use. The walk then restarts from the first remaining entry,
             // so entries that were skipped are visited again.
             Dictionary<string, IWAddinInterfaces.IWAddinFile?>.Enumerator iteratorFileNeed2close = this._aFilesNeed2Close.GetEnumerator();
+            HashSet<string> deferredKeys = new HashSet<string>();
             while (iteratorFileNeed2close.MoveNext())
             {
                 KeyValuePair<string, IWAddinInterfaces.IWAddinFile?> entry = iteratorFileNeed2close.Current;
+                if (deferredKeys.Contains(entry.Key))
+                {
+                    continue;
+                }
                 IWAddinInterfaces.IWAddinFile? addinFile = entry.Value;
 
                 // Null entries are dropped so the list cannot keep a key that can never be
@@ -214,6 +219,10 @@ namespace Com.daldaTia.WorkOfficeAddIn
                             this._aFilesNeed2Close.Remove(entry.Key);
                             iteratorFileNeed2close = this._aFilesNeed2Close.GetEnumerator();
                         }
+                        else
+                        {
+                            deferredKeys.Add(entry.Key);
+                        }
                     }
                 }
 
@@ -242,14 +251,15 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     }
 
                     Log.Debug("OnHandlingPendingFiles: '" + addinFile.FullName + "'");
+                    document = null;
                     if (document == null)
                     {
                         document = OfficeApplication.GetOfficeDocument(addinFile.FullName, true);
                     }
 
                     // Deletes the file only when it exists, is not in use and has no open Office
-                    // document. If the delete fails, the entry is kept; the enumerator is still
-                    // reset, so the loop starts again from the beginning.
+                    // document. If the delete fails, the entry is kept and the loop moves on to the
+                    // next entry.
                     if ((FileUtil.FileExists(addinFile.FullName) == FileUtil.FileExistResult.fileExisted && !FileUtil.IsInUse(addinFile.FullName)) && (document == null))
                     {
                         Log.Debug("OnHandlingPendingFiles - file no longer exist: " + addinFile.FullName + ".");
@@ -260,8 +270,8 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
                             // JWORK-4309, notify post file deleted
                             this.NotifyFileDeleted(addinFile);
+                            iteratorFileNeed2close = this._aFilesNeed2Del.GetEnumerator();
                         }
-                        iteratorFileNeed2close = this._aFilesNeed2Del.GetEnumerator();
                     }
                 }
             }
