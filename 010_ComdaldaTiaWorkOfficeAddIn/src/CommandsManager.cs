@@ -318,9 +318,9 @@ namespace Com.daldaTia.WorkOfficeAddIn
         /// </summary>
         public int FilesTobeClosedCount
         {
-            // Throws when the timer mode is off, because _aFilesNeed2Close is never created in
-            // that mode.
-            get { return _aFilesNeed2Close.Count; }
+            // Returns zero when the timer mode is off, because _aFilesNeed2Close is never created
+            // in that mode.
+            get { return _aFilesNeed2Close?.Count ?? 0; }
         }
         public object LastActiveFile { get; set; }
         public string LastActiveFileName { get; set; }
