@@ -205,13 +205,15 @@ namespace Com.daldaTia.WorkOfficeAddIn
             // Captures the creating thread's dispatcher; the monitor task uses it for all browser
             // access.
             _threadingDispatcher = IWorkDispatcher.CurrentDispatcher.Invoke ();
-            // The monitor starts in the constructor and stops when the window handle is destroyed,
-            // not when the control is disposed.
+            // The monitor starts in the constructor and stops when the window handle is destroyed
+            // other than for recreation, not when the control is disposed.
             StartMonitor ();
         }
         public virtual bool IsHandleDestroyed { get; protected set; } = false;
         private void DocWebControl_HandleDestroyed (object sender, EventArgs e)
         {
+            if (RecreatingHandle)
+                return;
             IsHandleDestroyed = true;
             StopMonitor ();
         }
