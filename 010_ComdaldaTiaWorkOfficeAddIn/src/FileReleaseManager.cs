@@ -315,9 +315,9 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             bOK = true;
             // Once the file is checked in, the local copy is made read-only so it cannot be edited
-            // without a new checkout. The check reads ReturnWDocument.WDocument without testing it
-            // for null.
+            // without a new checkout. The check skips a result with no server document.
             if (closeFileCommand.ReturnWDocument != null &&
+                closeFileCommand.ReturnWDocument.WDocument != null &&
                 !closeFileCommand.ReturnWDocument.WDocument.IsCheckedOut &&
                 FileUtil.FileExists(closeFileCommand.ReturnWDocument.WDocument.FilePath) == 1)
             {
