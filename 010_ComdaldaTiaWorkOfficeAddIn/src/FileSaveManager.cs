@@ -1341,7 +1341,11 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
         public bool IsFileOpened(string filePath)
         {
-            return WOfficeApplication.IsFileOpened(filePath);
+            if (WOfficeApplication != null)
+            {
+                return WOfficeApplication.IsFileOpened(filePath);
+            }
+            return Patcher.BaseOfficeAppPatcher.GetOfficeObjectByFileName(_cmdMgr.Application, filePath) != null;
         }
 
         /// <summary>
