@@ -344,9 +344,10 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 return;
             }
 
-            // Any entry keyed by the file's full name is dropped first, because Dictionary.Add
-            // throws on a key that is already present.
+            // Any entry keyed by the file's full name or by the recorded path is dropped first,
+            // because Dictionary.Add throws on a key that is already present.
             RemoveAddinFromCachedList(preSaveFile);
+            RemoveFromCachedList(pathWildcardString);
 
             // The file is recorded only if it is still open and on disk. The stored UTC write time
             // is what the close handler compares to detect later edits.
