@@ -15,13 +15,13 @@ namespace Com.daldaTia.WorkOfficeAddIn
 		}
 
 		/// <summary>
-		/// Callers still holding RegOptions see that collection emptied once this object is
+		/// Callers still holding RegOptions keep that collection intact after this object is
 		/// finalized.
 		/// </summary>
 		~RegMgr()
 		{
 			if (null != _wRegOptions)
-				_wRegOptions.Clear();
+				_wRegOptions = null;
 		}
 
 		public WOptions RegOptions
