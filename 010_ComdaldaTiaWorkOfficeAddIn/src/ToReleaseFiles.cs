@@ -6,6 +6,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading;
 using Com.daldaTia.IWAddinInterfaces;
 using Com.daldaTia.iwAddinObjects;
 using Com.daldaTia.iwCommandUtilities;
@@ -96,9 +97,9 @@ namespace Com.daldaTia.WorkOfficeAddIn
         }
 
         /// <summary>
-        /// Runs until the queue has stopped and nothing is pending. TryTake without a timeout does
-        /// not wait, so an empty queue clears _isRunning, and the loop then continues only while
-        /// _hashSet has entries.
+        /// Runs until the queue has stopped and nothing is pending. TryTake waits for an item until
+        /// adding is complete, so only a completed empty queue clears _isRunning, and the loop then
+        /// continues only while _hashSet has entries.
         /// </summary>
         public void MonitorAndReleaseFiles()
         {
@@ -107,7 +108,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 IWAddinFile wAddinFile = null;
                 try
                 {
-                    _isRunning = _queue.TryTake(out wAddinFile);
+                    _isRunning = _queue.TryTake(out wAddinFile, Timeout.Infinite);
                 }
                 catch (InvalidOperationException)
                 {
