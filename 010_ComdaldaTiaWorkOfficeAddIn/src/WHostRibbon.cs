@@ -175,8 +175,9 @@ namespace Com.daldaTia.WorkOfficeAddIn
         {
             if (_wsCmdMgr == null)
             {
-                _wsCmdMgr = new CommandsManager();
-                InitializeCommandsManager(_wsCmdMgr);
+                CommandsManager cmdMgr = new CommandsManager();
+                InitializeCommandsManager(cmdMgr);
+                _wsCmdMgr = cmdMgr;
                 _wsCmdMgr.OnUpdateCommandUI += CmdMgr_OnUpdateCommandUI;
             }
         }

@@ -886,8 +886,8 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
         /// <summary>
         /// Each object is created only if missing, so repeated calls are harmless. Exceptions are
-        /// only written to the console, so a failure can leave _wsCmdMgr null and every callback
-        /// that checks it inactive.
+        /// logged and a commands manager that failed to initialize is not kept, so a failure can
+        /// leave _wsCmdMgr null and every callback that checks it inactive.
         /// </summary>
         private void InitializeAddInObjects()
         {
@@ -896,13 +896,14 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 if (_wsCmdMgr == null)
                 {
                     Microsoft.Office.Interop.Excel.Application App = Globals.ThisAddIn.Application;
-                    _wsCmdMgr = new CommandsManager();
-                    _wsCmdMgr.Initialize(App, App.Name, App.Version, Globals.ThisAddIn.CommandExtensibility, XlRibbon.EXCEL_ID);
-                    _wsCmdMgr.OnUpdateCommandUI += new OnUpdateCommandUIHandler(CmdMgr_OnUpdateCommandUI);
-                    _wsCmdMgr.OnFileUpdated += new OnOfficeFileUpdatedHandler(CmdMgr_OnFileUpdated);
-                    _wsCmdMgr.OnCommandFired += new OnCommandFiredHandler(CmdMgr_OnCommandFired);
+                    CommandsManager cmdMgr = new CommandsManager();
+                    cmdMgr.Initialize(App, App.Name, App.Version, Globals.ThisAddIn.CommandExtensibility, XlRibbon.EXCEL_ID);
+                    cmdMgr.OnUpdateCommandUI += new OnUpdateCommandUIHandler(CmdMgr_OnUpdateCommandUI);
+                    cmdMgr.OnFileUpdated += new OnOfficeFileUpdatedHandler(CmdMgr_OnFileUpdated);
+                    cmdMgr.OnCommandFired += new OnCommandFiredHandler(CmdMgr_OnCommandFired);
                     // Backstage starts as visible until the first hide callback clears it.
-                    _wsCmdMgr.BackStageVisible = true;
+                    cmdMgr.BackStageVisible = true;
+                    _wsCmdMgr = cmdMgr;
                 }
 
                 if (_connectHost == null)
@@ -921,7 +922,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.Message);
+                Log.PublishException(ExceptionType.USER, e, "InitializeAddInObjects", 0);
             }
         }
 

@@ -908,9 +908,10 @@ namespace Com.daldaTia.WorkOfficeAddIn
             // manager, so the manager is created first.
             if (this._wsCmdMgr == null)
             {
-                this._wsCmdMgr = new CommandsManager();
-                this._wsCmdMgr.Initialize(this._pptThisAddIn.Application, this._pptThisAddIn.Application.Name,
+                CommandsManager cmdMgr = new CommandsManager();
+                cmdMgr.Initialize(this._pptThisAddIn.Application, this._pptThisAddIn.Application.Name,
                     this._pptThisAddIn.Application.Version, this._pptThisAddIn.CommandExtensibility, PPT_ID);
+                this._wsCmdMgr = cmdMgr;
                 this._wsCmdMgr.OnUpdateCommandUI += new OnUpdateCommandUIHandler(CmdMgr_OnUpdateCommandUI);
                 this._wsCmdMgr.OnFileUpdated += new OnOfficeFileUpdatedHandler(CmdMgr_OnFileUpdated);
                 this._wsCmdMgr.OnCommandFired += new OnCommandFiredHandler(CmdMgr_OnCommandFired);
