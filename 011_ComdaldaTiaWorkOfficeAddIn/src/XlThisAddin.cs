@@ -149,7 +149,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
     /// <returns>System.Object.</returns>
     public object RequestComAddInAutomationService()
     {
-      if (this._addinCmdMgr == null)
+      if (this._addinCmdMgr == null && CreateRibbonExtensibilityObject() != null)
       {
         // The manager is assigned before the host is created, so the host is built only on the
         // first request and later calls return the cached manager.
