@@ -613,6 +613,8 @@ public partial class ConnectPowerPoint : IDisposable
         catch (Exception ex)
         {
             WProdCloudLog.PublishException(ExceptionType.INTEROP, ex);
+            ComUtil.PopCheckpoint(Pres);
+            EndHandlingPresentation(Pres, locked);
             return;
         }
 
@@ -787,7 +789,7 @@ public partial class ConnectPowerPoint : IDisposable
         string fileName = addinFile.FullName;
         if (wAddinDetectFile.CloseSource)
         {
-            activeFileClosed = false;
+            activeFileClosed = true;
             AddDocumentToPostOpen(fileName);
             if (wAddinDetectFile.ExistingOpenedFile != null)
             {
@@ -1130,7 +1132,7 @@ public partial class ConnectPowerPoint : IDisposable
             SaveAsUI = -1
         };
 
-        WPlugInHost.ThisHost.OnAction(PowerPointPlugInHost.SupportedActions.OnBeforeSave, e);
+        WPlugInHost.ThisHost?.OnAction(PowerPointPlugInHost.SupportedActions.OnBeforeSave, e);
 
         // Plug-ins can only set Cancel, never clear a cancel set earlier by Office or another
         // handler.
