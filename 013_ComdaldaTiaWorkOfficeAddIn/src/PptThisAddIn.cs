@@ -71,7 +71,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
         public object RequestComAddInAutomationService()
         {
-            if (_addinCmdMgr == null)
+            if (_addinCmdMgr == null && CreateRibbonExtensibilityObject() != null)
             {
                 _addinCmdMgr = _ribbon.GetWrapCommandsManager();
                 WPlugInHostFactory.CreatePowerPointPlugInHost(_addinCmdMgr.getWOptions(), true);

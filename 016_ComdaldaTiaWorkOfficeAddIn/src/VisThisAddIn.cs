@@ -96,11 +96,11 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
         /// <summary>
         /// Runs its setup only while _addinCmdMgr is null, so each call returns the same manager
-        /// until OnShutdown clears it. Needs _ribbon to have been created first.
+        /// until OnShutdown clears it. Creates the ribbon first if it is missing.
         /// </summary>
         public Object RequestComAddInAutomationService()
         {
-            if (_addinCmdMgr == null)
+            if (_addinCmdMgr == null && CreateRibbonExtensibilityObject() != null)
             {
                 _addinCmdMgr = _ribbon.GetWrapCommandsManager();
                 // The host is created before the ribbon is attached, so the ribbon goes to this

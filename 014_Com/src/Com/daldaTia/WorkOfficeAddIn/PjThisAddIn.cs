@@ -120,6 +120,14 @@ namespace Com.daldaTia.WorkOfficeAddIn
             // shutdown builds it again.
             if (_addinCmdMgr == null)
             {
+                if (_ribbon == null)
+                {
+                    CreateRibbonExtensibilityObject();
+                }
+                if (_ribbon == null)
+                {
+                    return null;
+                }
                 _addinCmdMgr = _ribbon.GetWrapCommandsManager() as WrapCommandsManager;
 
                 global::daldaTia.Work.Tools.WPlugInHostFactory.CreateProjectPlugInHost(_addinCmdMgr.getWOptions(), true);
