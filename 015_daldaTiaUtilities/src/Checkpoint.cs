@@ -20,6 +20,12 @@ namespace daldaTia.Utilities
         /// nested types are separate entries.
         /// </summary>
         private static List<Type> HiddenClassList { get; set; }
+
+        /// <summary>
+        /// Instances whose properties are being dumped on the current thread, outermost first.
+        /// </summary>
+        [ThreadStatic]
+        private static List<object> dumpPath;
         #region asserts
 
         #region hide/show checkpoints
@@ -226,6 +232,17 @@ namespace daldaTia.Utilities
         /// <returns>human readable values of the public properties of an instance</returns>
         private static string ObjectValue(string indent, Type t, object instance)
         {
+            if (dumpPath == null)
+            {
+                dumpPath = new List<object>();
+            }
+
+            // An instance already being dumped further up is not expanded again.
+            if (dumpPath.Exists(o => ReferenceEquals(o, instance)))
+            {
+                return indent + "<cycle> already shown above" + Environment.NewLine;
+            }
+
             StringBuilder instanceValue = new StringBuilder();
 
             // A type with no public properties prints its ToString. Indexed properties are listed
@@ -266,7 +283,15 @@ namespace daldaTia.Utilities
                     {
                         // The nested dump uses the declared property type, not the runtime type of
                         // the value.
-                        instanceValue.Append(Checkpoint.ObjectValue(indent, property, property.GetValue(instance)));
+                        dumpPath.Add(instance);
+                        try
+                        {
+                            instanceValue.Append(Checkpoint.ObjectValue(indent, property, property.GetValue(instance)));
+                        }
+                        finally
+                        {
+                            dumpPath.RemoveAt(dumpPath.Count - 1);
+                        }
                     }
                 }
             }
