@@ -2161,8 +2161,8 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         }
         /// <summary>
         /// Runs Excel's own File Open dialog, with DefaultFilePath temporarily set to defaultPath.
-        /// Returns true only when the normal workbook count went up. The starting count includes
-        /// protected-view windows, so a file opened in protected view is not counted as opened.
+        /// Returns true only when the normal workbook count went up. The starting count excludes
+        /// protected-view windows, and a file opened in protected view is not counted as opened.
         /// </summary>
         internal static Boolean NativeFileOpen(Microsoft.Office.Interop.Excel._Application xlApp, string defaultPath)
         {
@@ -2177,7 +2177,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             Microsoft.Office.Interop.Excel.Workbooks wbs = null;
 
             string savedDefaultPath = (xlApp != null) ? xlApp.DefaultFilePath : null;
-            int savedWbsCount = ExcelO15Patcher.GetWorkbookCount(xlApp, true, false, string.Empty);
+            int savedWbsCount = ExcelO15Patcher.GetWorkbookCount(xlApp, false, false, string.Empty);
 
             try
             {
@@ -2314,7 +2314,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     // The open call passes readOnly (true) as its 13th argument, the AddToMru
                     // position of Workbooks.Open.
                     wbResult = (wbs != null) 
-                                        ? wbs.Open(fileName, missing, updateLinks, missing, missing, missing, missing, missing, missing, readOnlyParm, missing, missing, readOnly, missing, repair) 
+                                        ? wbs.Open(fileName, updateLinks, missing, missing, missing, missing, readOnlyParm, missing, missing, missing, missing, missing, readOnly, missing, repair) 
                                         : null;
                     if((wbResult == null) || ( !isPromoted && String.IsNullOrEmpty(wbResult.Path)))
                     {
