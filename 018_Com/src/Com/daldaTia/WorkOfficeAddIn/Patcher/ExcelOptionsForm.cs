@@ -126,6 +126,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                         if (m_exportParameters.KeepIRM == true)
                         {
                             checkBoxPreserve.Enabled = true;
+                            checkBoxPreserve.Checked = true;
                         }
                         break;
                 }
