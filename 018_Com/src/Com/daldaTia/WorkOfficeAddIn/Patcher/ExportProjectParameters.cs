@@ -107,11 +107,17 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
                         outerSubkey.SetValue(strIncludeDocumentMarkup, IncludeDocumentMarkup);
 
-                        // If FromDate or ToDate is null, SetValue throws and the result turns
-                        // false after the earlier values were already written.
-                        outerSubkey.SetValue(strFromDate, FromDate);
+                        // SetValue cannot store a null value, so a date that is not set is
+                        // removed instead, which Load reads back as no range.
+                        if (FromDate != null)
+                            outerSubkey.SetValue(strFromDate, FromDate);
+                        else
+                            outerSubkey.DeleteValue(strFromDate, false);
 
-                        outerSubkey.SetValue(strToDate, ToDate);                
+                        if (ToDate != null)
+                            outerSubkey.SetValue(strToDate, ToDate);
+                        else
+                            outerSubkey.DeleteValue(strToDate, false);
 
                         // Done with this subkey.
                         outerSubkey.Close();
