@@ -209,7 +209,10 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                         groupBoxPDF.Visible = false;
                         groupBoxXPS.Visible = true; 
                         if (m_exportParameters.KeepIRM)
+                        {
                             checkBoxPreserve.Enabled=true;
+                            checkBoxPreserve.Checked=true;
+                        }
                         break;
                 }
 
