@@ -463,7 +463,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
 		internal static int GetActivePresentationFileFormat(PowerPoint.Application pptApp)
 		{
-			return GetPresentationSavedFormat(pptApp, null);
+			return GetPresentationSavedFormat(pptApp, GetActivePresentation(pptApp));
 		}
 
 		
@@ -1461,9 +1461,9 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 		{
 			Log.TraceEnter();
 			bool bRet = false;
-			// The count taken before the command includes protected view windows, but the
-			// comparison after it uses Presentations only.
-			int _iCount = GetPresentationCount(pptApp, true, false, string.Empty);
+			// The count taken before the command and the comparison after it both use
+			// Presentations only.
+			int _iCount = GetPresentationCount(pptApp, false, false, string.Empty);
 
 			try
 			{
@@ -1639,12 +1639,11 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 				else
 				{
 					FileUtil.EnsureDirectoryExists(newFileName, true);
-					// -1 means "derive the format". Because null is passed here,
-					// GetPresentationSavedFormat returns ppSaveAsDefault when presentations are
-					// open, and -1 otherwise.
+					// -1 means "derive the format" from the presentation's current file, via
+					// GetPresentationSavedFormat.
 					if (fileFormat == -1)
 					{
-						fileFormat = GetPresentationSavedFormat(pptApp, null);
+						fileFormat = GetPresentationSavedFormat(pptApp, presentation);
 					}
 
 					presentation.SaveAs(newFileName, (PpSaveAsFileType)fileFormat,
