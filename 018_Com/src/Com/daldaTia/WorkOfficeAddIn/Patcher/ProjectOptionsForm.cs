@@ -46,6 +46,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 			ExportParams.Load();
 			cbDocumentProperties.Checked = ExportParams.IncludeDocProperties;
 			cbDocumentShowingMarkup.Checked = ExportParams.IncludeDocumentMarkup;
+			cbArchiveFormat.Checked = ExportParams.ArchiveFormat;
 			// A range is restored only when both dates are stored; if either is missing the dialog
 			// falls back to exporting all dates.
 			if(ExportParams.FromDate == null || ExportParams.ToDate == null)
