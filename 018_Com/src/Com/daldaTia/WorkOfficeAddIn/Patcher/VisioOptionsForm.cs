@@ -22,6 +22,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         {
             this.Load += new System.EventHandler(this.VisioOptionsForm_Load);
             this.radioButtonPages.CheckedChanged += new System.EventHandler(this.RadioButtonPages_CheckedChanged);
+            this.checkBoxISO.CheckedChanged += new System.EventHandler(this.checkBoxISO_CheckedChanged);
         }
 
         /// <summary>
@@ -82,6 +83,8 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     this.radioButtonPages.Checked = true;
                     this.domainUpDown1.Enabled = true;
                     this.domainUpDown2.Enabled = true;
+                    this.domainUpDown1.Value = this.m_exportParameters.Start;
+                    this.domainUpDown2.Value = this.m_exportParameters.End;
                     this.label3.Enabled = true;
                     this.label4.Enabled = true;
                     break;
