@@ -875,7 +875,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                                                 (int)Convert.ChangeType(sPageRange, typeof(int)),
                                                 TotalPages,
                                                 pageFrom,
-                                                (int)Convert.ChangeType(pagesRange.Substring(sPos), typeof(int)));
+                                                (int)Convert.ChangeType(pagesRange.Substring(sPos + 1), typeof(int)));
                 }
                 else
                 {
@@ -1295,11 +1295,11 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                             intPrintedPages += GetRealPrintedPages(nPages, nPages, nOrder);
                         }
                     }
-                    else if (partial.Substring(0, 2).IndexOf("p") >= 0 && dashPos < 0)  // trace string with P tag
+                    else if (partial.Substring(0, Math.Min(2, partial.Length)).IndexOf("p") >= 0 && dashPos < 0)  // trace string with P tag
                     {
                         intPrintedPages += GetPrintPPosPages(wdApp, partial.IndexOf("p"), partial.IndexOf("s"), partial, TotalPages, 0, nOrder);
                     }
-                    else if (partial.Substring(0, 2).IndexOf("s") >= 0 && dashPos < 0)// trace string with S tag
+                    else if (partial.Substring(0, Math.Min(2, partial.Length)).IndexOf("s") >= 0 && dashPos < 0)// trace string with S tag
                     {
                         intPrintedPages += GetPrintSPosPages(wdApp, partial.IndexOf("s"), partial, nOrder == 0 ? -1 : nOrder);
                     }
