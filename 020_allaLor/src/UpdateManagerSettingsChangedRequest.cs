@@ -46,7 +46,7 @@ namespace allaLor
       {
         equals = false;
       }
-      else
+      else if (toExamine.Message is WIPCUpdateManagerSettingsChangedMessage)
       {
         var toExamineMessage = (WIPCUpdateManagerSettingsChangedMessage)toExamine.Message;
         var myMessage = (WIPCUpdateManagerSettingsChangedMessage)Message;
