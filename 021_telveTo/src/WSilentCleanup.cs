@@ -102,6 +102,7 @@ namespace telveTo
                 cleanProcess.ErrorDataReceived += CleanupProcess_ErrorDataReceived;
                 WLogger.Info("working directory: " + cleanProcess.StartInfo.WorkingDirectory);
                 cleanProcess.Start();
+                cleanProcess.BeginOutputReadLine();
                 return WaitForCleanupExit(cleanProcess);
             }
         }
