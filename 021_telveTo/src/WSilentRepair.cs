@@ -123,8 +123,8 @@ namespace telveTo
                     repairProcessInfo.CreateNoWindow = true;
                     repairProcessInfo.RedirectStandardInput = true;
                     repairProcessInfo.RedirectStandardOutput = true;
-                    // Standard error is redirected, but the asynchronous read is never started, so
-                    // RepairProcess_ErrorDataReceived stays idle.
+                    // Standard output and error are read asynchronously once the process starts, and
+                    // error lines go to RepairProcess_ErrorDataReceived.
                     repairProcessInfo.RedirectStandardError = true;
                     repairProcessInfo.Verb = "runas";
                     repairProcessInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -133,6 +133,8 @@ namespace telveTo
                 repairProcess.ErrorDataReceived += RepairProcess_ErrorDataReceived;
                 WLogger.Info("working directory: " + repairProcessInfo.WorkingDirectory);
                 repairProcess.Start();
+                repairProcess.BeginOutputReadLine();
+                repairProcess.BeginErrorReadLine();
                 return WaitForSetupExit(repairProcess);
             }
         }
@@ -180,9 +182,9 @@ namespace telveTo
 
             WLogger.Error(string.Format("Repair exitTime : {0}, Failed: {1}", repairProcess.ExitTime, IssFileManager.GetRepairResponseString(result)));
             Status = EStatus.failed;
-            // Failures return the raw response result, which a caller can confuse with 0 or -1
-            // only if setup exited non-zero while the file reported those values.
-            return result;
+            // Failures return the raw response result, or setup's exit code when the file reported 0;
+            // a caller can confuse this with -1 only if setup exited non-zero while the file reported -1.
+            return result == 0 ? repairProcess.ExitCode : result;
         }
 
         private void RepairProcess_ErrorDataReceived(object sender, DataReceivedEventArgs e)

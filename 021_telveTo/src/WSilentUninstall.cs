@@ -186,8 +186,8 @@ namespace telveTo
                 proc.StartInfo.ErrorDialog = false;
                 proc.StartInfo.UseShellExecute = false;
                 proc.StartInfo.CreateNoWindow = true;
-                // Output streams are redirected, but BeginErrorReadLine is never called, so
-                // ErrorDataReceived will not fire.
+                // Output streams are redirected and read asynchronously once the process starts,
+                // and error lines go to UninstallProcess_ErrorDataReceived.
                 proc.StartInfo.RedirectStandardInput = true;
                 proc.StartInfo.RedirectStandardOutput = true;
                 proc.StartInfo.RedirectStandardError = true;
@@ -197,6 +197,8 @@ namespace telveTo
 
                 WLogger.Info("working directory: " + proc.StartInfo.WorkingDirectory);
                 proc.Start();
+                proc.BeginOutputReadLine();
+                proc.BeginErrorReadLine();
 
                 return WaitForInstallShieldExit(proc);
             }

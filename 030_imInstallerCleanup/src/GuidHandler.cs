@@ -319,6 +319,7 @@ namespace imInstallerCleanup
 
 				WLogger.Info(uninstallProcess.StartInfo.FileName + " " + uninstallProcess.StartInfo.Arguments);
 				uninstallProcess.Start();
+				uninstallProcess.BeginOutputReadLine();
 
 				return WaitForInstallShieldExit(uninstallProcess, issOutputLog);
 			}
@@ -537,6 +538,7 @@ namespace imInstallerCleanup
 
 				WLogger.Info(uninstallProcess.StartInfo.FileName + " " + uninstallProcess.StartInfo.Arguments);
 				uninstallProcess.Start();
+				uninstallProcess.BeginOutputReadLine();
 				WLogger.Info($"UninstallMsiBundle StartTime: {uninstallProcess.StartTime}");
 				uninstallProcess.WaitForExit((int)TimeSpan.FromMinutes(10).TotalMilliseconds);
 				WLogger.Info($"UninstallMsiBundle EndTime: {uninstallProcess.ExitTime}, Exited: {uninstallProcess.HasExited}");
@@ -585,6 +587,7 @@ namespace imInstallerCleanup
 
 					WLogger.Info(uninstallProcess.StartInfo.FileName + " " + uninstallProcess.StartInfo.Arguments);
 					uninstallProcess.Start();
+					uninstallProcess.BeginOutputReadLine();
 					WLogger.Info($"UninstallMsi StartTime: {uninstallProcess.StartTime}");
 					uninstallProcess.WaitForExit((int)TimeSpan.FromMinutes(10).TotalMilliseconds);
 					WLogger.Info($"UninstallMsi EndTime: {uninstallProcess.ExitTime}, Exited: {uninstallProcess.HasExited}");
