@@ -206,7 +206,7 @@ namespace telveTo
 
         /// <summary>
         /// Returns 0 on success, 3010 when a reboot is needed, or the response result code on
-        /// failure.
+        /// failure (the engine exit code when that result is zero).
         /// </summary>
         private int WaitForInstallShieldExit(Process uiProcess)
         {
@@ -271,7 +271,7 @@ namespace telveTo
 
             Status = EStatus.failed;
 
-            return rresult;
+            return rresult != 0 ? rresult : uiProcess.ExitCode;
         }
 
         private void UninstallProcess_ErrorDataReceived(object sender, DataReceivedEventArgs e)
