@@ -752,15 +752,16 @@ namespace TORVARO
         }
 
         /// <summary>
-        /// Deletes the profiles and then the requests for the given IDs. Unlike the other methods,
-        /// it takes no mutex and calls InitializeDb every time. A null or empty list counts as
+        /// Deletes the profiles and then the requests for the given IDs. It holds m_oMutex like
+        /// the other methods, and calls InitializeDb every time. A null or empty list counts as
         /// success. Any exception is logged and gives false, and the connection is always closed at
         /// the end.
         /// </summary>
         public bool DeleteFilingRequests(List<int> RequestIds)
         {
             bool bDeleted = false;
-           
+
+            this.m_oMutex.WaitOne();
             try
             {
                 if (this.InitializeDb())
@@ -822,7 +823,9 @@ namespace TORVARO
             }
             finally
             {
-                _sqlceConnectionObject.Close();
+                _sqlceConnectionObject?.Close();
+
+                this.m_oMutex.ReleaseMutex();
             }
 
             return bDeleted;
