@@ -243,7 +243,7 @@ namespace TORVARO
                     {
                         sqlCommand.Connection = _sqlceConnectionObject;
                         //Prepare Select Statement, this helps to get Autoincremented SID
-                        sqlCommand.CommandText = "SELECT SID FROM FOLDER_INFO with (nolock) WHERE RequestTime = '" + sRequestTime + "'";
+                        sqlCommand.CommandText = "SELECT @@IDENTITY AS SID";
 
                         using (var sqlReader = sqlCommand.ExecuteReader())
                         {
@@ -406,13 +406,13 @@ namespace TORVARO
                     {
                         try
                         {
-                            if (nSID > 0)
+                            if (nSID > 0 && nRetryCount > 0)
+                            {
+                                sqlCommand.CommandText = string.Format(@"UPDATE FOLDER_INFO SET TaskStatus = {0}, RetryCount = {1}  WHERE SID = {2}", nTaskStatus, nRetryCount, nSID);
+                            }
+                            else if (nSID > 0)
                             {
                                 sqlCommand.CommandText = string.Format(@"UPDATE FOLDER_INFO SET TaskStatus = {0}  WHERE SID = {1}", nTaskStatus, nSID);
-                            }
-                            else if (nRetryCount > 0)
-                            {
-                                sqlCommand.CommandText = string.Format(@"UPDATE FOLDER_INFO SET RetryCount = {0}  WHERE SID = {1}", nRetryCount, nSID);
                             }
                             else
                             {

@@ -1,7 +1,7 @@
 // Stands for SQL Server Compact's ADO.NET provider (System.Data.SqlServerCe), which is not served.
 // Only the members the project calls, handing on to SQLite: an .sdf file made here is a SQLite
 // file (password applied by the SQLite3MC library). SQL CE's dialect is turned into SQLite's
-// (IDENTITY, WITH (NOLOCK), TOP, INFORMATION_SCHEMA) and SQL CE's result types are kept
+// (IDENTITY, @@IDENTITY, WITH (NOLOCK), TOP, INFORMATION_SCHEMA) and SQL CE's result types are kept
 // (int identity columns and counts read as Int32; a unique-key clash is native error 25016).
 using System.Collections;
 using System.Collections.Generic;
@@ -43,6 +43,7 @@ namespace System.Data.SqlServerCe
         {
             if (string.IsNullOrEmpty(sql)) return sql;
             sql = Regex.Replace(sql, @"\bwith\s*\(\s*nolock\s*\)", "", I);
+            sql = Regex.Replace(sql, @"@@IDENTITY\b", "last_insert_rowid()", I);
             sql = Regex.Replace(sql, @"\b(?:big)?int(\s+constraint\s+\w+)?\s+primary\s+key\s+identity\s*\(\s*\d+\s*,\s*\d+\s*\)", "INTEGER$1 PRIMARY KEY AUTOINCREMENT", I);
             sql = Regex.Replace(sql, @"\bINFORMATION_SCHEMA\.TABLES\b", "(SELECT name AS TABLE_NAME FROM sqlite_master WHERE type = 'table')", I);
             sql = Regex.Replace(sql, @"\bINFORMATION_SCHEMA\.COLUMNS\b", "(SELECT m.name AS TABLE_NAME, p.name AS COLUMN_NAME, p.type AS DATA_TYPE FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type = 'table')", I);
