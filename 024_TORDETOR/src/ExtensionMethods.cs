@@ -87,12 +87,12 @@ namespace TORDETOR
         //------------------------------------------------------------------------------------------
         private static bool IsExpectedOutcome(string command, int returnCode)
         {
-            // Classifies the statement by its first six characters, e.g. "ALTER TABLE" gives
-            // "ALTER " which Trim turns into "ALTER". Text of five characters or fewer classifies
-            // as empty and takes the default branch.
-            string sCommand = string.IsNullOrEmpty(command) || command.Length <= 5
+            // Classifies the statement by its first six characters after leading white space,
+            // e.g. "ALTER TABLE" gives "ALTER " which Trim turns into "ALTER". Text of five
+            // characters or fewer classifies as empty and takes the default branch.
+            string sCommand = string.IsNullOrEmpty(command) || command.Trim().Length <= 5
                                   ? string.Empty
-                                  : command.Substring(0, 6).ToUpperInvariant().Trim();
+                                  : command.Trim().Substring(0, 6).ToUpperInvariant().Trim();
 
             switch (sCommand)
             {

@@ -60,10 +60,10 @@ namespace MigrateDb
         /// <returns>True if it is either a non negative value n or value returned is -1 for rest</returns>
         private static bool IsExpectedOutcome(string command, int returnCode)
         {
-            // The first six characters, upper-cased, decide the verb. Commands of five or fewer
-            // characters get an empty determiner and are expected to return -1. Leading spaces are
-            // kept in the substring, so " UPDATE" is not recognised as an UPDATE.
-            string determiner = (!string.IsNullOrEmpty(command) && command.Length > 5) ? command.Substring(0, 6).ToUpperInvariant().Trim() : string.Empty;
+            // The first six characters after leading white space, upper-cased, decide the verb.
+            // Commands of five or fewer such characters get an empty determiner and are expected
+            // to return -1.
+            string determiner = (!string.IsNullOrEmpty(command) && command.Trim().Length > 5) ? command.Trim().Substring(0, 6).ToUpperInvariant().Trim() : string.Empty;
 
             if (determiner == "UPDATE" || determiner == "INSERT" || determiner == "DELETE")
             {
