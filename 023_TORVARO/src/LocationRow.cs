@@ -106,9 +106,11 @@ namespace TORVARO
                     }
                 }                
             }
-            // Called even when row or map is null; ht is then null and the indexing in WriteToLog
-            // throws.
-            WriteToLog(result);
+            // Logged only when a row and a map were given.
+            if (result != null)
+            {
+                WriteToLog(result);
+            }
             return result;
         }
 
