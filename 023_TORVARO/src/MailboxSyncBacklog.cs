@@ -141,6 +141,8 @@ namespace TORVARO
                     // committed and the method returns false.
                     using (SqlCeTransaction transaction = Connection.BeginTransaction())
                     {
+                        InsertCmd.Transaction = transaction;
+                        ExistCmd.Transaction = transaction;
                         foreach (IWEmailProfile item in candidates)
                         {
                             // Exists runs on the same open connection, so this check also sees
@@ -190,6 +192,7 @@ namespace TORVARO
 
                     using (SqlCeTransaction transaction = Connection.BeginTransaction())
                     {
+                        DeleteCmd.Transaction = transaction;
                         foreach (IWEmailProfile item in candidates)
                         {
                             DeleteCmd.Parameters["@SERVERNAME"].Value = server;
@@ -332,6 +335,7 @@ namespace TORVARO
                     using (SqlCeTransaction transaction = Connection.BeginTransaction())
                     {
                         DateTime current = DateTime.UtcNow;
+                        UpdateRetryCountCmd.Transaction = transaction;
                         foreach (IWEmailProfile item in candidates)
                         {
                             UpdateRetryCountCmd.Parameters["@SERVERNAME"].Value = server;
