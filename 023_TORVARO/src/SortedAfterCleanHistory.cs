@@ -52,10 +52,7 @@ namespace TORVARO
 
         public int Compare(FileInfo x, FileInfo y)
         {
-            if (x.LastWriteTime > y.LastWriteTime)
-                return +1;
-            else
-                return -1;
+            return DateTime.Compare(x.LastWriteTime, y.LastWriteTime);
         }
 
         #endregion
