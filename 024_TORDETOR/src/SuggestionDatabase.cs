@@ -104,7 +104,7 @@ namespace TORDETOR
 
         protected override string DBFileName => SUGGESTION_DB_NAME;
 
-        public override TORVARO.Common.DatabaseType DbType { get; }
+        public override TORVARO.Common.DatabaseType DbType => TORVARO.Common.DatabaseType.Suggestion;
 
         private WQueryAgent GetQueryAgent()
         {
