@@ -2842,7 +2842,7 @@ namespace TORDETOR
                         .Add("filingStatusCode", DbType.Int32, inputParser.FilingStatusCode)
                         .Add("deleteAfterFiling", DbType.Int32, inputParser.DeleteAfterFiling)
                         .Add("retryCount", DbType.Int32, nRetryCount)
-                        .Add("lastRetryTime", System.DateTime.UtcNow.ToString("yyyy-MM-dd hh:mm:ss.fff"))
+                        .Add("lastRetryTime", System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff"))
                         .Add("requestStatus", DbType.Int32, inputParser.RequestStatus);
 
                     nRowsAffected = connection.ExecuteNonQuery(sqlQuery, sqlParameters);
@@ -2863,7 +2863,7 @@ namespace TORDETOR
                 {
                     ParametersBuilder sqlParameters = ParametersBuilder.CreateInstance().
                         Add("requestID", DbType.Int32, nRequestID).
-                        Add("lastRetryTime", System.DateTime.UtcNow.ToString("yyyy-MM-dd hh:mm:ss.fff"));
+                        Add("lastRetryTime", System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                     var sqlQuery = $"UPDATE FILING_REQUESTS SET RetryCount = RetryCount + 1, LastRetryTime = @lastRetryTime WHERE REQUEST_ID = @requestID;";
                     nRowsAffected = connection.ExecuteNonQuery(sqlQuery, sqlParameters);
                 }
