@@ -2896,6 +2896,8 @@ namespace TORDETOR
                 }
                 catch (Exception ex)
                 {
+                    // The transaction was rolled back, so no row counts as changed.
+                    nRowsAffected = 0;
                     WProdCloudLog.PublishException(ExceptionType.Error, ex, ex.Message);
                 }
                 return nRowsAffected;
@@ -2993,6 +2995,8 @@ namespace TORDETOR
                 }
                 catch (Exception ex)
                 {
+                    // The transaction was rolled back, so no row counts as changed.
+                    nRowsAffected = 0;
                     WProdCloudLog.PublishException(ExceptionType.Error, ex, ex.Message);
                 }
                 return nRowsAffected;

@@ -50,8 +50,9 @@ namespace TORDETOR
             catch (Exception exp)
             {
                 WProdCloudLog.PublishException(ExceptionType.ExceptionError, exp, exp.Message);
+                throw;
             }
-            // Set even when Commit throws, so Dispose never rolls back after any Commit call.
+            // Set only when Commit succeeds, so Dispose rolls back a failed commit.
             bCommitted = true;
         }
 
