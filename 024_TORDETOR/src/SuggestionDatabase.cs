@@ -108,7 +108,8 @@ namespace TORDETOR
 
         private WQueryAgent GetQueryAgent()
         {
-            // Created once and bound to the connection as it stands on first call.
+            // Created once and bound to the connection as it stands on first call; Agent drops it
+            // when a later initialization succeeds.
             if (m_oQueryAgent == null)
             {
                 m_oQueryAgent = WQueryAgent.GetInstance(m_oConnection);
@@ -123,6 +124,11 @@ namespace TORDETOR
                 if (!m_bInitialized)
                 {
                     m_bInitialized = Initialize();
+                    if (m_bInitialized && m_oQueryAgent != null)
+                    {
+                        m_oQueryAgent.Dispose();
+                        m_oQueryAgent = null;
+                    }
                 }
 
                 return GetQueryAgent();

@@ -99,10 +99,15 @@ namespace TORDETOR
             get
             {
                 // Initialization is lazy; if it fails, the query agent is still built, using
-                // whatever m_oConnection holds.
+                // whatever m_oConnection holds, and is rebuilt once a later attempt succeeds.
                 if (!m_bInitialized)
                 {
                     m_bInitialized = Initialize();
+                    if (m_bInitialized && m_oQueryAgent != null)
+                    {
+                        m_oQueryAgent.Dispose();
+                        m_oQueryAgent = null;
+                    }
                 }
 
                 return GetQueryAgent();
