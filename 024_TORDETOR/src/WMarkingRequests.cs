@@ -50,9 +50,11 @@ namespace TORDETOR
                 {
                     foreach (var markingRequest in listMarkingRequests)
                     {
-                        // Adds returned SIDs, not a count, and a failure adds -1, so the total is
-                        // not a number of inserted rows.
-                        nCount += Add(connection, markingRequest);
+                        // Counts each request whose insert returned a SID; -1 means it was not inserted.
+                        if (Add(connection, markingRequest) != -1)
+                        {
+                            nCount++;
+                        }
                     }
                     transaction.Commit();
                 }
