@@ -649,6 +649,9 @@ namespace dalveMex
                 return uniqueFilePath;
             };
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         /// <summary>
         /// returns the icon of the file
         /// </summary>
@@ -688,7 +691,14 @@ namespace dalveMex
                 mably = Win32.SHGetFileInfo(filename, 0, ref shellInfo, (uint)Marshal.SizeOf(shellInfo), Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON);
                 if (IntPtr.Zero != mably)
                 {
-                    icon = System.Drawing.Bitmap.FromHicon(shellInfo.hIcon);
+                    try
+                    {
+                        icon = System.Drawing.Bitmap.FromHicon(shellInfo.hIcon);
+                    }
+                    finally
+                    {
+                        DestroyIcon(shellInfo.hIcon);
+                    }
                     icon.MakeTransparent();
                 }
             }
@@ -1371,7 +1381,7 @@ namespace dalveMex
                     // removed. Reply prefixes are handled before forward prefixes.
                     while (-1 != nIndex)
                     {
-                        nIndex = Subject.IndexOf(replyPrefix, replyPrefix.Length);
+                        nIndex = Subject.IndexOf(replyPrefix);
                         if (-1 != nIndex)
                         {
                             //Include the space
@@ -1387,7 +1397,7 @@ namespace dalveMex
                     nIndex = 0;
                     while (-1 != nIndex)
                     {
-                        nIndex = Subject.IndexOf(fwdPrefix, fwdPrefix.Length);
+                        nIndex = Subject.IndexOf(fwdPrefix);
                         if (-1 != nIndex)
                         {
                             //Include the space
