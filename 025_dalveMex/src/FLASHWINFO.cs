@@ -7,7 +7,7 @@ namespace dalveMex
     /// Field order and sizes follow the native FLASHWINFO layout; cbSize must hold the struct's
     /// marshalled size.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Pack = 4)]
+    [StructLayout(LayoutKind.Sequential)]
     public struct FLASHWINFO
     {
         public int cbSize;
