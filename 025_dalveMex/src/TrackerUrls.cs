@@ -71,9 +71,13 @@ namespace dalveMex
       {
         string restHostUrl = server?.RestHostUrl;
         if (restHostUrl == null) restHostUrl = string.Empty;
-        // An empty or relative RestHostUrl makes the Uri constructor throw here.
-        Uri uri = new Uri(restHostUrl.TrimEnd('/'));
-        string serverBaseUrl = $"{uri.Scheme}://{uri.Host}{(uri.IsDefaultPort ? "" : $":{uri.Port}")}";
+        string serverBaseUrl = string.Empty;
+        if (!string.IsNullOrEmpty(restHostUrl.TrimEnd('/')))
+        {
+          // A relative RestHostUrl makes the Uri constructor throw here.
+          Uri uri = new Uri(restHostUrl.TrimEnd('/'));
+          serverBaseUrl = $"{uri.Scheme}://{uri.Host}{(uri.IsDefaultPort ? "" : $":{uri.Port}")}";
+        }
 
         trackerStartUrl = trackerStartUrl.TrimEnd('/');
         trackerStartUrl = string.Format(TRACKER_START_URL, trackerStartUrl, serverBaseUrl);
