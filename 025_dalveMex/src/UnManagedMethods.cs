@@ -175,12 +175,11 @@ namespace dalveMex
         /// <summary>
         ///  This function can be used for the customize flash.
         /// </summary>
-        /// <param name="hWnd">The argument indicate the window's handle.</param>
-        /// <param name="pwfi">The address of an FLASHWINFO structure.</param>
+        /// <param name="pwfi">The address of an FLASHWINFO structure, which holds the window's handle.</param>
         /// <returns>It returns the window's flasing state before the function is called. 
         /// TRUE indicates the window was active before the call; otherwise the return value is FALSE.</returns>
-        [DllImport ("User32.Dll")]
-        public static extern int FlashWindow (IntPtr hWnd, ref FLASHWINFO pwfi);
+        [DllImport ("User32.Dll", EntryPoint = "FlashWindowEx")]
+        public static extern int FlashWindow (ref FLASHWINFO pwfi);
 
         /// <summary>
         /// This function retrieves the dimensions of the bounding rectangle of the specified window.
