@@ -422,10 +422,13 @@ namespace seldeRel
                     Log.Debug("Background filing thread: default store detached.");
                 }
 
-                // The lambda reads m_MXSession when it runs, not when it is queued.
+                // The session is captured before the task is queued, so a later Initialize
+                // cannot change which session the task logs off.
+                IMAPIExSession oSession = m_MXSession;
+                m_MXSession = null;
                 Task.Run(() =>
                 {
-                    CleanupMAPISession(m_MXSession);
+                    CleanupMAPISession(oSession);
                 });
             }
             catch (Exception e)
@@ -1837,6 +1840,10 @@ namespace seldeRel
             ItemFiledInfo retVal = new ItemFiledInfo();
             foreach (LocationInfo locInfo in filingLocations)
             {
+                if (successfulFilingLocations.Contains(locInfo))
+                {
+                    continue;
+                }
                 IFilingTask filingTask = allFilingTasks.Find(sEntryID, locInfo.Moniker);
                 SetEmailAuthor(oContextItems, mxMessage, locInfo.Folder);
 
@@ -2059,6 +2066,7 @@ namespace seldeRel
             bool closeDialog = false;
 
             int attempts = 0;
+            successfulFilingLocations.Clear();
             // At most three attempts are made. Only a server-busy reply (429) with a visible
             // progress dialog leads to another attempt. Any other result, including 429 while the
             // dialog is hidden, ends the loop as processed.
