@@ -309,7 +309,8 @@ namespace seldeRel
 				m_oMessage.FilingStatusCode = itemObj.m_filingStatusCode; //  Filed
 
 				SetFilingOriginalIcon();
-				m_oMessage.AddFilingLocations(GetNewLocation(listLocInfo));
+				if (listLocInfo != null)
+					m_oMessage.AddFilingLocations(GetNewLocation(listLocInfo));
 
 				// The folder path of the first location wins; itemObj.m_filingfolder is used only
 				// when the list is null, empty, or starts with null.
