@@ -116,7 +116,10 @@ namespace seldeRel
 										// can restore it later if the operation is cancelled.
 										itemInfo.OriginalFilingStatus = wrapper.GetFilingStatus();
 										if (wrapper.MarkAsQueued(listLocInfo))
+										{
 											m_listItemsMarked.Add(itemInfo);
+											lstMarkedAsQueued.Add(itemInfo.m_strEntryid);
+										}
 									}
 								}
 								catch (System.Exception ex)
