@@ -120,8 +120,8 @@ namespace DaldaTia.Server.Rest.Service
 
                     var targetConfigFilePath = Path.Combine(targetFolderPath, specificConfigFilePath);
                     // Every expected target path is recorded here so the cleanup pass below leaves
-                    // it alone; the set starts with "typeMapping.config", but that entry is a bare
-                    // name while the folder listing returns full paths.
+                    // it alone; the set also holds the bare name "typeMapping.config", which that
+                    // pass matches by file name in every folder.
                     knownFilePathSet.Add(targetConfigFilePath);
                     // For a target that doesn't exist yet, this returns a fixed placeholder time
                     // in 1601, so the file still counts as changed and gets downloaded.
@@ -169,7 +169,7 @@ namespace DaldaTia.Server.Rest.Service
                         var allPaths = Directory.GetFiles(folderPath);
                         foreach (var path in allPaths)
                         {
-                            if (!knownFilePathSet.Contains(path))
+                            if (!knownFilePathSet.Contains(path) && !knownFilePathSet.Contains(Path.GetFileName(path)))
                             {
                                 manifest.AddEntry(WConfigurationManifestEntryTypes.cmetDelete, path);
                             }
@@ -606,9 +606,9 @@ namespace DaldaTia.Server.Rest.Service
                     FileUtil.FileCopy(tempPath, args.FilePath, true);
                     if (updateFilePath)
                     {
-                        // This sets the filePath argument, not args.FilePath, even when a plugin
-                        // or the mail path chose another destination.
-                        wDoc.FilePath = filePath;
+                        // This sets the path the file was actually copied to, including a
+                        // destination chosen by a plugin or the mail path.
+                        wDoc.FilePath = args.FilePath;
                     }
 
                     var args1 = new WFileTransferNotificationArgs()
@@ -887,6 +887,7 @@ namespace DaldaTia.Server.Rest.Service
             catch (WebException ex) when ((ex.Response as HttpWebResponse)?.StatusCode == HttpStatusCode.Unauthorized)
             {
                 Relogin();
+                InternalCheckoutDocument(customerId, libraryId, documentId, jsonPost, path);
             }
         }
 
