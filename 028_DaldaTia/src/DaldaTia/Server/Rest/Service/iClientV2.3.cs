@@ -133,7 +133,9 @@ namespace DaldaTia.Server.Rest.Service
             }
             catch (Exception)
             {
-                // exceptions are suppressed; fld stays null on any kind of failure.
+                // exceptions are not rethrown; fld stays null on any kind of failure.
+                Log.TraceExit("return : -1, reason : folder request failed");
+                return -1;
             }
             Log.TraceExit($"requestUrl : {strUrl + string.Format(REST_GET_FOLDER, wObj.ID)}, time : {(DateTime.Now - dtStart).TotalMilliseconds} ms, op-id : {m_strOpId}.");
 
@@ -342,6 +344,12 @@ namespace DaldaTia.Server.Rest.Service
             }
 
             Log.TraceExit($"requestUrl : {strUrl + REST_FOLDERS_SEARCH + queryParams.ToString()}, time : {(DateTime.Now - dtStart).TotalMilliseconds} ms, op-id : {m_strOpId}.");
+
+            if ((0 != LastErrorCode) ||
+                (LastHttpStatusCode != 200))
+            {
+                return -1;
+            }
 
             return 0;
         }
