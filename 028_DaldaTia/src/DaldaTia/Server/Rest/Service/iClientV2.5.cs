@@ -94,6 +94,11 @@ namespace DaldaTia.Server.Rest.Service
             // and replaces it. The method returns 0 once the request has been sent and does not
             // look at the server's reply.
             HttpWebRequest request = createHttpWebRequest(requestUrl + $"filing-folders/{filingfolder.sid}");
+            if (request == null)
+            {
+                Log.TraceExit("return : -1, reason: invalid request url;");
+                return -1;
+            }
             request.Method = "PUT";
             request.KeepAlive = true;
             ExecuteHttpPutRequest(request, sendJson, true);
