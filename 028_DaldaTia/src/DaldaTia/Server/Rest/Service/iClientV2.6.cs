@@ -839,9 +839,8 @@ namespace DaldaTia.Server.Rest.Service
 
         request.ContentType = CONTENT_TYPE_APPLICATION_JSON;
         request.ContentLength = parameter.Length;
-        // Headers.Add is called on the same request each pass. A retry therefore adds OP-ID to a
-        // request that already carries it.
-        request.Headers.Add("OP-ID: " + m_strOpId);
+        // OP-ID is set on the request each pass, replacing any value it already carries.
+        request.Headers.Set("OP-ID", m_strOpId);
 
         // Write the parameter content to the request stream
         var stream = request.GetRequestStream();
@@ -911,6 +910,7 @@ namespace DaldaTia.Server.Rest.Service
             Relogin();
             if (m_strToken != null)
             {
+              request = CloneRequest(request);
               continue;
             }
           }
@@ -922,6 +922,30 @@ namespace DaldaTia.Server.Rest.Service
       Log.TraceExit(string.Format("no result : url : {0}, time : {1} ms.", strtext, (DateTime.Now - dtStart).TotalMilliseconds));
 
       return null;
+    }
+
+    private static WebRequest CloneRequest(WebRequest request)
+    {
+      WebRequest clone = WebRequest.Create(request.RequestUri);
+      clone.Method = request.Method;
+      clone.Timeout = request.Timeout;
+      clone.Credentials = request.Credentials;
+      clone.PreAuthenticate = request.PreAuthenticate;
+      clone.Proxy = request.Proxy;
+      foreach (string name in request.Headers.AllKeys)
+      {
+        if (!WebHeaderCollection.IsRestricted(name))
+          clone.Headers[name] = request.Headers[name];
+      }
+      HttpWebRequest src = request as HttpWebRequest;
+      HttpWebRequest dst = clone as HttpWebRequest;
+      if (src != null && dst != null)
+      {
+        dst.Accept = src.Accept;
+        dst.UserAgent = src.UserAgent;
+        dst.CookieContainer = src.CookieContainer;
+      }
+      return clone;
     }
 
     // iimplauth 1/2
