@@ -527,9 +527,9 @@ namespace DaldaTia.Server.Rest.Service
                     // which may still write data or create an empty file.
                     if (response.ContentLength > 0)
                     {
-                        // File.OpenWrite does not truncate, so if an existing file is longer than
-                        // the download, its trailing bytes remain after the new content.
-                        using (var localFile = File.OpenWrite(path))
+                        // File.Create truncates, so an existing file that is longer than the
+                        // download keeps no trailing bytes after the new content.
+                        using (var localFile = File.Create(path))
                         {
                             using (var stream = response.GetResponseStream())
                             {
@@ -539,7 +539,7 @@ namespace DaldaTia.Server.Rest.Service
                     }
                     else
                     {
-                        using (var localFile = File.OpenWrite(path))
+                        using (var localFile = File.Create(path))
                         {
                             using (var stream = response.GetResponseStream())
                             {
