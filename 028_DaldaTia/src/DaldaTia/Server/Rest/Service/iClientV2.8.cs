@@ -511,7 +511,7 @@ namespace DaldaTia.Server.Rest.Service
                         var existingFiles = Directory.GetFiles(cfgfolder);
                         foreach (var f in existingFiles)
                         {
-                            if (!existingManifestEntriesPaths.Contains(f))
+                            if (!existingManifestEntriesPaths.Contains(f) && !existingManifestEntriesPaths.Contains(Path.GetFileName(f)))
                             {
                                 newmanifest.AddEntry(WConfigurationManifestEntryTypes.Removed, f);
                             }
