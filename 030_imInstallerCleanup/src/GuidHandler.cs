@@ -336,7 +336,7 @@ namespace imInstallerCleanup
 				Thread.Sleep(300);
 			}
 
-			WLogger.Info($"SingleItemUninstall EndTime: {uninstallProcess.ExitTime}, Exited: {uninstallProcess.HasExited}");
+			WLogger.Info($"SingleItemUninstall EndTime: {(uninstallProcess.HasExited ? uninstallProcess.ExitTime.ToString() : "running")}, Exited: {uninstallProcess.HasExited}");
 
 			uninstallProcess.WaitForExit();
 			uninstallProcess.ErrorDataReceived -= UninstallProcess_ErrorDataReceived;
@@ -541,7 +541,7 @@ namespace imInstallerCleanup
 				uninstallProcess.BeginOutputReadLine();
 				WLogger.Info($"UninstallMsiBundle StartTime: {uninstallProcess.StartTime}");
 				uninstallProcess.WaitForExit((int)TimeSpan.FromMinutes(10).TotalMilliseconds);
-				WLogger.Info($"UninstallMsiBundle EndTime: {uninstallProcess.ExitTime}, Exited: {uninstallProcess.HasExited}");
+				WLogger.Info($"UninstallMsiBundle EndTime: {(uninstallProcess.HasExited ? uninstallProcess.ExitTime.ToString() : "running")}, Exited: {uninstallProcess.HasExited}");
 				while (WProcessManager.AnyChildProcessRunning(uninstallProcess.Id))
 				{
 					Thread.Sleep(300);
@@ -590,7 +590,7 @@ namespace imInstallerCleanup
 					uninstallProcess.BeginOutputReadLine();
 					WLogger.Info($"UninstallMsi StartTime: {uninstallProcess.StartTime}");
 					uninstallProcess.WaitForExit((int)TimeSpan.FromMinutes(10).TotalMilliseconds);
-					WLogger.Info($"UninstallMsi EndTime: {uninstallProcess.ExitTime}, Exited: {uninstallProcess.HasExited}");
+					WLogger.Info($"UninstallMsi EndTime: {(uninstallProcess.HasExited ? uninstallProcess.ExitTime.ToString() : "running")}, Exited: {uninstallProcess.HasExited}");
 					while (WProcessManager.AnyChildProcessRunning(uninstallProcess.Id))
 					{
 						Thread.Sleep(300);
