@@ -30,7 +30,7 @@ namespace Interop.MIVONOR
         /// </summary>
         [DispId(5)]
         [MethodImpl(MethodImplOptions.InternalCall)]
-        void GetSmtpAddressFromID([MarshalAs(UnmanagedType.BStr), In] string EntryId, [MarshalAs(UnmanagedType.BStr), In] ref string SmtpAddress);
+        void GetSmtpAddressFromID([MarshalAs(UnmanagedType.BStr), In] string EntryId, [MarshalAs(UnmanagedType.BStr), In, Out] ref string SmtpAddress);
 
         /// <summary>
         /// Looks up an address entry by display name.
