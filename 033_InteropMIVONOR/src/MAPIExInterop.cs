@@ -475,7 +475,7 @@ namespace Interop.MIVONOR
         /// </summary>
         [DispId(5)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-        public virtual extern void GetSmtpAddressFromID([In()] [MarshalAs(UnmanagedType.BStr)] string EntryId, [In()] [MarshalAs(UnmanagedType.BStr)] ref string SmtpAddress);
+        public virtual extern void GetSmtpAddressFromID([In()] [MarshalAs(UnmanagedType.BStr)] string EntryId, [In()] [Out()] [MarshalAs(UnmanagedType.BStr)] ref string SmtpAddress);
         
         [DispId(6)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
