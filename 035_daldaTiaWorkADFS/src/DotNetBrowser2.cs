@@ -366,7 +366,8 @@ namespace daldaTia.Work.ADFS
                 // if we don't set ServerWhiteList properly, 407 (OnAuthRequired) is called multiple times (OK) but eventually
                 // it goes to the right page - adfs login page (defect 834463<where silent WIA login does not work [non-ADFS STS])
                 var serverWhiteList = $"{u.Scheme}://{u.DnsSafeHost}";
-                if (!SetServerWhiteList(serverWhiteList))
+                var zone = System.Security.Policy.Zone.CreateFromUrl(u.AbsoluteUri).SecurityZone;
+                if ((zone != System.Security.SecurityZone.Intranet && zone != System.Security.SecurityZone.Trusted) || !SetServerWhiteList(serverWhiteList))
                 {
                     PromptUserCredentials(e);
                     return;
