@@ -576,7 +576,7 @@ namespace daldaTia.Work.ADFS
                 // needs creating.
                 if (IWorkDirectory.Exists(LogFolder))
                 {
-                    String strLogFile = Path.Combine(LogFolder, LOG_ADFS_FILE_NAME);
+                    String strLogFile = Path.Combine(LogFolder, $"{LOG_ADFS}{Version}.{Environment.UserName}.log");
 
                     IfIWorkFileInfo fInfo = IWorkFileInfo.CreateInstance(strLogFile);
 
