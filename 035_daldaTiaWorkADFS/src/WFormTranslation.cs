@@ -102,7 +102,7 @@ namespace daldaTia.Work.ADFS
                 {
                     // The parent folder is created on the first save.
                     string path = Path.GetDirectoryName(this.TranslationFile);
-                    if (!Directory.Exists(path))
+                    if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
                         Directory.CreateDirectory(path);
                 }
                 else
