@@ -79,6 +79,11 @@ namespace daldaTia.Work.ADFS
             DisposeWebBrowser();
             WBrowserFactory.ResetBrowserDataFolder.Invoke(this.CallerID);
             AddWebBrowser();
+            if (WebBrowser == null)
+            {
+                FormView.CloseView();
+                return;
+            }
             StartNavigation(LoginUrl);
         }
 
