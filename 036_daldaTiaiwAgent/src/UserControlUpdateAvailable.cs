@@ -1,6 +1,7 @@
 using daldaTia.Common.Properties;
 using System;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Windows.Forms;
 using static daldaTia.iwAgent.LoadedImages;
 
@@ -87,7 +88,7 @@ namespace daldaTia.iwAgent
                 // format must match what WUpdateCountDown parses.
                 this.DisplayUpdateCountDown(
                     WUpdateCountDown.DisplayUpdateCountDown(WUpdateCountDown.GetUpdateDueDate(
-                        WAgentOptions.Instance.UpdateChannels.SelectedChannel), currentDateandTime.ToString("MM/dd/yyyy HH:mm:ss.fff")),
+                        WAgentOptions.Instance.UpdateChannels.SelectedChannel), currentDateandTime.ToString("MM/dd/yyyy HH:mm:ss.fff", CultureInfo.InvariantCulture)),
                         currentDateandTime, WUpdateCountDown.IsHourDifference);
             }
 
@@ -216,7 +217,7 @@ namespace daldaTia.iwAgent
                 this.pictureBoxWarning.Height = this.pictureBoxWarningHeight;
                 string dayCountMessage = "";
                 string updateCountMessage = WUpdateCountDown.GetCountDownMessage(WUpdateCountDown.GetUpdateDueDate(
-                    WAgentOptions.Instance.UpdateChannels.SelectedChannel), currentDate.ToString("MM/dd/yyyy HH:mm:ss.fff"), LocalizableResources.Culture?.Name);
+                    WAgentOptions.Instance.UpdateChannels.SelectedChannel), currentDate.ToString("MM/dd/yyyy HH:mm:ss.fff", CultureInfo.InvariantCulture), LocalizableResources.Culture?.Name);
                 string updateLocalString = isHourDifference ? LocalizableResources.IWAGENTRES_LOCALIZABLEUSERCONTROLUPDATEAVAILABLE_UPDATECOUNTDOWN_HOURS : LocalizableResources.IWAGENTRES_LOCALIZABLEUSERCONTROLUPDATEAVAILABLE_UPDATECOUNTDOWN_DAYS;
 
                 // With an hour difference, the message holds two parts split by ';': the day part

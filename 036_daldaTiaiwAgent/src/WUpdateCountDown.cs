@@ -34,7 +34,7 @@ namespace daldaTia.iwAgent
                     displayUpdateCountDown = true;
                     // Under two days left, the countdown shows a time and date; two days or more
                     // shows a day count.
-                    _isHourDifference = GetDateTimeFromUtc(utcUpdateDueDate).Subtract(DateTime.Parse(currentDate)).TotalDays < 2 ? true : false;
+                    _isHourDifference = GetDateTimeFromUtc(utcUpdateDueDate).Subtract(GetDateTime(currentDate, DateTimeStrFormat)).TotalDays < 2 ? true : false;
                 }
             }
             catch(Exception e)
@@ -55,7 +55,7 @@ namespace daldaTia.iwAgent
             {
                 // Marks the parsed value as UTC and round-trips it through the fixed format, which
                 // drops precision finer than milliseconds.
-                dtResult = GetDateTime(DateTime.SpecifyKind(DateTime.Parse(utc), DateTimeKind.Utc).ToString(DateTimeStrFormat), DateTimeStrFormat);
+                dtResult = GetDateTime(DateTime.SpecifyKind(DateTime.Parse(utc, CultureInfo.InvariantCulture), DateTimeKind.Utc).ToString(DateTimeStrFormat, CultureInfo.InvariantCulture), DateTimeStrFormat);
             }
             catch(Exception e)
             {
@@ -88,15 +88,15 @@ namespace daldaTia.iwAgent
                 if (DisplayUpdateCountDown(utcUpdateDueDate, currentDate))
                 {
                     // Whole days are truncated: 3.9 days left shows "3".
-                    if (GetDateTimeFromUtc(utcUpdateDueDate).Subtract(DateTime.Parse(currentDate)).TotalDays >= 2)
+                    if (GetDateTimeFromUtc(utcUpdateDueDate).Subtract(GetDateTime(currentDate, DateTimeStrFormat)).TotalDays >= 2)
                     {
-                        msgResult = string.Format("{0}", (int)GetDateTimeFromUtc(utcUpdateDueDate).Subtract(DateTime.Parse(currentDate)).TotalDays);
+                        msgResult = string.Format("{0}", (int)GetDateTimeFromUtc(utcUpdateDueDate).Subtract(GetDateTime(currentDate, DateTimeStrFormat)).TotalDays);
                     }
                 }
 
                 if (DisplayUpdateCountDown(utcUpdateDueDate, currentDate))
                 {
-                    if (GetDateTimeFromUtc(utcUpdateDueDate).Subtract(DateTime.Parse(currentDate)).TotalDays < 2)
+                    if (GetDateTimeFromUtc(utcUpdateDueDate).Subtract(GetDateTime(currentDate, DateTimeStrFormat)).TotalDays < 2)
                     {
                         string isoFormat = "";
                         CultureInfo ci;
@@ -150,7 +150,7 @@ namespace daldaTia.iwAgent
             {
                 if((wUpdateChannel.UpdateDueDate != null) && wUpdateChannel.IsUpdateAvailable)
                 {
-                    upToDateString = wUpdateChannel.UpdateDueDate.HasValue ? wUpdateChannel.UpdateDueDate.GetValueOrDefault().ToString(DateTimeStrFormat) : null;
+                    upToDateString = wUpdateChannel.UpdateDueDate.HasValue ? wUpdateChannel.UpdateDueDate.GetValueOrDefault().ToString(DateTimeStrFormat, CultureInfo.InvariantCulture) : null;
                 }
             }
             catch(Exception e)
