@@ -986,9 +986,8 @@ namespace daldaTia.iwAgent
         }
 
         /// <summary>
-        /// Removes one value from the HKCU key. DeleteValue throws if the value is already gone,
-        /// and the exception is not caught here, so inside a timer callback it is raised on a
-        /// thread-pool thread.
+        /// Removes one value from the HKCU key. A value that is already gone is ignored, so a
+        /// repeated delete from a timer callback does not throw.
         /// </summary>
         public bool DeleteDisabledItemsValue(string strDeleteKey, string regname, string straddin)
         {
@@ -998,7 +997,7 @@ namespace daldaTia.iwAgent
                 RegistryKey subkey = rk.OpenSubKey(strDeleteKey, true);
                 if (subkey != null)
                 {
-                    subkey.DeleteValue(regname);
+                    subkey.DeleteValue(regname, false);
                     subkey.Close();
                     return true;
                 }
@@ -1102,11 +1101,15 @@ namespace daldaTia.iwAgent
                 {
                     m_VisioRegMon.RegChanged -= OnRegChangedVisio;
                     m_VisioRegMon.Stop();
+                    m_VisioDisabledItemsRegMon.RegChanged -= OnRegChangedDisabledItemsVisio;
+                    m_VisioDisabledItemsRegMon.Stop();
                 }
                 if (ShouldMonitorMSProjectAddin)
                 {
                     m_MSProjectRegMon.RegChanged -= OnRegChangedMSProject;
                     m_MSProjectRegMon.Stop();
+                    m_MSProjectDisabledItemsRegMon.RegChanged -= OnRegChangedDisabledItemsMSProject;
+                    m_MSProjectDisabledItemsRegMon.Stop();
                 }
             }
         }
