@@ -292,7 +292,10 @@ namespace daldaTia.iwAgent
 					{
 						lock (_sync)
 						{
-							AddToDownloadQueue(((IWConnector)s).RestHostUrl, DateTime.MinValue);
+							if (!IsInDownloadQueue(((IWConnector)s).RestHostUrl))
+							{
+								AddToDownloadQueue(((IWConnector)s).RestHostUrl, DateTime.MinValue);
+							}
 						}
 					}
 				}
