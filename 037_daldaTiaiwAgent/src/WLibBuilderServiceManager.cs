@@ -49,6 +49,11 @@ namespace daldaTia.iwAgent
         protected AutoResetEvent _awakeHandle;
 
         /// <summary>
+        /// False while a worker started by StartMonitor may still be running.
+        /// </summary>
+        private bool _workerExited = true;
+
+        /// <summary>
         /// This flag is set from watcher and registry callbacks and read by the worker thread. The
         /// update loops check it between servers and between databases so they can abandon a pass
         /// early.
@@ -228,6 +233,11 @@ namespace daldaTia.iwAgent
         /// </summary>
         private void StartMonitor()
         {
+            // A worker that outlived Stop still holds the stop signal; let it finish first.
+            if (!_workerExited)
+            {
+                _exitHandle.WaitOne();
+            }
             _stopHandle.Reset();
             _exitHandle.Reset();
             _awakeHandle.Reset();
@@ -236,6 +246,7 @@ namespace daldaTia.iwAgent
             StartNrtPortableMonitor();
             StartWorkRecentMonitor();
 
+            _workerExited = false;
             IWorkTask.Run_Async(()=>MonitorProc());
         }
 
@@ -392,7 +403,7 @@ namespace daldaTia.iwAgent
 
                 // If the worker is in the middle of a server login or query and does not finish
                 // within ExitInterval, Stop still reports the service as stopped.
-                _exitHandle.WaitOne(ExitInterval);
+                _workerExited = _exitHandle.WaitOne(ExitInterval);
 
                 Running = false;
             }
