@@ -309,7 +309,10 @@ namespace daldaTia.iwAgent
                         continue;
                     }
 
-                    WDocumentCache[checkin] = doc;
+                    lock (this._sync)
+                    {
+                        WDocumentCache[checkin] = doc;
+                    }
 
                     if (!doc.IsCheckedOut)
                     {
@@ -386,7 +389,10 @@ namespace daldaTia.iwAgent
                         continue;
                     }
 
-                    WDocumentCache[file] = doc;
+                    lock (this._sync)
+                    {
+                        WDocumentCache[file] = doc;
+                    }
 
                     if (!doc.IsCheckedOut)
                     {
