@@ -346,6 +346,11 @@ namespace daldaTia.iwAgent
 						// subfolders, e.g. report.docx also takes report.xml.
 						foreach (var fi2 in dir.GetFiles(IOPath.GetFileNameWithoutExtension(fi.Name) + ".*", System.IO.SearchOption.AllDirectories))
 						{
+							var wDoc2 = StaticMethods.WDocProfileManager_GetWDocumentFromPath(fi2.FullName);
+
+							if (NonPurgeableFiles.Contains(fi2.FullName.ToLowerInvariant()) || (wDoc2 != null && !CanPurgeDocument(wDoc2)))
+								continue;
+
 							sbLog.AppendLine();
 							sbLog.Append(fi2.FullName);
 
