@@ -511,7 +511,8 @@ namespace daldaTia.iwBrowser
                 if (null != m_oBrowser)
                 {
                     m_oBrowser.ScriptContextCreated -= Browser_ScriptContextCreatedEvent;
-                    m_oView.Browser.Context.NetworkService.NetworkDelegate = null;
+                    if (!(this is WDotNetBrowserControlEx))
+                        m_oView.Browser.Context.NetworkService.NetworkDelegate = null;
                     m_oBrowser.Stop();
                     m_oBrowser = null;
                 }
@@ -668,7 +669,7 @@ namespace daldaTia.iwBrowser
             bool bAlive = true;
             try
             {
-                bAlive = m_oBrowser.CanGoBack();
+                m_oBrowser.CanGoBack();
             }
             catch(Exception)
             { 
@@ -695,6 +696,8 @@ namespace daldaTia.iwBrowser
 
                     m_oView.PreviewKeyDown -= Browser_onKeyDownHandler;
                     m_oView.MouseWheel -= Browser_onMouseWheel;                    
+                    m_oView.Dispose();
+                    m_oBrowser.Dispose();
                     m_oView = null;
                     m_oBrowser = null;
 
