@@ -538,8 +538,7 @@ namespace Com.daldaTia.iwCommandUtilities
 
         public void CoAuthorAddVersionHistory(string comment)
         {
-            // The pending list is not cleared after commit, so earlier entries are sent again on
-            // each later commit from this object.
+            // The pending list is cleared after each commit, so each entry is sent once.
             LoadModifyHistory(comment, null);
             CommitLoadedHistories();
         }
@@ -759,6 +758,7 @@ namespace Com.daldaTia.iwCommandUtilities
             {
                 Log.Error($@"failed to log activities on document {_wdoc.ID}");
             }
+            HistoryRequest = null;
 
             return (!(Server.RestAgency.DocumentAgent is IWRestAgentStatus status)) ?
                 -1 :
