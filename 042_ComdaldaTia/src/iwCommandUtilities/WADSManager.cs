@@ -226,15 +226,15 @@ namespace Com.daldaTia.iwCommandUtilities
                             bytesRead = NativeMethods.ReadFile(
                                                                             altHandle,   // file handle 
                                                                             pBuffer,        // data buffer
-                                                                            bufferSize,      // number of bytes to read
+                                                                            bufferSize - 2,      // number of bytes to read
                                                                             out nBytesReadEver,   // number of bytes read
                                                                             null);
                             if (bytesRead > 0)
                             {
                                 if (nBytesReadEver > 0)
                                 {
-                                    // Reads up to the first null in the buffer. An 8192-byte chunk
-                                    // that is completely filled has no terminating null inside it.
+                                    // Reads up to the first null in the buffer. The last two bytes
+                                    // are never read into, so a chunk always ends with a null.
                                     fileData.Append(Marshal.PtrToStringAuto(pBuffer));
                                 }
                                 else
