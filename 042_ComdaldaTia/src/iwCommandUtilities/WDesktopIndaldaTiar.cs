@@ -23,8 +23,9 @@ namespace Com.daldaTia.iwCommandUtilities
                 // set desktop.ini to normal to be writable
                 File.SetAttributes(desktopIni, FileAttributes.Normal);
             }
-            // FileMode.Create truncates any existing file, so every profile section already stored
-            // in it is discarded before the new value is written.
+            // Only a missing file is created here, so profile sections already stored
+            // in an existing file are kept when the new value is written.
+            if (FileUtil.FileExists(desktopIni) != 1)
             using (BinaryWriter write = new BinaryWriter(File.Open(desktopIni, FileMode.Create)))
             {
                 // 0xFF 0xFE is the UTF-16 little-endian byte order mark; with it present,
