@@ -1088,7 +1088,7 @@ namespace Com.daldaTia.iwCommandUtilities
                     // we are converting an email, so let comment to be same email subject
                     else if (!string.IsNullOrEmpty(strEmailComment))
                     {
-                        SetStringProp(writer, WSProfileAttributeID.imProfileComment, "comment", docprofile);
+                        SetStringProp(writer, strEmailComment, "comment");
                     }
 
                     SetEmailStartingProperties(writer, docprofile);
@@ -1970,7 +1970,7 @@ namespace Com.daldaTia.iwCommandUtilities
             (wDocShortcut as WDocumentShortcut).SetAttributeByID(WSProfileAttributeID.imProfileDatabase, docobj.SelectToken("database"));
             (wDocShortcut as WDocumentShortcut).SetAttributeByID(WSProfileAttributeID.imProfileNumber, docobj.SelectToken("document_number"));
             (wDocShortcut as WDocumentShortcut).ID = (docobj.SelectToken("id"))?.ToString();
-            (wDocShortcut as WDocumentShortcut).ID = (docobj.SelectToken("shortcut_id"))?.ToString();
+            (wDocShortcut as WDocumentShortcut).ID = (docobj.SelectToken("shortcut_id"))?.ToString() ?? (wDocShortcut as WDocumentShortcut).ID;
             (wDocShortcut as WDocumentShortcut).IWL = (docobj?.SelectToken("iwl"))?.ToString();
             (wDocShortcut as WDocumentShortcut).SetAttributeByID(WSProfileAttributeID.imProfileDescription, docobj?.SelectToken("name"));
             
@@ -2009,6 +2009,7 @@ namespace Com.daldaTia.iwCommandUtilities
             {
                 StringBuilder profile;
                 IWDocument wDoc = ReadWDocumentProfile(filePath, out profile);
+                profile = WADSManager.ReadAlternateStream(filePath, ADS_NAME);
                 if (profile != null && profile.Length > 0)
                 {
                     // The backup is written to a separate named file returned by WADSManager. This
