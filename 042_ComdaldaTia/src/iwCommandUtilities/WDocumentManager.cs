@@ -1812,7 +1812,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 }
                 else
                 {
-                    return false;
+                    return true;
                 }
             }
 
