@@ -163,9 +163,9 @@ namespace Com.daldaTia.iwCommandUtilities
                             // that the boolean and integer readers can still parse it.
                             if (optionValue == null)
                             {
-                                // If Object itself is null this call throws; the null check only
-                                // covers values that are not strings.
-                                optionValue = objWContextItem.Object.ToString();
+                                // If Object itself is null the default is kept; otherwise the
+                                // null check covers values that are not strings.
+                                optionValue = objWContextItem.Object != null ? objWContextItem.Object.ToString() : defaultValue;
                             }
                         }
                     }
