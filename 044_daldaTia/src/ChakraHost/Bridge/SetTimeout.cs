@@ -12,10 +12,10 @@ namespace ChakraHost.Bridge
         public static JavaScriptValue SetTimeoutJavaScriptNativeFunction(JavaScriptValue callee, bool isConstructCall, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] JavaScriptValue[] arguments, ushort argumentCount, IntPtr callbackData)
         {
             var callbackValue = arguments[1];
-            var timeoutValue = arguments[2].ConvertToNumber();
+            var timeoutValue = argumentCount > 2 ? arguments[2].ConvertToNumber().ToDouble() : 0;
             // Delays below 1 ms, including zero and negative values, become 1. The cast then
             // truncates, so 250.7 waits 250 ms.
-            var timeout = Math.Max(timeoutValue.ToDouble(), 1);
+            var timeout = Math.Max(timeoutValue, 1);
             uint rc;
             // Both handles are add-ref'd so they stay alive until the delayed call runs.
             // ExecuteAsync releases them after the callback returns.
