@@ -1005,7 +1005,7 @@ namespace daldaTia.Work.Integration.Objects
             Excel.Worksheet activeWS = null;
             try
             {
-                activeWS = (Excel.Worksheet)NativeDocument.ActiveSheet;
+                activeWS = NativeDocument.ActiveSheet as Excel.Worksheet;
                 
                 // With no instance id, the link's full source name is used as the id to find.
                 if (string.IsNullOrEmpty(linkId))
@@ -1062,8 +1062,13 @@ namespace daldaTia.Work.Integration.Objects
 
         private bool SelectLinkedCell(IWOleLink oleLink, string linkId, Excel.Worksheet activeWS)
         {
-            foreach (Excel.Worksheet ws in NativeDocument.Sheets)
+            foreach (object sheet in NativeDocument.Sheets)
             {
+                Excel.Worksheet ws = sheet as Excel.Worksheet;
+                if (ws == null)
+                {
+                    continue;
+                }
                 foreach (Excel.Range cell in ws.UsedRange)
                 {
                     if ((bool)cell.HasFormula)
