@@ -330,11 +330,19 @@ namespace daldaTia.Work.Integration.Objects
                     return bSuccess;
                 }
 
-                // FileCloseEx acts on the active project, and pjPromptSave lets Project ask the
-                // user about unsaved changes. True means the call returned, not that a particular
-                // file closed.
-                NativeApplication.FileCloseEx(PjSaveType.pjPromptSave);
-                bSuccess = true;
+                // FileCloseEx acts on the active project, so the named project is activated first,
+                // and pjPromptSave lets Project ask the user about unsaved changes. True means the
+                // call returned, not that the file closed.
+                foreach (Project pj in NativeApplication.Projects)
+                {
+                    if (pj != null && string.Compare(pj.FullName, fileName, StringComparison.OrdinalIgnoreCase) == 0)
+                    {
+                        pj.Activate();
+                        NativeApplication.FileCloseEx(PjSaveType.pjPromptSave);
+                        bSuccess = true;
+                        break;
+                    }
+                }
             }
             catch (Exception ex)
             {
