@@ -1505,7 +1505,10 @@ namespace daldaTia.Work.Integration.Objects
             }
 
             //close the hidden word.
-            WOleLinkDocument.CloseHiddenWordFile(newLinkSourceFile.FilePath);
+            if (null != newLinkSourceFile)
+            {
+                WOleLinkDocument.CloseHiddenWordFile(newLinkSourceFile.FilePath);
+            }
 
             return changed;
         }
@@ -1586,7 +1589,6 @@ namespace daldaTia.Work.Integration.Objects
             int nCount = ranges.Count;
             if (nCount > 0)
             {
-                changed = true;
                 var index = 0;
                 for (int i = 0; i < nCount; i++)
                 {
@@ -1595,15 +1597,29 @@ namespace daldaTia.Work.Integration.Objects
                     // missing flag falls back to icon display.
                     if (isIcons.Count > index && !isIcons[index++])
                     {
-                        this.AddOleObject(newLinkSourceFile, newLinkPath, inlineShapeRange.InlineShapes);
-                        // For inline shapes, the new link ID is the new path itself, not an ID
-                        // read back from the new object.
-                        newLinkId = !string.IsNullOrEmpty(oldLinkId) ? newLinkPath : string.Empty;
+                        if (this.AddOleObject(newLinkSourceFile, newLinkPath, inlineShapeRange.InlineShapes))
+                        {
+                            changed = true;
+                            // For inline shapes, the new link ID is the new path itself, not an ID
+                            // read back from the new object.
+                            newLinkId = !string.IsNullOrEmpty(oldLinkId) ? newLinkPath : string.Empty;
+                        }
+                        else
+                        {
+                            this.AddOleObject(null, oldLink.SourceFullName, inlineShapeRange.InlineShapes);
+                        }
                     }
                     else
                     {
-                        this.AddOleObjectAsIcon(newLinkSourceFile, newLinkPath, inlineShapeRange.InlineShapes);
-                        newLinkId = !string.IsNullOrEmpty(oldLinkId) ? newLinkPath : string.Empty;
+                        if (this.AddOleObjectAsIcon(newLinkSourceFile, newLinkPath, inlineShapeRange.InlineShapes))
+                        {
+                            changed = true;
+                            newLinkId = !string.IsNullOrEmpty(oldLinkId) ? newLinkPath : string.Empty;
+                        }
+                        else
+                        {
+                            this.AddOleObjectAsIcon(null, oldLink.SourceFullName, inlineShapeRange.InlineShapes);
+                        }
                     }
 
                     inlineShapeRange.ComRelease();
