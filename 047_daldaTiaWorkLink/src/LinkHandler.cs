@@ -93,9 +93,14 @@ namespace daldaTia.Work.Link
                 IfWPopupMonitor msgMonitor = WPopupMonitor.CreateInstance.Invoke();
                 msgMonitor.Start();
 
-                expCode = cmd.Execute();
-
-                msgMonitor.Stop();
+                try
+                {
+                    expCode = cmd.Execute();
+                }
+                finally
+                {
+                    msgMonitor.Stop();
+                }
 
                 // send notification to the client
                 if (expCode == 0 && link.LinkTarget == LinkBase.ELinkTargetType.Document)
