@@ -347,7 +347,10 @@ namespace daldaTia.iwObjects
                     _eventTerminate.Set();
                     // Joining inside the lock makes Start and the filter setter wait until the
                     // thread has fully exited.
-                    thread.Join();
+                    if (thread != Thread.CurrentThread)
+                    {
+                        thread.Join();
+                    }
                 }
             }
         }
