@@ -76,6 +76,9 @@ namespace daldaTia.iwObjects {
             }
             catch(Exception ex) {
                 WebException we = ex as WebException;
+                if(we != null && we.Response != null) {
+                    we.Response.Close();
+                }
                 // Only a WebException with Timeout status sets TimedOut. Other failures leave it
                 // false.
                 if(we != null && we.Status == System.Net.WebExceptionStatus.Timeout) {

@@ -279,6 +279,10 @@ namespace daldaTia.iwObjects
                     }
                 }
             }
+            catch (WebException we)
+            {
+                we.Response?.Close();
+            }
             catch
             {
                 // must not throw exception here because this method is used 

@@ -61,6 +61,7 @@ namespace daldaTia.iwObjects
                     catch (WebException ex)
                     {
                         Log.Debug(ex.Message + ", status: " + ((ex.Response as HttpWebResponse)?.StatusCode.ToString() ?? ex.Status.ToString()));
+                        ex.Response?.Close();
                     }
                     catch (Exception e)
                     {
