@@ -827,6 +827,8 @@ namespace daldaTia.iwObjects
             this.m_commands = new WCommands();
 
             Microsoft.Win32.RegistryKey rKey1 = rClassesKey.OpenSubKey(strRemain);
+            if (rKey1 == null)
+                return;
 
             // OK, if the above key is valid at this point then we go through and create all the commands.
             // we should be on the top of the key
@@ -838,9 +840,8 @@ namespace daldaTia.iwObjects
 
             // gets all the commands in for a given key
             string strCommands = "";
-            // The "Commands" value is a comma-separated list. A missing value throws here, because
-            // ToString is called on null.
-            strCommands = rKey1.GetValue("Commands").ToString();
+            // The "Commands" value is a comma-separated list. A missing value gives no commands.
+            strCommands = rKey1.GetValue("Commands")?.ToString();
             string strRemain = null;
             string strNextCmd = "";
             if (!string.IsNullOrEmpty(strCommands))
@@ -891,10 +892,9 @@ namespace daldaTia.iwObjects
                     }
                 }
 
-                // The entry text is passed as addBefore. A command is put ahead of any existing
-                // command with that same name, compared without regard to case.
+                // Each command is added at the end of the list, in the order listed.
                 if (pCmd != null)
-                    m_commands.Add(pCmd, strNextCmd);
+                    m_commands.Add(pCmd);
 
                 strCommands = strRemain;
                 strNextCmd = this.NextItem(strCommands, out strRemain, ",");
@@ -907,7 +907,7 @@ namespace daldaTia.iwObjects
             // Submenus are read recursively with no depth limit. A subkey that loops back to an
             // earlier key would recurse without end.
             Microsoft.Win32.RegistryKey regKey = rKey1.OpenSubKey(strNextCmd);
-            if (regKey.Handle != null)
+            if (regKey != null)
             {
                 pCmd = new WBaseCommand();
                 pCmd.CommandType = IWCommandType.iwPopup;
