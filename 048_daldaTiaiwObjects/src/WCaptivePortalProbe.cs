@@ -260,7 +260,8 @@ namespace daldaTia.iwObjects
 
                     using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                     {
-                        if (response.StatusCode == HttpStatusCode.OK)
+                        if (response.StatusCode == HttpStatusCode.OK
+                            || ((int)response.StatusCode >= 300 && (int)response.StatusCode < 400))
                         {
                             string location = response.Headers["Location"]?.ToString();
                             if (!string.IsNullOrEmpty(location))
