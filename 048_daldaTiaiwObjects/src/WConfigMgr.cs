@@ -692,6 +692,10 @@ namespace daldaTia.iwObjects
                 for (int i = 0; i < contextCol.Count; i++)
                 {
                     IWContextItem ctxItem = contextCol.ItemByIndex(i);
+                    if (ctxItem == null)
+                    {
+                        continue;
+                    }
                     // Each item is re-added with its own key and option, so protection carries
                     // over; items with null objects or empty names are skipped by the add.
                     AddProtectedObject(ctxItem.Key, ctxItem.Name, 
@@ -898,7 +902,7 @@ namespace daldaTia.iwObjects
 
                     // The result reflects whether removal was attempted successfully; a listener
                     // cancel still reports true.
-                    Canceled = RemoveContextItemObject(combinedKey, ctxItem.Key, ctxItem.Name);
+                    Canceled = RemoveContextItemObject(combinedKey, key, ctxItem.Name);
                 }
             }
             else
