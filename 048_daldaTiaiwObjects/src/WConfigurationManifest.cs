@@ -212,7 +212,7 @@ namespace daldaTia.iwObjects
         public virtual void AddEntry(WConfigurationManifestEntryTypes configManifestEntryType, string fileName)
         {
             WConfigurationManifestEntry configurationManifestEntry =
-                new WConfigurationManifestEntry(WConfigurationManifestEntryTypes.Delete, fileName);
+                new WConfigurationManifestEntry(configManifestEntryType, fileName);
 
             this.configurationManifestEntries.Add(configurationManifestEntry);
         }
