@@ -135,6 +135,7 @@ namespace daldaTia.iwObjects
                 // if the URL changed then clear the token values
                 Token = string.Empty;
                 TokenExpiry = DateTime.MinValue;
+                _url = newUrl.EndsWith(@"/") ? newUrl : newUrl + @"/";
                 // Raise the event.
                 if (OnURLChanged != null)
                     OnURLChanged(this, new System.EventArgs());
