@@ -114,6 +114,10 @@ namespace daldaTia.iwObjects
                     _initGetDB = false;
                     _failedCount = 0;
                     _lastFailedTime = DateTime.MinValue;
+
+                    _captionsCache = string.Empty;
+                    _sysConfigCache = null;
+                    _typeMappingCache = null;
                 }
 
                 base.Url = value;
