@@ -1739,7 +1739,7 @@ namespace daldaTia.iwObjects
                 string loc_validationOption;
 
                 // If we don't have checkout info from online search or getdocprofilebyid etc...
-                if (string.IsNullOrEmpty(checkout_location) && string.IsNullOrEmpty(checkout_path) && Server.IsConnected == IWEnumConnectionMode.ONLINE)
+                if (string.IsNullOrEmpty(checkout_location) && string.IsNullOrEmpty(checkout_path) && Server != null && Server.IsConnected == IWEnumConnectionMode.ONLINE)
                 {
                     var checkoutInfo = Server.RestAgency.DocumentAgent.GetDocumentCheckoutInfo(this);
 
