@@ -95,7 +95,7 @@ namespace daldaTia.iwObjects
 						}
 					}
 				}
-				else
+				else if (output.Length == 1)
 				{
 					// A single result is taken as it is, without an id comparison.
 					driveDocument = output[0];
