@@ -443,6 +443,8 @@ namespace daldaTia.iwObjects
                             next = CreateNamedPipeServerStream();
                         }
 
+                        MessageLength = 0;
+
                         Log.Debug(string.Format("close instance of pipe server: {0}", PipeName));
                         pipeServerStream.Close();
                     }
