@@ -170,8 +170,9 @@ namespace daldaTia.iwObjects
             //Version
             if ( BaseVersion == 0 )
             {
-                // The first '.' followed by digits anywhere in the id is taken as the version.
-                BaseVersion = Convert2Long ( Regex.Match ( strID, @"\.([0-9]+)" ) );
+                // The first '.' followed by digits after any server prefix is taken as the version.
+                string sVersionPart = hasServername ? strID.Substring ( ServerName.Length + 1 ) : strID;
+                BaseVersion = Convert2Long ( Regex.Match ( sVersionPart, @"\.([0-9]+)" ) );
             }
 
             // Only ids that carried a server are rebuilt without it, for example "srv:db!12.3"
