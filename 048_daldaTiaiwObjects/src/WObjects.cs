@@ -71,9 +71,9 @@ namespace daldaTia.iwObjects
             }
             try
             {
-                // Text that is not JSON, or JSON with no values, is treated as a comma-separated
-                // list of ids.
-                if ( jObj == null || !jObj.HasValues )
+                // Text that is not JSON, or non-array JSON with no values, is treated as a
+                // comma-separated list of ids.
+                if ( jObj == null || ( !jObj.HasValues && !( jObj is JArray ) ) )
                 {
                     BuildCollectionFromIDs ( json );
                     return;
@@ -289,11 +289,11 @@ namespace daldaTia.iwObjects
             if ( nCount == 0 )// if nCount is 0 there will be a null collection
                 return;
 
-            // The list is trimmed only when it is longer than nCount. GetRange throws when index +
-            // nCount is greater than Count.
-            if ( m_list != null && m_list.Count > nCount )
+            // The list is trimmed when it is longer than nCount or an index is given. The count is
+            // capped at the items left after index.
+            if ( m_list != null && ( index > 0 || m_list.Count > nCount ) )
             {
-                m_list = m_list.GetRange ( index, nCount );
+                m_list = m_list.GetRange ( index, Math.Min ( nCount, m_list.Count - index ) );
             }
         }
 
