@@ -89,6 +89,7 @@ namespace daldaTia.iwObjects
         /// <summary>
         /// Used by Clone, which copies TakenTime as it is instead of stamping a new time.
         /// </summary>
+        [JsonConstructor]
         private WOleLinkSourceSnapshot() { }
 
         public WOleLinkSourceSnapshot(IWDocument wdoc)
