@@ -123,7 +123,7 @@ namespace daldaTia.iwObjects
                 for (int i = 0; i < this.m_aWSOption.Count; i++)
                 {
                     IWOption oWSOption = (IWOption)this.m_aWSOption[i];
-                    if (String.Compare(oWSOption.Name, key, true) == 0)
+                    if (String.Compare(oWSOption.Name.Trim(), key, true) == 0)
                     {
                         this.m_aWSOption.Remove(oWSOption);
                         return;
@@ -143,7 +143,7 @@ namespace daldaTia.iwObjects
                 throw new RangeException(RangeException.RangeErrors.IndexOutOfRange);
             }
             IWOption oWsOption = this.m_aWSOption[index] as IWOption;
-            this.m_aWSOptionHash.Remove(oWsOption.Name.ToLowerInvariant());
+            this.m_aWSOptionHash.Remove(oWsOption.Name.Trim().ToLowerInvariant());
             this.m_aWSOption.RemoveAt(index);
         }
 
