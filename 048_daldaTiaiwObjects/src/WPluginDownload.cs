@@ -57,6 +57,12 @@ namespace daldaTia.iwObjects
 
             if (downloadablePlugins == null || downloadablePlugins.Length == 0)
             {
+                // A failed request lists none too; only a server's answer removes the cached ones.
+                if ((cookie.Server.RestAgency.SettingAgent as IWRestAgentStatus)?.Succeeded == true)
+                {
+                    RemoveDisabledOrCorruptedPlugins(downloadablePlugins ?? new WPluginProfile[0], manifest);
+                }
+
                 manifest.DownloadProcName = Process.GetProcessById(clientProcId).ProcessName;
                 manifest.LastDownloadTime = DateTime.Now;
                 manifest.Save();
