@@ -260,14 +260,9 @@ namespace daldaTia.iwObjects
                 return true;
             }
 
-            // will check fro invalid resouce next, download nothing it still exists.
-            if (File.Exists(item.ZipFile))
-            {
-                return false;
-            }
-
-            // corrupted pacakge zip file is removed earlier, so download again next download to recover.
-            return LastDownloadTime < plugin.LastUpdate;
+            // download again when a newer package was uploaded after the downloaded one (a
+            // package that failed to install keeps its older time, so it is downloaded again).
+            return item.LastUpdate < plugin.LastUpdate;
         }
 
         /// <summary>
