@@ -752,6 +752,7 @@ namespace daldaTia.iwObjects
       }
 
       bool downloaded = false;
+      bool copyFailed = false;
       var cb = WGlobals.PlugInHost as IWPlugInHostCallback;
       cb?.OnBeforeDocumentDownload(wDoc, wDoc?.Server?.Display_name, downloadFilePath);
 
@@ -763,8 +764,8 @@ namespace daldaTia.iwObjects
 
       string path;
       this.GetDocumentFile(wDoc, op, out path);
-      // Success depends only on the request, so this returns true even if the temp file is missing
-      // or the copy fails. Copy errors are logged, not thrown.
+      // Success depends on the request and the copy, so this returns true even if the temp file is
+      // missing, but false if the copy fails. Copy errors are logged, not thrown.
       if (this.Succeeded)
       {
         // download the file of the document to the temporary folder
@@ -793,18 +794,19 @@ namespace daldaTia.iwObjects
             }
 
             Log.Debug("DownloadDocument:copy "+ path + " to\n" + downloadFilePath);
-            FileUtil.FileCopy(path, downloadFilePath, true);
+            copyFailed = !FileUtil.FileCopy(path, downloadFilePath, true);
           }
           catch (Exception ex)
           {
             Log.PublishException(ExceptionType.Handled, ex, "DownloadDocument");
+            copyFailed = true;
           }
 
           cb?.OnAfterDocumentDownload(wDoc, wDoc?.Server?.Display_name, wDoc.FilePath);
           FileUtil.DeleteFile(path);
         }
 
-        downloaded = true;
+        downloaded = !copyFailed;
       }
 
       WUtil.Log.TraceExit(downloaded.ToString());
@@ -829,7 +831,7 @@ namespace daldaTia.iwObjects
     }
 
     /// <summary>
-    /// Every operation not in this list is audited as Export. The listed ones are audited as View,
+    /// Every operation not in this list is audited as View. The listed ones are audited as Export,
     /// and only Export adds activity=export to the download query.
     /// </summary>
     private IWDocumentHistoryType GetAuditType(IWEnumAttemptFileOperation op)
@@ -843,7 +845,7 @@ namespace daldaTia.iwObjects
          op != IWEnumAttemptFileOperation.export_ixw &&
          op != IWEnumAttemptFileOperation.export_ixe &&
          op != IWEnumAttemptFileOperation.export_ixp)
-        ? IWDocumentHistoryType.Export : IWDocumentHistoryType.View;
+        ? IWDocumentHistoryType.View : IWDocumentHistoryType.Export;
       return t;
     }
 
