@@ -58,9 +58,8 @@ namespace daldaTia.iwObjects
             }
 
             RestApiGetData json = WJsonConvert.FromJsonString<RestApiGetData>(restApiJsonData);
-            // Throws NullReferenceException when "data" is absent, because only json itself is
-            // null-checked.
-            if (json?.Data.Features != null)
+            // Nothing is cached when "data" or "features" is absent.
+            if (json?.Data?.Features != null)
             {
                 Log.Debug("cache features data extracted from /api response");
                 // Null features are never cached; WSettingCache.Add ignores null.
