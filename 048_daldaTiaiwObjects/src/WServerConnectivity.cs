@@ -162,7 +162,7 @@ namespace daldaTia.iwObjects
             Log.TraceEnter();
 
             var result = _inProgress
-                  ? _inProgressHandle.WaitOne(timeout) ? LastStatus : EServerConnectivity.UNKNOWN
+                  ? _inProgressHandle.WaitOne(timeout) && _inProgressHandle.Set() ? LastStatus : EServerConnectivity.UNKNOWN
                   : LastStatus;
 
             if (refreshStatusAfter)
