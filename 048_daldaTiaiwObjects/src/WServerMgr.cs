@@ -487,11 +487,10 @@ namespace daldaTia.iwObjects
                     _servers = new WDaldaTiaServers();
                 // assume url unique
 
-                string name = newServer.Display_name;
                 bool existing = false;
                 foreach (IWDaldaTiaServer server in _servers)
                 {
-                    if (!string.IsNullOrEmpty(server.Url) && string.Compare(name, server.Display_name, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (!string.IsNullOrEmpty(server.Url) && string.Compare(newServer.Url, server.Url, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         existing = true;
                         break;
@@ -1728,9 +1727,8 @@ namespace daldaTia.iwObjects
             {
                 case -1:
                     // An unknown status (-1) counts as maybe reachable only when the preferred
-                    // server was last seen reachable (1); this reads _preferredServer without a
-                    // null check.
-                    if (candidate != _preferredServer && _preferredServer.LastReachableStatus == 1)
+                    // server exists and was last seen reachable (1).
+                    if (candidate != _preferredServer && _preferredServer != null && _preferredServer.LastReachableStatus == 1)
                     {
                         maybeReachable = true;
                         return true;
