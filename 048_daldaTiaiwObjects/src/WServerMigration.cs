@@ -154,7 +154,7 @@ namespace daldaTia.iwObjects
             {
                 // Shortens the wait to the time left before the effective date, e.g. 600 seconds
                 // left gives a 600-second wait instead of 1800.
-                int value = (int)(EffectiveDate.Value - DateTime.UtcNow).TotalSeconds;
+                int value = (int)Math.Ceiling((EffectiveDate.Value - DateTime.UtcNow).TotalSeconds);
                 if (value > 0 && value < DEFAULT_MONITOR_INTERVAL)
                 {
                     interval = value;
