@@ -163,6 +163,11 @@ namespace daldaTia.iwObjects
         {
             InnerDispose();
 
+            lock (_lock)
+            {
+                LastReachableStatus = -1;
+            }
+
             if (Uri.IsWellFormedUriString(value, UriKind.Absolute))
             {
                 var uri = new Uri(value, UriKind.Absolute);
