@@ -164,10 +164,11 @@ namespace daldaTia.iwObjects
 
             server = server.ToLower().TrimEnd('/');
 
-            ConnectivityItem item = GetServer(server);
-            if (item == null)
+            ConnectivityItem item;
+            lock (_lock)
             {
-                lock (_lock)
+                item = GetServer(server);
+                if (item == null)
                 {
                     item = new ConnectivityItem
                     {
@@ -215,11 +216,7 @@ namespace daldaTia.iwObjects
                         }
                     }
                 }
-
-            }
-            else
-            {
-                lock (_lock)
+                else
                 {
                     item.ReferenceCount++;
                 }
