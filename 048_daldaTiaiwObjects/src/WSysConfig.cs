@@ -86,9 +86,9 @@ namespace daldaTia.iwObjects
                         // the map key.
                         if (string.Compare(item.Value, configuration.Key, true) == 0)
                         {
-                            // The key compared is the mapped file name, so this branch is entered
-                            // only if a map key equals ServerSideFiling.
-                            if (string.Compare(item.Key, "ServerSideFiling", true) == 0)
+                            // The value compared is the configuration name, so this branch is
+                            // entered when the configuration is ServerSideFiling.
+                            if (string.Compare(item.Value, "ServerSideFiling", true) == 0)
                             {
                                 var isServerSideFilingEnabledValue = false;
                                 var isArchiveFolderEnabledValue = false;
@@ -105,13 +105,13 @@ namespace daldaTia.iwObjects
                                     isArchiveFolderEnabledValue = true;
                                 }
                                 data.Add("im.feature.serverSideFiling", isServerSideFilingEnabledValue.ToString());
-                                data.Add("im.feature.serverSideFiling.archiveFolders", isArchiveFolderEnabledValue.ToString());
+                                data["im.feature.serverSideFiling.archiveFolders"] = isArchiveFolderEnabledValue.ToString();
 
                                 break;
                             }
 
 
-                            data.Add(item.Key, configuration.Value);
+                            data[item.Key] = configuration.Value;
                             break;
                         }
                     }
