@@ -55,7 +55,7 @@ namespace daldaTia.iwObjects {
             else if(doc1 == null)
                 return -1;
             else if(doc2 == null)
-                return 0;
+                return 1;
 
             // Checkout date applies only when both documents are checked out and both dates are
             // set. Otherwise edit date decides.
