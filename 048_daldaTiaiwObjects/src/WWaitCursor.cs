@@ -33,6 +33,11 @@ namespace daldaTia.iwObjects
         /// </summary>
         protected static bool _active = false;
 
+        /// <summary>
+        /// Guards the form field and the active flag between the form thread and the caller
+        /// </summary>
+        private static readonly object _formLock = new object();
+
         #endregion
 
         //- == Properties == -----------------------------------------
@@ -101,13 +106,19 @@ namespace daldaTia.iwObjects
         protected static void
             HideForm()
         {
-            if (CheckIfFormAlive())
+            CheckIfFormAlive();
+            IMProgressForm form;
+            lock (_formLock)
             {
-                // The state is cleared only when a form was found. If creation never finished, the
-                // active flag stays set.
-                _form.Terminate();
+                // The state is cleared even when no form was found. A form shown later sees the
+                // cleared flag and closes.
+                form = _form;
                 _form = null;
                 _active = false;
+            }
+            if (form != null)
+            {
+                form.Terminate();
             }
         }
 
@@ -143,13 +154,30 @@ namespace daldaTia.iwObjects
 
             var thread = new Thread(new ThreadStart(() =>
             {
-                _form = frmProgressForm.CreateInstance();
-                var z = _form;
-                _form.Message = message;
-                _form.MinOnScreenTime = minOnScreenTime;
+                var z = frmProgressForm.CreateInstance();
+                z.Message = message;
+                z.MinOnScreenTime = minOnScreenTime;
+                // The form is handed to Hide only once it is shown, so that Terminate can close
+                // it; a form shown after Hide closes at once.
+                ((Form)z).Shown += (sender, args) =>
+                {
+                    bool show;
+                    lock (_formLock)
+                    {
+                        show = _active;
+                        if (show)
+                        {
+                            _form = z;
+                        }
+                    }
+                    if (!show)
+                    {
+                        ((Form)z).Close();
+                    }
+                };
                 // ShowDialog blocks this separate thread until Terminate closes the form, so the
                 // caller's thread stays free to run the work.
-                _form.ShowDialog();
+                z.ShowDialog();
                 (z as IDisposable)?.Dispose();
                 timerTask.SetResult(null);
             }));
