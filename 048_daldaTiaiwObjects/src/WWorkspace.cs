@@ -577,7 +577,7 @@ namespace daldaTia.iwObjects
         
             set
             {
-                SetAttributeByID(WSProfileAttributeID.WSP_DESCRIPTION, value);
+                SetAttributeByID(WSProfileAttributeID.WSP_NAME, value);
             }
         }
 
@@ -1047,7 +1047,7 @@ namespace daldaTia.iwObjects
             SetAttributeByID(WSProfileAttributeID.WSP_OPERATOR, obj.SelectToken("operator"));
             SetAttributeByID(WSProfileAttributeID.WSP_RETAIN_DAYS, obj.SelectToken("retain_days"));
             Owner = obj.SelectToken("owner")?.ToString();
-            Owner_Description = (obj.SelectToken("operator_description"))?.ToString();
+            Owner_Description = (obj.SelectToken("author_description"))?.ToString();
             SetAttributeByID(WSProfileAttributeID.WSP_SIZE, obj.SelectToken("size"));
             SetAttributeByID(WSProfileAttributeID.WSP_SUBTYPE, obj.SelectToken("subtype"));
             SetAttributeByID(WSProfileAttributeID.WSP_TYPE, obj.SelectToken("type"));

@@ -1722,7 +1722,7 @@ namespace Com.daldaTia.iwCommandUtilities
             (ws as WWorkspace).SetAttributeByID(WSProfileAttributeID.imProfileOperator, obj.SelectToken("operator"));
             (ws as WWorkspace).SetAttributeByID(WSProfileAttributeID.imProfileRetainDays, obj.SelectToken("retain_days"));
             (ws as WWorkspace).Owner = (obj.SelectToken("owner"))?.ToString();
-            (ws as WWorkspace).Owner_Description = (obj.SelectToken("operator_description"))?.ToString();
+            (ws as WWorkspace).Owner_Description = (obj.SelectToken("author_description"))?.ToString();
             (ws as WWorkspace).SetAttributeByID(WSProfileAttributeID.imProfileSize, obj.SelectToken("size"));
             (ws as WWorkspace).SetAttributeByID(WSProfileAttributeID.imProfileSubType, obj.SelectToken("subtype"));
             (ws as WWorkspace).SetAttributeByID(WSProfileAttributeID.imProfileType, obj.SelectToken("type"));
