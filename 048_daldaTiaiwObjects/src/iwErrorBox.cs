@@ -239,6 +239,10 @@ namespace daldaTia.iwObjects
                         do
                         {
                             numerals = word.LastIndexOf(Path.DirectorySeparatorChar, numerals);
+                            if (numerals < 0)
+                            {
+                                break;
+                            }
                             SizeF wordMeasurement1 = graphics.MeasureString(word.Substring(0, numerals), labelMessage.Font);
                             if (wordMeasurement1.Width < labelMessage.Width)
                             {
