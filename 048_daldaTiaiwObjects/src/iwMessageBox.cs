@@ -626,10 +626,15 @@ namespace daldaTia.iwObjects
             // MessageBoxButtons.OK with the Button3 default hides bttnCancel, so nothing is
             // accepted on Enter.
             this.AcceptButton = null;
+            // The form is not shown yet, so Visible reads false here; the requested visibility
+            // follows from the buttons value set in the switch above.
+            bool showFirst = true;
+            bool showSecond = buttons != MessageBoxButtons.OK && buttons != MessageBoxButtons.OKCancel;
+            bool showThird = buttons != MessageBoxButtons.OK && buttons != MessageBoxButtons.YesNo;
             switch (defaultButton)
             {
                 case MessageBoxDefaultButton.Button1:
-                    if (bttnOk.Visible)
+                    if (showFirst)
                     {
                         //
                         // Default button is the first (Yes or Abort or OK) Button
@@ -639,7 +644,7 @@ namespace daldaTia.iwObjects
                     break;
 
                 case MessageBoxDefaultButton.Button2:
-                    if (bttnNo.Visible)
+                    if (showSecond)
                     {
                         //
                         // Default button is the second (No or Retry) Button
@@ -650,7 +655,7 @@ namespace daldaTia.iwObjects
 
                 // Button3 and any value not listed pick the third button.
                 default:
-                    if (bttnCancel.Visible)
+                    if (showThird)
                     {
                         //
                         // Default button is the third (Cancel or Ingore) Button
