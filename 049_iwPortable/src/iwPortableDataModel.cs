@@ -163,7 +163,7 @@ namespace iwPortable
             total_count = wArray.Count;
             if (filters_offset > (wArray.Count - 1))
                 wArray = new List<T>();
-            else if (wArray.Count > filters_limit)
+            else if (wArray.Count > filters_limit || filters_offset > 0)
             {
                 var count = (((filters_offset + filters_limit) < wArray.Count) ? filters_limit : wArray.Count - filters_offset);
                 wArray = wArray.GetRange(filters_offset, count);
