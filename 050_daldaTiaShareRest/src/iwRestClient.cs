@@ -593,7 +593,7 @@ namespace daldaTia.Share.Rest
 			// A null or whitespace password is sent as an empty string.
 			if (!string.IsNullOrWhiteSpace(password))
 			{
-				passwordString = password;
+				passwordString = JsonEscape(password);
 			}
 
 			int downloadCountINT = 0;
@@ -888,6 +888,19 @@ namespace daldaTia.Share.Rest
 				{
 					xAuthToken = response.Headers.Get("X-Auth-Token");
 				}
+			}
+		}
+
+		/// <summary>
+		/// Returns the JSON-escaped content of a string, without the surrounding quotes.
+		/// </summary>
+		private static string JsonEscape(string value)
+		{
+			using (MemoryStream ms = new MemoryStream())
+			{
+				new DataContractJsonSerializer(typeof(string)).WriteObject(ms, value);
+				string quoted = Encoding.UTF8.GetString(ms.ToArray());
+				return quoted.Substring(1, quoted.Length - 2);
 			}
 		}
 
