@@ -91,11 +91,13 @@ namespace daldaTia.Work.RestServices
                         result.LastErrorCode = 1;
                         result.LastError = ex.Message;
                     }
+                    finally
+                    {
+                        // Release happens only when the wait succeeded, so only the count this
+                        // process took is returned.
+                        semaphore.Release();
+                    }
                 }
-
-                // Release happens even when the wait timed out, which adds a count this process
-                // never took. The maximum of 5 limits that growth.
-                semaphore.Release();
             }
 
             // Only the token length is logged, never the token itself.
@@ -153,9 +155,11 @@ namespace daldaTia.Work.RestServices
                         result.LastErrorCode = 1;
                         result.LastError = ex.Message;
                     }
+                    finally
+                    {
+                        semaphore.Release();
+                    }
                 }
-
-                semaphore.Release();
             }
 
             Log.TraceExit();
