@@ -263,13 +263,13 @@ namespace daldaTia.Work.RestServices
 
 					if (startIndex >= 0)
 					{
-						// Assumes "Path=/" follows the token; if it is missing, IndexOf returns -1
-						// and Substring throws.
-						int endIndex = value.IndexOf("Path=/", startIndex);
+						// Expects "Path=/" to follow the token; if it is missing, the rest of the
+						// header is taken.
+						int endIndex = value.IndexOf("Path=/", startIndex, StringComparison.OrdinalIgnoreCase);
 
 						// Example: "a; X-Auth-Token=t; Expires=x; Path=/; HttpOnly" keeps
 						// "X-Auth-Token=t; Expires=x; Path=/".
-						string cookieString = value.Substring(startIndex,(endIndex - startIndex) + "Path=/".Length);
+						string cookieString = endIndex >= 0 ? value.Substring(startIndex,(endIndex - startIndex) + "Path=/".Length) : value.Substring(startIndex);
 
 						cookie = StringToCookies(cookieString);
 					}
