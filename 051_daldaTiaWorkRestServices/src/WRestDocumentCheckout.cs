@@ -52,9 +52,9 @@ namespace daldaTia.Work.RestServices
 
         public int Post(string appName, string location, string checkoutPath)
         {
-            // default(DateTime) becomes a non-null DueDate, so due_date is still produced by
-            // OnSerializing; only DueDate null is guaranteed to reach the serializer as null.
-            return Post(appName, location, checkoutPath, default(DateTime), null);
+            // DueDate is left null so that no due_date is produced by OnSerializing;
+            // only DueDate null is guaranteed to reach the serializer as null.
+            return Post(new PostData { AppName = appName, DueDate = null, Location = location, CheckoutPath = checkoutPath, CheckoutComment = null });
         }
 
         public int Post(string appName, string location, string checkoutPath, DateTime dueDate, string checkoutComment)
