@@ -52,8 +52,8 @@ namespace daldaTia.Work.RestServices
       distinguished_name = jsonItem.SelectToken("distinguished_name")?.ToString();
       email = jsonItem.SelectToken("email")?.ToString();
       full_name = jsonItem.SelectToken("full_name")?.ToString();
-      // id is read without a null check, so it must be present in the JSON.
-      id = jsonItem.SelectToken("id").ToString();
+      // id stays null when absent from the JSON.
+      id = jsonItem.SelectToken("id")?.ToString();
       // is_external and user_nos keep false and 0 when absent.
       if (jsonItem.SelectToken("is_external") != null) is_external = (bool)Convert.ChangeType(jsonItem.SelectToken("is_external"), typeof(bool));
       location = jsonItem.SelectToken("location")?.ToString();
