@@ -105,9 +105,8 @@ namespace iwWCS
                     && m_DirtyFolders[serverName][dbName] != null)
                 {
 #pragma warning disable RECS0038 // Implicit type is not used when it's recommended
-                    // The stored list itself is returned, not a copy, so callers see and change
-                    // the live list outside the lock.
-                    folders = m_DirtyFolders[serverName][dbName];
+                    // A copy of the stored list is returned so callers can use it outside the lock.
+                    folders = new List<DirtyFolder>(m_DirtyFolders[serverName][dbName]);
 #pragma warning restore RECS0038 // Implicit type is not used when it's recommended
                 }
             }
@@ -142,8 +141,11 @@ namespace iwWCS
         /// </summary>
         public void Clear()
         {
-            // Unlike the other members this does not take the lock.
-            m_DirtyFolders.Clear();
+            // Like the other members this takes the lock.
+            lock (LockObject)
+            {
+                m_DirtyFolders.Clear();
+            }
         }
         /// <summary>
         /// The singleton instance of class.
