@@ -73,8 +73,12 @@ namespace iwWCS
         void Refresh()
         {
             Log.TraceEnter();
-            // Unlike the constructor, a failure while refreshing is not caught.
-            Entries = (object[])AddressEntry.DistListsOfMember;
+            // As in the constructor, a failed member lookup leaves an empty list.
+            try
+            {
+                Entries = (object[])AddressEntry.DistListsOfMember;
+            }
+            catch { Entries = new object[0]; }
             StopWatch.Restart();
             Log.TraceExit();
         }
