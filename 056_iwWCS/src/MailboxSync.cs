@@ -115,6 +115,8 @@ namespace iwWCS
 
                     var catchup = GetMailboxSyncCatchUp();
 
+                    bool anyServer = false;
+
                     // The five-minute overlap applied to both ends of the request window.
                     TimeSpan offset = new TimeSpan(0, 5, 0);
 
@@ -213,12 +215,17 @@ namespace iwWCS
                                 SaveLastMailboxSyncTime(server.Display_name, now);
                             }
 
-                            // Catch-up runs before the backlog so that items it finds are added to
-                            // the backlog and matched in the same cycle.
-                            ProcessCatchup(dLists, catchup, backlog);
-
-                            ProcessBacklog(backlog);
+                            anyServer = true;
                         }
+                    }
+
+                    // Catch-up runs before the backlog so that items it finds are added to
+                    // the backlog and matched in the same cycle.
+                    if (anyServer)
+                    {
+                        ProcessCatchup(dLists, catchup, backlog);
+
+                        ProcessBacklog(backlog);
                     }
                 }
             }
