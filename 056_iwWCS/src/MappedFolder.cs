@@ -713,6 +713,7 @@ namespace iwWCS
 
                         try
                         {
+                            oPackageItems = null;
                             Log.Debug(string.Format("Begin Calling ProcessUnmarkedItems for '{0}'; time: {1:G}", filingFolder.folder_name, System.DateTime.Now));
                             oPackageItems = mxOutlookFolder.GetUnfiledItems(sDestinationFolderPath,
                                                                                             destinationFolder,
@@ -727,10 +728,11 @@ namespace iwWCS
                         }
 
                         // A null package does not end the loop. Retry-filing items can still be
-                        // collected below, and oItems keeps the previous pass's array, which the
-                        // next step then processes again.
+                        // collected below, and oItems is cleared so that the previous pass's array
+                        // is not processed again.
                         if (null == oPackageItems)
                         {
+                            oItems = null;
                             Log.Info("No unfiled items in the folder " + GetFullFolderPath(filingFolder, mxOutlookFolder));
                         }
                         else
@@ -1276,8 +1278,8 @@ namespace iwWCS
                 oBackgroundFilingThread.FileAsPrivate = bFileAsPrivate;
                 int currentIndex = 0;
                 // currentIndex holds the index of the last request that got a 429 with a retry
-                // delay. While m_nXRateLimitCount is above zero, each pass jumps back to that
-                // index, so the same message is filed again after the sleep. A successful filing
+                // delay. While m_nXRateLimitCount is above zero, the next pass jumps back to that
+                // index once, so the same message is filed again after the sleep. A successful filing
                 // resets the count to 0, and then the loop moves forward normally.
                 for (int i = 0; i < filingRequests.Count; i++)
                 {
@@ -1287,12 +1289,13 @@ namespace iwWCS
                     }
 
                     // Check XrateLimit
-                    if (m_nXRateLimitCount > 0)
+                    if (m_nXRateLimitCount > 0 && currentIndex >= 0)
                     {
                         // Setting i here overrides the loop's own increment. After a 429 on
-                        // request 3, the next pass files request 3 again rather than 4, for as
-                        // long as the rate-limit count stays above zero.
+                        // request 3, the next pass files request 3 again rather than 4, once
+                        // for each such 429.
                         i = currentIndex;
+                        currentIndex = -1;
                     }
 
                     oBackgroundFilingThread.WCSFilingRequest = filingRequests[i];
