@@ -22,7 +22,7 @@ namespace iwZipHttpServer
             {
                 JObject inputJObject = JObject.Parse(StreamToString(inputStream));
 
-                JToken filters = inputJObject["filters"];
+                JToken filters = inputJObject["filters"] as JObject ?? new JObject();
                 AddToQueryParams(queryParams, "type", filters["type"]);
                 AddToQueryParams(queryParams, "owner", filters["owner"]);
                 AddToQueryParams(queryParams, "document_number", filters["document_number"]);
