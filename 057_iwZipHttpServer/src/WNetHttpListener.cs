@@ -45,6 +45,8 @@ namespace iwZipHttpServer
 
         public void Dispose()
         {
+			if (_listener != null)
+				_listener.Close();
 			_listener = null;
 		}
 
