@@ -226,7 +226,7 @@ namespace iwZipHttpServer
                                 status = ProcessRestSdkRequest(filename, context, out response);
                                 if (status == HttpStatusCode.OK)
                                 {
-                                    stream = new MemoryStream(Encoding.UTF8.GetBytes("{}"));
+                                    stream = new MemoryStream(Encoding.UTF8.GetBytes(string.IsNullOrEmpty(response) ? "{}" : response));
                                 }
                             }
                             break;
