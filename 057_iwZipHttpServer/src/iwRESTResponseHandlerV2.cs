@@ -33,6 +33,7 @@ namespace iwZipHttpServer
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/libraries\\/(|[^\\/]+?\\/)documents\\/.+?\\/versions",
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/(|libraries\\/.+?\\/)documents\\/search",
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/libraries\\/(|.+?\\/|\\/)documents\\/.+?",
+                "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/libraries\\/[^\\/]+?\\/users\\/[^\\/]+?\\/my-matters\\/children",
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/(|libraries\\/[^\\/]+?\\/)users",
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/libraries\\/[^\\/]+?\\/search\\/filters",
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/libraries\\/[^\\/]+?\\/folders\\/.+?\\/operations",
@@ -42,7 +43,6 @@ namespace iwZipHttpServer
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/search\\/filters\\/",
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/libraries\\/[^\\/]+?\\/users\\/[^\\/]+?\\/my-matters\\/subscriptions",
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/folders\\/recent",
-                "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/libraries\\/[^\\/]+?\\/users\\/[^\\/]+?\\/my-matters\\/children",
                 "^work\\/web\\/user-preferences",
                 "^work\\/api\\/v2\\/customers\\/[^\\/]+?\\/settings\\/global\\/users\\/[^\\/]+?"
         };
@@ -65,7 +65,7 @@ namespace iwZipHttpServer
 
         ~iwRESTResponseHandlerV2()
         {
-            Dispose(!_disposed);
+            Dispose(false);
         }
 
         /// <summary>
