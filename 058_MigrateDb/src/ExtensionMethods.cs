@@ -104,6 +104,7 @@ namespace MigrateDb
             catch (Exception e)
             {
                 Log.PublishException(ExceptionType.Critical, e, e.Message);
+                retset = null;
             }
 
             return retset;
