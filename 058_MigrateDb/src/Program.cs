@@ -76,7 +76,7 @@ namespace MigrateDb
 
                     using (var source = GetSourceDb(dbType))
                     {
-                        using (var destination = GetDestinationDb(dbType))
+                        using (var destination = source != null ? GetDestinationDb(dbType) : null)
                         {
                             if (source != null && destination != null)
                             {
