@@ -64,14 +64,14 @@ namespace MigrateDb
 
         /// <summary>
         /// Gives each workspace that shares a child row with a workspace of a different parent its
-        /// own child row, then deletes the shared rows. The self-join always compares CDATA1 and
-        /// CDATA2, whatever column names are passed in.
+        /// own child row, then deletes the shared rows. The self-join compares the parent and
+        /// child columns that are passed in.
         /// </summary>
         private void FixSidInChildCustomTable(string tableName, string parentColumn, string childColumn)
         {
             try
             {
-                var qry = "SELECT WK1.DBName, WK1.SID, WK1." + parentColumn + ", WK1." + childColumn + " FROM WORKSPACE WK1 INNER JOIN WORKSPACE WK2 ON (WK1.CDATA2 = WK2.CDATA2) WHERE WK1.CDATA1 <> WK2.CDATA1 AND WK1.DBName = WK2.DBName;";
+                var qry = "SELECT WK1.DBName, WK1.SID, WK1." + parentColumn + ", WK1." + childColumn + " FROM WORKSPACE WK1 INNER JOIN WORKSPACE WK2 ON (WK1." + childColumn + " = WK2." + childColumn + ") WHERE WK1." + parentColumn + " <> WK2." + parentColumn + " AND WK1.DBName = WK2.DBName;";
                 var ds = m_oConnection.GetDataSet(qry);
                 // No conflicting workspaces, or a failed query (null dataset), means there is
                 // nothing to repair.
