@@ -95,7 +95,7 @@ namespace SolleNix.Extension.CoAuthor
             if (GetObjectByID(((IfIWorkObject)user).ObjectID) == null)
             {
                 InsertObject(user.Email, user.FullName, "", true, false, false, false);
-                AppendText(TOKEN_ENTRYEND);
+                SelectedText = TOKEN_ENTRYEND;
             }
         }
 
@@ -353,7 +353,7 @@ namespace SolleNix.Extension.CoAuthor
 
                 entries.Add(new Entry()
                 {
-                    ObjectIndex = chars[i] == TOKEN_OBJECT ? dictOleObjectCPToObjectIndex[i] : -1,
+                    ObjectIndex = chars[i] == TOKEN_OBJECT && dictOleObjectCPToObjectIndex.ContainsKey(i) ? dictOleObjectCPToObjectIndex[i] : -1,
                     StartPos = i,
                     EndPos = j - 1,
                     Text = entryChars.ToString(),
