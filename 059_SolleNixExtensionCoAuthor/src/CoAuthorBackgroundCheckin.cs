@@ -15,6 +15,7 @@ namespace SolleNix.Extension.CoAuthor
 
         private static IfCoAuthorBackgroundCheckinForm _form = null;
         private static bool _active = false;
+        private static readonly object _sync = new object ();
         protected static IfCoAuthorBackgroundCheckinForm GetForm ()
         {
             return _form;
@@ -35,22 +36,28 @@ namespace SolleNix.Extension.CoAuthor
         public static Func<IfOneDriveDocument, bool, Task> Checkin { get; set; } = 
             async (IfOneDriveDocument odDoc, bool newVersion) => {
                 // While a form is open the document is only queued and the call returns at once.
-                if (_active) {
-                    _form.AddDocument(odDoc, newVersion ? CoAuthorBackgroundOperation.NewVersion : CoAuthorBackgroundOperation.NoNewVersion);
-                    return;
-                }
+                IfCoAuthorBackgroundCheckinForm form;
+                lock (_sync) {
+                    if (_active) {
+                        _form.AddDocument(odDoc, newVersion ? CoAuthorBackgroundOperation.NewVersion : CoAuthorBackgroundOperation.NoNewVersion);
+                        return;
+                    }
 
-                _active = true;
-                // The form is created and shown modally on a pool thread; the returned task
-                // completes only when the dialog closes.
-                await Task.Run (() => {
+                    _active = true;
                     _form = CoAuthorBackgroundCheckinForm.CreateInstance ();
                     _form.AddDocument (odDoc, newVersion ? CoAuthorBackgroundOperation.NewVersion : CoAuthorBackgroundOperation.NoNewVersion);
-                    _form.ShowDialog();
+                    form = _form;
+                }
+                // The form is shown modally on a pool thread; the returned task
+                // completes only when the dialog closes.
+                await Task.Run (() => {
+                    form.ShowDialog();
                     // State is cleared after the dialog closes so the next request opens a new
                     // form.
-                    _active = false;
-                    _form = null;
+                    lock (_sync) {
+                        _active = false;
+                        _form = null;
+                    }
                 });
             };
 
@@ -59,18 +66,24 @@ namespace SolleNix.Extension.CoAuthor
         /// </summary>
         public static Func<IfOneDriveDocument, Task> DeleteOnline { get; set; } = 
             async (IfOneDriveDocument odDoc) => {
-                if (_active) {
-                    _form.AddDocument(odDoc, CoAuthorBackgroundOperation.DeleteOnline);
-                    return;
-                }
+                IfCoAuthorBackgroundCheckinForm form;
+                lock (_sync) {
+                    if (_active) {
+                        _form.AddDocument(odDoc, CoAuthorBackgroundOperation.DeleteOnline);
+                        return;
+                    }
 
-                _active = true;
-                await Task.Run (() => {
+                    _active = true;
                     _form = CoAuthorBackgroundCheckinForm.CreateInstance ();
                     _form.AddDocument(odDoc, CoAuthorBackgroundOperation.DeleteOnline);
-                    _form.ShowDialog();
-                    _active = false;
-                    _form = null;
+                    form = _form;
+                }
+                await Task.Run (() => {
+                    form.ShowDialog();
+                    lock (_sync) {
+                        _active = false;
+                        _form = null;
+                    }
                 });
             };
     }
