@@ -59,14 +59,14 @@ namespace SolleNix.Extension.CoAuthor
             if (wDelta > 0 || wDelta < 0)
             {
                 Width = Width + wDelta;
-                // Client width is set back to the pre-resize width, so net client width stays
-                // unchanged while the form grows by wDelta.
-                View.SetClientSizeCore(Width - wDelta, View.ClientSize.Height);
+                // Client width is kept at its post-resize value, so client width grows by
+                // wDelta along with the form.
+                View.SetClientSizeCore(View.ClientSize.Width, View.ClientSize.Height);
             }
             if (hDelta > 0 || hDelta < 0)
             {
-                // Client height becomes the outer height minus hDelta.
-                View.SetClientSizeCore(View.ClientSize.Width, Height - hDelta);
+                // Client height becomes the current client height minus hDelta.
+                View.SetClientSizeCore(View.ClientSize.Width, View.ClientSize.Height - hDelta);
             }
         }
 
