@@ -180,13 +180,13 @@ namespace SolleNix.Extension.CoAuthor
                 // define daldaTia variable to know running ICommand
                 if (wsContextItems.Item("IManExt.CalledFromICommand") != null)
                 {
-                    // Removal in finally only happens in this branch, when the flag was already
-                    // present, and a flag this method added itself is left behind.
-                    modifiedContextItems = true;
+                    // Removal in finally only happens when this method added the flag itself; a
+                    // flag already present from the caller is left in place.
                 }
                 else
                 {
                     wsContextItems.Add("IManExt.CalledFromICommand", true);
+                    modifiedContextItems = true;
                 }
                 // update daldaTia variable to handle that ICommand work
                 wsContextItems.Remove("IManExt.ICommandHandled");
@@ -257,11 +257,10 @@ namespace SolleNix.Extension.CoAuthor
                                 int projPos = pathToCommand.IndexOf("@");
                                 if (projPos != -1)
                                 {
-                                    // Cuts at projPos - 1, dropping the character just before the
-                                    // "@" as well; for "A.B.1@p" this gives "A.B." as written. An
-                                    // "@" at index 0 makes the length negative and throws, which
-                                    // falls through to the default.
-                                    pathToCommand = pathToCommand.Substring(0, projPos - 1);
+                                    // Cuts at projPos, keeping everything before the "@"; for
+                                    // "A.B.1@p" this gives "A.B.1". An "@" at index 0 leaves an
+                                    // empty ProgID.
+                                    pathToCommand = pathToCommand.Substring(0, projPos);
                                 }
                                 commandType = IWorkType.GetTypeFromProgID(pathToCommand);
                             }
@@ -321,11 +320,11 @@ namespace SolleNix.Extension.CoAuthor
                 // define daldaTia variable to know running ICommand
                 if (wsContextItems.Item("IManExt.CalledFromICommand") != null)
                 {
-                    modifiedContextItems = true;
                 }
                 else
                 {
                     wsContextItems.Add("IManExt.CalledFromICommand", true);
+                    modifiedContextItems = true;
                 }
                 // update daldaTia variable to handle that ICommand work
                 wsContextItems.Remove("IManExt.ICommandHandled");
