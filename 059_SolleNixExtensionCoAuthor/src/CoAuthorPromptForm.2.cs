@@ -119,7 +119,7 @@ namespace SolleNix.Extension.CoAuthor
                     {
                         showComplexMessage(Message);
                         // Negative delta shrinks the view to end just right of the message box.
-                        wDist = -(messageBox.Bounds.Right + Width - FormView.ClientRectangleWidth + Width - messageBox.Right);
+                        wDist = -(messageBox.Bounds.Right + Width - FormView.ClientRectangleWidth);
                     }
                     else
                     {
