@@ -121,9 +121,10 @@ namespace SolleNix.Extension.CoAuthor
             {
                 if (DisabledActions.Contains(CoAuthorWorklistUxForm.Action.ShareDocument))
                 {
-                    // Find returns an empty array when the item was already removed, so a second
-                    // call throws; the exception is not caught.
-                    m_ContextMenuStrip.Items.Remove(m_ContextMenuStrip.Items.Find("ShareDocument", true)[0]);
+                    // Find returns an empty array when the item was already removed.
+                    ToolStripItem[] shareItems = m_ContextMenuStrip.Items.Find("ShareDocument", true);
+                    if (shareItems.Length > 0)
+                        m_ContextMenuStrip.Items.Remove(shareItems[0]);
                 }
             }
 
