@@ -30,9 +30,8 @@ namespace SolleNix.Extension.CoAuthor
         {
             var retVal = 0;
 
-            // A null sorts before any value, and two nulls give -1 rather than 0, so nulls are
-            // never treated as equal.
-            if (oX == null) { retVal = -1; }
+            // A null sorts before any value, and two nulls compare equal.
+            if (oX == null) { retVal = (oY == null) ? 0 : -1; }
             else if (oY == null) { retVal = 1; }
             else
             {
