@@ -689,7 +689,7 @@ namespace SolleNix.Extension.CoAuthor
                     // Copy the updated file to the legacy echo folder explicitly
                     var legacyLocalCheckoutPath = System.IO.Path.Combine(
                         IWorkConfigure.LegacyEchoRootPath(),
-                        document.CoAuthorCheckoutPath);
+                        document.CoAuthorCheckoutPath.TrimStart('\\', '/'));
                     // This runs after check-in, so a copy failure is caught by the outer handler
                     // and sets Retry even though the check-in already happened.
                     IWorkFileOp.Copy(localFilePath, legacyLocalCheckoutPath);

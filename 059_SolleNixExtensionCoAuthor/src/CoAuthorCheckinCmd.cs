@@ -210,7 +210,7 @@ namespace SolleNix.Extension.CoAuthor
                 return;
         }
 
-        string relPath = System.Environment.ExpandEnvironmentVariables(odDocument.CoAuthorCheckoutPath);
+        string relPath = System.Environment.ExpandEnvironmentVariables(odDocument.CoAuthorCheckoutPath.TrimStart('\\', '/'));
         string localCheckoutPath = System.IO.Path.Combine(System.Environment.ExpandEnvironmentVariables(IWorkConfigure.LegacyEchoRootPath()), relPath);
         // The downloaded file is copied into the legacy checkout location before the temporary
         // download is deleted below.

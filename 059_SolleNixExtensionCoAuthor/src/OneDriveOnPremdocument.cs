@@ -412,7 +412,7 @@ namespace SolleNix.Extension.CoAuthor
             WorkDocument.Unlock();
             // Copy the local file to Echo folder from OneDrive in case the content is different, e.g., another user
             // has updated the content.
-            string echoFileName = Path.Combine(IWorkConfigure.LegacyEchoRootPath(), WorkDocument.CoAuthorCheckoutPath);
+            string echoFileName = Path.Combine(IWorkConfigure.LegacyEchoRootPath(), WorkDocument.CoAuthorCheckoutPath.TrimStart('\\', '/'));
             if (download)
             {
                 IWorkFileOp.Copy(localFilName, echoFileName);

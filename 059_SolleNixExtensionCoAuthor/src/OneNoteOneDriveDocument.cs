@@ -220,7 +220,7 @@ namespace SolleNix.Extension.CoAuthor
             }
 
             // IW 8.5 advance OneDrive grid view to show file offline from manager URL
-            string legacyFilePath = Path.Combine( IWorkConfigure.LegacyEchoRootPath() , WorkDocument.CoAuthorCheckoutPath);
+            string legacyFilePath = Path.Combine( IWorkConfigure.LegacyEchoRootPath() , WorkDocument.CoAuthorCheckoutPath.TrimStart('\\', '/'));
             // The copy to the configured legacy root is made only when the content came back.
             if (bRet)
             {
