@@ -93,7 +93,7 @@ namespace SolleNix.Extension.CoAuthor
         public bool WaitUntilSynced(int waitInSeconds)
         {
             IWorkLogger.CallEnter(MethodBase.GetCurrentMethod(), () => waitInSeconds);
-            bool bRet = true;
+            bool bRet = waitInSeconds <= 0;
 
             // check requested library
             IfIWorkDirectoryInfo library = IWorkDirectoryInfo.CreateInstance(Path.Combine(_filesharePath, WorkDocument.Library.Name));
@@ -103,7 +103,7 @@ namespace SolleNix.Extension.CoAuthor
             }
             string fileName = $"{this.GetDocumentFileName(WorkDocument)}.{WorkDocument.FileExtension}";
             // Checks once a second for up to waitInSeconds; zero or negative returns true without
-            // checking. Returns false as soon as the file is found.
+            // checking. Returns true as soon as the file is found.
             for (int i = 0; i < waitInSeconds; i++)
             {
                 Thread.Sleep(1000);
@@ -112,7 +112,7 @@ namespace SolleNix.Extension.CoAuthor
                 IfIWorkFileInfo[] files = library.GetFiles(fileName, searchOption: SearchOption.AllDirectories);
                 if (files.Length != 0)
                 {
-                    bRet = false;
+                    bRet = true;
                     break;
                 }
             }
