@@ -86,8 +86,11 @@ namespace SolleNix.Extension.CoAuthor
             // text background.
             this.BackColor = rtb.BackColor;
             this.drawBitmap(rtb);
-            this.Size = _bitmap.Size;
-            this.Image = _bitmap;
+            if (_bitmap != null)
+            {
+                this.Size = _bitmap.Size;
+                this.Image = _bitmap;
+            }
             
 
         }
