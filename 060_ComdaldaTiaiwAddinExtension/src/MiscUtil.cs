@@ -361,6 +361,7 @@ namespace Com.daldaTia.iwAddinExtension
 			// object is removed again.
 			wCmd.ContextItems.Append(ctx);
 			wCmd.ContextItems.RemoveByName("daldaTia.SelectedWObject");
+			cmd.ContextItems.RemoveByName("daldaTia.SelectedWObject");
 
 			UpdateCommandCommonPropertiesPostExecute(wCmd, cmd);
 			Log.TraceExit("return : WDocument : " + _wDoc?.ID);
