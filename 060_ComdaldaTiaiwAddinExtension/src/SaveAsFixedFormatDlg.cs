@@ -349,11 +349,14 @@ namespace Com.daldaTia.iwAddinExtension
                 if (radioBtnNewDocument.Checked)
                 {
                     DocOptions.SaveAsOption = SaveAsDispositionDialogSelection.NewDocument;
-                    // Relate is only ever set to true here, never cleared, so an earlier true
-                    // survives an unchecked box.
+                    // Relate follows the state of the box.
                     if (checkBoxRelate.Checked)
                     {
                         DocOptions.Relate = true;
+                    }
+                    else
+                    {
+                        DocOptions.Relate = false;
                     }
                 }
                 else if (radioBtnNewVersion.Checked)
