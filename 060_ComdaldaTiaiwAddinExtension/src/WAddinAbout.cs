@@ -141,7 +141,7 @@ namespace Com.daldaTia.iwAddinExtension
                 }
                 else
                 {
-                    aboutBox.VersionToDisplay = GetFileVersion(fileLocation).Replace(',', '.');
+                    aboutBox.VersionToDisplay = GetFileVersion(fileLocation)?.Replace(',', '.');
                 }
                 // Read for its side effect of setting connectionModeToDisplay, which is assigned
                 // to the about box below.
@@ -179,7 +179,7 @@ namespace Com.daldaTia.iwAddinExtension
                 WProdCloudLog.PublishException(ExceptionType.Severe, e, string.Empty);
                 using (EnableThemingInScope uiThemeScope = new EnableThemingInScope(true))
                 {
-                    if (ContextItems.ObjectByName("daldaTia.UnitTest") == null)
+                    if (ContextItems?.ObjectByName("daldaTia.UnitTest") == null)
                     {
                         using (EnableThemingInScope enableThemingInScope = new EnableThemingInScope(true))
                         {
