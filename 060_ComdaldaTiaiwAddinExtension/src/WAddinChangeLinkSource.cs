@@ -183,7 +183,8 @@ namespace Com.daldaTia.iwAddinExtension
                     NewLinkSource = newWDoc.DocumentProfile;
                     // The profile takes the path that was given, so the link map stores the same
                     // path the caller used.
-                    NewLinkSource.FilePath = NewOleLinkPath;
+                    if (NewLinkSource != null)
+                        NewLinkSource.FilePath = NewOleLinkPath;
 
                 }
 
