@@ -508,10 +508,9 @@ namespace Com.daldaTia.iwAddinExtension
             newVersionCmd.ExecuteFailed -= NewVerCmd_ExecuteFailed;
             newVersionCmd.OnCancel -= NewVerCmd_OnCancel;
 
-            // ReturnWDocument is non-null here only if NewVerCmd_ExecuteSucceeded found a returned
-            // document, since GetVirtualNewVersion reset it. The result is 0 on success and -1
-            // otherwise.
-            return ReturnWDocument != null ? 0 : -1;
+            // The status is Success here only if NewVerCmd_ExecuteSucceeded found a returned
+            // document, since it was reset above. The result is 0 on success and -1 otherwise.
+            return CommandExecuteStatus == IWCommandExecuteStatus.IWCommandStatus_Success ? 0 : -1;
         }
 
         /// <summary>
@@ -1014,7 +1013,7 @@ namespace Com.daldaTia.iwAddinExtension
                 resolution = IEnumConflictResolution.IWEnumNoConflict;
             }
 
-            Log.TraceExit($"document {wDoc.ID} conflict detection result: {resolution}, {conflictReason}");
+            Log.TraceExit($"document {wDoc?.ID} conflict detection result: {resolution}, {conflictReason}");
             return resolution;
         }
 
