@@ -63,21 +63,22 @@ namespace Com.daldaTia.iwAddinExtension
                     var oCoauthored = WCoauthoredDocument.GetWObjectFromPath(this.ActiveFile.FullName);
                     if (oCoauthored == null)
                     {
-                        // This status is overwritten with success by Execute, which ignores how
-                        // Open ended.
+                        // This status is reported by Execute as the outcome of the open.
                         CommandExecuteStatus = IWCommandExecuteStatus.IWCMD_STATUS_INVALID_SELECTION;
-                        Log.TraceExit("command not enabled");
+                        Log.Debug("command not enabled");
                         return;
                     }
                     wcontextItems2.Add("daldaTia.SelectedWObject", oCoauthored);
                 }
                 wcontextItems2.Add("daldaTia.Local.FileFullName", this.ActiveFile.FullName);
                 Log.Debug($"open co-authored document {this.ActiveFile.FullName}");
-                // The inner command's return code is ignored; Execute reports OK either way.
-                cmdHistory.Execute();
+                // A failing inner command is reported by Execute as a failed open.
+                if (cmdHistory.Execute() != IWConstants.IWCMDRC_OK)
+                    CommandExecuteStatus = IWCommandExecuteStatus.IWCMD_STATUS_FAIL;
             }
             catch (System.Exception ex)
             {
+                CommandExecuteStatus = IWCommandExecuteStatus.IWCMD_STATUS_FAIL;
                 WProdCloudLog.PublishException(ExceptionType.Error, ex, "failed to open co-authored document");
             }
         }
@@ -126,7 +127,13 @@ namespace Com.daldaTia.iwAddinExtension
 
             // Runs synchronously, since the file is opened rather than closed and there is no
             // handle to wait for.
+            CommandExecuteStatus = IWCommandExecuteStatus.IWCMD_STATUS_SUCCESS;
             this.Open();
+            if (CommandExecuteStatus != IWCommandExecuteStatus.IWCMD_STATUS_SUCCESS)
+            {
+                Log.TraceExit("open failed");
+                return IWConstants.IWCMDRC_ERROR;
+            }
 
             CommandExecuteStatus = IWCommandExecuteStatus.IWCMD_STATUS_SUCCESS;
             Log.TraceExit();
