@@ -324,15 +324,15 @@ namespace Com.daldaTia.iwAddinExtension
 					string fileName = Path.GetFileNameWithoutExtension(wfile.FullName);
 					if (dispName.StartsWith(fileName, StringComparison.InvariantCultureIgnoreCase))
 					{
-						// Removes the entry passed in, not the matched cached entry. The loop
+						// Removes the matched cached entry. The loop
 						// returns at once, so the Hashtable is never enumerated after it has been
 						// changed.
-						sortedfiles.Remove(addInFile.DefaultDescription);
-						files.Remove(addInFile);
+						sortedfiles.Remove(de.Key);
+						files.Remove(wfile);
 						// The delegate is copied to a local first so that the null check and the
 						// call both use the same instance.
 						var preemptive = removeFromComboBox;
-						if (preemptive != null) preemptive(addInFile.DefaultDescription);
+						if (preemptive != null) preemptive(de.Key);
 						return;
 					}
 				}
@@ -477,12 +477,12 @@ namespace Com.daldaTia.iwAddinExtension
 						}
 						else if (retWDocument != null)
 						{
-							// The list holds WAddinFile objects, so removing by the name string
-							// matches nothing. The follow-up AddToFileList is also skipped because
-							// the key is already present, and the method then falls through to
-							// return null.
-							files.Remove(strDisplayName);
+							// The file-path entry is replaced by a repository-backed entry under
+							// the same name, and that new entry is returned.
+							files.Remove(wFile);
+							sortedfiles.Remove(strDisplayName);
 							AddToFileList(retWDocument, strDisplayName, retWDocument.FilePath, tokenObjectID, false);
+							resultWFile = sortedfiles[strDisplayName] as WAddinFile;
 						}
 					}
 					else if (wFile is { ObjectID: tokenInMemory })
