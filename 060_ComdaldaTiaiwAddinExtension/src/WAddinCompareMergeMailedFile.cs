@@ -340,6 +340,7 @@ namespace Com.daldaTia.iwAddinExtension
             cmd.IsUIVisible = this.IsUIVisible;
             cmd.Options = this.Options;
             cmd.Initialize(contextItems);
+            ReturnWDocument = null;
             cmd.Execute();
 
             _miscUtil.UpdateCommandCommonPropertiesPostExecute(this, cmd, iwPrevConnectionMode);
@@ -351,7 +352,7 @@ namespace Com.daldaTia.iwAddinExtension
             contextItems.Clear(null);
 
             // Success is judged only by ReturnWDocument, not by the command's return code, and
-            // ReturnWDocument is never cleared between runs.
+            // ReturnWDocument is cleared before each run.
             return (ReturnWDocument == null) ? (long)IWRetVal.IW_ERROR : (long)IWRetVal.IW_NO_ERROR;
         }
 
