@@ -195,10 +195,9 @@ namespace Com.daldaTia.iwAddinExtension
 
             this._wConnCmd.IsUIVisible = this.IsUIVisible;
 
-            // This subscribes again on every call, so each further Execute adds one more
-            // Fire_OnRefresh per refresh event. It also runs on top of the constructor's
-            // ConnCmd_OnRefresh handler.
-            this._wConnCmd.OnRefresh += this.wConnCmd_OnRefresh;
+            // Refresh events are relayed once by the constructor's ConnCmd_OnRefresh handler, so
+            // this relay handler is kept detached.
+            this._wConnCmd.OnRefresh -= this.wConnCmd_OnRefresh;
             var status = this._wConnCmd.Execute();
             // Preloading and the checkpoint happen only when the command reports success and the
             // server is actually connected. Success against an unreachable server falls through to
