@@ -96,11 +96,12 @@ namespace Com.daldaTia.iwAddinExtension
             // form fails. The return value reflects only the form.
             CopyLink(wDoc);
             long lRes = ShowCopyLinkForm(wDoc) ? 0 : -1;
-            // Releases the COM reference to the active file after use. ActiveFile is not cleared,
-            // so later use of it is on a released object.
+            // Releases the COM reference to the active file after use and clears ActiveFile
+            // until the host assigns a new one.
             if (this.ActiveFile != null && IWorkMarshal.IsComObject(this.ActiveFile))
             {
                 IWorkMarshal.ReleaseComObject(this.ActiveFile);
+                this.ActiveFile = null;
             }
             Log.TraceExit();
             return lRes;
