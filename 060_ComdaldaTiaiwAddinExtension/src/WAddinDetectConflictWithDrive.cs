@@ -120,7 +120,7 @@ namespace Com.daldaTia.iwAddinExtension
             // resolved file.
             if (this.FileOpened.FileType == EnumFileType.FILE_TYPE_NONMANAGE)
             {
-                WAddinGetAddinFile getAddinFile = new WAddinGetAddinFile { ActiveFile = this.FileOpened, FileName = this.FileOpened.FullName, IntegratedApplication = this.IntegratedApplication };
+                WAddinGetAddinFile getAddinFile = new WAddinGetAddinFile { FileName = this.FileOpened.FullName, IntegratedApplication = this.IntegratedApplication };
                 this.FileOpened = getAddinFile.ActiveFile;
             }
 
@@ -414,6 +414,11 @@ namespace Com.daldaTia.iwAddinExtension
             // none.
             if (wDriveDocument == null)
                 wDriveDocument = iwObjects.WGlobals.DriveDocumentFactory.CreateDocumentByFilePath(wAddinDoc.FullName);
+            if (wDriveDocument == null)
+            {
+                Log.TraceExit("No drive document found for '" + wAddinDoc.FullName + "'.");
+                return;
+            }
 
             need2Handle = AnotherDriveFileOpened(wAddinDoc, wDriveDocument);
             if (need2Handle != 0)
