@@ -353,6 +353,7 @@ namespace Com.daldaTia.iwAddinExtension
                 if (doc == null)
                     break;
 
+                string linkText = _defaultLinkText;
                 string webURL = string.Empty;
                 string tooltip = string.Empty;
                 //OOTB extension
@@ -362,13 +363,12 @@ namespace Com.daldaTia.iwAddinExtension
                     {
                         var hasLinkText = true;
                         webURL = doc.HttpLink;
-                        // With no default text, the web link becomes the default text. Because the
-                        // field persists, later documents in the same run then see link text
-                        // present and get the URL added to their tooltip.
-                        if (string.IsNullOrEmpty(_defaultLinkText))
+                        // With no default text, the web link becomes the link text offered for
+                        // this document only.
+                        if (string.IsNullOrEmpty(linkText))
                         {
                             hasLinkText = false;
-                            _defaultLinkText = webURL;
+                            linkText = webURL;
                         }
                         tooltip = hasLinkText ? webURL + "\n" : string.Empty;
                         // The resource stores a literal "\n" sequence, which is replaced here with
@@ -399,7 +399,7 @@ namespace Com.daldaTia.iwAddinExtension
                     // empty so the existing selection becomes the link text.
                     if (_showDefaultLinkText)
                     {
-                        hyperLinkForm.HyperlinkText = _defaultLinkText;
+                        hyperLinkForm.HyperlinkText = linkText;
                         hyperLinkForm.SelectionInDocument = false;
                     }
                     else
