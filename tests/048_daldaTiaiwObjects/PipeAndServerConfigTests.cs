@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.IO.Pipes;
+using System.Linq;
+using System.Threading;
+using daldaTia.iwObjects;
+using Xunit;
+
+namespace Tests.P048
+{
+    public class PipeAndServerConfigTests
+    {
+        [Fact]
+        public void PipeServerReadsTheNextClientsMessageAfterOneLeftItsMessageUnfinished()
+        {
+            string pipe = "P048-" + Guid.NewGuid().ToString("N");
+            var received = new List<WIPCMessageBase>();
+            using (var server = new WIPCLocalMachineServer(pipe))
+            {
+                server.ReceivedMessage += m => { lock (received) received.Add(m); };
+                Assert.True(server.Start());
+                // A client that promises 100 bytes, sends 10 and goes away.
+                using (var client = new NamedPipeClientStream(".", pipe, PipeDirection.Out))
+                {
+                    client.Connect(10000);
+                    client.Write(BitConverter.GetBytes(100), 0, 4);
+                    client.Write(new byte[10], 0, 10);
+                    client.Flush();
+                }
+                Assert.True(WIPCLocalMachineClient<WIPCActivityBegin>.Send(pipe, new WIPCActivityBegin { ActivityType = WIPCActivityType.PRINT, Description = "Printing 5 documents" }));
+                var until = DateTime.Now.AddSeconds(20);
+                Func<bool> arrived = () => { lock (received) return received.Count > 0; };
+                while (!arrived() && DateTime.Now < until)
+                {
+                    Thread.Sleep(100);
+                }
+                server.Stop();
+            }
+            Assert.Equal("Printing 5 documents", received.OfType<WIPCActivityBegin>().Single().Description);
+        }
+
+    }
+}
