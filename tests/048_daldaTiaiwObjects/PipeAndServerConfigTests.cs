@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Threading;
+using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
+using daldaTia.Utilities;
 using Xunit;
 
 namespace Tests.P048
@@ -39,5 +42,21 @@ namespace Tests.P048
             Assert.Equal("Printing 5 documents", received.OfType<WIPCActivityBegin>().Single().Description);
         }
 
+        [Fact]
+        public void ConfigsAreReadFromTheNewServersFolderAfterTheUrlChanges()
+        {
+            foreach (string host in new[] { "p048-first.invalid", "p048-second.invalid" })
+            {
+                string folder = Path.Combine(SysWorkFolder.ConfigureFolder, @"user\" + host);
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, "imSysConfigs.json"), "{\"data\":{\"server\":\"" + host + "\"}}");
+            }
+            IWDaldaTiaServer server = WDaldaTiaServer.Create(Guid.Empty.ToString());
+
+            server.Url = "http://p048-first.invalid/";
+            Assert.Equal("p048-first.invalid", server.SysConfigurations.ValueByName("server"));
+            server.Url = "http://p048-second.invalid/";
+            Assert.Equal("p048-second.invalid", server.SysConfigurations.ValueByName("server"));
+        }
     }
 }
