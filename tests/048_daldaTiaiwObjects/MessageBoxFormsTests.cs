@@ -87,6 +87,26 @@ namespace Tests.P048
         }
 
         [Fact]
+        public void MessageBoxAcceptsTheAskedDefaultButtonOnEnter()
+        {
+            OnUiThread(() =>
+            {
+                foreach (var (buttons, defaultButton, name) in new[] {
+                    (MessageBoxButtons.YesNo, MessageBoxDefaultButton.Button2, "bttnNo"),
+                    (MessageBoxButtons.OKCancel, MessageBoxDefaultButton.Button3, "bttnCancel") })
+                {
+                    IButtonControl accepted = null, expected = null;
+                    using (WhenOpen<iwMessageBox>(box => { accepted = box.AcceptButton; expected = Find<Button>(box, name); }))
+                    {
+                        iwMessageBox.Show("Save the changes?", "Save", buttons, MessageBoxIcon.Question, defaultButton);
+                    }
+                    Assert.NotNull(expected);
+                    Assert.Same(expected, accepted);
+                }
+            });
+        }
+
+        [Fact]
         public void StackTraceProgressAndSaveAsPdfFormsShowAndClose()
         {
             OnUiThread(() =>
