@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
 using SolleNix.Extension.CoAuthor;
 using Xunit;
 
@@ -5,7 +9,7 @@ namespace Tests.P059
 {
     /// <summary>
     /// How the co-authoring commands run one another: the called-from flag in the shared context
-    /// items.
+    /// items, and the background check-in that queues documents onto one form.
     /// </summary>
     public class CoAuthorCommandTests
     {
@@ -40,6 +44,43 @@ namespace Tests.P059
             Assert.Equal(1, new Caller().ExecuteManagedCommand(typeof(Called), ctx));
             Assert.True(Called.SawFlag);
             Assert.NotNull(ctx.Item("IManExt.CalledFromICommand"));
+        }
+
+        class QueueForm : IfCoAuthorBackgroundCheckinForm
+        {
+            public readonly List<CoAuthorBackgroundOperation> Queued = new List<CoAuthorBackgroundOperation>();
+            public readonly ManualResetEventSlim Close = new ManualResetEventSlim();
+            public Form Object => null;
+            public void AddDocument(IfOneDriveDocument odDoc, CoAuthorBackgroundOperation op) { lock (Queued) Queued.Add(op); }
+            public DialogResult ShowDialog() { Close.Wait(); return DialogResult.OK; }
+        }
+
+        [Fact]
+        public void ASecondBackgroundCheckin_RightAfterTheFirst_IsQueuedOntoTheSameForm()
+        {
+            var forms = new List<QueueForm>();
+            var previous = CoAuthorBackgroundCheckinForm.CreateInstance;
+            // The form takes a moment to build, as a real window does.
+            CoAuthorBackgroundCheckinForm.CreateInstance = () => { Thread.Sleep(300); var f = new QueueForm(); lock (forms) forms.Add(f); return f; };
+            try
+            {
+                Task first = CoAuthorBackgroundCheckin.Checkin(null, true);
+                Task second = CoAuthorBackgroundCheckin.Checkin(null, false);
+                Assert.True(second.Wait(5000));
+                Thread.Sleep(500);
+                lock (forms)
+                {
+                    Assert.Single(forms);
+                    Assert.Equal(new[] { CoAuthorBackgroundOperation.NewVersion, CoAuthorBackgroundOperation.NoNewVersion }, forms[0].Queued.ToArray());
+                }
+                forms[0].Close.Set();
+                Assert.True(first.Wait(5000));
+            }
+            finally
+            {
+                lock (forms) forms.ForEach(f => f.Close.Set());
+                CoAuthorBackgroundCheckinForm.CreateInstance = previous;
+            }
         }
     }
 }
