@@ -77,6 +77,7 @@ namespace Tests.P021
         [InlineData("", 0)]
         [InlineData("-result -1", 3010)]
         [InlineData("-exit 1 -result -3", -3)]
+        [InlineData("-exit 2", 2)]
         public void SilentRepairRunsModifyPathWithTheRepairAnswersAndReturnsItsResult(string setupArgs, int expected)
         {
             using (var product = new SeededProduct(setupArgs: setupArgs))
@@ -106,6 +107,18 @@ namespace Tests.P021
                 Assert.False(Directory.Exists(product.InstallLocation));
                 Assert.False(Directory.Exists(product.SetupCache));
                 Assert.False(product.KeyExists()); // removed by imInstallerCleanup /x
+            }
+        }
+
+        [Fact]
+        public void SilentUninstallWhoseSetupFailsKeepsTheProductAndGivesMinusOne()
+        {
+            using (var product = new SeededProduct(setupArgs: "-exit 2"))
+            {
+                Assert.Equal(-1, TelveTo("/UNINSTALL", product.Name, "/S"));
+                Assert.Single(product.Runs);
+                Assert.True(Directory.Exists(product.InstallLocation));
+                Assert.True(product.KeyExists());
             }
         }
 
