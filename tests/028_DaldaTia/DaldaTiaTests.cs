@@ -112,6 +112,7 @@ namespace Tests.P028
             IWDocument replaced;
             Assert.Equal(0, (int)documents.UpdateDocumentWithProfile(doc, file, null, IWEnumFileLockOption.IWFile_UNCHANGED, out replaced, ref json));
             string back = Path.GetTempFileName();
+            File.WriteAllText(back, "an older and longer download");
             Assert.Equal(0, (int)documents.GetDocumentFile((IWObject)doc, back, IWDocumentHistoryType.dhtViewed));
             Assert.Equal("second draft", File.ReadAllText(back));
             File.WriteAllText(file, "third draft");
