@@ -133,6 +133,20 @@ namespace Tests.P058
         }
 
         [Fact]
+        public void MigrateDb_WithoutASource_LeavesATargetWithoutLockAsItIs()
+        {
+            MakeSqlCeDatabases();
+            RunMigrateDb("0");
+            string suggestionDb = Path.Combine(SuggestionDir, "torvaRoDB3.DB");
+            File.Delete(Path.Combine(SuggestionDir, "torvaRoDB.sdf"));
+            File.Delete(Path.ChangeExtension(suggestionDb, "lock"));
+
+            RunMigrateDb("0");
+
+            Assert.Equal(1, CountRows(suggestionDb, DatabaseType.Suggestion, "LOCATIONS"));
+        }
+
+        [Fact]
         public void WQueryAgent_KeepsLocationsFilingRequestsAndTasks()
         {
             using (var db = DatabaseFactory.GetSuggestionDatabase())
