@@ -11,6 +11,9 @@ using daldaTia.Utilities;
 using Microsoft.Win32;
 using Xunit;
 using FormAgent = iwagent::daldaTia.iwAgent.FormAgent;
+using WUpdateChannel = iwagent::daldaTia.iwAgent.WUpdateChannel;
+using WUpdateCountDown = iwagent::daldaTia.iwAgent.WUpdateCountDown;
+using WUpdatedProductDetail = iwagent::daldaTia.iwAgent.WUpdatedProductDetail;
 
 namespace Tests.P036
 {
@@ -261,6 +264,36 @@ namespace Tests.P036
             agent.Click((Control)AgentFixture.Field(block, "buttonUploadAll"));
             lock (agent.Started) Assert.Contains("iwl:num=5&&command=WFileCheckinCmd", agent.Started);
             File.Delete(file);
+        }
+    }
+
+    /// <summary>
+    /// The update countdown's dates travel as text in one fixed month-first format, whatever the
+    /// machine's culture.
+    /// </summary>
+    public class UpdateCountDownTests
+    {
+        [Fact]
+        public void CountDownShowsTheDaysLeftOnADayFirstMachine()
+        {
+            var saved = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var channel = new WUpdateChannel
+                {
+                    UpdateDueDate = new DateTime(2030, 3, 20, 10, 0, 0),
+                    Products = new[] { new WUpdatedProductDetail { ID = "work", UpToDate = false } },
+                };
+                string due = WUpdateCountDown.GetUpdateDueDate(channel);
+                Assert.Equal("03/20/2030 10:00:00.000", due);
+                Assert.True(WUpdateCountDown.DisplayUpdateCountDown(due, "03/15/2030 10:00:00.000"));
+                Assert.Equal("5", WUpdateCountDown.GetCountDownMessage(due, "03/15/2030 10:00:00.000"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
         }
     }
 }
