@@ -9,6 +9,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Com.daldaTia.iwCommandUtilities;
 using daldaTia.Common.Properties;
 using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
@@ -171,6 +172,36 @@ namespace Tests.P037
                     for (int i = 0; i < 100 && File.Exists(old); i++) Thread.Sleep(100);
                     Assert.False(File.Exists(old));
                     Assert.True(File.Exists(fresh));
+                    manager.Stop();
+                }
+            }
+            finally
+            {
+                WRecentFolderIndexer.CreateInstance = saved;
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void Offline_PurgeKeepsAFileOfTheSameNameThatWasCreatedOffline()
+        {
+            string root = Directory.CreateDirectory(Path.Combine(SysWorkFolder.DocumentRoot, "P037 recent " + Guid.NewGuid().ToString("N"))).FullName;
+            string old = TempFile(root, "memo.docx", 40);
+            string offline = TempFile(root, "memo.xlsx", 1);
+            WDocProfileManager.WriteDocumentProfile(new WDocument { ID = "active!77.1", DocExtension = "xlsx", IsVirtual = true }, offline);
+            Assert.True(WDocProfileManager.GetWDocumentFromPath(offline).IsVirtual);
+            var saved = WRecentFolderIndexer.CreateInstance;
+            WRecentFolderIndexer.CreateInstance = () => new WRecentFolderIndexer(root);
+            try
+            {
+                using (var agent = new PipeListener("daldaTia Work sync checkin service pipe"))
+                using (var manager = new WOfflineServiceManager())
+                {
+                    Assert.True(manager.Start());
+                    Assert.True(WIPCClient<WIPCOfflineListingRequest>.Send("daldaTia Work offline service pipe", new WIPCOfflineListingRequest()));
+                    for (int i = 0; i < 100 && File.Exists(old); i++) Thread.Sleep(100);
+                    Assert.False(File.Exists(old));
+                    Assert.True(File.Exists(offline));
                     manager.Stop();
                 }
             }
