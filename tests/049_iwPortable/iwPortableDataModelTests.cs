@@ -89,6 +89,17 @@ namespace Tests.P049
         }
 
         [Fact]
+        public void RecentDocuments_AnOffsetWithinOnePage_StartsThePageThere()
+        {
+            using (var model = new iwPortableDataModel())
+            {
+                var page = JObject.Parse(model.getRecentDocumentsAsJSONData(new iwDocFilters(Query("offset", "1")), true));
+                Assert.Equal(2, (int)page["total_count"]);
+                Assert.Equal(new[] { "Contract" }, page["data"]["results"].Select(d => (string)d["name"]));
+            }
+        }
+
+        [Fact]
         public void WorkspaceFolderAndContents_AnswerForAFolderOfTheDocumentRoot()
         {
             string id = "offline!" + _folder.MatterA;
