@@ -65,6 +65,8 @@ namespace Tests.P044
                 File.WriteAllText(Path.Combine(scripts, "1-broken.js"), "function DocumentBeforeClose(iwDoc, doc) { throw new Error('broken'); }");
                 File.WriteAllText(Path.Combine(scripts, "2-final.js"),
                     "function DocumentBeforeClose(iwDoc, doc) { log.info('closing ' + doc.Name); if (iwDoc.ID === 'active!77.1') { doc.Final = true; } }");
+                // setTimeout may be given no delay
+                File.WriteAllText(Path.Combine(scripts, "3-timer.js"), "function DocumentBeforeClose(iwDoc, doc) { setTimeout(function () { }); doc.ReadOnlyRecommended = true; }");
 
                 var events = new AddinEvents();
                 WordScriptHost.CreateInstance().ListenTo(events);
@@ -78,6 +80,7 @@ namespace Tests.P044
                 events.FireDocumentBeforeClose(doc);
 
                 Assert.True(doc.Final);
+                Assert.True(doc.ReadOnlyRecommended);
             }
             finally
             {
