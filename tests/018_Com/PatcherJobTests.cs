@@ -82,6 +82,18 @@ namespace Tests.P018
         }
 
         [Fact]
+        public void OpenDocument_APromotedWorkbookOpensEditable()
+        {
+            var excel = new Excel.Application();
+            bool cancel = false;
+
+            Assert.Equal(0, BaseOfficeAppPatcher.OpenDocument(excel, Xlsx("promoted.xlsx", "Item"), IWEnumAttemptFileOperation.PromoteFile, ref cancel));
+
+            Assert.False(cancel);
+            Assert.False(excel.ActiveWorkbook.ReadOnly);
+        }
+
+        [Fact]
         public void InsertFileHyperlinkAndPicture_EndUpInTheSavedDocuments()
         {
             var word = new Word.Application();
