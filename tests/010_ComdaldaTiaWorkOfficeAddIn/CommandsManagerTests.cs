@@ -65,5 +65,27 @@ namespace Tests.P010
             automation.InsertField(MailMergeId);
             Assert.Equal(new IWCommand[] { manager.GetCommandByID(MailMergeId) }, ran);
         }
+
+        // An extension that answers Cancel before a command runs stops it; once it lets the
+        // command go on, the command runs (Work Offline: its status says it ran).
+        [Fact]
+        public void ExtensionCancel_StopsTheCommand()
+        {
+            const string WorkOfflineId = "daldaTia.EnableWorkOffline";
+            var status = IWEnumCallbackStatusType.WICallbackStatusCancel;
+            var extensibility = new WAddinCommandExtensibility();
+            extensibility.CommandPreExecute += (sender, e) => e.CommandCallbackStatus = status;
+            var manager = new CommandsManager();
+            manager.Initialize(new Microsoft.Office.Interop.Word.ApplicationClass { Visible = true }, "Word", "16.0", extensibility, "Tests.P010");
+            IWAddinBaseInterface3 command = manager.GetCommandByID(WorkOfflineId);
+            var op = IWEnumAttemptFileOperation.fopNone;
+
+            manager.OnCommandAction(WorkOfflineId, false, ref op, out _, out _);
+            Assert.NotEqual(IWCommandExecuteStatus.iwCmdExecuteStatusClosePaneOnSucceeded, command.CommandExecuteStatus);
+
+            status = IWEnumCallbackStatusType.WICallbackStatusContinue;
+            manager.OnCommandAction(WorkOfflineId, false, ref op, out _, out _);
+            Assert.Equal(IWCommandExecuteStatus.iwCmdExecuteStatusClosePaneOnSucceeded, command.CommandExecuteStatus);
+        }
     }
 }
