@@ -1,6 +1,8 @@
 using System.IO;
+using System.Windows.Forms;
 using Com.daldaTia.iwAddinExtension;
 using Com.daldaTia.iwAddinObjects;
+using Com.daldaTia.IWAddinInterfaces;
 using daldaTia.IWInterfaces;
 using daldaTia.iwObjects;
 using Tests.P051;
@@ -44,6 +46,49 @@ namespace Tests.P060
             Assert.Equal(0, insertPicture.Execute());
             Assert.Equal(1, insertPicture.SelectedFiles.Count);
             Assert.Equal("PNG bytes", File.ReadAllText(insertPicture.SelectedFiles.ItemByIndex(0).FullName));
+        }
+
+        [Fact]
+        public void InsertHyperlink_OfTwoDocuments_OffersEachItsOwnWebLinkAsText()
+        {
+            LinkCommandsTests.ConnectedFile(fixture, "Active!9.1");
+            var chosen = new WObjects();
+            chosen.AddItem(new WDocument { ID = SendAsPdfTests.Upload(fixture, "First", "txt", "one"), Database = "Active" });
+            chosen.AddItem(new WDocument { ID = SendAsPdfTests.Upload(fixture, "Second", "txt", "two"), Database = "Active" });
+            var items = new WContextItems();
+            items.Add("daldaTia.Open.SelectedDocuments", chosen);
+            items.Add("daldaTia.SelectedCommand", (int)IWEnumAttemptFileOperation.IWEAF_GETURL_ANY_NO_VERSION);
+
+            // The user OKs the link form with the text it offers.
+            var create = HyperLinkForm.CreateInstance;
+            HyperLinkForm.CreateInstance = () => new OkLinkForm();
+            try
+            {
+                var insert = new WAddinInsertHyperLink { ApplicationName = "Microsoft Word", ApplicationObject = new object(), ContextItems = items };
+                Assert.Equal(0, insert.Execute());
+                Assert.Equal(2, insert.SelectedFiles.Count);
+                IWAddinFile first = insert.SelectedFiles.ItemByIndex(0), second = insert.SelectedFiles.ItemByIndex(1);
+                Assert.NotEqual(first.LinkedTarget, second.LinkedTarget);
+                Assert.Equal(first.LinkedTarget, first.LinkDisplayText);
+                Assert.Equal(second.LinkedTarget, second.LinkDisplayText);
+            }
+            finally
+            {
+                HyperLinkForm.CreateInstance = create;
+            }
+        }
+
+        /// <summary>The user's OK in the hyperlink form.</summary>
+        private sealed class OkLinkForm : IfHyperLinkForm
+        {
+            public bool SelectionInDocument { private get; set; }
+            public string HyperlinkText { get; set; }
+            public string Hyperlink { private get; set; }
+            public void HyperLinkFormInitialize() { }
+            public DialogResult ShowForm() => DialogResult.OK;
+            public DialogResult ShowForm(IWin32Window owner) => ShowForm();
+            public void CloseForm() { }
+            public void DisposeForm() { }
         }
     }
 }
