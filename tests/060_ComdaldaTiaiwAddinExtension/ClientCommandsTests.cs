@@ -41,6 +41,10 @@ namespace Tests.P060
                 Assert.Equal(fixture.Url, box.PreferedServer.Url);
                 Assert.Contains("alice", box.UserInformation);
                 Assert.False(string.IsNullOrEmpty(box.VersionToDisplay));
+
+                // The file named in the context carries no version resource: the box still shows.
+                about.ContextItems.Add("daldaTia.Local.FileFullName", System.IO.Path.GetTempFileName());
+                Assert.Equal(0, about.Execute());
             }
 
             using (var host = new UserControl())
