@@ -251,11 +251,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     }
 
                     Log.Debug("OnHandlingPendingFiles: '" + addinFile.FullName + "'");
-                    document = null;
-                    if (document == null)
-                    {
-                        document = OfficeApplication.GetOfficeDocument(addinFile.FullName, true);
-                    }
+                    document = OfficeApplication.GetOfficeDocument(addinFile.FullName, true);
 
                     // Deletes the file only when it exists, is not in use and has no open Office
                     // document. If the delete fails, the entry is kept and the loop moves on to the
