@@ -118,16 +118,8 @@ namespace Com.daldaTia.WorkOfficeAddIn
         {
             // The manager is built only once. OnShutdown clears it, so the next request after
             // shutdown builds it again.
-            if (_addinCmdMgr == null)
+            if (_addinCmdMgr == null && CreateRibbonExtensibilityObject() != null)
             {
-                if (_ribbon == null)
-                {
-                    CreateRibbonExtensibilityObject();
-                }
-                if (_ribbon == null)
-                {
-                    return null;
-                }
                 _addinCmdMgr = _ribbon.GetWrapCommandsManager() as WrapCommandsManager;
 
                 global::daldaTia.Work.Tools.WPlugInHostFactory.CreateProjectPlugInHost(_addinCmdMgr.getWOptions(), true);
