@@ -34,57 +34,41 @@ namespace SolleNix.Extension.CoAuthor
         }
 
         public static Func<IfOneDriveDocument, bool, Task> Checkin { get; set; } = 
-            async (IfOneDriveDocument odDoc, bool newVersion) => {
-                // While a form is open the document is only queued and the call returns at once.
-                IfCoAuthorBackgroundCheckinForm form;
-                lock (_sync) {
-                    if (_active) {
-                        _form.AddDocument(odDoc, newVersion ? CoAuthorBackgroundOperation.NewVersion : CoAuthorBackgroundOperation.NoNewVersion);
-                        return;
-                    }
-
-                    _active = true;
-                    _form = CoAuthorBackgroundCheckinForm.CreateInstance ();
-                    _form.AddDocument (odDoc, newVersion ? CoAuthorBackgroundOperation.NewVersion : CoAuthorBackgroundOperation.NoNewVersion);
-                    form = _form;
-                }
-                // The form is shown modally on a pool thread; the returned task
-                // completes only when the dialog closes.
-                await Task.Run (() => {
-                    form.ShowDialog();
-                    // State is cleared after the dialog closes so the next request opens a new
-                    // form.
-                    lock (_sync) {
-                        _active = false;
-                        _form = null;
-                    }
-                });
-            };
+            (IfOneDriveDocument odDoc, bool newVersion) =>
+                QueueOrShow(odDoc, newVersion ? CoAuthorBackgroundOperation.NewVersion : CoAuthorBackgroundOperation.NoNewVersion);
 
         /// <summary>
         /// Same flow as Checkin, but queues the document for deletion of its online copy.
         /// </summary>
         public static Func<IfOneDriveDocument, Task> DeleteOnline { get; set; } = 
-            async (IfOneDriveDocument odDoc) => {
-                IfCoAuthorBackgroundCheckinForm form;
-                lock (_sync) {
-                    if (_active) {
-                        _form.AddDocument(odDoc, CoAuthorBackgroundOperation.DeleteOnline);
-                        return;
-                    }
+            (IfOneDriveDocument odDoc) => QueueOrShow(odDoc, CoAuthorBackgroundOperation.DeleteOnline);
 
-                    _active = true;
-                    _form = CoAuthorBackgroundCheckinForm.CreateInstance ();
-                    _form.AddDocument(odDoc, CoAuthorBackgroundOperation.DeleteOnline);
-                    form = _form;
+        private static async Task QueueOrShow (IfOneDriveDocument odDoc, CoAuthorBackgroundOperation operation)
+        {
+            // While a form is open the document is only queued and the call returns at once.
+            IfCoAuthorBackgroundCheckinForm form;
+            lock (_sync) {
+                if (_active) {
+                    _form.AddDocument(odDoc, operation);
+                    return;
                 }
-                await Task.Run (() => {
-                    form.ShowDialog();
-                    lock (_sync) {
-                        _active = false;
-                        _form = null;
-                    }
-                });
-            };
+
+                _active = true;
+                _form = CoAuthorBackgroundCheckinForm.CreateInstance ();
+                _form.AddDocument (odDoc, operation);
+                form = _form;
+            }
+            // The form is shown modally on a pool thread; the returned task
+            // completes only when the dialog closes.
+            await Task.Run (() => {
+                form.ShowDialog();
+                // State is cleared after the dialog closes so the next request opens a new
+                // form.
+                lock (_sync) {
+                    _active = false;
+                    _form = null;
+                }
+            });
+        }
     }
 }
