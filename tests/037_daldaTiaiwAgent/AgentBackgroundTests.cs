@@ -158,6 +158,27 @@ namespace Tests.P037
             string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "P037 recent " + Guid.NewGuid().ToString("N"))).FullName;
             string old = TempFile(root, "old.docx", 40);
             string fresh = TempFile(root, "fresh.docx", 1);
+            PurgeRecentFolder(root, old, fresh);
+        }
+
+        [Fact]
+        public void Offline_PurgeKeepsAFileOfTheSameNameThatWasCreatedOffline()
+        {
+            string root = Directory.CreateDirectory(Path.Combine(SysWorkFolder.DocumentRoot, "P037 recent " + Guid.NewGuid().ToString("N"))).FullName;
+            string old = TempFile(root, "memo.docx", 40);
+            string offline = TempFile(root, "memo.xlsx", 1);
+            WDocProfileManager.WriteDocumentProfile(new WDocument { ID = "active!77.1", DocExtension = "xlsx", IsVirtual = true }, offline);
+            Assert.True(WDocProfileManager.GetWDocumentFromPath(offline).IsVirtual);
+            PurgeRecentFolder(root, old, offline);
+        }
+
+        /// <summary>
+        /// Asks the offline service for the recent folder <paramref name="root"/>, which lists it to the
+        /// sync check-in pipe and purges it: <paramref name="old"/> is deleted, <paramref name="kept"/> stays.
+        /// The folder is deleted afterwards.
+        /// </summary>
+        private static void PurgeRecentFolder(string root, string old, string kept)
+        {
             var saved = WRecentFolderIndexer.CreateInstance;
             WRecentFolderIndexer.CreateInstance = () => new WRecentFolderIndexer(root);
             try
@@ -171,37 +192,7 @@ namespace Tests.P037
                     Assert.NotNull(agent.Next<WIPCOfflineListingEnd>());
                     for (int i = 0; i < 100 && File.Exists(old); i++) Thread.Sleep(100);
                     Assert.False(File.Exists(old));
-                    Assert.True(File.Exists(fresh));
-                    manager.Stop();
-                }
-            }
-            finally
-            {
-                WRecentFolderIndexer.CreateInstance = saved;
-                Directory.Delete(root, true);
-            }
-        }
-
-        [Fact]
-        public void Offline_PurgeKeepsAFileOfTheSameNameThatWasCreatedOffline()
-        {
-            string root = Directory.CreateDirectory(Path.Combine(SysWorkFolder.DocumentRoot, "P037 recent " + Guid.NewGuid().ToString("N"))).FullName;
-            string old = TempFile(root, "memo.docx", 40);
-            string offline = TempFile(root, "memo.xlsx", 1);
-            WDocProfileManager.WriteDocumentProfile(new WDocument { ID = "active!77.1", DocExtension = "xlsx", IsVirtual = true }, offline);
-            Assert.True(WDocProfileManager.GetWDocumentFromPath(offline).IsVirtual);
-            var saved = WRecentFolderIndexer.CreateInstance;
-            WRecentFolderIndexer.CreateInstance = () => new WRecentFolderIndexer(root);
-            try
-            {
-                using (var agent = new PipeListener("daldaTia Work sync checkin service pipe"))
-                using (var manager = new WOfflineServiceManager())
-                {
-                    Assert.True(manager.Start());
-                    Assert.True(WIPCClient<WIPCOfflineListingRequest>.Send("daldaTia Work offline service pipe", new WIPCOfflineListingRequest()));
-                    for (int i = 0; i < 100 && File.Exists(old); i++) Thread.Sleep(100);
-                    Assert.False(File.Exists(old));
-                    Assert.True(File.Exists(offline));
+                    Assert.True(File.Exists(kept));
                     manager.Stop();
                 }
             }
