@@ -1,7 +1,8 @@
 #!/bin/bash
 # Runs the built tests: each namespace that shows WinForms windows in a test process of its own
-# (Mono's WinForms keeps to one UI thread per process), and each test class of the namespaces in
-# "each" in its own process too; the rest together. Run under xvfb-run -a.
+# (Mono's WinForms keeps to one UI thread per process; the add-ins' AppDomains stay loaded), and
+# each test class of the namespaces in "each" in its own process too; the rest together. Run under
+# xvfb-run -a.
 cd "$(dirname "$0")"
 # The tests keep settings, registry and documents under HOME: each test process starts from a new
 # one (a document downloaded by one class would otherwise be found by the next under its number).
@@ -10,7 +11,7 @@ homes="$(mktemp -d)"
 trap 'rm -rf "$homes"' EXIT
 export HOME="$homes/rest"
 mkdir -p "$HOME"
-ui="P019 P021 P035 P036 P037 P048 P055 P059"
+ui="P011 P013 P019 P021 P035 P036 P037 P048 P055 P059"
 each="060_ComdaldaTiaiwAddinExtension"
 filters=""
 for c in $ui; do filters="$filters Tests.$c."; done
