@@ -52,9 +52,10 @@ namespace TORVARO
 
         private static bool IsExpectedOutcome(string command, int returnCode)
         {
-            // Commands of five characters or fewer once trimmed, or null, give an empty keyword and are judged
-            // as non-DML, so they must return -1 to count as expected.
-            string trimmedCommand = !string.IsNullOrEmpty(command) && command.Trim().Length > 5 ? command.Trim().Substring(0, 6).ToUpperInvariant() : string.Empty;
+            // Commands of five characters or fewer once trimmed, or null, give an empty keyword
+            // and are judged as non-DML, so they must return -1 to count as expected.
+            string text = command?.Trim() ?? string.Empty;
+            string trimmedCommand = text.Length > 5 ? text.Substring(0, 6).ToUpperInvariant() : string.Empty;
             if (trimmedCommand == "UPDATE" || trimmedCommand == "INSERT" || trimmedCommand == "DELETE")
             {
                 // Data-changing statements report affected rows, so zero rows is still a success.

@@ -90,9 +90,10 @@ namespace TORDETOR
             // Classifies the statement by its first six characters after leading white space,
             // e.g. "ALTER TABLE" gives "ALTER " which Trim turns into "ALTER". Text of five
             // characters or fewer classifies as empty and takes the default branch.
-            string sCommand = string.IsNullOrEmpty(command) || command.Trim().Length <= 5
+            string text = command?.Trim() ?? string.Empty;
+            string sCommand = text.Length <= 5
                                   ? string.Empty
-                                  : command.Trim().Substring(0, 6).ToUpperInvariant().Trim();
+                                  : text.Substring(0, 6).ToUpperInvariant().Trim();
 
             switch (sCommand)
             {

@@ -63,7 +63,8 @@ namespace MigrateDb
             // The first six characters after leading white space, upper-cased, decide the verb.
             // Commands of five or fewer such characters get an empty determiner and are expected
             // to return -1.
-            string determiner = (!string.IsNullOrEmpty(command) && command.Trim().Length > 5) ? command.Trim().Substring(0, 6).ToUpperInvariant().Trim() : string.Empty;
+            string text = command?.Trim() ?? string.Empty;
+            string determiner = text.Length > 5 ? text.Substring(0, 6).ToUpperInvariant().Trim() : string.Empty;
 
             if (determiner == "UPDATE" || determiner == "INSERT" || determiner == "DELETE")
             {
