@@ -350,14 +350,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     DocOptions.SaveAsOption = SaveAsDispositionDialogSelection.NewDocument;
                     // Relate follows the state of the box.
-                    if (checkBoxRelate.Checked)
-                    {
-                        DocOptions.Relate = true;
-                    }
-                    else
-                    {
-                        DocOptions.Relate = false;
-                    }
+                    DocOptions.Relate = checkBoxRelate.Checked;
                 }
                 else if (radioBtnNewVersion.Checked)
                 {
