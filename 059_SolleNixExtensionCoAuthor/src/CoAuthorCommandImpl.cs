@@ -178,12 +178,9 @@ namespace SolleNix.Extension.CoAuthor
             try
             {
                 // define daldaTia variable to know running ICommand
-                if (wsContextItems.Item("IManExt.CalledFromICommand") != null)
-                {
-                    // Removal in finally only happens when this method added the flag itself; a
-                    // flag already present from the caller is left in place.
-                }
-                else
+                // Removal in finally only happens when this method added the flag itself; a
+                // flag already present from the caller is left in place.
+                if (wsContextItems.Item("IManExt.CalledFromICommand") == null)
                 {
                     wsContextItems.Add("IManExt.CalledFromICommand", true);
                     modifiedContextItems = true;
@@ -318,10 +315,7 @@ namespace SolleNix.Extension.CoAuthor
             try
             {
                 // define daldaTia variable to know running ICommand
-                if (wsContextItems.Item("IManExt.CalledFromICommand") != null)
-                {
-                }
-                else
+                if (wsContextItems.Item("IManExt.CalledFromICommand") == null)
                 {
                     wsContextItems.Add("IManExt.CalledFromICommand", true);
                     modifiedContextItems = true;
