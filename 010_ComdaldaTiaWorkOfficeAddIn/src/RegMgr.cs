@@ -14,16 +14,6 @@ namespace Com.daldaTia.WorkOfficeAddIn
 			GetRegistrySettings();
 		}
 
-		/// <summary>
-		/// Callers still holding RegOptions keep that collection intact after this object is
-		/// finalized.
-		/// </summary>
-		~RegMgr()
-		{
-			if (null != _wRegOptions)
-				_wRegOptions = null;
-		}
-
 		public WOptions RegOptions
 		{
 			get

@@ -58,10 +58,8 @@ namespace SolleNix.Extension.CoAuthor
         {
             if (wDelta > 0 || wDelta < 0)
             {
+                // Client width grows by wDelta along with the form.
                 Width = Width + wDelta;
-                // Client width is kept at its post-resize value, so client width grows by
-                // wDelta along with the form.
-                View.SetClientSizeCore(View.ClientSize.Width, View.ClientSize.Height);
             }
             if (hDelta > 0 || hDelta < 0)
             {

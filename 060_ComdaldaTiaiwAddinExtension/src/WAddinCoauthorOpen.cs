@@ -135,7 +135,6 @@ namespace Com.daldaTia.iwAddinExtension
                 return IWConstants.IWCMDRC_ERROR;
             }
 
-            CommandExecuteStatus = IWCommandExecuteStatus.IWCMD_STATUS_SUCCESS;
             Log.TraceExit();
             return IWConstants.IWCMDRC_OK;
         }

@@ -195,9 +195,7 @@ namespace Com.daldaTia.iwAddinExtension
 
             this._wConnCmd.IsUIVisible = this.IsUIVisible;
 
-            // Refresh events are relayed once by the constructor's ConnCmd_OnRefresh handler, so
-            // this relay handler is kept detached.
-            this._wConnCmd.OnRefresh -= this.wConnCmd_OnRefresh;
+            // Refresh events are relayed once, by the constructor's ConnCmd_OnRefresh handler.
             var status = this._wConnCmd.Execute();
             // Preloading and the checkpoint happen only when the command reports success and the
             // server is actually connected. Success against an unreachable server falls through to
