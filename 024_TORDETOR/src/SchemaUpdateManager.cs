@@ -35,9 +35,9 @@ namespace TORDETOR
                     return false;
 
                 // Steps are cumulative and run oldest first: 2.7 runs both steps (the 2.9 step only
-                // if the 2.8 step succeeded), while 2.8 runs
-                // only the 2.9 step. The result reflects only the last step that ran. A database
-                // already at 2.9 returns false even though nothing needed doing.
+                // if the 2.8 step succeeded), while 2.8 runs only the 2.9 step. The result reflects
+                // only the last step that ran. A database already at 2.9 returns false even though
+                // nothing needed doing.
                 if (schemaVersion <= 2.7)
                 {
                     result = UpdateDBSchemaVer2Dot8(conn);

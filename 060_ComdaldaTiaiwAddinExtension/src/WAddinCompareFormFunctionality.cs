@@ -324,9 +324,8 @@ namespace Com.daldaTia.iwAddinExtension
 					string fileName = Path.GetFileNameWithoutExtension(wfile.FullName);
 					if (dispName.StartsWith(fileName, StringComparison.InvariantCultureIgnoreCase))
 					{
-						// Removes the matched cached entry. The loop
-						// returns at once, so the Hashtable is never enumerated after it has been
-						// changed.
+						// Removes the matched cached entry. The loop returns at once, so the
+						// Hashtable is never enumerated after it has been changed.
 						sortedfiles.Remove(de.Key);
 						files.Remove(wfile);
 						// The delegate is copied to a local first so that the null check and the
