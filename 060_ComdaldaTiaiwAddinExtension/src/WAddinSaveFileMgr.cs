@@ -646,7 +646,7 @@ namespace Com.daldaTia.iwAddinExtension
 			// LastReachableStatus 0 is treated as unreachable here and in ConnectionMode and
 			// RunFileSaveAsCommand; Execute relies on COMMAND_RUN_DISCONNECTED to switch to the
 			// offline save, so this status must be set before returning.
-			if (server.LastReachableStatus == 0)
+			if (server != null && server.LastReachableStatus == 0)
 			{
 				// connection issue, fall back to portable mode
 				this.CommandExecuteStatus = IWCommandExecuteStatus.COMMAND_RUN_DISCONNECTED;
