@@ -134,15 +134,21 @@ namespace Com.daldaTia.iwAddinExtension
             FileSaveDisposition = IWEnumSaveDisposition.ecmNewDocument;
             FileLockOption = IWEnumFileLockOption.ecmReadWriteLock;
 
-            long rt = base.Execute();
-
-            // remove context item that were added in this command alone            
-            ContextItems.RemoveByName("daldaTia.SelectedParentID");
-            // These removals run only when base.Execute returns; an exception there leaves the
-            // items in ContextItems, and the next run's Add calls meet them again.
-            ContextItems.RemoveByName("daldaTia.FolderLocalPath");
-            ContextItems.RemoveByName("DestinationObject");
-            ContextItems.RemoveByName("daldaTia.StartObject");
+            long rt;
+            try
+            {
+                rt = base.Execute();
+            }
+            finally
+            {
+                // remove context item that were added in this command alone
+                ContextItems.RemoveByName("daldaTia.SelectedParentID");
+                // These removals run whether base.Execute returns or throws, so the next run's
+                // Add calls start without these items.
+                ContextItems.RemoveByName("daldaTia.FolderLocalPath");
+                ContextItems.RemoveByName("DestinationObject");
+                ContextItems.RemoveByName("daldaTia.StartObject");
+            }
 
             Log.TraceExit(string.Format("return : {0} for {1}", rt, ((IWObject)obj).ID));
             return rt;
