@@ -209,9 +209,10 @@ namespace Com.daldaTia.iwAddinExtension
                  {
                      if (false == File.Exists(doc.FilePath))
                      {
-                         // A single missing portable file aborts the whole list build. The
-                         // exception leaves this method, and the lists stay partly filled.
-                         throw new InvalidOperationException(string.Format("offline file ({0}) does not exist", doc.FilePath));
+                         // A portable document whose local file is missing is skipped, and the
+                         // rest of the list is still built.
+                         Log.Error(string.Format("offline file ({0}) does not exist", doc.FilePath));
+                         continue;
                      }
                 
                      DateTime modifiedTime = File.GetLastWriteTime(doc.FilePath);
@@ -1093,6 +1094,7 @@ namespace Com.daldaTia.iwAddinExtension
         private long SaveAsNewVersion(IWDocument virtualDoc, IWDocument offlineDocument)
         {
             CommandExecuteStatus = IWCommandExecuteStatus.ToBeExecuted;
+            ReturnWDocument = null;
 
             IWCommand newVerCmd = new WNewVersionCmd();
 
