@@ -165,12 +165,12 @@ namespace Com.daldaTia.iwAddinExtension
         private void LabelLine1_Paint(object sender, PaintEventArgs e)
         {
             // The background is cleared first because the text is drawn directly rather than by
-            // the label's normal rendering. The hidden labels' Location values are reused as draw
-            // positions.
+            // the label's normal rendering. The hidden labels' Location values, taken relative to
+            // labelLine1, are reused as draw positions.
             e.Graphics.FillRectangle(SystemBrushes.Window, labelLine1.DisplayRectangle);
-            e.Graphics.DrawString(labelLine1.Text, labelLine1.Font, SystemBrushes.ControlText, labelLine1.Location);
-            e.Graphics.DrawString(labelLine2.Text, labelLine2.Font, SystemBrushes.ControlText, labelLine2.Location);
-            e.Graphics.DrawString(labelLine3.Text, labelLine3.Font, SystemBrushes.ControlText, labelLine3.Location);
+            e.Graphics.DrawString(labelLine1.Text, labelLine1.Font, SystemBrushes.ControlText, Point.Empty);
+            e.Graphics.DrawString(labelLine2.Text, labelLine2.Font, SystemBrushes.ControlText, labelLine2.Location - new Size(labelLine1.Location));
+            e.Graphics.DrawString(labelLine3.Text, labelLine3.Font, SystemBrushes.ControlText, labelLine3.Location - new Size(labelLine1.Location));
         }
 
         private void WEditLinksToFilesMessageBox_FormClosed(object sender, FormClosedEventArgs e)
