@@ -55,7 +55,7 @@ namespace Com.daldaTia.iwAddinExtension
 			var imageSize = GetiMageSize();
 			pictureBox.Image = new Icon(Resources.blueinfo, imageSize.Width, imageSize.Height).ToBitmap();
 			BackColor = ColorTranslator.FromHtml("#FCF5BF");
-			labelDetails.ForeColor = Color.FromName("dark");
+			labelDetails.ForeColor = Color.Black;
 			// UPDATES_INFO is used as a format string, so it must hold a {0} placeholder for the
 			// product name.
 			labelDetails.Text = String.Format(LocalizableResources.UPDATES_INFO, GetProductName());
