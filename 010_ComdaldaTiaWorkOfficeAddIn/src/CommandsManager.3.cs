@@ -90,7 +90,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     return string.Empty;
                 }
                 SetBaseInterface(ref obj, false, false);
-                supertip = ((IWCommand)obj).Supertip;
+                supertip = obj.Supertip;
             }
             catch (Exception ex)
             {
@@ -135,7 +135,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     return string.Empty;
                 }
                 SetBaseInterface(ref obj, false, false);
-                description = ((IWCommand)obj).Description;
+                description = obj.Description;
             }
             catch (Exception ex)
             {
@@ -226,7 +226,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 // before Enabled is read.
                 SetActiveFile(obj, null); //always set activeFile before GetEnabled(result & iwAttr)
 
-                bRet = ((IWCommand)obj).Enabled;
+                bRet = obj.Enabled;
             }
             catch (Exception ex)
             {
@@ -447,7 +447,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 // first.
                 SetActiveFile(obj, null); //always set activeFile before GetEnabled(result & iwAttr)
                 
-                bRet = obj != null && ((IWCommand)obj).Visible;
+                bRet = obj != null && obj.Visible;
             }
             catch (Exception exp)
             {
@@ -603,8 +603,8 @@ namespace Com.daldaTia.WorkOfficeAddIn
 #region clear global cache context
                 // The unit-test item is read before the clear so it can be carried over into the
                 // rebuilt context.
-                var oUnitTest = ((IWCommand)baseObject).ContextItems.ObjectByName("daldaTia.UnitTest");
-                ((IWCommand)baseObject).ContextItems.Clear(KEY_GLOBAL_CACHE); //command cache boject always valid for this session
+                var oUnitTest = baseObject.ContextItems.ObjectByName("daldaTia.UnitTest");
+                baseObject.ContextItems.Clear(KEY_GLOBAL_CACHE); //command cache boject always valid for this session
                 // The server manager may have changed the preferred server, so the handler is
                 // moved before the manager is put back into the context.
                 SetupServerChangeNotification();
@@ -678,7 +678,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 return;
             }
 
-            ((IWCommand)obj).IsUIVisible = false;
+            obj.IsUIVisible = false;
             var obj2 = obj as IWRequestServer;//only cloud integrated add-in use it.
             if (obj2 != null)
             {

@@ -612,14 +612,14 @@ namespace Com.daldaTia.WorkOfficeAddIn
                         // pre-execute does not stop execution.
                         g_objWSExtensibility.Fire_CommandPreExecute(_wsFileCaptionHandler, ref tag4Op, ref status);
                     }
-                    ((IWCommand)_wsFileCaptionHandler).Execute();
+                    _wsFileCaptionHandler.Execute();
                     if (g_objWSExtensibility != null)
                     {
-                        g_objWSExtensibility.Fire_CommandPostExecuteSucceeded((IWCommand)_wsFileCaptionHandler, ref status);
+                        g_objWSExtensibility.Fire_CommandPostExecuteSucceeded(_wsFileCaptionHandler, ref status);
                     }
 
                     // The caption comes from the command's Description after Execute.
-                    caption = (((IWCommand)_wsFileCaptionHandler).Description);
+                    caption = (_wsFileCaptionHandler.Description);
                 }
             }
             catch (Exception ex)

@@ -565,7 +565,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 			IWOleLinkHandler ole = null;
 			if (objOfficeDoc == null)
 			{
-				((IWIntegratedApplication)OfficeApplication).IsFileOpened(fullName, out IWIntegratedDocument wd);
+				OfficeApplication.IsFileOpened(fullName, out IWIntegratedDocument wd);
 				ole = wd as IWOleLinkHandler;
 			}
 			else

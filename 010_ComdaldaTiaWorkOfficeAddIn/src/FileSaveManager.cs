@@ -243,7 +243,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 }
 
 
-                ((IWCommand)wSaveFile).IsUIVisible = true;
+                wSaveFile.IsUIVisible = true;
                 // SavenSync shows the save UI, while SyncTodaldaTia runs the same command with the
                 // UI hidden.
                 wSaveFile.ActiveFile = wCurrentFile;
@@ -259,7 +259,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 //Raise exception event
                 WProdCloudLog.PublishException(ExceptionType.iwcmd, ex, string.Empty);
 
-                string msg = String.Format(global::daldaTia.Common.Properties.LocalizableResources.ERROR_FILEHANDLER, ((IWCommand)wSaveFile).Name);
+                string msg = String.Format(global::daldaTia.Common.Properties.LocalizableResources.ERROR_FILEHANDLER, wSaveFile.Name);
 
                 using (var enableThemingInScope = new EnableThemingInScope(true))
                 {
@@ -521,7 +521,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 // A result of 1 from the command, or a command status of canceled, ends the save
                 // before any upload.
                 if ((GetVirtualDocumentPreSave(wSave2Server, wCurrentFile, saveDispType))==1 ||
-                    (wSave2Server as IWCommand).CommandExecuteStatus == IWCommandExecuteStatus.iwCanceled)
+                    wSave2Server.CommandExecuteStatus == IWCommandExecuteStatus.iwCanceled)
                 {
                     Cancel = true;
                     // This path also refreshes the global cache, because the command may already
@@ -631,7 +631,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 return false;
             }
             _cmdMgr.SetBaseInterface(ref cmdAfterSetInterface3);
-            ((IWCommand)cmdAfterSetInterface3).IsUIVisible = isUIVisible;
+            cmdAfterSetInterface3.IsUIVisible = isUIVisible;
             wSave2Server = cmdAfterSetInterface3 as IWAddinSaveDocument;
 
             // With the UI shown, the destination and file name from an earlier save are cleared so
@@ -870,7 +870,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             // The virtual document is read from the context item set by the save command; without
             // it, or without a path, there is nothing to upload.
-            var virtualDoc = (wSave2Server as IWCommand).ContextItems?.ObjectByName("daldaTia.Save.VirtualDocument") as IWDocument;
+            var virtualDoc = wSave2Server.ContextItems?.ObjectByName("daldaTia.Save.VirtualDocument") as IWDocument;
 
             if (virtualDoc == null)
             {
@@ -1001,10 +1001,10 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     wSave2Server.VirtualDocument = virtualDoc;
                 }
 
-                var res = (wSave2Server as IWCommand).Execute();
+                var res = wSave2Server.Execute();
                 // As in GetVirtualDocumentPreSave, a result of 1 or a canceled status counts as a
                 // cancel.
-                Cancel = (res == 1 || (wSave2Server as IWCommand).CommandExecuteStatus == IWCommandExecuteStatus.iwCanceled);
+                Cancel = (res == 1 || wSave2Server.CommandExecuteStatus == IWCommandExecuteStatus.iwCanceled);
 
                 if (Cancel)
                 {
@@ -1128,9 +1128,9 @@ namespace Com.daldaTia.WorkOfficeAddIn
             }
             
 
-            (wSave2Server as IWCommand).ContextItems.RemoveByName("daldaTia.Save.SaveAsOption");
-            (wSave2Server as IWCommand).ContextItems.RemoveByName("daldaTia.Save.SaveDisposition");
-            (wSave2Server as IWCommand).ContextItems.RemoveByName("daldaTia.Save.VirtualDocument");
+            wSave2Server.ContextItems.RemoveByName("daldaTia.Save.SaveAsOption");
+            wSave2Server.ContextItems.RemoveByName("daldaTia.Save.SaveDisposition");
+            wSave2Server.ContextItems.RemoveByName("daldaTia.Save.VirtualDocument");
             // The save context items are cleared on every path above, so the next save starts
             // without stale values.
             _cmdMgr.UpdateGlobalCache(wSave2Server);
@@ -1354,11 +1354,11 @@ namespace Com.daldaTia.WorkOfficeAddIn
         /// </summary>
         private static void GetSaveDispositionOptions(IWAddinSaveDocument wSave2Server, out object saveOption, out object saveDisposition)
         {
-            saveOption = (wSave2Server as IWCommand).ContextItems.ObjectByName("daldaTia.Save.SaveAsOption");
-            saveDisposition = (wSave2Server as IWCommand).ContextItems.ObjectByName("daldaTia.Save.SaveDisposition");
+            saveOption = wSave2Server.ContextItems.ObjectByName("daldaTia.Save.SaveAsOption");
+            saveDisposition = wSave2Server.ContextItems.ObjectByName("daldaTia.Save.SaveDisposition");
 
-            (wSave2Server as IWCommand).ContextItems.RemoveByName("daldaTia.Save.SaveAsOption");
-            (wSave2Server as IWCommand).ContextItems.RemoveByName("daldaTia.Save.SaveDisposition");
+            wSave2Server.ContextItems.RemoveByName("daldaTia.Save.SaveAsOption");
+            wSave2Server.ContextItems.RemoveByName("daldaTia.Save.SaveDisposition");
         }
 
         private static void SetSaveDispositionOptions(IWAddinSaveDocument wSave2Server, object saveOption, object saveDisposition)
@@ -1368,12 +1368,12 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             if (saveOption != null)
             {
-                (wSave2Server as IWCommand).ContextItems.Add("daldaTia.Save.SaveAsOption", saveOption);
+                wSave2Server.ContextItems.Add("daldaTia.Save.SaveAsOption", saveOption);
             }
 
             if (saveDisposition != null)
             {
-                (wSave2Server as IWCommand).ContextItems.Add("daldaTia.Save.SaveDisposition", saveDisposition);
+                wSave2Server.ContextItems.Add("daldaTia.Save.SaveDisposition", saveDisposition);
             }
         }
 

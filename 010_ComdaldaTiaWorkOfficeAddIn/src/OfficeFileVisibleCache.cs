@@ -74,7 +74,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
       RemoveCachedFile(officeDocument, null);
 
       // Push new file to active opened doc
-      AddFile2Cache(officeDocument, officeDocument != null ? officeDocument.IsVisible : (bool?)null);
+      AddFile2Cache(officeDocument, officeDocument != null ? officeDocument.IsVisible : null);
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
     {
       // Removes only from the list matching the document's current visibility; a document whose
       // visibility changed since opening stays in the other list.
-      RemoveCachedFile(officeDocument, officeDocument != null ? officeDocument.IsVisible : (bool?)null);
+      RemoveCachedFile(officeDocument, officeDocument != null ? officeDocument.IsVisible : null);
     }
 
     /// <summary>

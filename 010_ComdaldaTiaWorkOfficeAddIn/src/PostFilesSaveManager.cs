@@ -418,7 +418,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 {
                     // The tick handler is detached before the timer is disposed.
                     _monitorFileDelTimer.Tick -= OnDelFile;
-                    ((IDisposable)_monitorFileDelTimer).Dispose();
+                    _monitorFileDelTimer.Dispose();
                     _monitorFileDelTimer = null;
 
                     // Unsubscribing stops FileSaveManager from calling into this instance after

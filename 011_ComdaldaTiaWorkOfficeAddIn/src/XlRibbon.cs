@@ -1264,7 +1264,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     customTaskPane = _createdTaskPanes[id];
                 }
 
-                UserControl customControl = customTaskPane != null ? (UserControl)customTaskPane.Control : null;
+                UserControl customControl = customTaskPane != null ? customTaskPane.Control : null;
                 // Only a pane whose control is still alive is removed; a disposed control leaves
                 // both the collection and the cache untouched.
                 if (customControl != null && !customControl.IsDisposed)

@@ -162,7 +162,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
           (WPlugInHost.ThisHost as ExcelPlugInHost).ExcelRibbon = _ribbon;
         }
       }
-      return (Object)_addinCmdMgr;
+      return _addinCmdMgr;
     }
 
     /// <summary>

@@ -1015,7 +1015,7 @@ public partial class ConnectPowerPoint : IDisposable
 
         var iCallbackStatus = IWEnumCallbackStatusType.eOK;
         _wsCmdMgr.GetAddinCommandExtensibility().Fire_DocumentBeforePrint(
-            wAddinFile.Object, _wsCmdMgr.WOptions, (IWContextItems)_wsCmdMgr.ContextItems, ref iCallbackStatus);
+            wAddinFile.Object, _wsCmdMgr.WOptions, _wsCmdMgr.ContextItems, ref iCallbackStatus);
 
         if (iCallbackStatus == IWEnumCallbackStatusType.eCancel)
         {
@@ -1321,7 +1321,7 @@ public partial class ConnectPowerPoint : IDisposable
 
             // Raise BeforeClose event in daldaTia Object
             IWEnumCallbackStatusType iCallbackStatus = IWEnumCallbackStatusType.eOK;
-            _wsCmdMgr.GetAddinCommandExtensibility().Fire_DocumentBeforeClose(Pres, _wsCmdMgr.WOptions, (IWContextItems)_wsCmdMgr.ContextItems, ref iCallbackStatus);
+            _wsCmdMgr.GetAddinCommandExtensibility().Fire_DocumentBeforeClose(Pres, _wsCmdMgr.WOptions, _wsCmdMgr.ContextItems, ref iCallbackStatus);
             Log.Debug($"BeforeClose: - DaldaTia IWEnumCallbackStatusType's status :{iCallbackStatus}");
 
             if (iCallbackStatus == IWEnumCallbackStatusType.eCancel)
@@ -2286,7 +2286,7 @@ public partial class ConnectPowerPoint : IDisposable
             {
                 if (_miscUtils == null)
                 {
-                    _miscUtils = (_wsCmdMgr.MiscUtils as MiscUtils);
+                    _miscUtils = _wsCmdMgr.MiscUtils;
                 }
 
                 FileInfo fileInfo = new FileInfo(fileName); // user may change the file name and auto-recovered file is existed

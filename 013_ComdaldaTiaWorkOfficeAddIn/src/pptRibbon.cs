@@ -253,7 +253,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
                         if (resObj is Icon)
                         {
-                            img = (Bitmap)((Icon)resObj).ToBitmap();
+                            img = ((Icon)resObj).ToBitmap();
                         }
                         else
                         {

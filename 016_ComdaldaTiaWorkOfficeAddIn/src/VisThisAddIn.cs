@@ -55,7 +55,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     // Otherwise RequestComAddInAutomationService assigns it after creating the
                     // host.
                     if (WPlugInHost.ThisHost != null && WPlugInHost.ThisHost is VisioPlugInHost)
-                        ((VisioPlugInHost)WPlugInHost.ThisHost).VisioRibbon = (IVisioRibbon)_ribbon;
+                        ((VisioPlugInHost)WPlugInHost.ThisHost).VisioRibbon = _ribbon;
                 }
                 if (g_objIWExtensibility == null)
                 {
@@ -108,7 +108,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 WPlugInHostFactory.CreateVisioPlugInHost(_addinCmdMgr.getWOptions(),true);
                 if (_ribbon != null)
                 {
-                    (WPlugInHost.ThisHost as VisioPlugInHost).VisioRibbon = (IVisioRibbon)_ribbon;
+                    (WPlugInHost.ThisHost as VisioPlugInHost).VisioRibbon = _ribbon;
                 }
             }
 

@@ -118,7 +118,7 @@ namespace allaLor
       // See if a process with the updater's executable name is running on the system
       var daldaTiaProcesses = daldaTia.Utilities.IWorkProcess.GetProcessesByName(processName);
 
-      if ((daldaTiaProcesses != null ? daldaTiaProcesses.Any() : (bool?) null) == true)
+      if ((daldaTiaProcesses != null ? daldaTiaProcesses.Any() : null) == true)
       {
         // daldaTiaProcess has at least one item.
         // Let's detect and kill hanging/lingering process instances for prevent the update task from being indefinitely blocked
@@ -155,7 +155,7 @@ namespace allaLor
         }
       }
 
-      return (daldaTiaProcesses != null ? daldaTiaProcesses.Any() : (bool?) null) == true;
+      return (daldaTiaProcesses != null ? daldaTiaProcesses.Any() : null) == true;
     }
   }
 }

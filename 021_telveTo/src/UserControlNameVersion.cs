@@ -113,7 +113,7 @@ namespace telveTo
                 _imgLogo = new Icon(LocalizableResources.daldaTia, new Size(96, 96));
                 // The default icon is stored in _imgLogo, so Logo is non-null afterwards and
                 // Release disposes it. The bitmap made for the picture box is not disposed there.
-                pictureBoxLogo.Image = (_imgLogo as Icon).ToBitmap() as Image;
+                pictureBoxLogo.Image = (_imgLogo as Icon).ToBitmap();
             }
         }
 

@@ -127,7 +127,7 @@ namespace TORVARO
         public static SqlCeParameter AddParameter(this SqlCeCommand command, string paramName, SqlDbType type, object value)
         {
             SqlCeParameter parameter = new SqlCeParameter(paramName, type);
-            parameter.Value = value ?? (object)DBNull.Value;
+            parameter.Value = value ?? DBNull.Value;
             command.Parameters.Add(parameter);
             return parameter;
         }

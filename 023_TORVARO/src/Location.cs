@@ -67,7 +67,7 @@ namespace TORVARO
             {
                 // A value that is not numeric, including the "null" string that
                 // Workspace.InsertOrUpdate returns, becomes DBNull.
-                return long.TryParse(value?.ToString(), out long number) ? (object)number : DBNull.Value;
+                return long.TryParse(value?.ToString(), out long number) ? number : DBNull.Value;
             }
 
             /// <summary>

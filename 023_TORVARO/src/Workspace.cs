@@ -226,7 +226,7 @@ namespace TORVARO
                 {
                     // A missing key or a null SID string is bound to the Int column. Only a
                     // missing key becomes DBNull explicitly.
-                    object SID = CustomTableSIDS.ContainsKey(attributeIDAndNameMap.Key) ? CustomTableSIDS[attributeIDAndNameMap.Key] : (object)DBNull.Value;
+                    object SID = CustomTableSIDS.ContainsKey(attributeIDAndNameMap.Key) ? CustomTableSIDS[attributeIDAndNameMap.Key] : DBNull.Value;
 
                     command.AddParameter(attributeIDAndNameMap.Value, SqlDbType.Int, SID);
                 }
@@ -254,7 +254,7 @@ namespace TORVARO
                     var value = profile.GetAttributeValueByID(attributeIDAndNameMap.Key)?.ToString();
                     // DateTime.TryParse uses the current culture, so the same text can parse
                     // differently on another locale.
-                    object date = DateTime.TryParse(value, out DateTime dateTime) ? dateTime : (object)DBNull.Value;
+                    object date = DateTime.TryParse(value, out DateTime dateTime) ? dateTime : DBNull.Value;
                     command.AddParameter(attributeIDAndNameMap.Value, SqlDbType.DateTime, date);
                 }
 

@@ -312,7 +312,7 @@ namespace TORVARO
                                     else
                                     {
                                         bFirstOne = false;
-                                        requestData = filingTasks[nRequestID] as Hashtable;
+                                        requestData = filingTasks[nRequestID];
                                     }
 
                                     List<Hashtable> emailEntryIds = null;
@@ -486,7 +486,7 @@ namespace TORVARO
                                     else
                                     {
                                         bFirstOne = false;
-                                        requestData = sentItems[nRequestID] as Hashtable;
+                                        requestData = sentItems[nRequestID];
                                     }
 
                                     List<string> monikers = null;

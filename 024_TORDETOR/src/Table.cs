@@ -3495,7 +3495,7 @@ namespace TORDETOR
                 {
                     // DateTime.TryParse uses the current culture. Unparseable or missing values
                     // become NULL.
-                    object oValue = DateTime.TryParse(profile?.GetAttributeValueByID(pair.Key)?.ToString(), out DateTime dtValue) ? (object)dtValue : DBNull.Value;
+                    object oValue = DateTime.TryParse(profile?.GetAttributeValueByID(pair.Key)?.ToString(), out DateTime dtValue) ? dtValue : DBNull.Value;
                     oParams.Add(pair.Value, DbType.DateTime, oValue);
                 }
 
@@ -3507,7 +3507,7 @@ namespace TORDETOR
                     {
                         // Only "true" or "false" (any case) are accepted, stored as 1 or 0.
                         // Anything else, including "1" or "yes", becomes NULL.
-                        oValue = (bool.TryParse(sValue, out bool bValue) ? (object)(bValue ? 1 : 0) : DBNull.Value);
+                        oValue = (bool.TryParse(sValue, out bool bValue) ? (bValue ? 1 : 0) : DBNull.Value);
                     }
                     oParams.Add(pair.Value, DbType.Byte, oValue);
                 }

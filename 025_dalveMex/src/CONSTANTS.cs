@@ -158,7 +158,7 @@ namespace dalveMex
                 else
                 {
                   // Later filing goes to the target of the shortcut, not the shortcut itself.
-                  oSelectedFolder = wShortCutFolder as daldaTia.IWInterfaces.IWFolder;
+                  oSelectedFolder = wShortCutFolder;
                   bIsValidFolder = true;
                 }
               }

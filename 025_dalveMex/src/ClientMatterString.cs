@@ -43,7 +43,7 @@ namespace dalveMex
 
             // ObjData that is not a folder becomes null here, so the folder overload returns an
             // empty label.
-            return tagItems.ObjData != null ? ((IWObject)(tagItems.ObjData as IWFolder)).GetClientMatterString() : String.Empty;
+            return tagItems.ObjData != null ? (tagItems.ObjData as IWFolder).GetClientMatterString() : String.Empty;
         }
 
         /// <summary>

@@ -982,7 +982,7 @@ namespace dalveMex
             };
             // The scale factor is the current DPI over 96. For example, 144 DPI gives 1.5, which
             // selects 24 px images. Anything below 1.25 keeps 16 px.
-            double dpiScaleFactor = (double)iwForms.Utils.GetScaleFactor() / (double)96;
+            double dpiScaleFactor = iwForms.Utils.GetScaleFactor() / (double)96;
             if (dpiScaleFactor >= 4.0)
             {
                 dimensions.Width = 64;

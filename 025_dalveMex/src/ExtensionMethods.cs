@@ -273,7 +273,7 @@ namespace dalveMex
 
         public static void CopyMetaDataFromParent(this WFolder folder)
         {
-            CopyMetaDataFromParent(folder, (RESTObjectCache)null);
+            CopyMetaDataFromParent(folder, null);
         }
 
         public static void CopyMetaDataFromParent(this IWFolder folder)

@@ -55,8 +55,8 @@ namespace dalveMex
 			get
 			{
 				if (this.mailItem != null)
-					return (object)this.mailItem;
-				return (object)this.mxMessage;
+					return mailItem;
+				return mxMessage;
 			}
 		}
 
@@ -145,7 +145,7 @@ namespace dalveMex
 									// Count inclusive.
 									for (int index = 1; index <= recipients.Count; ++index)
 									{
-										Recipient recipient = recipients[(object)index];
+										Recipient recipient = recipients[index];
 										if (recipient != null)
 										{
 											try
@@ -167,9 +167,9 @@ namespace dalveMex
 														if (!string.IsNullOrEmpty(recipient.Address))
 														{
 															string lowerInvariant2 = recipient.Address.ToLowerInvariant();
-															if (1 == recipient.Type && !Enumerable.Contains<string>((IEnumerable<string>)dictionary1.Keys, lowerInvariant2))
+															if (1 == recipient.Type && !Enumerable.Contains<string>(dictionary1.Keys, lowerInvariant2))
 																dictionary1.Add(lowerInvariant2, string.Empty);
-															else if (2 == recipient.Type && !Enumerable.Contains<string>((IEnumerable<string>)dictionary2.Keys, lowerInvariant2))
+															else if (2 == recipient.Type && !Enumerable.Contains<string>(dictionary2.Keys, lowerInvariant2))
 																dictionary2.Add(lowerInvariant2, string.Empty);
 														}
 													}
@@ -185,9 +185,9 @@ namespace dalveMex
 															{
 																if (dictionary1.Count + dictionary2.Count < num1)
 																{
-																	if (1 == recipient.Type && !Enumerable.Contains<string>((IEnumerable<string>)dictionary1.Keys, address))
+																	if (1 == recipient.Type && !Enumerable.Contains<string>(dictionary1.Keys, address))
 																		dictionary1.Add(address, address);
-																	else if (2 == recipient.Type && !Enumerable.Contains<string>((IEnumerable<string>)dictionary2.Keys, address))
+																	else if (2 == recipient.Type && !Enumerable.Contains<string>(dictionary2.Keys, address))
 																		dictionary2.Add(address, address);
 																}
 															}
@@ -199,7 +199,7 @@ namespace dalveMex
 											}
 											catch (System.Exception ex)
 											{
-												WProdCloudLog.PublishException(ExceptionType.FATAL, ex, (object)"GetRecipientsLists2");
+												WProdCloudLog.PublishException(ExceptionType.FATAL, ex, "GetRecipientsLists2");
 											}
 										}
 									}
@@ -280,7 +280,7 @@ namespace dalveMex
 			}
 			catch (System.Exception ex)
 			{
-				WProdCloudLog.PublishException(ExceptionType.FATAL, ex, (object)"GetRecipientsLists");
+				WProdCloudLog.PublishException(ExceptionType.FATAL, ex, "GetRecipientsLists");
 			}
 			// Removes every occurrence of the ignored address from the joined text but leaves its
 			// separators behind.
@@ -314,11 +314,11 @@ namespace dalveMex
 			}
 			try
 			{
-				str1 = ((Interop.MIVONOR.IMAPIExMessage)oMapiExMsg).GetActors(num, str2, stringBuilder.ToString());
+				str1 = oMapiExMsg.GetActors(num, str2, stringBuilder.ToString());
 			}
 			catch (System.Exception ex)
 			{
-				Log.Warn(string.Format("Error encountered in MAPIExMessage.GetActors({0}, {1}, {2}), reason: {3}", (object)num, (object)str2, (object)stringBuilder.ToString(), (object)ex.Message));
+				Log.Warn(string.Format("Error encountered in MAPIExMessage.GetActors({0}, {1}, {2}), reason: {3}", num, str2, stringBuilder.ToString(), ex.Message));
 			}
 			return str1;
 		}
@@ -373,7 +373,7 @@ namespace dalveMex
 			}
 			catch (System.Exception ex)
 			{
-				WProdCloudLog.PublishException(ExceptionType.FATAL, ex, (object)ex?.ToString());
+				WProdCloudLog.PublishException(ExceptionType.FATAL, ex, ex?.ToString());
 			}
 			return str1;
 		}

@@ -49,7 +49,7 @@ namespace seldeRel
     IEnumerator<T> IEnumerable<T>.GetEnumerator()
     {
       // List<T>.Enumerator boxes to IEnumerator<T>, so this cast does not yield null.
-      return listMAPIObjects.GetEnumerator() as IEnumerator<T>;
+      return listMAPIObjects.GetEnumerator();
     }
 
     IEnumerator IEnumerable.GetEnumerator()

@@ -155,7 +155,7 @@ namespace seldeRel
 		}
 		public virtual int GetFilingStatusCode()
 		{
-			return (int)m_oMessage.FilingStatusCode;
+			return m_oMessage.FilingStatusCode;
 		}
 
 		/// <summary>

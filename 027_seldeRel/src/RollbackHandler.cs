@@ -57,7 +57,7 @@ namespace seldeRel
         public static void RevertMessageIcon(MAPIExMessage oMessage)
         {
             // A message with no recorded original class is treated as never filed.
-            string sMessageClass = (oMessage as IMAPIExMessage).FilingOriginalClass ?? "";
+            string sMessageClass = oMessage.FilingOriginalClass ?? "";
             RevertMessageIcon(oMessage, GetOriginalFilingStatus(sMessageClass));
         }
 

@@ -19,7 +19,7 @@ namespace Interop.MIVONOR
 			((IConnectionPointContainer)this.m_wkConnectionPointContainer.Target).FindConnectionPoint(ref g, out pCP); 
 			// Init runs lazily on the first subscription and again after the last one is removed,
 			// which resets the sink list.
-			this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pCP;
+			this.m_ConnectionPoint = pCP;
             this.m_aEventSinkHelpers = new ArrayList();   
         }
 

@@ -76,12 +76,12 @@ namespace daldaTia.Work.ADFS
 
         public void AddWebBrowser(IViewWebBrowser2 browser)
         {
-            Controls.Add((Control)browser.Object);
+            Controls.Add(browser.Object);
         }
 
         public void RemoveWebBrowser(IViewWebBrowser2 browser)
         {
-            Controls.Remove((Control)browser.Object);
+            Controls.Remove(browser.Object);
         }
 
         public void CloseView()

@@ -341,7 +341,7 @@ namespace daldaTia.Work.ADFS
                 // Scales with DPI through the icon size: 750 with 32 px icons, 1125 with 48 px
                 // icons.
                 var fourThreeSize = 750 * SystemInformation.IconSize.Width / 32;
-                var minimumSize = (int) (640);
+                var minimumSize = 640;
                 var widthpercentScreen = (int) (SystemInformation.WorkingArea.Width * ratio);
                 // Width is clamped between 640 and the smaller of the DPI size and 58% of the
                 // working area; height uses the same bounds times 0.58. Example: 32 px icons and a

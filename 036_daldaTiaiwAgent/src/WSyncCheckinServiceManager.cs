@@ -207,7 +207,7 @@ namespace daldaTia.iwAgent {
 
 									// The cast picks the overload that adds the checked-out
 									// duration to the tooltip.
-									BuildDetailTooltip((WSyncCheckinCheckoutOverdueDetail)item);
+									BuildDetailTooltip(item);
 									openFiles.Add($"{item.Text.ToLowerInvariant()}{ordinal}", item);
 								} else {
 									var item = new WSyncCheckinUnlockOverdueDetail {
@@ -220,7 +220,7 @@ namespace daldaTia.iwAgent {
 										UnlockIWL = f.UnlockIWL,
 									};
 
-									BuildDetailTooltip((WSyncCheckinCheckoutOverdueDetail)item);
+									BuildDetailTooltip(item);
 									unlockFiles.Add($"{item.Text.ToLowerInvariant()}{ordinal}", item);
 								}
 							} else if (file is WIPCOfflineDocCloseReminderFile) {

@@ -281,7 +281,7 @@ namespace daldaTia.iwAgent
 						{
 							// Adds without checking the queue first, so a duplicate URL throws and
 							// is published by the catch below.
-							AddToDownloadQueue(((IWConnector)WServerMgr.Instance.AllServers.Item(0)).RestHostUrl, DateTime.MinValue);
+							AddToDownloadQueue(WServerMgr.Instance.AllServers.Item(0).RestHostUrl, DateTime.MinValue);
 						}
 						_hostQueuedHandle.Set();
 					}
@@ -292,9 +292,9 @@ namespace daldaTia.iwAgent
 					{
 						lock (_sync)
 						{
-							if (!IsInDownloadQueue(((IWConnector)s).RestHostUrl))
+							if (!IsInDownloadQueue(s.RestHostUrl))
 							{
-								AddToDownloadQueue(((IWConnector)s).RestHostUrl, DateTime.MinValue);
+								AddToDownloadQueue(s.RestHostUrl, DateTime.MinValue);
 							}
 						}
 					}

@@ -68,9 +68,9 @@ namespace daldaTia.iwAgent
             WaitToCloseProcesses = new List<string>();
             ThirdPartyIntegratedProcesses = new List<string>();
 
-            NormalInterval = (int)WAgentServiceIntervals.GetValue(WAgentServiceIntervalType.NONINTEGRATED_INTERVAL);
-            ShortInterval = (int)WAgentServiceIntervals.GetValue(WAgentServiceIntervalType.NONINTEGRATED_INTERVAL_SHORT);
-            LockedFileInterval = (int)WAgentServiceIntervals.GetValue(WAgentServiceIntervalType.NONINTEGRATED_INTERVAL_LOCKEDFILE);
+            NormalInterval = WAgentServiceIntervals.GetValue(WAgentServiceIntervalType.NONINTEGRATED_INTERVAL);
+            ShortInterval = WAgentServiceIntervals.GetValue(WAgentServiceIntervalType.NONINTEGRATED_INTERVAL_SHORT);
+            LockedFileInterval = WAgentServiceIntervals.GetValue(WAgentServiceIntervalType.NONINTEGRATED_INTERVAL_LOCKEDFILE);
             MonitorInterval = NormalInterval;
         }
 
@@ -300,7 +300,7 @@ namespace daldaTia.iwAgent
 
                 try
                 {
-                    doc = StaticMethods.WDocumentManager_GetWObjectFromPath(checkin.FilePath) as IWDocument;
+                    doc = StaticMethods.WDocumentManager_GetWObjectFromPath(checkin.FilePath);
                     if (doc == null)
                     {
                         AddToExceptionCache(checkin, LocalizableResources.IDS_ERROR_NONDALDATIAFILE);
@@ -380,7 +380,7 @@ namespace daldaTia.iwAgent
 
                 try
                 {
-                    doc = StaticMethods.WDocumentManager_GetWObjectFromPath(file.FilePath) as IWDocument;
+                    doc = StaticMethods.WDocumentManager_GetWObjectFromPath(file.FilePath);
                     if (doc == null)
                     {
                         AddToExceptionCache(file, LocalizableResources.IDS_ERROR_NONDALDATIAFILE);

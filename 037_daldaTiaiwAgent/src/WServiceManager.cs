@@ -28,7 +28,7 @@ namespace daldaTia.iwAgent
         protected void InvokeRestartService()
         {
             // The sender is this manager, so one handler can serve every service.
-            RestartService?.Invoke((object)this, EventArgs.Empty);
+            RestartService?.Invoke(this, EventArgs.Empty);
         }
 
         public WServerConnectionMonitor ConnectionMonitor { get; set; }

@@ -103,7 +103,7 @@ namespace daldaTia.Work.Integration.Objects
 
         public override bool IsFileOpened(string fileName, bool checkProtectedFile, out IWIntegratedDocument integratedDoc)
         {
-            integratedDoc = GetOfficeDocument(fileName, checkProtectedFile) as IWIntegratedDocument;
+            integratedDoc = GetOfficeDocument(fileName, checkProtectedFile);
             return integratedDoc != null;
         }
 

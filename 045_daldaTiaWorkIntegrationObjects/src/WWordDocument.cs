@@ -959,10 +959,10 @@ namespace daldaTia.Work.Integration.Objects
 
                         if (NativeDocument.Paragraphs.Count > 0)
                         {
-                            Paragraph firstPara = NativeDocument.Paragraphs[1] as Paragraph;
+                            Paragraph firstPara = NativeDocument.Paragraphs[1];
                             if (firstPara != null)
                             {
-                                Range rang = firstPara.Range as Range;
+                                Range rang = firstPara.Range;
                                 if (rang != null)
                                 {
                                     string sTextContent = string.Empty;

@@ -122,7 +122,7 @@ namespace daldaTia.iwObjects
         /// <returns></returns>
         public IEnumerator GetEnumerator()
         {
-            return (m_arr.GetEnumerator() as IEnumerator);
+            return m_arr.GetEnumerator();
         }
 
         /// <summary>

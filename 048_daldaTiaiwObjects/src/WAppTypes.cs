@@ -43,7 +43,7 @@ namespace daldaTia.iwObjects
             // Null entries in the list are skipped.
             for (int i = 0; i < this.data.Count; i++)
             {
-                iwType = (WAppType)(datas[i]);
+                iwType = datas[i];
                 if (iwType != null)
                 {
                     if (String.Compare(iwType.App_Extension, ext, true) == 0)
@@ -74,7 +74,7 @@ namespace daldaTia.iwObjects
 
             for (int i = 0; i < this.data.Count; i++)
             {
-                iwType = (WAppType)(datas[i]);
+                iwType = datas[i];
                 if (iwType != null)
                 {
                     if (String.Compare(iwType.ID, ID, true) == 0)

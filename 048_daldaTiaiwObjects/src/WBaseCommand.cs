@@ -427,7 +427,7 @@ namespace daldaTia.iwObjects
                 objUI = e.UI;
                 // This cast throws if a handler stores a SelectedWObjects value that is not an
                 // IWObjects.
-                objSelections = (IWObjects)e.SelectedWObjects;
+                objSelections = e.SelectedWObjects;
             }
         }
 
@@ -729,13 +729,13 @@ namespace daldaTia.iwObjects
 
                 if (_oIcon != null)
                 {
-                    (_oIcon as Icon).Dispose();
+                    _oIcon.Dispose();
                     _oIcon = null;
                 }
 
                 if (_oImage != null)
                 {
-                    (_oImage as Image).Dispose();
+                    _oImage.Dispose();
                     _oImage = null;
                 }
 

@@ -506,7 +506,7 @@ namespace daldaTia.iwObjects
                 }
             }
 
-            return ctxItem as IWContextItem;
+            return ctxItem;
         }
 
         /// <summary>

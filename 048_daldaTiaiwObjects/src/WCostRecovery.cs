@@ -68,8 +68,8 @@ namespace daldaTia.iwObjects {
                     _costBookKeeper.Clear();
                     _costBookKeeper = null;
                 }
-                if((IntPtr)_hHook != IntPtr.Zero) {
-                    NativeMethods.UnhookWindowsHookEx((IntPtr)_hHook);
+                if(_hHook != IntPtr.Zero) {
+                    NativeMethods.UnhookWindowsHookEx(_hHook);
                     _hHook = IntPtr.Zero;
                 }
                 // Clearing the static lets a later Instance call build a new object with a fresh

@@ -44,7 +44,7 @@ namespace daldaTia.iwObjects
 
         public virtual System.Collections.IEnumerator GetEnumerator()
         {
-            return (System.Collections.IEnumerator)m_list.GetEnumerator();
+            return m_list.GetEnumerator();
         }
 
         public virtual void Add(daldaTia.IWInterfaces.IWDaldaTiaServer server)

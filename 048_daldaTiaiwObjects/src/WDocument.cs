@@ -838,7 +838,7 @@ namespace daldaTia.iwObjects
                         // Nullable dates store null when the value is invalid, and they report
                         // false. SetAttributeByID then keeps null only if the input itself was
                         // null.
-                        outValue = isValidVal ? dateTimeValue.ToUniversalTime() : (object)null;
+                        outValue = isValidVal ? dateTimeValue.ToUniversalTime() : null;
                         return isValidVal;
                     }
 
@@ -846,7 +846,7 @@ namespace daldaTia.iwObjects
                     {
                         double doubleValue;
                         bool isValidVal = double.TryParse(pVal?.ToString(), out doubleValue);
-                        outValue = isValidVal ? doubleValue : (object)null;
+                        outValue = isValidVal ? doubleValue : null;
                         return isValidVal;
                     }
 
@@ -856,7 +856,7 @@ namespace daldaTia.iwObjects
                         // Long, float and boolean values are parsed from their string form. For
                         // example, "12" becomes 12L, while "12.5" fails for a Long field.
                         bool isValidVal = long.TryParse(pVal?.ToString(), out longValue);
-                        outValue = isValidVal ? longValue : (object)null;
+                        outValue = isValidVal ? longValue : null;
                         return isValidVal;
                     }
 
@@ -864,7 +864,7 @@ namespace daldaTia.iwObjects
                     {
                         bool boolValue;
                         bool isValidVal = bool.TryParse(pVal?.ToString(), out boolValue);
-                        outValue = isValidVal ? boolValue : (object)null;
+                        outValue = isValidVal ? boolValue : null;
                         return isValidVal;
                     }
 

@@ -250,7 +250,7 @@ namespace daldaTia.iwObjects
                     // disposed and dropped before the count is released.
                     if (Automation != null)
                     {
-                        ((IDisposable)Automation).Dispose();
+                        Automation.Dispose();
                         Automation = null;
                     }
                     // Runs only when disposing is true, so only an explicit Dispose lowers the

@@ -262,7 +262,7 @@ namespace daldaTia.iwObjects
             {
                 if (null == m_ParentWorkspace)
                     m_ParentWorkspace = new WWorkspace();
-                ((IWFolder)m_ParentWorkspace).Name = value;
+                m_ParentWorkspace.Name = value;
             }
         }
 
@@ -343,7 +343,7 @@ namespace daldaTia.iwObjects
         {
             object obj = GetAttributeValueByID(attribute);
             if (obj == null)
-                return new DateTime((long)0);
+                return new DateTime(0);
 
             try
             {
@@ -358,7 +358,7 @@ namespace daldaTia.iwObjects
                 catch {}
             }
 
-            return new DateTime((long)0);
+            return new DateTime(0);
         }
         #endregion
 
@@ -412,7 +412,7 @@ namespace daldaTia.iwObjects
             {
                 // Rights are reset to none first, so an empty "effective_security" means no rights
                 // rather than the default read and write.
-                EffectiveRights = (WSAccessRights)0;
+                EffectiveRights = 0;
                 string strEffectiveSecurity = fldobj["effective_security"].ToString();
                 if (!String.IsNullOrEmpty(strEffectiveSecurity))
                 {

@@ -55,7 +55,7 @@ namespace daldaTia.iwObjects
             get
             {
                 DateTime date;
-                return DateTime.TryParse(UtcUpdateDueDate, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out date) ? date : (DateTime?)null;
+                return DateTime.TryParse(UtcUpdateDueDate, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out date) ? date : null;
             }
         }
     }

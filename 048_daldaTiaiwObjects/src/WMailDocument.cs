@@ -1122,9 +1122,9 @@ namespace daldaTia.iwObjects
         };
         // The result is true only when Acrobat opened the file. A dynamic XFA form that is skipped
         // still returns true.
-        if ( ( ( CAcroPDDoc )acroPDDoc ).Open( filename ) )
+        if (acroPDDoc.Open( filename ) )
         {
-          object jsObj = ( ( CAcroPDDoc )acroPDDoc ).GetJSObject();
+          object jsObj = acroPDDoc.GetJSObject();
           bool isNotXFAForm = !( bool )jsObj.GetType().InvokeMember
               ( "dynamicXFAForm", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.GetProperty,
                 null, jsObj, null );
@@ -1133,18 +1133,18 @@ namespace daldaTia.iwObjects
             // An existing document-info tag list is kept. Only entries that match this tag are
             // replaced, and the file is saved in place. Dynamic XFA forms are skipped and left
             // unchanged.
-            var tags = SmartPDFDocTags.Create( ( ( CAcroPDDoc )acroPDDoc ).GetInfo( "IMAN_SMARTDOC" ) );
+            var tags = SmartPDFDocTags.Create(acroPDDoc.GetInfo( "IMAN_SMARTDOC" ) );
             tags.RemoveAllMatches( props );
             props.LastModified = DateTime.UtcNow;
             tags.Add( props );
-            ( ( CAcroPDDoc )acroPDDoc ).SetInfo( "IMAN_SMARTDOC", tags.ToString() );
-            ( ( CAcroPDDoc )acroPDDoc ).Save( ( short )0, filename );
+            acroPDDoc.SetInfo( "IMAN_SMARTDOC", tags.ToString() );
+            acroPDDoc.Save(0, filename );
           }
           else
           {
             Log.Info( filename + " cannot be made as a smart document!" );
           }
-          ( ( CAcroPDDoc )acroPDDoc ).Close();
+          acroPDDoc.Close();
           retVal = true;
         }
       }

@@ -129,7 +129,7 @@ namespace daldaTia.iwObjects
                 return;
             }
             WContextItem oWSOptionKey = new WContextItem(name, Value);
-            Add((IWContextItem)oWSOptionKey);
+            Add(oWSOptionKey);
         }
 
         /// <summary>

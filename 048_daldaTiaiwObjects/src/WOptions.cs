@@ -101,7 +101,7 @@ namespace daldaTia.iwObjects
             oWSOption.Name = Name.Trim();
             oWSOption.ApplyToAll = ApplyToAll;
             oWSOption.OptionNameValueCollection = keys;
-            Add((IWOption)oWSOption);
+            Add(oWSOption);
         }
 
         /// <summary>

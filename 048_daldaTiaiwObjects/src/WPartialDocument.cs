@@ -70,7 +70,7 @@ namespace daldaTia.iwObjects
         {
             get
             {
-                return (IWDocument)GetActualWDocument();
+                return GetActualWDocument();
             }
         }
 
@@ -241,7 +241,7 @@ namespace daldaTia.iwObjects
                         return null;
                     }
 
-                    _actualWDoc = (IWDocument)_server.RestAgency.DocumentAgent.GetDocument(this);
+                    _actualWDoc = _server.RestAgency.DocumentAgent.GetDocument(this);
                 }
             }
 

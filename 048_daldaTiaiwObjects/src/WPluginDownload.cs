@@ -28,7 +28,7 @@ namespace daldaTia.iwObjects
 
         public override void ExecuteDownload(int clientProcId, WAdministrativeDownloadCookie cookie)
         {
-            Uri host = new Uri(((IWConnector)cookie.Server).RestHostUrl);
+            Uri host = new Uri(cookie.Server.RestHostUrl);
             string downloadRootFolder = WPluginRepo.GetDownloadRootFolder(host.Host);
             string manifestFile = WPluginRepo.GetDownloadManifestFileName(downloadRootFolder);
 

@@ -182,12 +182,12 @@ namespace daldaTia.iwObjects
         public async Task<bool> IsIntegratedOleLinkingFeatureSupportedAsync()
         {
             // using Task.Run to avoid UI blocking
-            var rslt = await Task.Run((Func<bool>)(() =>
+            var rslt = await Task.Run(() =>
             {
                 var settings = GetDriveSettings();
 
                 return settings?.SyncSingleDocument == true;
-            }));
+            });
 
             Log.Debug($"IsIntegratedOleLinkingFeatureSupportedAsync: returned {rslt}");
             return rslt;

@@ -39,7 +39,7 @@ namespace daldaTia.iwObjects
                 short a = StaticMethods.GlobalAddAtom(v);
                 // 1025 is WM_USER + 1. On success the atom now belongs to the receiver, so it is
                 // not deleted here.
-                if (StaticMethods.PostMessage(handle, 1025u, IntPtr.Zero, new IntPtr((int)a)))
+                if (StaticMethods.PostMessage(handle, 1025u, IntPtr.Zero, new IntPtr(a)))
                 {
                     Log.Debug("notified classic client with Window named " + wndName);
                     return;

@@ -1185,7 +1185,7 @@ namespace daldaTia.iwObjects
         /// </remarks>
         public IWDaldaTiaServer Connect2DocServerByID(string sID, IWContextItems contextItems = null)
         {
-            return Connect2DocServerByWObject(string.IsNullOrEmpty(sID) ? null : new WObject((string)null, sID), contextItems);
+            return Connect2DocServerByWObject(string.IsNullOrEmpty(sID) ? null : new WObject(null, sID), contextItems);
         }
 
         /// <summary>
@@ -1760,7 +1760,7 @@ namespace daldaTia.iwObjects
             // An unknown server name still yields a placeholder server whose URL is that name, so
             // callers get an object to connect with.
             if (!string.IsNullOrEmpty(serverName))
-                return new WDaldaTiaServer((string)null) { Url = serverName };
+                return new WDaldaTiaServer(null) { Url = serverName };
             return null;
         }
 

@@ -302,7 +302,7 @@ namespace daldaTia.iwObjects
                 object v = GetAttributeValueByID(WSProfileAttributeID.WSP_DOCUMENT_NUMBER);
                 // A missing attribute reads as 0. A value that cannot convert to long throws from
                 // Convert.ChangeType.
-                return v == null ? (long)(0) : (long)Convert.ChangeType(v, typeof(long));
+                return v == null ? 0 : (long)Convert.ChangeType(v, typeof(long));
             }
         
             set
@@ -657,7 +657,7 @@ namespace daldaTia.iwObjects
             get
             {
                 object v = GetAttributeValueByID(WSProfileAttributeID.WSP_SIZE);
-                return v == null ? (long)(0) : (long)Convert.ChangeType(v, typeof(long));
+                return v == null ? 0 : (long)Convert.ChangeType(v, typeof(long));
             }
         
             set
@@ -708,7 +708,7 @@ namespace daldaTia.iwObjects
             get
             {
                 object v = GetAttributeValueByID(WSProfileAttributeID.WSP_VERSION);
-                return v == null ? (long)(0) : (long)Convert.ChangeType(v, typeof(long));
+                return v == null ? 0 : (long)Convert.ChangeType(v, typeof(long));
             }
         
             set
@@ -773,7 +773,7 @@ namespace daldaTia.iwObjects
             get
             {
                 object v = GetAttributeValueByID(WSProfileAttributeID.WSP_RETAIN_DAYS);
-                return v == null ? (long)(0) : (long)Convert.ChangeType(v, typeof(long));
+                return v == null ? 0 : (long)Convert.ChangeType(v, typeof(long));
             }
         
             set
@@ -933,7 +933,7 @@ namespace daldaTia.iwObjects
             // was read.
             try
             {
-                o = (JObject)JObject.Parse(wsProfile);
+                o = JObject.Parse(wsProfile);
                 CreateWorkspaceObjectFromJToken(o, url);
             }
             catch

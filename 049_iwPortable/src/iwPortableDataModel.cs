@@ -255,7 +255,7 @@ namespace iwPortable
             var rval = new iwDataWorkspaceWrapper();
             if (Directory.Exists(workspace_id))
             {
-                iwPortableWorkspace wsFolder = new iwPortableWorkspace(new DirectoryInfo(workspace_id), (IWWorkspace)null);
+                iwPortableWorkspace wsFolder = new iwPortableWorkspace(new DirectoryInfo(workspace_id), null);
                 rval.data = wsFolder;
             }
             Log.TraceExit();

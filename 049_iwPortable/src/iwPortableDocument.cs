@@ -250,48 +250,48 @@ namespace iwPortable
             // A value that long.TryParse rejects leaves the field null. This includes an empty
             // attribute.
             custom17 = GetAttributeAsLong(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom17), out outdataint)
-                ? (long?) outdataint
+                ? outdataint
                 : custom17;
             custom18 = GetAttributeAsLong(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom18), out outdataint)
-                ? (long?) outdataint
+                ? outdataint
                 : custom18;
             custom19 = GetAttributeAsLong(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom19), out outdataint)
-                ? (long?) outdataint
+                ? outdataint
                 : custom19;
             custom20 = GetAttributeAsLong(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom20), out outdataint)
-                ? (long?) outdataint
+                ? outdataint
                 : custom20;
 
             DateTime outdataDate;
             // Dates are parsed with the current culture, so the same text can parse differently on
             // another machine's locale.
             custom21 = GetAttributeAsDate(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom21), out outdataDate)
-                ? (DateTime?) outdataDate
+                ? outdataDate
                 : custom21;
             custom22 = GetAttributeAsDate(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom22), out outdataDate)
-                ? (DateTime?) outdataDate
+                ? outdataDate
                 : custom22;
             custom23 = GetAttributeAsDate(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom23), out outdataDate)
-                ? (DateTime?) outdataDate
+                ? outdataDate
                 : custom23;
             custom24 = GetAttributeAsDate(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom24), out outdataDate)
-                ? (DateTime?) outdataDate
+                ? outdataDate
                 : custom24;
 
             bool outdatabool;
             // Only "true" or "false", in any letter case and with optional surrounding spaces, are
             // accepted. Any other text leaves the field null.
             custom25 = GetAttributeAsBool(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom25), out outdatabool)
-                ? (bool?) outdatabool
+                ? outdatabool
                 : custom25;
             custom26 = GetAttributeAsBool(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom26), out outdatabool)
-                ? (bool?) outdatabool
+                ? outdatabool
                 : custom26;
             custom27 = GetAttributeAsBool(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom27), out outdatabool)
-                ? (bool?) outdatabool
+                ? outdatabool
                 : custom27;
             custom28 = GetAttributeAsBool(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom28), out outdatabool)
-                ? (bool?) outdatabool
+                ? outdatabool
                 : custom28;
 
             custom29 = TryGetAttributeAsString(wDoc.GetAttributeValueByID(WSProfileAttributeID.nCustom29),

@@ -72,7 +72,7 @@ namespace daldaTia.Work.RestServices
 
             using (MemoryStream ms = new MemoryStream(UTF8Encoding.UTF8.GetBytes(input)))
             {
-                output = new DataContractJsonSerializer(t, new DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true }).ReadObject(ms) as object;
+                output = new DataContractJsonSerializer(t, new DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true }).ReadObject(ms);
             }
             return output;
         }

@@ -314,7 +314,7 @@ namespace daldaTia.Work.Tools
             /// 1 selects the second entry, the Word "all" filter, not the generic "all files" entry
             /// at 0.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)1; } }
+            public static uint DefaultFilterIndex { get { return 1; } }
         }
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace daldaTia.Work.Tools
             /// <summary>
             /// 1 selects the Excel "all" filter that follows the generic entry at 0.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)1; } }
+            public static uint DefaultFilterIndex { get { return 1; } }
         }
 
         /// <summary>
@@ -368,7 +368,7 @@ namespace daldaTia.Work.Tools
             /// <summary>
             /// 1 selects the PowerPoint "all" filter that follows the generic entry at 0.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)1; } }
+            public static uint DefaultFilterIndex { get { return 1; } }
         }
         
         /// <summary>
@@ -405,7 +405,7 @@ namespace daldaTia.Work.Tools
             /// <summary>
             /// 1 selects the Visio "all" filter that follows the generic entry at 0.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)1; } }
+            public static uint DefaultFilterIndex { get { return 1; } }
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace daldaTia.Work.Tools
             /// <summary>
             /// 1 selects the project files entry that follows the generic entry at 0.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)1; } }
+            public static uint DefaultFilterIndex { get { return 1; } }
         }
 
         /// <summary>
@@ -544,7 +544,7 @@ namespace daldaTia.Work.Tools
             /// <summary>
             /// 0 refers to the first entry added above.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)0; } }
+            public static uint DefaultFilterIndex { get { return 0; } }
         }
 
         /// <summary>
@@ -585,7 +585,7 @@ namespace daldaTia.Work.Tools
             /// <summary>
             /// 0 refers to the first entry added above.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)0; } }
+            public static uint DefaultFilterIndex { get { return 0; } }
         }
 
         /// <summary>
@@ -619,7 +619,7 @@ namespace daldaTia.Work.Tools
             /// <summary>
             /// 0 refers to the first entry added above.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)0; } }
+            public static uint DefaultFilterIndex { get { return 0; } }
         }
 
         /// <summary>
@@ -648,7 +648,7 @@ namespace daldaTia.Work.Tools
             /// <summary>
             /// 0 refers to the first entry added above.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)0; } }
+            public static uint DefaultFilterIndex { get { return 0; } }
         }
 
         /// <summary>
@@ -672,7 +672,7 @@ namespace daldaTia.Work.Tools
             /// <summary>
             /// 0 refers to the first entry added above.
             /// </summary>
-            public static uint DefaultFilterIndex { get { return (uint)0; } }
+            public static uint DefaultFilterIndex { get { return 0; } }
         }
 
         /// <summary>

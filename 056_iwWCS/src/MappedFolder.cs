@@ -1414,7 +1414,7 @@ namespace iwWCS
                             // If storing failed, markingRequestRowId is -1. The DB calls below are
                             // guarded by that value, except DeleteMarkingRequests after a
                             // successful delete.
-                            rowIds.Add((long)markingRequestRowId);
+                            rowIds.Add(markingRequestRowId);
                             if (bDeleteAttachment)
                             {
                                 if (-1 != markingRequestRowId)

@@ -152,7 +152,7 @@ namespace SolleNix.Extension.CoAuthor
             SuspendLayout();
 
             // calculate the dpi scaling
-            _dpiScale = (((double)SystemInformation.SmallIconSize.Height) / 16.0);
+            _dpiScale = (SystemInformation.SmallIconSize.Height / 16.0);
 
             // adjust item height to accommodate larger display
             listBoxCheckin.ItemHeight = (int)(52 * _dpiScale);

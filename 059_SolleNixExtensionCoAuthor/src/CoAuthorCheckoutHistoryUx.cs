@@ -72,7 +72,7 @@ namespace Com.Jaldenex.Worksite.Extensions
         private void Fill()
         {
             var sorted = m_versions.ToArray();
-            Array.Sort(sorted, (IComparer<OneDriveFileVersion>)new RevisionListItemComparer(m_sortBy, m_ascend));
+            Array.Sort(sorted, new RevisionListItemComparer(m_sortBy, m_ascend));
             m_revisionListView.BeginUpdate();
             m_revisionListView.Items.Clear();
             foreach (var version in sorted)

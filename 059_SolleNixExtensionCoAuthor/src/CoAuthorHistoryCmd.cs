@@ -58,7 +58,7 @@ namespace SolleNix.Extension.CoAuthor
 
                 // A content shortcut is offered the command without the checkout checks, so it is
                 // enabled even when it is not checked out by the current user.
-                if ((selectedDoc as IfIWorkObject).IsContentShortcut)
+                if (selectedDoc.IsContentShortcut)
                 {
                     Status = (int)Commandstatus.Available;
                     return;

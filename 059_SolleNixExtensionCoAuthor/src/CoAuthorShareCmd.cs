@@ -58,7 +58,7 @@ namespace SolleNix.Extension.CoAuthor
 
 				// Content shortcuts are enabled at once, skipping the checkout and file-type
 				// checks below.
-				if ((doc as IfIWorkObject).IsContentShortcut)
+				if (doc.IsContentShortcut)
 				{
 					Status = (int)IWORK_COMMAND_STATUS.IWORK_COMMAND_STATUS_ENABLED;
 					return;
@@ -188,7 +188,7 @@ namespace SolleNix.Extension.CoAuthor
 				// each run so entries saved by earlier runs are seen.
 				if (_dictAutocomplete == null)
 				{
-					_dictAutocomplete = IWorkObjectFactory.CreateAutoCompleteDict(doc.Library) as IfCoAuthorAutoCompleteWorker;
+					_dictAutocomplete = IWorkObjectFactory.CreateAutoCompleteDict(doc.Library);
 				}
 				_dictAutocomplete?.Load();
 

@@ -104,7 +104,7 @@ namespace SolleNix.Extension.CoAuthor
                 {
                     throw new System.MissingFieldException("missing selected document context item");
                 }
-                IWorkLogger.Debug("selected document = {0}", (iwDoc as IfIWorkObject).ObjectID);
+                IWorkLogger.Debug("selected document = {0}", iwDoc.ObjectID);
 
                 // check reason for not executing command
                 if (!iwDoc.IsCheckedOutByMe)

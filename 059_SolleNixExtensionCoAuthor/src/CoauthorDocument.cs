@@ -22,7 +22,7 @@ namespace SolleNix.Extension.CoAuthor
         {
             // Null-checked first so a wrapper built without a document reports false instead of
             // throwing.
-            get { return _iwDoc != null && ((IfIWorkObject)_iwDoc).IsOK; }
+            get { return _iwDoc != null && _iwDoc.IsOK; }
         }
 
 

@@ -763,7 +763,7 @@ namespace SolleNix.Extension.CoAuthor
                      int cbRead;
                      bool createUpload = true;
                      bool dataResidualAvailable = false;
-                     while ((cbRead = bufferReader.Read(lpFocus, 0, (int) lpFocus.Length)) > 0)
+                     while ((cbRead = bufferReader.Read(lpFocus, 0, lpFocus.Length)) > 0)
                      {
                         cbTotalRead += cbRead;
                         // The running total reaching the file length marks the last slice. That

@@ -77,7 +77,7 @@ namespace SolleNix.Extension.CoAuthor
         /// <summary>
         /// ServerVersion is known only after the first ExecuteQuery; reading it before that throws.
         /// </summary>
-        public int ServerMajorVersion { get { return (int)Object.ServerVersion.Major; } }
+        public int ServerMajorVersion { get { return Object.ServerVersion.Major; } }
 
         public void Dispose()
         {

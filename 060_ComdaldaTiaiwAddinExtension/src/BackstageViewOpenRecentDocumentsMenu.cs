@@ -114,11 +114,11 @@ namespace Com.daldaTia.iwAddinExtension
                             switch (WPortableManager.GetPortableDocumentType(m_docs[index - 1]))
                             {
                                 case WPortableManager.PortableDocumentType.PDT_DOCUMENT:
-                                    formatString = WDocumentManager.GetFormatByType(((IWCommand)Container).Options,
+                                    formatString = WDocumentManager.GetFormatByType(Container.Options,
                                     IWEnumCaptionFormatType.eDocument, string.Empty).Replace("%offline%", m_keyOffline);
                                     break;
                                 case WPortableManager.PortableDocumentType.PDT_COMMUNITY:
-                                    formatString = WDocumentManager.GetFormatByType(((IWCommand)Container).Options
+                                    formatString = WDocumentManager.GetFormatByType(Container.Options
                                         , IWEnumCaptionFormatType.eDocumentInCommunityMsgInBox, string.Empty).Replace("%offline%", m_keyOffline);
                                     break;
                                 default:
@@ -128,10 +128,10 @@ namespace Com.daldaTia.iwAddinExtension
                                     // and the workspace name is used instead.
                                     if (controlPrefix != ID_grpBoxWorkSiteOpenRecentDocumentsWhereUsed)
                                     {
-                                        formatString = WDocumentManager.GetFormatByType(((IWCommand)Container).Options
+                                        formatString = WDocumentManager.GetFormatByType(Container.Options
                                             , IWEnumCaptionFormatType.eDocumentInCabinet, string.Empty);
 
-                                        AuthorformatString = WDocumentManager.GetFormatByType(((IWCommand)Container).Options
+                                        AuthorformatString = WDocumentManager.GetFormatByType(Container.Options
                                             , IWEnumCaptionFormatType.ePaneDescendingAuthorDescription, string.Empty);
                                     }
                                     break;
@@ -594,7 +594,7 @@ namespace Com.daldaTia.iwAddinExtension
                             Database = tSource.TargetDatabase,
                             DocNum = tSource.TargetDocument_Number
                         };
-                        ((WObjectBase)tGoal).ServerName = tSource.ServerName;
+                        tGoal.ServerName = tSource.ServerName;
                         actionParams.WObject = tGoal;
                     }
                     else
@@ -618,7 +618,7 @@ namespace Com.daldaTia.iwAddinExtension
                     actionParams.WSType = WSTypes.eWSmatter;
 
                     WWorkspace workspace = new WWorkspace();
-                    ((WObjectBase)workspace).ID = m_docs[index - 1].workspace_id;
+                    workspace.ID = m_docs[index - 1].workspace_id;
                     workspace.Name = m_docs[index - 1].workspace_name;
                     actionParams.WObject = workspace;
                 }

@@ -411,11 +411,11 @@ namespace Com.daldaTia.iwAddinExtension
             // owns the handle.
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnListCategorizedLinks(cat, links);
-                }));
+                });
 
                 return;
             }
@@ -479,11 +479,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnUpdateLinkState(cat, link);
-                }));
+                });
 
                 return;
             }
@@ -534,11 +534,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnShowBlankViewMessage();
-                }));
+                });
 
                 return;
             }
@@ -557,11 +557,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnCheckLinkSourceStatus(link);
-                }));
+                });
 
                 return;
             }
@@ -580,11 +580,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnShowLinkSourceProperties(link);
-                }));
+                });
 
                 return;
             }
@@ -602,11 +602,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnShowLinkSourceTimeline(link);
-                }));
+                });
 
                 return;
             }
@@ -624,11 +624,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnPreviewLinkSource(link);
-                }));
+                });
 
                 return;
             }
@@ -645,11 +645,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnInsertLinkFromWork();
-                }));
+                });
 
                 return;
             }
@@ -714,11 +714,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnInsertLinkAsIconFromWork();
-                }));
+                });
 
                 return;
             }
@@ -741,11 +741,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnInsertLinkFromLocal();
-                }));
+                });
 
                 return;
             }
@@ -768,11 +768,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnInsertLinkAsIconFromLocal();
-                }));
+                });
 
                 return;
             }
@@ -796,11 +796,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnUpdateLink(link);
-                }));
+                });
 
                 return;
             }
@@ -828,11 +828,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnBreakLink(link);
-                }));
+                });
 
                 return;
             }
@@ -860,11 +860,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnBreakLinkInstance(link, linkId);
-                }));
+                });
 
                 return;
             }
@@ -892,11 +892,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnChangeSource(link);
-                }));
+                });
 
                 return;
             }
@@ -913,7 +913,7 @@ namespace Com.daldaTia.iwAddinExtension
 
                 // The args are cast to WOleLinkActionEventArgs to pick the single-link overload,
                 // so a NewDriveFilePath is not passed into the refresh.
-                OnPostOleLinkAction((WOleLinkActionEventArgs)eventArgs);
+                OnPostOleLinkAction(eventArgs);
             }
         }
 
@@ -926,11 +926,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnChangeSource(link, newDriveFilePath);
-                }));
+                });
 
                 return;
             }
@@ -946,7 +946,7 @@ namespace Com.daldaTia.iwAddinExtension
                 };
                 ChangeLinkSource(this, eventArgs);
 
-                OnPostOleLinkAction((WOleLinkActionEventArgs)eventArgs);
+                OnPostOleLinkAction(eventArgs);
             }
         }
 
@@ -959,11 +959,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnLinkInstanceChangeSource(link, linkId);
-                }));
+                });
 
                 return;
             }
@@ -981,7 +981,7 @@ namespace Com.daldaTia.iwAddinExtension
 
                 // The cast chooses the single-link overload, so LinkId is not forwarded to
                 // ViewRefresh here. The instance overload of OnPostOleLinkAction does forward it.
-                OnPostOleLinkAction((WOleLinkActionEventArgs)eventArgs);
+                OnPostOleLinkAction(eventArgs);
             }
         }
 
@@ -995,11 +995,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnLinkInstanceChangeSource(link, linkId, newDriveFilePath);
-                }));
+                });
 
                 return;
             }
@@ -1016,7 +1016,7 @@ namespace Com.daldaTia.iwAddinExtension
                 };
                 ChangeLinkInstanceSource(this, eventArgs);
 
-                OnPostOleLinkAction((WOleLinkActionEventArgs)eventArgs);
+                OnPostOleLinkAction(eventArgs);
             }
         }
 
@@ -1028,11 +1028,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnEditLinkSource(link);
-                }));
+                });
 
                 return;
             }
@@ -1059,11 +1059,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnViewLinkSource(link);
-                }));
+                });
 
                 return;
             }
@@ -1090,11 +1090,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnConvertLink(link);
-                }));
+                });
 
                 return;
             }
@@ -1114,11 +1114,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnImportLink(link);
-                }));
+                });
 
                 return;
             }
@@ -1146,11 +1146,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnGotoLinkInstance(link, linkId);
-                }));
+                });
 
                 return;
             }
@@ -1179,11 +1179,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnUpdateLinks(links);
-                }));
+                });
 
                 return;
             }
@@ -1211,11 +1211,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnConvertLinks(links);
-                }));
+                });
 
                 return;
             }
@@ -1233,11 +1233,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnImportLinks(links);
-                }));
+                });
 
                 return;
             }
@@ -1263,11 +1263,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     OnForceRefresh();
-                }));
+                });
 
                 return;
             }
@@ -1290,11 +1290,11 @@ namespace Com.daldaTia.iwAddinExtension
             // returned. This is unlike the void handlers, which return straight after Invoke.
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     ret = OnSyncLinkSourceOnDrive(link);
-                }));
+                });
             }
             else if (SyncLinkSourceOnDrive != null)
             {
@@ -1330,11 +1330,11 @@ namespace Com.daldaTia.iwAddinExtension
 
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     ret = OnSyncLinkSourceOnDriveQuery(link, syncId);
-                }));
+                });
             }
             else if (SyncLinkSourceOnDriveQuery != null)
             {
@@ -1365,11 +1365,11 @@ namespace Com.daldaTia.iwAddinExtension
 
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     ret = OnTakeSnapshot();
-                }));
+                });
             }
             else
             {
@@ -1857,11 +1857,11 @@ namespace Com.daldaTia.iwAddinExtension
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Action)(() =>
+                this.Invoke(() =>
                 {
                     // route to ui thread
                     TryTabOut(label);
-                }));
+                });
 
                 return;
             }

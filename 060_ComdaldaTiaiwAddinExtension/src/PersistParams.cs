@@ -222,11 +222,11 @@ namespace Com.daldaTia.iwAddinExtension
                 m_reg.CreateSubKey(XPSSubkey);
                 m_reg.Close();
             }
-            m_reg = (RegistryKey)Registry.CurrentUser.OpenSubKey(ExportAsFixedFormatPath, true);
+            m_reg = Registry.CurrentUser.OpenSubKey(ExportAsFixedFormatPath, true);
 
             if (m_reg != null)
             {
-                RegistryKey generalRegSubKey = (RegistryKey)m_reg.OpenSubKey(GeneralSubkey, true);
+                RegistryKey generalRegSubKey = m_reg.OpenSubKey(GeneralSubkey, true);
                 if (generalRegSubKey == null)
                 {
                     generalRegSubKey = m_reg.CreateSubKey(GeneralSubkey, RegistryKeyPermissionCheck.ReadWriteSubTree);
@@ -238,7 +238,7 @@ namespace Com.daldaTia.iwAddinExtension
                     generalRegSubKey.Close();
                 }
 
-                RegistryKey pdfRegSubKey = (RegistryKey)m_reg.OpenSubKey(PDFSubkey, true);
+                RegistryKey pdfRegSubKey = m_reg.OpenSubKey(PDFSubkey, true);
                 if (pdfRegSubKey == null)
                 {
                     pdfRegSubKey = m_reg.CreateSubKey(PDFSubkey, RegistryKeyPermissionCheck.ReadWriteSubTree);
@@ -251,7 +251,7 @@ namespace Com.daldaTia.iwAddinExtension
              
                     pdfRegSubKey.Close();
                 }
-                RegistryKey xpsRegSubKey = (RegistryKey)m_reg.OpenSubKey(XPSSubkey, true);
+                RegistryKey xpsRegSubKey = m_reg.OpenSubKey(XPSSubkey, true);
                 if (xpsRegSubKey == null)
                 {
                     xpsRegSubKey = m_reg.CreateSubKey(XPSSubkey, RegistryKeyPermissionCheck.ReadWriteSubTree);

@@ -124,7 +124,7 @@ namespace Com.daldaTia.iwAddinExtension
                     this.CommandExecuteStatus = IWCommandExecuteStatus.IW_COMMAND_EXECUTE_STATUS_ABORTED;
                     Log.Debug($"missing content : {(this.ContextItems == null ? "context item is null" : "application object has not been set")}");
                 }
-                aboutBox.ContextItems = (IWContextItems)(this.ContextItems as WContextItems);
+                aboutBox.ContextItems = this.ContextItems as WContextItems;
                 aboutBox.ApplicationName = ApplicationName;
                 aboutBox.ApplicationObject = ApplicationObject;
 

@@ -111,7 +111,7 @@ namespace Com.daldaTia.iwAddinExtension
             var cmd = new WRequestOnlineObjectsCmd
             {
                 BrowseObjectType = EnumBrowseObjectType.EWTBT_REQUEST_DOCUMENT, 
-                SelectedDoc = (IWObject)wDoc
+                SelectedDoc = wDoc
             };
 
             cmd.ContextItems = this.ContextItems;

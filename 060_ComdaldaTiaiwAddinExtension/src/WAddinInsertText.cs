@@ -65,20 +65,20 @@ namespace Com.daldaTia.iwAddinExtension
 			// The child commands and their handlers are wired once here and reused on every
 			// Execute. Each handler forwards only events whose sender is its own child type.
 			_FileOpenCmd = new WFileOpenCmd();
-			((WBaseCommand)_FileOpenCmd).OnInitializeUI += new OnInitUICallbackHandler(FileOpenCmd_OnInitializeUI);
-			((WBaseCommand)_FileOpenCmd).PreExecute += new PreExecuteCallbackHandler(FileOpenCmd_PreExecute);
-			((WBaseCommand)_FileOpenCmd).ExecuteSucceeded += new ExecuteSucceededCallbackHandler(FileOpenCmd_ExecuteSucceeded);
-			((WBaseCommand)_FileOpenCmd).ExecuteFailed += new ExecuteFailedCallbackHandler(FileOpenCmd_ExecuteFailed);
-			((WBaseCommand)_FileOpenCmd).OnCancel += new EventHandler(FileOpenCmd_OnCancel);
-			((WBaseCommand)_FileOpenCmd).OnRefresh += new EventHandler(FileOpenCmd_OnRefresh);
+			_FileOpenCmd.OnInitializeUI += new OnInitUICallbackHandler(FileOpenCmd_OnInitializeUI);
+			_FileOpenCmd.PreExecute += new PreExecuteCallbackHandler(FileOpenCmd_PreExecute);
+			_FileOpenCmd.ExecuteSucceeded += new ExecuteSucceededCallbackHandler(FileOpenCmd_ExecuteSucceeded);
+			_FileOpenCmd.ExecuteFailed += new ExecuteFailedCallbackHandler(FileOpenCmd_ExecuteFailed);
+			_FileOpenCmd.OnCancel += new EventHandler(FileOpenCmd_OnCancel);
+			_FileOpenCmd.OnRefresh += new EventHandler(FileOpenCmd_OnRefresh);
 
 			_PortableFileOpenCmd = new WPortableFileOpenCmd();
-			((WBaseCommand)_PortableFileOpenCmd).OnInitializeUI += new OnInitUICallbackHandler(PortableFileOpenCmd_OnInitializeUI);
-			((WBaseCommand)_PortableFileOpenCmd).PreExecute += new PreExecuteCallbackHandler(PortableFileOpenCmd_PreExecute);
-			((WBaseCommand)_PortableFileOpenCmd).ExecuteSucceeded += new ExecuteSucceededCallbackHandler(PortableFileOpenCmd_ExecuteSucceeded);
-			((WBaseCommand)_PortableFileOpenCmd).ExecuteFailed += new ExecuteFailedCallbackHandler(PortableFileOpenCmd_ExecuteFailed);
-			((WBaseCommand)_PortableFileOpenCmd).OnCancel += new EventHandler(PortableFileOpenCmd_OnCancel);
-			((WBaseCommand)_PortableFileOpenCmd).OnRefresh += new EventHandler(PortableFileOpenCmd_OnRefresh);
+			_PortableFileOpenCmd.OnInitializeUI += new OnInitUICallbackHandler(PortableFileOpenCmd_OnInitializeUI);
+			_PortableFileOpenCmd.PreExecute += new PreExecuteCallbackHandler(PortableFileOpenCmd_PreExecute);
+			_PortableFileOpenCmd.ExecuteSucceeded += new ExecuteSucceededCallbackHandler(PortableFileOpenCmd_ExecuteSucceeded);
+			_PortableFileOpenCmd.ExecuteFailed += new ExecuteFailedCallbackHandler(PortableFileOpenCmd_ExecuteFailed);
+			_PortableFileOpenCmd.OnCancel += new EventHandler(PortableFileOpenCmd_OnCancel);
+			_PortableFileOpenCmd.OnRefresh += new EventHandler(PortableFileOpenCmd_OnRefresh);
 			#endregion
 
 			_serverMgr = WServerMgr.Instance;
@@ -94,7 +94,7 @@ namespace Com.daldaTia.iwAddinExtension
 				// The server is resolved in precedence order: the context item comes first, the
 				// cached document's own server overrides it, and the preferred server is used only
 				// when neither gives one.
-				IWDaldaTiaServer server = ((WBaseCommand)_FileOpenCmd).ContextItems?.ObjectByName("daldaTia.DocServer") as IWDaldaTiaServer;
+				IWDaldaTiaServer server = _FileOpenCmd.ContextItems?.ObjectByName("daldaTia.DocServer") as IWDaldaTiaServer;
 				if ((((WAddinBaseCommand)this).ActiveFile as IWAddinFileCache)?.CachedWDocument != null)
 				{
 					server = (((WAddinBaseCommand)this).ActiveFile as IWAddinFileCache).CachedWDocument.Server;
@@ -221,7 +221,7 @@ namespace Com.daldaTia.iwAddinExtension
 					if (ContextItems.ObjectByName("daldaTia.UnitTest") == null)
 					{
 						// vstest.executionengine treats MessageBox.OK as timeout
-						iwMessageBox.Show(string.Format(LocalizableResources.E_OP_MISSING_APPLICATION_NAME, (object)"WAddinInsertFile"),
+						iwMessageBox.Show(string.Format(LocalizableResources.E_OP_MISSING_APPLICATION_NAME, "WAddinInsertFile"),
 							LocalizableResources._WORKSITE, btns, MessageBoxIcon.Exclamation);
 					}
 				}
@@ -335,12 +335,12 @@ namespace Com.daldaTia.iwAddinExtension
 			// UpdateCommandCommonPropertiesPostExecute can compare it with the state the child
 			// leaves behind.
 			IWEnumConnectionMode _origstate = base.ConnectionMode;
-			((WBaseCommand)_FileOpenCmd).Initialize(ContextItems);
-			((WBaseCommand)_FileOpenCmd).IsUIVisible = IsUIVisible;
-			((WBaseCommand)_FileOpenCmd).SelectionType = (isFilePick) ? IWEnumSelectionType.IWEnumSelectionType_SINGLE : IWEnumSelectionType.IWEnumSelectionType_NONE;
-			((WBaseCommand)_FileOpenCmd).Options = Options;
-			((WFileBrowseCmd)_FileOpenCmd).FileOperation = AttemptFileOperation;
-			((WBaseCommand)_FileOpenCmd).Execute();
+			_FileOpenCmd.Initialize(ContextItems);
+			_FileOpenCmd.IsUIVisible = IsUIVisible;
+			_FileOpenCmd.SelectionType = (isFilePick) ? IWEnumSelectionType.IWEnumSelectionType_SINGLE : IWEnumSelectionType.IWEnumSelectionType_NONE;
+			_FileOpenCmd.Options = Options;
+			_FileOpenCmd.FileOperation = AttemptFileOperation;
+			_FileOpenCmd.Execute();
 			// CommandExecuteStatus is set by the FileOpenCmd_* callbacks while the child Execute
 			// runs, so the checks below read what those handlers wrote, not a value set in this
 			// method.
@@ -370,7 +370,7 @@ namespace Com.daldaTia.iwAddinExtension
 			{
 				// Copying the child's context items first lets listeners of this command see the
 				// child's current state when the event is forwarded.
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				Fire_OnRefresh();
 			}
 		}
@@ -379,7 +379,7 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				object UI = e.UI;
 				IWEnumCallbackStatusType callbackStatus = IWEnumCallbackStatusType.IWEnumCallbackStatusType_OK;
 				// The status is reset to Init before listeners run, so a status left by an earlier
@@ -395,7 +395,7 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				// The status is set to UI-timeout before the event is raised. It stays that way
 				// unless a later callback such as PreExecute, cancel, or success changes it.
 				CommandExecuteStatus = IWCommandExecuteStatus.IWExtensionCmdUITiemout;
@@ -411,7 +411,7 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				CommandExecuteStatus = IWCommandExecuteStatus.IWExtensionCmdExecCancelled;
 				Fire_OnCancel();
 			}
@@ -421,7 +421,7 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				CommandExecuteStatus = IWCommandExecuteStatus.IWExtensionCmdExecFailed;
 				object UI = e.UI;
 				IWEnumCallbackStatusType callbackStatus = e.CommandCallbackStatus;
@@ -435,10 +435,10 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 
 				string subId;
-				IWEnumAttemptFileOperation opid = _miscUtil.GetSelectedCommandID(((WBaseCommand)call).ContextItems, out subId);
+				IWEnumAttemptFileOperation opid = _miscUtil.GetSelectedCommandID(call.ContextItems, out subId);
 				if (opid != IWEnumAttemptFileOperation.IW_AFO_UNKNOWN)
 				{
 					AttemptFileOperation = opid;
@@ -514,12 +514,12 @@ namespace Com.daldaTia.iwAddinExtension
 			// in brackets.
 			ContextItems.Add("daldaTia.Browse.Caption", string.Format("{0} [{1}]", strCaption, LocalizableResources.KEY_PRODUCT_MODE_OFFLINE));
 
-			((WBaseCommand)_PortableFileOpenCmd).Initialize(ContextItems);
-			((WBaseCommand)_PortableFileOpenCmd).IsUIVisible = IsUIVisible;
-			((WBaseCommand)_PortableFileOpenCmd).SelectionType = SelectionType;
-			((WFileBrowseCmd)_PortableFileOpenCmd).FileOperation = AttemptFileOperation;
-			((WBaseCommand)_PortableFileOpenCmd).Options = Options;
-			((WBaseCommand)_PortableFileOpenCmd).Execute();
+			_PortableFileOpenCmd.Initialize(ContextItems);
+			_PortableFileOpenCmd.IsUIVisible = IsUIVisible;
+			_PortableFileOpenCmd.SelectionType = SelectionType;
+			_PortableFileOpenCmd.FileOperation = AttemptFileOperation;
+			_PortableFileOpenCmd.Options = Options;
+			_PortableFileOpenCmd.Execute();
 
 			_miscUtil.UpdateCommandCommonPropertiesPostExecute(this, _PortableFileOpenCmd);
 
@@ -541,7 +541,7 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WPortableFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				CommandExecuteStatus = IWCommandExecuteStatus.IWExtensionCmdUITiemout;
 				object UI = e.UI;
 				IWEnumCallbackStatusType callbackStatus = IWEnumCallbackStatusType.IWEnumCallbackStatusType_OK;
@@ -555,7 +555,7 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WPortableFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				CommandExecuteStatus = IWCommandExecuteStatus.IWExtensionCmdInit;
 				object UI = e.UI;
 				IWEnumCallbackStatusType callbackStatus = IWEnumCallbackStatusType.IWEnumCallbackStatusType_OK;
@@ -571,10 +571,10 @@ namespace Com.daldaTia.iwAddinExtension
 			{
 				// Unlike the other handlers, this one merges the child's context items into the
 				// existing ones instead of replacing them.
-				ContextItems?.Append(((WBaseCommand)call).ContextItems);
+				ContextItems?.Append(call.ContextItems);
 
 				string subId;
-				IWEnumAttemptFileOperation opid = _miscUtil.GetSelectedCommandID(((WBaseCommand)call).ContextItems, out subId);
+				IWEnumAttemptFileOperation opid = _miscUtil.GetSelectedCommandID(call.ContextItems, out subId);
 				if (opid != IWEnumAttemptFileOperation.IW_AFO_UNKNOWN)
 				{
 					AttemptFileOperation = opid;
@@ -616,7 +616,7 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WPortableFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				CommandExecuteStatus = IWCommandExecuteStatus.IWExtensionCmdExecFailed;
 				object UI = e.UI;
 				IWEnumCallbackStatusType callbackStatus = e.CommandCallbackStatus;
@@ -630,7 +630,7 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WPortableFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				CommandExecuteStatus = IWCommandExecuteStatus.IWExtensionCmdExecCancelled;
 				Fire_OnCancel();
 			}
@@ -640,7 +640,7 @@ namespace Com.daldaTia.iwAddinExtension
 		{
 			if (sender is WPortableFileOpenCmd call)
 			{
-				ContextItems.Replace(((WBaseCommand)call).ContextItems);
+				ContextItems.Replace(call.ContextItems);
 				Fire_OnRefresh();
 			}
 		}

@@ -410,7 +410,7 @@ namespace Com.daldaTia.iwAddinExtension
 					// The integrated application is built from the application object only when
 					// the caller did not supply one. The finally block clears it again at the end
 					// of every run.
-					IntegratedApplication = (IWIntegratedApplication)WIntegratedAppFactory.CreateOfficeApplication(ApplicationObject);
+					IntegratedApplication = WIntegratedAppFactory.CreateOfficeApplication(ApplicationObject);
 				}
 
 				//enable insert/add for apps: wordpreview/outlook+wordnote/powerpoint

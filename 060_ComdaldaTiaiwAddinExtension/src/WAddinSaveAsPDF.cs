@@ -85,7 +85,7 @@ namespace Com.daldaTia.iwAddinExtension
             {
                // A null active document does not disable the command; only a document known to be
                // hidden does.
-               IWOfficeDocument activeDoc = (IWOfficeDocument)objOfficeApp.ActiveDocument;
+               IWOfficeDocument activeDoc = objOfficeApp.ActiveDocument;
                if (activeDoc != null && activeDoc.IsVisible == false)
                {
                   return false;

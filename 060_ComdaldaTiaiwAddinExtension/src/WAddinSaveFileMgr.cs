@@ -75,7 +75,7 @@ namespace Com.daldaTia.iwAddinExtension
 				// The server's state decides the mode in this order: connected, sign-off, then
 				// unreachable; with no cached server document the base mode is used.
 				IWAddinFileCache cacheAddinFile = ActiveFile as IWAddinFileCache;
-				IWDaldaTiaServer server = (cacheAddinFile as IWAddinFileCache)?.CachedWDocument?.Server;
+				IWDaldaTiaServer server = cacheAddinFile?.CachedWDocument?.Server;
 				if (server != null && server.Connected)
 				{
 					return IWEnumConnectionMode.Online;

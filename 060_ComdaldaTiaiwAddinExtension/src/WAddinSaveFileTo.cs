@@ -150,7 +150,7 @@ namespace Com.daldaTia.iwAddinExtension
                 ContextItems.RemoveByName("daldaTia.StartObject");
             }
 
-            Log.TraceExit(string.Format("return : {0} for {1}", rt, ((IWObject)obj).ID));
+            Log.TraceExit(string.Format("return : {0} for {1}", rt, obj.ID));
             return rt;
         }
     }

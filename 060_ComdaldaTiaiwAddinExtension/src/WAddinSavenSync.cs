@@ -116,7 +116,7 @@ namespace Com.daldaTia.iwAddinExtension
                     // Disabled unless the active file is cached together with a server document.
                     if (activeFileCache == null) return false;
 
-                    IWDocument wDoc = activeFileCache.CachedWDocument as IWDocument;
+                    IWDocument wDoc = activeFileCache.CachedWDocument;
                     if (wDoc == null) return false;
 
                     // not interested in document that are not opened in word

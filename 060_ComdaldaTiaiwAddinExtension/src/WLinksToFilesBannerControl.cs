@@ -71,7 +71,7 @@ namespace Com.daldaTia.iwAddinExtension
             if (InvokeRequired)
             {
                 // Invoke blocks until the UI thread has updated the labels.
-                Invoke((Action) (() => ShowLinksInfo(links)));
+                Invoke(() => ShowLinksInfo(links));
                 return;
             }
 
@@ -492,7 +492,7 @@ namespace Com.daldaTia.iwAddinExtension
             // thread-safe
             if (InvokeRequired)
             {
-                Invoke((Action) (() => OnClosePane()));
+                Invoke(() => OnClosePane());
                 return;
             }
             Log.Debug("fire CloseLinksToFileBannerPane event");
@@ -504,7 +504,7 @@ namespace Com.daldaTia.iwAddinExtension
             // thread-safe
             if (InvokeRequired)
             {
-                Invoke((Action) (() => OnOpenLinksToFilesPane()));
+                Invoke(() => OnOpenLinksToFilesPane());
                 return;
             }
             Log.Debug("fire OpenLinksToFilesPane event");
@@ -531,7 +531,7 @@ namespace Com.daldaTia.iwAddinExtension
             // thread-safe
             if (InvokeRequired)
             {
-                Invoke((Action) (() => OnShowOnlineHelp()));
+                Invoke(() => OnShowOnlineHelp());
                 return;
             }
             Log.Debug("fire ShowOnlineHelp event");

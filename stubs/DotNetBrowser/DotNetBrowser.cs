@@ -538,7 +538,7 @@ namespace DotNetBrowser.Script
         /// </summary>
         public JSValue Invoke(JSObject instance, params object[] args)
         {
-            var plain = Array.ConvertAll(args ?? new object[0], a => a is JSString js ? (object)js.Value : a);
+            var plain = Array.ConvertAll(args ?? new object[0], a => a is JSString js ? js.Value : a);
             return Wrap(method.Invoke(target, plain));
         }
     }

@@ -410,7 +410,7 @@ namespace System.Data.SqlServerCe
         public override object GetValue(int ordinal)
         {
             object v = inner.GetValue(ordinal);
-            return AsInt32(ordinal, v) ? (object)(int)(long)v : v;
+            return AsInt32(ordinal, v) ? (int)(long)v : v;
         }
 
         public override Type GetFieldType(int ordinal) =>

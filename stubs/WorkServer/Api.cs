@@ -867,7 +867,7 @@ namespace WorkServer
             {
                 int status = RefusedUploads.Dequeue();
                 Reply refused = Error(status, "the server is busy");
-                refused.RateLimitReset = status == 429 ? 1 : (int?)null;
+                refused.RateLimitReset = status == 429 ? 1 : null;
                 return refused;
             }
             var parts = Multipart(c);
@@ -940,7 +940,7 @@ namespace WorkServer
             JObject body = c.Json;
             JToken filters = body["filters"];
             var addresses = (filters?["email_addresses"] as JArray)?.Select(a => (string)a).Where(a => !string.IsNullOrEmpty(a)).ToList();
-            DateTime? Date(JToken t) => t == null || t.Type == JTokenType.Null ? (DateTime?)null : ((DateTime)t).ToUniversalTime();
+            DateTime? Date(JToken t) => t == null || t.Type == JTokenType.Null ? null : ((DateTime)t).ToUniversalTime();
             DateTime? after = Date(filters?["create_date_from"]), before = Date(filters?["create_date_to"]);
             string Addresses(JToken t) => string.Join(",", ((string)t ?? "").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(a => a.Trim()));
             var found = store.Docs.Values.Where(p => (string)p["database"] == lib && !string.IsNullOrEmpty((string)p["msg_id"]))
@@ -976,7 +976,7 @@ namespace WorkServer
                 store.FilingFolders[key] = item;
                 saved.Add(item);
             }
-            return Data(body is JArray ? (JToken)saved : saved[0], 201);
+            return Data(body is JArray ? saved : saved[0], 201);
         }
 
         private Reply ConfigFiles(Call c, string lib, string app, string fileName)

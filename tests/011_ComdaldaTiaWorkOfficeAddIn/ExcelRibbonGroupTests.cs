@@ -113,7 +113,7 @@ namespace Tests.P011
             s.Host.Click("daldaTia.WorkSiteCompareDocuments");
             s.Host.Click("daldaTia.WorkSiteCompareMergeDocuments");
             Assert.Equal(1, (int)s.App.Workbooks.Count);
-            Assert.Equal(-1, ((IWCommand)s.Manager.GetCommandByID("daldaTia.WorkSiteCompareDocuments")).Execute());
+            Assert.Equal(-1, s.Manager.GetCommandByID("daldaTia.WorkSiteCompareDocuments").Execute());
         }
 
         private void Run(string job)

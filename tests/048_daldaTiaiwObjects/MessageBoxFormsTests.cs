@@ -121,7 +121,7 @@ namespace Tests.P048
 
                 // The progress form takes its message and its end from another thread.
                 var progress = (frmProgressForm)frmProgressForm.CreateInstance();
-                ((Form)progress).Shown += (sender, args) => new Thread(() =>
+                progress.Shown += (sender, args) => new Thread(() =>
                 {
                     try { ((IMProgressForm)progress).Message = "Saving the document"; }
                     finally { ((IMProgressForm)progress).Terminate(); }

@@ -52,7 +52,7 @@ namespace Tests.P048
                 {
                     var cookie = new WAdministrativeDownloadCookie { Server = server, DestinationFolder = Path.Combine(folder, "cache") };
                     string cached = WPluginRepo.GetCachedPluginFolder("Acme_Clock", cookie.DestinationFolder);
-                    string root = WPluginRepo.GetDownloadRootFolder(new Uri(((IWConnector)server).RestHostUrl).Host);
+                    string root = WPluginRepo.GetDownloadRootFolder(new Uri(server.RestHostUrl).Host);
                     if (Directory.Exists(root))
                     {
                         Directory.Delete(root, true);

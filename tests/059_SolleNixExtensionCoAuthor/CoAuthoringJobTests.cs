@@ -119,7 +119,7 @@ namespace Tests.P059
         {
             var doc = NewDocument("Plan P059", "first draft");
 
-            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", true), ("IManExt.Editors", new[] { "bob@example.com" })));
 
             IWDocument shared = Reload(doc.Id);
             Assert.True(shared.IsCheckedOut);
@@ -164,10 +164,10 @@ namespace Tests.P059
         public void UnlockingASharedDocument_CancelsCoAuthoring()
         {
             var doc = NewDocument("Memo P059", "memo");
-            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", true), ("IManExt.Editors", new[] { "bob@example.com" })));
             Assert.True(Reload(doc.Id).IsCheckedOut);
 
-            Run(new WCoAuthorUnlockCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true));
+            Run(new WCoAuthorUnlockCmd(), doc.Id, ("IManExt.CmdNoUI", true));
 
             Assert.False(Reload(doc.Id).IsCheckedOut);
             Assert.Empty(OnlineFiles("Memo P059"));
@@ -176,7 +176,7 @@ namespace Tests.P059
         public void TheVersionHistory_OpensAnEarlierRevisionDownloadedFromTheSharePointHost()
         {
             var doc = NewDocument("History P059", "first draft");
-            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", true), ("IManExt.Editors", new[] { "bob@example.com" })));
             // Bob saves an edit online: SharePoint keeps the first draft as version 1.0.
             string online = OnlineFiles("History P059").Single();
             string host = Directory.GetDirectories(sharepoint).Single(d => online.StartsWith(d + "/"));
@@ -229,7 +229,7 @@ namespace Tests.P059
         public void RequestingAccessFromALink_MailsTheOwnerANoticeWithTheMessage()
         {
             var doc = NewDocument("Access P059", "text");
-            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", true), ("IManExt.Editors", new[] { "bob@example.com" })));
 
             long rc = daldaTia.Work.Link.IwlLinkHandler.CreateInstance().Execute(
                 $"iwl:dms={registered.Display_name}&lib=Active&num={doc.DocumentNumber}&ver=1&command=CoAuthorRequestAccessCmd&suffix=CoAuthor&param=May%20I%20edit%3F");
@@ -279,7 +279,7 @@ namespace Tests.P059
         public void InvitingPeopleToASharedDocument_ListsItsSharings_AndSharesOnlyWithTheNewViewer()
         {
             var doc = NewDocument("Viewers P059", "text");
-            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", true), ("IManExt.Editors", new[] { "bob@example.com" })));
             string[] listed = null;
             using (Answering(Filling("carol@example.com", 1, "", f => listed = ((ListBox)f.Controls.Find("listBoxSharings", true).Single()).Items.Cast<string>().ToArray())))
                 Assert.Equal(0, Link(doc, "InvitePeopleCmd"));
@@ -307,7 +307,7 @@ namespace Tests.P059
         string ShareAndEditOnline(string name, params string[] edits)
         {
             var doc = NewDocument(name, "first draft");
-            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", true), ("IManExt.Editors", new[] { "bob@example.com" })));
             string online = OnlineFiles(name).Single();
             string host = Directory.GetDirectories(sharepoint).Single(d => online.StartsWith(d + "/"));
             foreach (string text in edits)
@@ -354,7 +354,7 @@ namespace Tests.P059
         public void TheWorklist_ListsTheDocument_AndItsRowMenuCancelsCoAuthoringWithANotice()
         {
             var doc = NewDocument("Worklist P059", "text");
-            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", (object)true), ("IManExt.Editors", new[] { "bob@example.com" })));
+            Assert.Equal(0, Run(new WCoAuthorShareCmd(), doc.Id, ("IManExt.CmdNoUI", true), ("IManExt.Editors", new[] { "bob@example.com" })));
             string title = null;
             int rows = 0;
             using (Answering<CoAuthorWorklistUxForm>(f =>

@@ -17,7 +17,7 @@ namespace Com.daldaTia.iwCommandUtilities
         {
             get
             {
-                if (!(_iwDoc as IfIWorkObject).IsOK)
+                if (!_iwDoc.IsOK)
                     return null;
 
                 // The link file takes its name from the co-authoring path without its extension,
@@ -49,7 +49,7 @@ namespace Com.daldaTia.iwCommandUtilities
             using (IfIWorkStreamWriter sw = IWorkStreamWriter.Create(nrlFileName, FileMode.Create, Encoding.UTF8))
             {
                 sw.WriteLine(_iwDoc.Library.ServerName);
-                sw.WriteLine((_iwDoc as IfIWorkObject).ObjectID);
+                sw.WriteLine(_iwDoc.ObjectID);
             }
         }
 
@@ -92,7 +92,7 @@ namespace Com.daldaTia.iwCommandUtilities
 
         public string CustomIwl(string command, string suffix, string param)
         {
-            if (!(_iwDoc as IfIWorkObject).IsOK)
+            if (!_iwDoc.IsOK)
                 return null;
 
             IWLink iwl = new IWLink(_iwDoc.Library.ServerName, _iwDoc.Library.Name, _iwDoc.Number, _iwDoc.Version);

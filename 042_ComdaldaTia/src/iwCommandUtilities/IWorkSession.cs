@@ -43,7 +43,7 @@ namespace Com.daldaTia.iwCommandUtilities
             Log.TraceEnter();
             IWDocument doc = IWorkDocument.GetCoauthoredDocument(checkoutUrl, Server, portableRoot);
             Log.TraceExit();
-            if ((object)doc != null)
+            if (doc != null)
                 return IWorkDocument.CreateInstance(doc, Server);
             return null;
         }

@@ -21,10 +21,10 @@ namespace Com.daldaTia.iwCommandUtilities
                 try
                 {
                     rss = JObject.Parse(json);
-                    if ((object)rss != null)
+                    if (rss != null)
                     {
                         var token = rss.SelectToken("error");
-                        if ((object)token == null)
+                        if (token == null)
                             token = rss; // show whole json message
                         msg = token.ToString();
                         return msg;

@@ -1445,7 +1445,7 @@ namespace Com.daldaTia.iwCommandUtilities
             // The caller may pass an array of profiles; the first element is used only if it is an
             // object. A non-object first element leaves the array in place, and it is rejected
             // below.
-            var profile = (JToken) profileObject;
+            var profile = profileObject;
             if (profile.Type != JTokenType.Object)
             {
                 foreach (var obj in profile.Children())

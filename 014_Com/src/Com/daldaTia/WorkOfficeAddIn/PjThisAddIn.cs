@@ -60,7 +60,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     // Otherwise RequestComAddInAutomationService links it after creating the host.
                     if (WPlugInHost.ThisHost != null && WPlugInHost.ThisHost is ProjectPlugInHost)
                     {
-                        (WPlugInHost.ThisHost as ProjectPlugInHost).ProjectRibbon = _ribbon as IProjectRibbon;
+                        (WPlugInHost.ThisHost as ProjectPlugInHost).ProjectRibbon = _ribbon;
                     }
                 }
                 if (g_objIWExtensibility == null)
@@ -120,17 +120,17 @@ namespace Com.daldaTia.WorkOfficeAddIn
             // shutdown builds it again.
             if (_addinCmdMgr == null && CreateRibbonExtensibilityObject() != null)
             {
-                _addinCmdMgr = _ribbon.GetWrapCommandsManager() as WrapCommandsManager;
+                _addinCmdMgr = _ribbon.GetWrapCommandsManager();
 
                 global::daldaTia.Work.Tools.WPlugInHostFactory.CreateProjectPlugInHost(_addinCmdMgr.getWOptions(), true);
                 // This runs after the factory call, so it links whichever host ThisHost holds at
                 // that point.
                 if (_ribbon != null)
                 {
-                    ((WPlugInHost.ThisHost) as ProjectPlugInHost).ProjectRibbon = _ribbon as IProjectRibbon;
+                    ((WPlugInHost.ThisHost) as ProjectPlugInHost).ProjectRibbon = _ribbon;
                 }
             }
-            return _addinCmdMgr as Object;
+            return _addinCmdMgr;
         }
         /// <summary>
 		/// Gets the Microsoft.Office.Tools.CustomTaskPaneCollection list

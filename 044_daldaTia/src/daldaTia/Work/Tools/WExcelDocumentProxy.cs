@@ -55,7 +55,7 @@ namespace daldaTia.Work.Tools
         {
           if(WDocProxy != null)
           {
-            ((IDisposable)WDocProxy).Dispose();
+            WDocProxy.Dispose();
             WDocProxy = null;
           }
 

@@ -1753,7 +1753,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                             // throws and ends up in the catch.
                             if((wins.Count > 0) || (wb.IsAddin))
                             {
-                                win = wins[1] as Microsoft.Office.Interop.Excel.Window;
+                                win = wins[1];
                                 win.Caption = caption;
                                 IManUL.ComUtil.ComRelease(win);
                                 found = true;

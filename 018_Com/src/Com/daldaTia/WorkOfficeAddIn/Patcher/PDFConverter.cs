@@ -273,7 +273,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 object printZoomPaperWidth = 0;
 
                 // Print document now
-                ((Microsoft.Office.Interop.Word._Document)document).PrintOut(ref file, ref printToFile, ref range, ref outputFileName, ref missing, ref missing, ref item, ref numCopies, ref pageRange, ref range1, ref background, ref append, ref missing, ref missing, ref pageType, ref oCollate, ref oManualDuplexPrint, ref printZoomPaperWidth);
+                document.PrintOut(ref file, ref printToFile, ref range, ref outputFileName, ref missing, ref missing, ref item, ref numCopies, ref pageRange, ref range1, ref background, ref append, ref missing, ref missing, ref pageType, ref oCollate, ref oManualDuplexPrint, ref printZoomPaperWidth);
 
                 // Reached only after PrintOut returns; success is judged solely by whether the
                 // output file exists.

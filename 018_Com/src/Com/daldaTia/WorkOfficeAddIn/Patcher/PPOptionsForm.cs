@@ -85,12 +85,12 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
                 // Items are boxed ints, so SelectedItem assignments must also use int values to
                 // match.
-                this.comboBoxSlidesPerPage.Items.Add(((int)1));
-                this.comboBoxSlidesPerPage.Items.Add(((int)2));
-                this.comboBoxSlidesPerPage.Items.Add(((int)3));
-                this.comboBoxSlidesPerPage.Items.Add(((int)4));
-                this.comboBoxSlidesPerPage.Items.Add(((int)6));
-                this.comboBoxSlidesPerPage.Items.Add(((int)9));
+                this.comboBoxSlidesPerPage.Items.Add(1);
+                this.comboBoxSlidesPerPage.Items.Add(2);
+                this.comboBoxSlidesPerPage.Items.Add(3);
+                this.comboBoxSlidesPerPage.Items.Add(4);
+                this.comboBoxSlidesPerPage.Items.Add(6);
+                this.comboBoxSlidesPerPage.Items.Add(9);
 
                 // Reads the saved choices into the parameters object; every control below is
                 // filled from what this call leaves in it, so it must come after the combo boxes
@@ -157,27 +157,27 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     // OutputType back.
                     case PpPrintOutputType.ppPrintOutputOneSlideHandouts:
                         this.comboBoxPublishWhat.Text = LocalizableResources.PP_PUBLISH_HANDOUTS;
-                        this.comboBoxSlidesPerPage.SelectedItem = ((int)1);
+                        this.comboBoxSlidesPerPage.SelectedItem = 1;
                         break;
                     case PpPrintOutputType.ppPrintOutputTwoSlideHandouts:
                         this.comboBoxPublishWhat.Text = LocalizableResources.PP_PUBLISH_HANDOUTS;
-                        this.comboBoxSlidesPerPage.SelectedItem = ((int)2);
+                        this.comboBoxSlidesPerPage.SelectedItem = 2;
                         break;
                     case PpPrintOutputType.ppPrintOutputThreeSlideHandouts:
                         this.comboBoxPublishWhat.Text = LocalizableResources.PP_PUBLISH_HANDOUTS;
-                        this.comboBoxSlidesPerPage.SelectedItem = ((int)3);
+                        this.comboBoxSlidesPerPage.SelectedItem = 3;
                         break;
                     case PpPrintOutputType.ppPrintOutputFourSlideHandouts:
                         this.comboBoxPublishWhat.Text = LocalizableResources.PP_PUBLISH_HANDOUTS;
-                        this.comboBoxSlidesPerPage.SelectedItem = ((int)4);
+                        this.comboBoxSlidesPerPage.SelectedItem = 4;
                         break;
                     case PpPrintOutputType.ppPrintOutputSixSlideHandouts:
                         this.comboBoxPublishWhat.Text = LocalizableResources.PP_PUBLISH_HANDOUTS;
-                        this.comboBoxSlidesPerPage.SelectedItem = ((int)6);
+                        this.comboBoxSlidesPerPage.SelectedItem = 6;
                         break;
                     case PpPrintOutputType.ppPrintOutputNineSlideHandouts:
                         this.comboBoxPublishWhat.Text = LocalizableResources.PP_PUBLISH_HANDOUTS;
-                        this.comboBoxSlidesPerPage.SelectedItem = ((int)9);
+                        this.comboBoxSlidesPerPage.SelectedItem = 9;
                         break;
                 }
 

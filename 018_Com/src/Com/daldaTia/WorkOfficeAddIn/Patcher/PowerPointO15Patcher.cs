@@ -1006,7 +1006,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 				Presentation oDocument = oFile as Presentation;
 				if (oDocument != null && !string.IsNullOrEmpty(oDocument.Path))
 				{
-					int lIndex = (int)POWERPOINTXPSAVEFORMATINDEX_PRESENTATION;
+					int lIndex = POWERPOINTXPSAVEFORMATINDEX_PRESENTATION;
 
 					String strFormatExt = GetDefaultPowerPointSaveFormatExtension(pptApp);
 					String strFileFullName = GetPresentationFullName(pptApp, oFile);

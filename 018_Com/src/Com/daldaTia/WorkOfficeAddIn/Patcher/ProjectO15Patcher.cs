@@ -1260,7 +1260,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
                     object objExportFormat = exportParams.FixedFormatExtClassPtr;
                     (project as MSP.Project).ExportAsFixedFormat(exportParams.OutputFileName.ToString(),
-                                                                 (MSP.PjDocExportType)(exportParams.ExportFormat),
+                                                                 exportParams.ExportFormat,
                                                                  exportParams.IncludeDocProperties,
                                                                  exportParams.IncludeDocumentMarkup,
                                                                  exportParams.ArchiveFormat,

@@ -175,16 +175,16 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 			ArrayList savedAsTypes = new ArrayList();
 			// Each entry has the form "label@index", and the index is the same one that
 			// GetVisioFileExtension accepts.
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_DRAWING, (int)0));
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_STENCIL, (int)1));
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_TEMPLATE, (int)2));
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_MACROENABLEDDRAWING, (int)3));
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_MACROENABLEDSTENCIL, (int)4));
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_MACROENABLEDTEMPLATE, (int)5));
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_20032010DRAWING, (int)6));
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_2010WEBDRAWING, (int)7));
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_20032010STENCIL, (int)8));
-			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_20032010TEMPLATE, (int)9));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_DRAWING, 0));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_STENCIL, 1));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_TEMPLATE, 2));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_MACROENABLEDDRAWING, 3));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_MACROENABLEDSTENCIL, 4));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_MACROENABLEDTEMPLATE, 5));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_20032010DRAWING, 6));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_2010WEBDRAWING, 7));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_20032010STENCIL, 8));
+			savedAsTypes.Add(string.Format("{0}@{1}", LocalizableResources.VS_20032010TEMPLATE, 9));
 
 			extensions = VisioO15Patcher.GetVisioExtensions(b4Save: true);
 			
@@ -568,7 +568,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 			object ret = null;
 			foreach (var vsTOAppCOMAddIn in visioApp.COMAddIns)
 			{
-				COMAddIn txCOMAddIn = (COMAddIn)vsTOAppCOMAddIn;
+				COMAddIn txCOMAddIn = vsTOAppCOMAddIn;
 				// The first COM add-in with this ProgId wins. Null means the add-in is not loaded.
 				if (txCOMAddIn.ProgId == "daldaTia.VisioVstoAddIn.15")
 				{
@@ -769,11 +769,11 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 				if (wsOpenType == IWEnumAttemptFileOperation.AF_OpendaldaTiaDocument
 					|| FileUtil.IsReadOnly(fileName))
 				{
-					nLocalAlternateFlag = (short)(VisioO15Patcher.VISIO2013FORMATCOUNT + 2); // opened write-protected
+					nLocalAlternateFlag = VisioO15Patcher.VISIO2013FORMATCOUNT + 2; // opened write-protected
 				}
 				else
 				{
-					nLocalAlternateFlag = (short)(VisioO15Patcher.VISIO2013FORMATCOUNT + 32);
+					nLocalAlternateFlag = VisioO15Patcher.VISIO2013FORMATCOUNT + 32;
 				}
 				Document visDoc = visioApp.Documents.OpenEx(fileName, nLocalAlternateFlag);
 				// A document that opens without a path is treated as unsaved, so the caller's

@@ -724,7 +724,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             // pages leaves the document's saved state as it was.
             bool bisDocSaved = document.Saved;
 
-            int docTotalPages = ((_Document)document).ComputeStatistics(WdStatistic.wdStatisticPages, ref missing);
+            int docTotalPages = document.ComputeStatistics(WdStatistic.wdStatisticPages, ref missing);
             if (PageRange == 0)   //all pages
             {
                 PagesPrinted = GetRealPrintedPages(1, docTotalPages, printOrder);
@@ -1222,7 +1222,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 Log.TraceExit("Can't find active document.");
                 return 0;
             }
-            int TotalPages = ((_Document)activeDocument).ComputeStatistics(WdStatistic.wdStatisticPages, ref missing);
+            int TotalPages = activeDocument.ComputeStatistics(WdStatistic.wdStatisticPages, ref missing);
 
             ComUtil.ComRelease(activeDocument);
 
@@ -1402,7 +1402,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
             bool isFileSaved = IsFileSaved(wdApp, openedDocument);
 
-            int nTotalPrintedPages = ((_Document)openedDocument).ComputeStatistics(WdStatistic.wdStatisticPages, ref missing);
+            int nTotalPrintedPages = openedDocument.ComputeStatistics(WdStatistic.wdStatisticPages, ref missing);
 
             if (openedDocument.Saved != isFileSaved)
             {
@@ -1747,7 +1747,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             }
             bool bDocOpen = false;
             Log.TraceEnter();
-            object oFileName = (object)fileName;
+            object oFileName = fileName;
             try
             {
                 if (wordDocument == null)
@@ -2077,7 +2077,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 Document wDocument = Doc as Document;
                 if (wDocument != null)
                 {
-                    _Document doc = wDocument as _Document;
+                    _Document doc = wDocument;
                     {
                         object missing = Type.Missing;
                         doc.Close(ref missing, ref missing, ref missing);
@@ -2140,9 +2140,9 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         {
             Log.TraceEnter(string.Format("fileName: {0}, wsOpenType: {1}", fileName, wsOpenType));
             int openStatus = 0; // 0: Normal, 1: User cancel, -1: Error
-            object objFileName = (object)fileName;
+            object objFileName = fileName;
             bool viewOnlyMode = false;
-            object oSetAsTemplate = (object)false;
+            object oSetAsTemplate = false;
 
             try
             {
@@ -2164,10 +2164,10 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     bIgnoreRO = true;
                 }
 
-                oSetAsTemplate = (object)(viewOnlyMode);
-                object oIgnoreRO = (object)(bIgnoreRO);
+                oSetAsTemplate = viewOnlyMode;
+                object oIgnoreRO = bIgnoreRO;
 
-                object confirmConversions = (object)false;
+                object confirmConversions = false;
                 object missing = Type.Missing;
 
                 try
@@ -2180,8 +2180,8 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 {
                 }
 
-                object objIgnoreReadOnlyHint = (object)true;
-                object objOpenAndRepair = (object)true;
+                object objIgnoreReadOnlyHint = true;
+                object objOpenAndRepair = true;
 
                 if (wsOpenType == IWEnumAttemptFileOperation.IWPrintAttachment)
                 {
@@ -2313,7 +2313,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             bool confirmConversions = options.ConfirmConversions;
 
             bool viewOnlyMode = false;
-            object oViewOnly = (object)(viewOnlyMode);
+            object oViewOnly = viewOnlyMode;
             object oFormat = nFormat;
             object tbDoc;
             try

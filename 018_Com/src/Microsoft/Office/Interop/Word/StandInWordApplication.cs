@@ -666,7 +666,7 @@ namespace Microsoft.Office.Interop.Word
         public ParagraphFormat ParagraphFormat { get; set; }
         public Comments Comments => null;
         public Paragraphs Paragraphs => new ParagraphClass(doc, Start, End);
-        public object this[WdInformation Type] => Type == WdInformation.wdActiveEndPageNumber ? doc.Content.Substring(0, End).Count(c => c == '\r') / 50 + 1 : (object)null;
+        public object this[WdInformation Type] => Type == WdInformation.wdActiveEndPageNumber ? doc.Content.Substring(0, End).Count(c => c == '\r') / 50 + 1 : null;
         public void Select() { doc.Window.Selection.Start = Start; doc.Window.Selection.End = End; }
         public void InsertParagraphAfter() { doc.Insert(End, "\r"); End++; }
 
