@@ -108,9 +108,9 @@ namespace daldaTia.iwObjects
                 object obj = GetAttributeValueByID(WSProfileAttributeID.wsDefaultSecurity);
                 if (obj != null)
                 {
-                    object obj2 = Convert.ChangeType(obj, typeof(string));
-                    if (obj2 != null)
-                        return (string)obj2;
+                    object converted = Convert.ChangeType(obj, typeof(string));
+                    if (converted != null)
+                        return (string)converted;
                 }
                 return string.Empty;
             }
@@ -139,9 +139,9 @@ namespace daldaTia.iwObjects
                 object obj = GetAttributeValueByID(WSProfileAttributeID.wsIsExternalAsNormal);
                 if (obj != null)
                 {
-                    object obj2 = Convert.ChangeType(obj, typeof(bool));
-                    if (obj2 != null)
-                        return (bool)obj2;
+                    object converted = Convert.ChangeType(obj, typeof(bool));
+                    if (converted != null)
+                        return (bool)converted;
                 }
                 return false;
             }
@@ -170,9 +170,9 @@ namespace daldaTia.iwObjects
                 object obj = GetAttributeValueByID(WSProfileAttributeID.wsName);
                 if (obj != null)
                 {
-                    object obj2 = Convert.ChangeType(obj, typeof(string));
-                    if (obj2 != null)
-                        return (string)obj2;
+                    object converted = Convert.ChangeType(obj, typeof(string));
+                    if (converted != null)
+                        return (string)converted;
                 }
                 return string.Empty;
             }
@@ -189,9 +189,9 @@ namespace daldaTia.iwObjects
                 object obj = GetAttributeValueByID(WSProfileAttributeID.wsDescription);
                 if (obj != null)
                 {
-                    object obj2 = Convert.ChangeType(obj, typeof(string));
-                    if (obj2 != null)
-                        return (string)obj2;
+                    object converted = Convert.ChangeType(obj, typeof(string));
+                    if (converted != null)
+                        return (string)converted;
                 }
                 return string.Empty;
             }
@@ -208,9 +208,9 @@ namespace daldaTia.iwObjects
                 object obj = GetAttributeValueByID(WSProfileAttributeID.wsOwner);
                 if (obj != null)
                 {
-                    object obj2 = Convert.ChangeType(obj, typeof(string));
-                    if (obj2 != null)
-                        return (string)obj2;
+                    object converted = Convert.ChangeType(obj, typeof(string));
+                    if (converted != null)
+                        return (string)converted;
                 }
                 return string.Empty;
             }
@@ -227,9 +227,9 @@ namespace daldaTia.iwObjects
                 object obj = GetAttributeValueByID(WSProfileAttributeID.wsOwnerDescription);
                 if (obj != null)
                 {
-                    object obj2 = Convert.ChangeType(obj, typeof(string));
-                    if (obj2 != null)
-                        return (string)obj2;
+                    object converted = Convert.ChangeType(obj, typeof(string));
+                    if (converted != null)
+                        return (string)converted;
                 }
                 return string.Empty;
             }
@@ -274,9 +274,9 @@ namespace daldaTia.iwObjects
                 object obj = GetAttributeValueByID(WSProfileAttributeID.wsSubtype);
                 if (obj != null)
                 {
-                    object obj2 = Convert.ChangeType(obj, typeof(string));
-                    if (obj2 != null)
-                        return (string)obj2;
+                    object converted = Convert.ChangeType(obj, typeof(string));
+                    if (converted != null)
+                        return (string)converted;
                 }
                 return string.Empty;
             }
