@@ -1144,13 +1144,13 @@ namespace daldaTia.iwObjects
                 lID = wDoc.ID;
             if (string.IsNullOrEmpty(lID) && contextItems != null)
             {
-                object obj1 = contextItems.ObjectByName("DestinationObject");
-                if (obj1 != null)
+                object destinationObject = contextItems.ObjectByName("DestinationObject");
+                if (destinationObject != null)
                 {
-                    wObj = obj1 as IWObject;
+                    wObj = destinationObject as IWObject;
                     if (wObj == null)
                     {
-                        string strId = obj1 as string;
+                        string strId = destinationObject as string;
                         if (!string.IsNullOrEmpty(strId))
                         {
                             // A destination ID without a database is connected through the
