@@ -500,31 +500,31 @@ namespace daldaTia.Work.RestServices
 		// With AllowWriteStreamBuffering = false the data is written in chunks to the request stream.
 		protected virtual void HttpUpload(HttpWebRequest request, string localFilePath, string inputJsonString, ref string responseAsJson)
 		{
-			MemoryStream s1 = new MemoryStream();
-			StreamWriter writer1 = new StreamWriter(s1);
+			MemoryStream headStream = new MemoryStream();
+			StreamWriter headWriter = new StreamWriter(headStream);
             // The boundary here is the header's boundary with two more leading dashes, as
             // multipart requires; the header and these lines must change together.
-            writer1.Write("\r\n------------e782bfb09c444ec0af47af8ceac32fb1\r\n");
-			writer1.Write(
+            headWriter.Write("\r\n------------e782bfb09c444ec0af47af8ceac32fb1\r\n");
+			headWriter.Write(
                 "Content-Disposition: form-data; name=\"profile\"\r\n" +
                 "Content-Type: application/json; charset=utf-8\r\n" +
                 "Content-Transfer-Encoding: 8bit\r\n\r\n");
-            writer1.Write(inputJsonString);
-            writer1.Write("\r\n------------e782bfb09c444ec0af47af8ceac32fb1\r\n");
-            writer1.Write(
+            headWriter.Write(inputJsonString);
+            headWriter.Write("\r\n------------e782bfb09c444ec0af47af8ceac32fb1\r\n");
+            headWriter.Write(
                 "Content-Disposition: form-data; name=\"myFile\"; filename=\"{0}\"\r\n" +
 				"Content-Type: application/octet-stream; charset=ISO-8859-1\r\n\r\n", Path.GetFileName(localFilePath));
-			writer1.Flush();
+			headWriter.Flush();
 
-			MemoryStream s2 = new MemoryStream();
-			StreamWriter writer2 = new StreamWriter(s2);
-			writer2.Write("\r\n------------e782bfb09c444ec0af47af8ceac32fb1--\r\n");
-			writer2.Flush();
+			MemoryStream tailStream = new MemoryStream();
+			StreamWriter tailWriter = new StreamWriter(tailStream);
+			tailWriter.Write("\r\n------------e782bfb09c444ec0af47af8ceac32fb1--\r\n");
+			tailWriter.Flush();
 
 			request.KeepAlive = true;
 			// The length must match the bytes written exactly because buffering is off; the file
 			// must not change size between here and the copy.
-			request.ContentLength = s1.Length + s2.Length + IWorkFileInfo.CreateInstance(localFilePath).Length;
+			request.ContentLength = headStream.Length + tailStream.Length + IWorkFileInfo.CreateInstance(localFilePath).Length;
 			// With buffering off the runtime cannot resend the body, so redirects and auth retries
 			// that need it will fail.
 			request.AllowWriteStreamBuffering = false;
@@ -538,7 +538,7 @@ namespace daldaTia.Work.RestServices
 
 			using (Stream stream = task.Result)
 			{
-				s1.WriteTo(stream);
+				headStream.WriteTo(stream);
 				
 				using (IfIWorkFileStream iWorkfs = IWorkFileStream.CreateStream(localFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
@@ -551,11 +551,11 @@ namespace daldaTia.Work.RestServices
 					}
 				}
 
-                s2.WriteTo(stream);
+                tailStream.WriteTo(stream);
 			}
 
-			writer1.Close();
-			writer2.Close();
+			headWriter.Close();
+			tailWriter.Close();
 
 			// The response is read with the async path so the same 90 s wait applies.
 			GetHttpWebResponse(request, ref responseAsJson, true);
