@@ -28,12 +28,12 @@ namespace daldaTia.iwObjects
                 // Starts as true so that if the request wins the race, the gateway result is not
                 // relied on.
                 bool gatewayAvailable = true;
-                var t1 = Task.Run(() => 
+                var gatewayTask = Task.Run(() => 
                 {
                     gatewayAvailable = IsGatewayAvailable();
                 });
 
-                var t2 = Task.Run(() =>
+                var requestTask = Task.Run(() =>
                 {
                     try
                     {
@@ -70,9 +70,9 @@ namespace daldaTia.iwObjects
                 });
 
                 // Without a gateway the request is abandoned and false is returned.
-                if (Task.WaitAny(t1, t2) == 0 && gatewayAvailable)
+                if (Task.WaitAny(gatewayTask, requestTask) == 0 && gatewayAvailable)
                 {
-                    t2.Wait();
+                    requestTask.Wait();
                 }
             }
             catch (Exception e)

@@ -30,12 +30,12 @@ namespace daldaTia.iwObjects
             {
                 bool gatewayAvailable = true;
                 // Gateway check and connect run in parallel so a missing network fails fast.
-                var t1 = Task.Run(() => 
+                var gatewayTask = Task.Run(() => 
                 {
                     gatewayAvailable = IsGatewayAvailable();
                 });
 
-                var t2 = Task.Run(() =>
+                var connectTask = Task.Run(() =>
                 {
                     try
                     {
@@ -75,9 +75,9 @@ namespace daldaTia.iwObjects
 
                 // If the connect finishes first its result is used; if the gateway check finishes
                 // first with a gateway, the connect is awaited.
-                if (Task.WaitAny(t1, t2) == 0 && gatewayAvailable)
+                if (Task.WaitAny(gatewayTask, connectTask) == 0 && gatewayAvailable)
                 {
-                    t2.Wait();
+                    connectTask.Wait();
                 }
             }
             catch (Exception e)
