@@ -49,7 +49,7 @@ namespace daldaTia.Work.RestServices
                     Log.PublishException(ExceptionType.JSON_ERROR, _E, _E.Message);
                     // A reply that arrived but could not be parsed is reported as code 1,
                     // overwriting the HTTP code set above.
-                    LastReturnCode = 1;
+                    LastReturnCode = (int)ReturnCodes.WREST_CODE_Exception;
                     LastRequestError = _E.Message;
                     LastRequestException = _E;
                 }

@@ -69,7 +69,7 @@ namespace daldaTia.Work.RestServices
                     Log.PublishException(ExceptionType.IO, ex, ex.Message);
                     // Overrides the HTTP code set by OnPostExecute so callers can tell a parse
                     // failure from success.
-                    LastReturnCode = 1;
+                    LastReturnCode = (int)ReturnCodes.WREST_CODE_Exception;
                     LastRequestError = ex.Message;
                     LastRequestException = ex;
                 }
@@ -249,7 +249,7 @@ namespace daldaTia.Work.RestServices
                 catch (Exception ex)
                 {
                     Log.PublishException(ExceptionType.IO, ex, ex.Message);
-                    LastReturnCode = 1;
+                    LastReturnCode = (int)ReturnCodes.WREST_CODE_Exception;
                     LastRequestError = ex.Message;
                     LastRequestException = ex;
                 }
@@ -335,7 +335,7 @@ namespace daldaTia.Work.RestServices
                 catch (Exception ex)
                 {
                     Log.PublishException(ExceptionType.IO, ex, ex.Message);
-                    LastReturnCode = 1;
+                    LastReturnCode = (int)ReturnCodes.WREST_CODE_Exception;
                     LastRequestError = ex.Message;
                     LastRequestException = ex;
                 }
