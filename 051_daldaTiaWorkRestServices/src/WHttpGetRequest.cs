@@ -29,7 +29,7 @@ namespace daldaTia.Work.RestServices
 			// missing or past its expiry.
 			if (IsTokenInvalid())
 			{
-				LastReturnCode = 401;
+				LastReturnCode = (int)WRestReturnCode.AuthTokenInvalid;
 				Log.TraceExit($"{"auth-token does not exist or has expired"}");
 				return;
 			}
@@ -80,7 +80,7 @@ namespace daldaTia.Work.RestServices
 
 			if (IsTokenInvalid())
 			{
-				LastReturnCode = 401;
+				LastReturnCode = (int)WRestReturnCode.AuthTokenInvalid;
 				Log.TraceExit($"{"auth-token does not exist or has expired"}");
 				return;
 			}

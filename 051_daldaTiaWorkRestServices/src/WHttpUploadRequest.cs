@@ -22,7 +22,7 @@ namespace daldaTia.Work.RestServices
 			// No request is made when a required token is missing or expired; 401 is set locally.
 			if (IsTokenInvalid())
 			{
-				LastReturnCode = 401;
+				LastReturnCode = (int)WRestReturnCode.AuthTokenInvalid;
 				Log.TraceExit($"{"auth-token does not exist or has expired"}");
 				return;
 			}

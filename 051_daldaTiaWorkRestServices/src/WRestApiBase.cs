@@ -87,7 +87,7 @@ namespace daldaTia.Work.RestServices
             // Only 401 triggers a retry; other failures, or a connector that forbids relogin, end
             // the loop immediately.
             if (Connector.ReloginDisallowed || 
-                req.LastReturnCode != 401 )
+                req.LastReturnCode != (int)WRestReturnCode.AuthTokenInvalid )
             {
                 return false;
             }
