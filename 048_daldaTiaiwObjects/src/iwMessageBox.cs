@@ -1189,9 +1189,9 @@ namespace daldaTia.iwObjects
                         // Example: measured width 200.3 gives 210.3, which is under a 400 maximum,
                         // so the label becomes 210 wide. TightFitLabelText then shrinks the form
                         // to match.
-                        if (tsize.Width + 10 < lbl.MaximumSize.Width)
+                        if (tsize.Width + MESSAGE_BOX_MARGIN < lbl.MaximumSize.Width)
                         {
-                            lbl.Width = (int)(tsize.Width + 10);
+                            lbl.Width = (int)(tsize.Width + MESSAGE_BOX_MARGIN);
                         }
                     }
                 }
