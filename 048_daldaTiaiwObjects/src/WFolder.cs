@@ -307,8 +307,8 @@ namespace daldaTia.iwObjects
                     {
                         if (Server?.IsConnected == IWEnumConnectionMode.wsOnLineMode)
                         {
-                            string m_additionalInfo = "";
-                            _server?.RestService.GetWorkspace(m_ParentWorkspace, out m_ParentWorkspace, ref m_additionalInfo);
+                            string additionalInfo = "";
+                            _server?.RestService.GetWorkspace(m_ParentWorkspace, out m_ParentWorkspace, ref additionalInfo);
                             // The flag is set only after a successful fetch, so a failed call is
                             // retried on the next read.
                             _isWorkspaceDataFetched = true;
