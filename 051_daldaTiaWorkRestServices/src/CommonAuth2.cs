@@ -36,8 +36,7 @@ namespace daldaTia.Work.RestServices
         public static CommonAuth2 CreateInstance()
         {
             var type = IWorkType.GetTypeFromTypeName( TYPE_COMMONAUTH2 ) ?? IWorkType.GetTypeFromCLSID( new System.Guid( CLSID_COMMONAUTH2 ) );
-            CommonAuth2 obj = new CommonAuth2( IWorkActivator.CreateInstance( type ) );
-            return obj;
+            return new CommonAuth2( IWorkActivator.CreateInstance( type ) );
         }
 
         /// <summary>
