@@ -108,9 +108,7 @@ namespace daldaTia.Work.RestServices
 
         public static LoginResult GetTokenEx( LoginInput input )
         {
-            var result = GetToken( input );
-
-            return result;
+            return GetToken( input );
         }
 
         private static void UpdateDownloadsAsync( string hostUrl )
