@@ -147,10 +147,10 @@ namespace daldaTia.iwObjects
             {
                 lock(this._lock)
                 {
-                    int k = Thread.CurrentThread.ManagedThreadId;
-                    if (this.Data.ContainsKey(k))
+                    int threadId = Thread.CurrentThread.ManagedThreadId;
+                    if (this.Data.ContainsKey(threadId))
                     {
-                        this.Data.Remove(k);
+                        this.Data.Remove(threadId);
                     }
                 }
             }
@@ -159,15 +159,15 @@ namespace daldaTia.iwObjects
             {
                 lock (this._lock)
                 {
-                    int k = Thread.CurrentThread.ManagedThreadId;
+                    int threadId = Thread.CurrentThread.ManagedThreadId;
                     // Removing and adding again stores a new status object, so a status already
                     // returned by GetMatchedStatus keeps its old values.
-                    if (this.Data.ContainsKey(k))
+                    if (this.Data.ContainsKey(threadId))
                     {
-                        this.Data.Remove(k);
+                        this.Data.Remove(threadId);
                     }
 
-                    this.Data.Add(k, new WRestAgentStatus()
+                    this.Data.Add(threadId, new WRestAgentStatus()
                     {
                         LastReturnCode = req.LastReturnCode,
                         LastRequestError = req.LastRequestError,
@@ -182,13 +182,13 @@ namespace daldaTia.iwObjects
             {
                 lock (this._lock)
                 {
-                    int k = Thread.CurrentThread.ManagedThreadId;
-                    if (this.Data.ContainsKey(k))
+                    int threadId = Thread.CurrentThread.ManagedThreadId;
+                    if (this.Data.ContainsKey(threadId))
                     {
-                        this.Data.Remove(k);
+                        this.Data.Remove(threadId);
                     }
 
-                    this.Data.Add(k, new WRestAgentStatus()
+                    this.Data.Add(threadId, new WRestAgentStatus()
                     {
                         LastReturnCode = req.LastReturnCode,
                         LastRequestError = req.LastRequestError,
@@ -204,17 +204,17 @@ namespace daldaTia.iwObjects
 
                 lock (this._lock)
                 {
-                    int k = Thread.CurrentThread.ManagedThreadId;
+                    int threadId = Thread.CurrentThread.ManagedThreadId;
                     // A missing entry is added, so reading creates an entry for every thread that
                     // asks.
-                    if (!this.Data.ContainsKey(k))
+                    if (!this.Data.ContainsKey(threadId))
                     {
-                        this.Data.Add(k, new WRestAgentStatus());
+                        this.Data.Add(threadId, new WRestAgentStatus());
                     }
 
                     // The object returned is the stored one; changing it changes the cached status
                     // for that thread.
-                    status = this.Data[k];
+                    status = this.Data[threadId];
                 }
 
                 return status;
