@@ -104,9 +104,9 @@ namespace daldaTia.iwObjects
             {
                 foreach (string ext in exts)
                 {
-                    IWAppType tmp = this.ItemByApp_Extension(ext);
-                    if (tmp != null)
-                        result.Add(tmp);
+                    IWAppType appType = this.ItemByApp_Extension(ext);
+                    if (appType != null)
+                        result.Add(appType);
                 }
             }
 
@@ -154,13 +154,13 @@ namespace daldaTia.iwObjects
             {
                 foreach (string ext in exts)
                 {
-                    IWAppType tmp = this.ItemByApp_Extension(ext);
-                    if (tmp != null)
+                    IWAppType appType = this.ItemByApp_Extension(ext);
+                    if (appType != null)
                     {
                         if (string.IsNullOrEmpty(result))
-                            result = tmp.ID;
+                            result = appType.ID;
                         else
-                            result = result + "," + tmp.ID;
+                            result = result + "," + appType.ID;
                     }
                     else
                     {
