@@ -32,15 +32,15 @@ namespace Com.daldaTia.iwCommandUtilities
                 int secondSeperatorIndex = objId.IndexOf('.', seperatorIndex);
                 if (secondSeperatorIndex > 0 && objId.Length > secondSeperatorIndex + 1)
                 {
-                    string str = objId.Substring(secondSeperatorIndex + 1);
-                    if (FileUtil.IsNumeric(str))
+                    string versionText = objId.Substring(secondSeperatorIndex + 1);
+                    if (FileUtil.IsNumeric(versionText))
                     {
-                        versionNum = (long)Convert.ChangeType(str, typeof(long));
+                        versionNum = (long)Convert.ChangeType(versionText, typeof(long));
                     }
-                    string str1 = objId.Substring(seperatorIndex + 1, secondSeperatorIndex - seperatorIndex - 1);
-                    if (FileUtil.IsNumeric(str1))
+                    string docNumText = objId.Substring(seperatorIndex + 1, secondSeperatorIndex - seperatorIndex - 1);
+                    if (FileUtil.IsNumeric(docNumText))
                     {
-                        docNum = (long)Convert.ChangeType(str1, typeof(long));
+                        docNum = (long)Convert.ChangeType(docNumText, typeof(long));
                     }
                 }
             }
@@ -87,15 +87,15 @@ namespace Com.daldaTia.iwCommandUtilities
                 int secondSeperatorIndex = docID.IndexOf('.', seperatorIndex);
                 if (secondSeperatorIndex > 0 && docID.Length > secondSeperatorIndex + 1)
                 {
-                    string str = docID.Substring(secondSeperatorIndex + 1);
-                    if (FileUtil.IsNumeric(str))
+                    string versionText = docID.Substring(secondSeperatorIndex + 1);
+                    if (FileUtil.IsNumeric(versionText))
                     {
-                        versionNum = (long)Convert.ChangeType(str, typeof(long));
+                        versionNum = (long)Convert.ChangeType(versionText, typeof(long));
                     }
-                    string str1 = docID.Substring(seperatorIndex + 1, secondSeperatorIndex - seperatorIndex - 1);
-                    if (FileUtil.IsNumeric(str1))
+                    string docNumText = docID.Substring(seperatorIndex + 1, secondSeperatorIndex - seperatorIndex - 1);
+                    if (FileUtil.IsNumeric(docNumText))
                     {
-                        docNum = (long)Convert.ChangeType(str1, typeof(long));
+                        docNum = (long)Convert.ChangeType(docNumText, typeof(long));
                     }
                 }
             }
