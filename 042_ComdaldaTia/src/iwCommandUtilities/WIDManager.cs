@@ -166,7 +166,7 @@ namespace Com.daldaTia.iwCommandUtilities
                         else if (item is string)
                         {
                             //string item, serializable
-                            SerializableAttribute(ref wDocuments, item as string);
+                            AddObjectFromID(ref wDocuments, item as string);
                         }
                     }
                 }
@@ -175,7 +175,7 @@ namespace Com.daldaTia.iwCommandUtilities
                     string strWSObjects = ctxObject as string;
                     if (!string.IsNullOrEmpty(strWSObjects))
                     {//serializable string.
-                        SerializableAttribute(ref wDocuments, strWSObjects);
+                        AddObjectFromID(ref wDocuments, strWSObjects);
                     }
                 }
             }
@@ -187,7 +187,7 @@ namespace Com.daldaTia.iwCommandUtilities
         /// Unparseable IDs are skipped silently. The collection is created lazily, so it stays null
         /// if no item is valid.
         /// </summary>
-        private static void SerializableAttribute(ref IWINTERFACENAMESPACE.IWObjects wObjs, string id)
+        private static void AddObjectFromID(ref IWINTERFACENAMESPACE.IWObjects wObjs, string id)
         {
             IWINTERFACENAMESPACE.IWObject wObj = GetPartialObjectInfoFromID(id);
             if (wObj != null)
