@@ -588,17 +588,17 @@ namespace DaldaTia.Server.Rest.Service
                 // "set-cookie" is skipped.
                 if (response.Headers.GetKey(i) != "Set-Cookie") continue;
 
-                var c = response.Headers.Get(i);
-                if (c.IndexOf(REST_X_AUTH_TOKEN) >= 0)
+                var header = response.Headers.Get(i);
+                if (header.IndexOf(REST_X_AUTH_TOKEN) >= 0)
                 {
-                    int i1 = c.IndexOf(REST_X_AUTH_TOKEN);
+                    int tokenStart = header.IndexOf(REST_X_AUTH_TOKEN);
                     // The token text is assumed to run up to "Path=/" inclusive (+6 is that
-                    // marker's length). If the marker is missing, i2 is -1 and Substring throws.
+                    // marker's length). If the marker is missing, pathIndex is -1 and Substring throws.
                     // For "X=abc; Path=/; HttpOnly" with the name at 0 and the marker at 7, the
                     // slice is 0..13, "X=abc; Path=/", and any later attributes are dropped.
-                    int i2 = c.IndexOf("Path=/", i1);
-                    string s = c.Substring(i1, (i2 - i1) + 6);
-                    ck = StringToCookies(s);
+                    int pathIndex = header.IndexOf("Path=/", tokenStart);
+                    string cookieText = header.Substring(tokenStart, (pathIndex - tokenStart) + 6);
+                    ck = StringToCookies(cookieText);
                 }
             }
         }
@@ -618,21 +618,21 @@ namespace DaldaTia.Server.Rest.Service
             Cookie cookie = new Cookie();
             cookie.Path = "/";
 
-            string[] s1 = strCookie.Split(';');
-            for (i = 0; i < s1.Length; ++i)
+            string[] parts = strCookie.Split(';');
+            for (i = 0; i < parts.Length; ++i)
             {
                 // Only the first '=' splits the pair, so values containing '=' such as base64
                 // padding stay intact: "t=ab==" gives the name "t" and the value "ab==".
-                int j = s1[i].IndexOf('=');
-                if (j == -1)
+                int equalsIndex = parts[i].IndexOf('=');
+                if (equalsIndex == -1)
                 {
-                    sName = s1[i];
+                    sName = parts[i];
                     sValue = null;
                 }
                 else
                 {
-                    sName = s1[i].Substring(0, j);
-                    sValue = s1[i].Substring(j + 1);
+                    sName = parts[i].Substring(0, equalsIndex);
+                    sValue = parts[i].Substring(equalsIndex + 1);
                 }
                 if (i == 0)
                 {
