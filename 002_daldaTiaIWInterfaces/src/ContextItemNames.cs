@@ -17,7 +17,7 @@ namespace daldaTia.IWInterfaces
         public const string g_No_UI_TEST = "daldaTia.UnitTest";              // Context value to disable UI. This will help during test to proceed without any popups.
 
         //Documentum Developer connect context items
-        public const string g_Connect_AvailableServers = "daldaTia.AvailableServers";        // Context item containing all available servers- Not supported as of 9.2, use g_Connect_DocServer - CR 15343525
+        public const string g_Connect_AvailableServers = "daldaTia.AvailableServers";        // Context item containing all available servers- Not supported as of 9.2, use g_Connect_DocServer
         /// <summary>
         /// These keys are string-compared, so a spelling change breaks every add-in that reads
         /// them.
@@ -46,8 +46,8 @@ namespace daldaTia.IWInterfaces
         public const string g_SelectedIWObject = "daldaTia.SelectedWObject";     // IWObject that is selected for IWCommand operation
         public const string g_BrowseFormCaption = "daldaTia.Browse.Caption";      // Document Browser form's caption, not supported by plug-in
         public const string g_BrowseObjectType = "daldaTia.Browse.ObjectType";     // using it for browse filing, objecttype: WObjectType.Document, WObjectType.EMail etc.
-        public const string g_BrowseNumberofItems = "daldaTia.Browse.NumberofItems";  // number of items to retrieve for each collection CR 15343533
-        public const string g_BrowseNumberofDays = "daldaTia.Browse.NumberofDays";   // number of days, Last(X) Days collections, CR 15343540
+        public const string g_BrowseNumberofItems = "daldaTia.Browse.NumberofItems";  // number of items to retrieve for each collection
+        public const string g_BrowseNumberofDays = "daldaTia.Browse.NumberofDays";   // number of days, Last(X) Days collections
         public const string g_BrowseOffset = "daldaTia.Browse.Offset";         // Not supported.
         public const string g_BrowseCurrentServerOnly = "daldaTia.Browse.CurrentServerOnly";   // Not Supported.
         public const string g_BrowseGetDocIsLatestInfo = "daldaTia.Browse.GetDocIsLatest"; // Not Supported.
@@ -56,7 +56,7 @@ namespace daldaTia.IWInterfaces
         /// reader.
         /// </summary>
         public const string g_BrowseFilterTypes = "daldaTia.Browse.FilterTypes"; // Object Type Filters in comma seperated string, Example: "15,21,14", See helper method IWContextHelper.GetObjectTypeFilters in DaldaTiaConnect
-        public const string g_BrowseSaveFilterTypes = "daldaTia.Browse.SaveFilterTypes"; // Alwasys this would be Folder object, CR 15343577
+        public const string g_BrowseSaveFilterTypes = "daldaTia.Browse.SaveFilterTypes"; // Alwasys this would be Folder object
         public const string g_BrowseFilterTypeExtensions = "daldaTia.Browse.FilterType.Extensions"; // Object type filters extensions to display drop-down.
         public const string g_BrowseSelectedTypesIndex = "daldaTia.Browse.TypesIndex"; // Default selected index in the drop-down
         public const string g_BrowseSelectionType = "daldaTia.Browse.SelectionType"; // See InteroperabilityConstants.BrowseSelectionType.21- chnages to include object type selectors to narrow down the filer view

@@ -132,7 +132,7 @@ namespace daldaTia.Utilities
                             // only valid if the top of the cache stack meets the caller
                             if (stack.Peek() != callerFrameCount)
                             {
-                                // In MM-20504, we found a use case that seems quite normal:
+                                // We found a use case that seems quite normal:
                                 // 1. we need to show a helpDeskReport dialog, ShowDialog();
                                 // 2. then, the Cache had an added FrameCount added by Push(). (Push);
                                 // 3. but, as we see, the Cache will not have the FrameCount to take off,

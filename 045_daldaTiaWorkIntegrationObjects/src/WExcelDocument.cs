@@ -193,7 +193,7 @@ namespace daldaTia.Work.Integration.Objects
         {
             /*protected view mode state migrated to separate method so that 
                derived classes like wdexw can override the method for the 
-               specific implementation. Refer to defect 40438*/
+               specific implementation.*/
             if (IsInProtectedViewMode) 
                return true;
 
@@ -278,7 +278,6 @@ namespace daldaTia.Work.Integration.Objects
             }
         }
 
-        // this is for defect 39034 
         // when a OLE link WORD is closed the activate EXCEL comes to front again.
         public override void Activate()
         {

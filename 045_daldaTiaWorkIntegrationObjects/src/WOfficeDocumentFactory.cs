@@ -335,8 +335,8 @@ namespace daldaTia.Work.Integration.Objects
 
                                     if (bIsLastedVersion)
                                     {
-                                        //repair link source, see IMAN-97051, the _32_1 format represent is a legacy link format
-                                        //which is misread and then wrongly stored by 10.x client or our new code see IMAN-97043
+                                        //repair link source, the _32_1 format represent is a legacy link format
+                                        //which is misread and then wrongly stored by 10.x client or our new code
                                         var ss = Path.GetFileNameWithoutExtension(oleLink.SourceFullName)?.Split('_');
                                         // The source file name is expected to look like
                                         // "<docnum>_<version>", for example "1234_7". If the

@@ -1359,7 +1359,7 @@ namespace daldaTia.Work.Integration.Objects
                 // told depends on the ConfirmConversions option.
                 if (cErr.ErrorCode == ERR_COMMAND_FAILED)
                 {
-                    // bug 335024: don't suppress this exception. inform user that there's no valid ole link converter
+                    // don't suppress this exception. inform user that there's no valid ole link converter
                     if (!NativeApplication.Options.ConfirmConversions)
                     {
                         WProdCloudLog.PublishException(ExceptionType.SUPPRESSED, cErr, string.Empty);
@@ -1427,7 +1427,7 @@ namespace daldaTia.Work.Integration.Objects
             {
                 if (cErr.ErrorCode == ERR_COMMAND_FAILED)
                 {
-                    // bug 335024: don't suppress this exception. inform user that there's no valid ole link converter
+                    // don't suppress this exception. inform user that there's no valid ole link converter
                     if (!NativeApplication.Options.ConfirmConversions)
                     {
                         WProdCloudLog.PublishException(ExceptionType.SUPPRESSED, cErr, string.Empty);
@@ -1686,7 +1686,7 @@ namespace daldaTia.Work.Integration.Objects
             // unchanged; otherwise the failure is only logged.
             if (!oldLink.LinkState.IsNormal && oldLink.LinkState.Value != EnumOleLinkState.FILE_UNCHANGED)
             {
-                //BUG 445681 - Unknown is give if the target in word does not exist
+                //Unknown is give if the target in word does not exist
                 using (new EnableThemingInScope(true))
                 {
                     iwMessageBox.Show(string.Format(Properties.LocalizableResources.IDS_WD_UPDATE_LINK_FAILED_FILEINUSE, sNewLinkSourceFileName), Properties.LocalizableResources._DALDATIA_NORMAL, MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -186,7 +186,7 @@ namespace DaldaTia.Server.Rest.Service
         {
           // Only the type "user" (in any case) counts as a user trustee. Every other type,
           // including empty, goes to the group trustees.
-          if (String.Compare(acl.type, "user", true) == 0) // 4.1.226 fix var check-In into saved-search brings error #6902272
+          if (String.Compare(acl.type, "user", true) == 0)
           {
             users.Add(acl);
           }
@@ -289,7 +289,7 @@ namespace DaldaTia.Server.Rest.Service
       writer.WritePropertyName("warnings_for_required_and_disabled_fields");
       writer.WriteValue(true);
 
-      // Versioning with "keep locked" #5589212, "SaveDocumentWithOptions" does not support "keep checked out"
+      // Versioning with "keep locked", "SaveDocumentWithOptions" does not support "keep checked out"
       // 2012-08-06 sometimes, version app fail because cannot create checkout table for the version but it can't tell which app check out the document, we only allow work version for the save as document, because we need to double check checkout document option for version profile.
       if (lockOption == IWEnumFileLockOption.IWEnumFLO_CHK_OUT_THIS && !string.IsNullOrEmpty(docprofile.checkout_path))
       {
