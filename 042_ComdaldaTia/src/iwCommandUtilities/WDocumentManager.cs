@@ -1967,7 +1967,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 if (absPath.Length >= 255 && tempFileName.Contains(left1))
                 {
                     tempFileName = tempFileName.Replace(left1, left1.Substring(0,
-                        left1.Length - (absPath.Length - 260) -
+                        left1.Length - (absPath.Length - WConstants.Commands.MAX_PATH) -
                         5)); // .. minor will be added to compensate delete operation of GetReplacedString function
                 }
 

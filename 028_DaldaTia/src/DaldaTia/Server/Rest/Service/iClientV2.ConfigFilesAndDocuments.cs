@@ -310,10 +310,10 @@ namespace DaldaTia.Server.Rest.Service
                 return -1;
             }
 
-            // A zero or negative limit falls back to 500.
+            // A zero or negative limit falls back to MAX_LIMIT.
             if (limit <= 0)
             {
-                limit = 500;//default 
+                limit = MAX_LIMIT;//default 
             }
 
             var queryStringParam = string.Empty;
