@@ -340,7 +340,7 @@ namespace DaldaTia.Server.Rest.Service
 
             // Checked after logging, so the trace is written even when the call fails; docs may
             // still be filled on failure.
-            if (LastErrorCode != 0 || LastHttpStatusCode != 200)
+            if (LastErrorCode != 0 || LastHttpStatusCode != (int)HttpStatusCode.OK)
             {
                 return -1;
             }
@@ -538,7 +538,7 @@ namespace DaldaTia.Server.Rest.Service
                 (DateTime.Now - startTime).TotalMilliseconds, m_strOpId));
             // This checks the raw HTTP code, so a response with no data but status 200 returns 0
             // with checkoutInfo null.
-            if (m_iLastHttpReturnCode != 200)//http.statuscode
+            if (m_iLastHttpReturnCode != (int)HttpStatusCode.OK)//http.statuscode
             {
                 return -1;
             }
@@ -590,7 +590,7 @@ namespace DaldaTia.Server.Rest.Service
             string tempPath = FileUtil.GetTempFileName();
             var retCode = GetDocumentFile(wDoc, tempPath, enumHistType);
             // Status 0 is accepted as well as 200.
-            if (retCode == 0 && LastErrorCode == 0 && (LastHttpStatusCode == 0 || LastHttpStatusCode == 200))
+            if (retCode == 0 && LastErrorCode == 0 && (LastHttpStatusCode == 0 || LastHttpStatusCode == (int)HttpStatusCode.OK))
             {
                 if (FileUtil.FileExists(tempPath) == 1)
                 {

@@ -63,7 +63,7 @@ namespace DaldaTia.Server.Rest.Service
             Log.TraceExit(string.Format("requestUrl : {0}, docProfile : {1}, time : {2} ms, op-id : {3}.", url + string.Format(REST_DOCUMENT_OP, docprofile.ID), sendJson, (DateTime.Now - startDt).TotalMilliseconds, m_strOpId));
             // Success requires exactly 200, as recorded by the PUT helper. Other 2xx codes are
             // treated as failure.
-            if (m_iLastHttpReturnCode != 200)
+            if (m_iLastHttpReturnCode != (int)HttpStatusCode.OK)
             {
                 return -1;
             }
@@ -522,7 +522,7 @@ namespace DaldaTia.Server.Rest.Service
                 {
                     // sid is read only on HTTP 200. Any other status still returns 0 without
                     // setting sid.
-                    if (this.m_iLastHttpReturnCode == 200)
+                    if (this.m_iLastHttpReturnCode == (int)HttpStatusCode.OK)
                     {
                         filingfolder.Database = strDatabase;
                         // The reply may carry sid at the top level or inside the "data" wrapper,

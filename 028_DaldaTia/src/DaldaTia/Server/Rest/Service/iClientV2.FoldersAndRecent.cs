@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Text;
 
 using Com.daldaTia.iwCommandUtilities;
@@ -346,7 +347,7 @@ namespace DaldaTia.Server.Rest.Service
             Log.TraceExit($"requestUrl : {strUrl + REST_FOLDERS_SEARCH + queryParams.ToString()}, time : {(DateTime.Now - dtStart).TotalMilliseconds} ms, op-id : {m_strOpId}.");
 
             if ((0 != LastErrorCode) ||
-                (LastHttpStatusCode != 200))
+                (LastHttpStatusCode != (int)HttpStatusCode.OK))
             {
                 return -1;
             }
@@ -582,7 +583,7 @@ namespace DaldaTia.Server.Rest.Service
             // The objects and count are filled in before this check, so callers may receive
             // partial output along with a -1 return.
             if ((0 != LastErrorCode) ||
-                (LastHttpStatusCode != 200))
+                (LastHttpStatusCode != (int)HttpStatusCode.OK))
             {
                 return -1;
             }
@@ -681,7 +682,7 @@ namespace DaldaTia.Server.Rest.Service
             Log.TraceExit($"requestUrl : {strUrl + "recent-documents" + strTail}, time : {(DateTime.Now - dtStart).TotalMilliseconds} ms, op-id : {m_strOpId}.");
 
             if ((0 != LastErrorCode) ||
-                (LastHttpStatusCode != 200))
+                (LastHttpStatusCode != (int)HttpStatusCode.OK))
             {
                 return -1;
 
@@ -958,7 +959,7 @@ namespace DaldaTia.Server.Rest.Service
             Log.TraceExit($"requestUrl : {strUrl + "recent-documents"}, time : {(DateTime.Now - dtStart).TotalMilliseconds} ms, op-id : {m_strOpId}.");
 
             if ((0 != LastErrorCode) ||
-                (LastHttpStatusCode != 200))
+                (LastHttpStatusCode != (int)HttpStatusCode.OK))
             {
                 return -1;
 
@@ -1029,7 +1030,7 @@ namespace DaldaTia.Server.Rest.Service
             Log.TraceExit($"requestUrl : {CustomerRestEndPoint + REST_WORKSPACES_RECENT + strTail}, return status code: {LastHttpStatusCode}, time : {(DateTime.Now - dtStart).TotalMilliseconds} ms, op-id : {m_strOpId}.");
 
             if ((0 != LastErrorCode) ||
-                (LastHttpStatusCode != 200))
+                (LastHttpStatusCode != (int)HttpStatusCode.OK))
             {
                 return -1;
 
@@ -1127,7 +1128,7 @@ namespace DaldaTia.Server.Rest.Service
             Log.TraceExit($"requestUrl : {strUrl + REST_GET_MYFAVORITES}, return status code{LastHttpStatusCode}, time : {(DateTime.Now - dtStart).TotalMilliseconds} ms, op-id : {m_strOpId}.");
 
             if ((0 != LastErrorCode) ||
-                (LastHttpStatusCode != 200))
+                (LastHttpStatusCode != (int)HttpStatusCode.OK))
             {
                 return -1;
 
@@ -1205,7 +1206,7 @@ namespace DaldaTia.Server.Rest.Service
             // Any recorded error code or any status other than 200 gives -1, even though wks may
             // already be filled in.
             if ((0 != LastErrorCode) ||
-                (LastHttpStatusCode != 200))
+                (LastHttpStatusCode != (int)HttpStatusCode.OK))
             {
                 return -1;
 

@@ -114,7 +114,7 @@ namespace DaldaTia.Server.Rest.Service
                     m_iLastHttpReturnCode = e.Response != null ? (int)((HttpWebResponse)e.Response).StatusCode : 0;
                     m_lastError = e.Message;
 
-                    if (m_iLastHttpReturnCode == 401)
+                    if (m_iLastHttpReturnCode == (int)HttpStatusCode.Unauthorized)
                     {
                         request.Abort();
                         // Clearing the token before Relogin lets the check below tell whether
@@ -362,7 +362,7 @@ namespace DaldaTia.Server.Rest.Service
 
                     m_iLastHttpReturnCode = (e.Response is HttpWebResponse) ? (int)(e.Response as HttpWebResponse).StatusCode : 0;
 
-                    if (m_iLastHttpReturnCode == 401)
+                    if (m_iLastHttpReturnCode == (int)HttpStatusCode.Unauthorized)
                     {
                         request.Abort();
                         m_strToken = null;
@@ -469,7 +469,7 @@ namespace DaldaTia.Server.Rest.Service
 
                     m_iLastHttpReturnCode = (e.Response is HttpWebResponse) ? (int)(e.Response as HttpWebResponse).StatusCode : 0;
 
-                    if (m_iLastHttpReturnCode == 401)
+                    if (m_iLastHttpReturnCode == (int)HttpStatusCode.Unauthorized)
                     {
                         request.Abort();
                         m_strToken = null;
