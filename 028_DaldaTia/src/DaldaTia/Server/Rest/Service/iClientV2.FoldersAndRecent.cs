@@ -551,7 +551,7 @@ namespace DaldaTia.Server.Rest.Service
             // Zero or negative limits default to 500.
             if (limit <= 0)
             {
-                limit = 500;
+                limit = MAX_LIMIT;
             }
             string strTail = "";
             bool first = true;
@@ -659,7 +659,7 @@ namespace DaldaTia.Server.Rest.Service
 
             if (limit <= 0)
             {
-                limit = 500;
+                limit = MAX_LIMIT;
             }
 
             string strUrl = GetV2URL(database);
@@ -728,7 +728,7 @@ namespace DaldaTia.Server.Rest.Service
 
             if (limit <= 0)
             {
-                limit = 500;
+                limit = MAX_LIMIT;
             }
 
             // As in the other overload, zero or negative limits become 500 before the query string
@@ -1005,7 +1005,7 @@ namespace DaldaTia.Server.Rest.Service
 
             if (limit <= 0)
             {
-                limit = 500;
+                limit = MAX_LIMIT;
             }
             // The query shape matches the one used for recent folders: every known database plus
             // paging and total.
@@ -1082,7 +1082,7 @@ namespace DaldaTia.Server.Rest.Service
 
             if (limit <= 0)
             {// If limit is not specified, default to 500.
-                limit = 500;
+                limit = MAX_LIMIT;
             }
             bool first = true;
             string strTail = "";
@@ -1179,7 +1179,7 @@ namespace DaldaTia.Server.Rest.Service
 
             if (limit <= 0)
             {// If limit is not specified, default to 500.
-                limit = 500;
+                limit = MAX_LIMIT;
             }
             bool first = true;
             string strTail = "";
