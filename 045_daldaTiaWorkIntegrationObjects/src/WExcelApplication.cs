@@ -709,7 +709,7 @@ namespace daldaTia.Work.Integration.Objects
                 {
                     // The file is deleted only when FileExists returns 1. Any other result leaves
                     // it in place.
-                    if (FileUtil.FileExists(fileName) == 1)
+                    if (FileUtil.FileExists(fileName) == FileUtil.FileExistResult.fileExisted)
                     {
                         try
                         {

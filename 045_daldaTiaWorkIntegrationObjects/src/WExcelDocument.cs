@@ -494,7 +494,7 @@ namespace daldaTia.Work.Integration.Objects
             // FileExists must return exactly 1. Any other result, including errors, is treated as
             // not found.
             if (string.IsNullOrEmpty(sourceFileName) ||
-                FileUtil.FileExists(sourceFileName) != 1)
+                FileUtil.FileExists(sourceFileName) != FileUtil.FileExistResult.fileExisted)
             {
                 Log.Info("Unable to add link to " + sourceFileName + ", file can't be found.");
                 return false;

@@ -457,7 +457,7 @@ namespace daldaTia.Work.Integration.Objects
                 filePath = newLinkSourcePath;
             // The value 1 is the only result treated as "file present". For any other result the
             // user is warned and no path is returned.
-            if (FileUtil.FileExists(filePath) != 1) //should sync before call
+            if (FileUtil.FileExists(filePath) != FileUtil.FileExistResult.fileExisted) //should sync before call
             {
                 using (new EnableThemingInScope(true))
                 {

@@ -677,7 +677,7 @@ namespace daldaTia.Work.Integration.Objects
                 {
                     // Deletion runs only when FileExists returns exactly 1; any other result
                     // leaves the file in place.
-                    if (FileUtil.FileExists(fileName) == 1)
+                    if (FileUtil.FileExists(fileName) == FileUtil.FileExistResult.fileExisted)
                     {
                         Log.Debug($"Attempt to delete local file: {fileName}.");
                         FileUtil.DeleteFile(fileName);

@@ -368,7 +368,7 @@ namespace daldaTia.Work.Integration.Objects
 
             // FileExists must return exactly 1. Any other result, including for a blank name,
             // aborts before PowerPoint is called.
-            if (string.IsNullOrEmpty(sourceFileName) || FileUtil.FileExists(sourceFileName) != 1)
+            if (string.IsNullOrEmpty(sourceFileName) || FileUtil.FileExists(sourceFileName) != FileUtil.FileExistResult.fileExisted)
             {
                 Log.Info("Unable to add link to " + sourceFileName + ", file can't be found.");
                 return false;

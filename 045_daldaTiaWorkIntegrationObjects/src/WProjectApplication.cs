@@ -400,7 +400,7 @@ namespace daldaTia.Work.Integration.Objects
 
                 // The file is deleted only when FileExists returns exactly 1. Deletion counts as
                 // success even if no MRU entry was removed.
-                if (deleteLocal && FileUtil.FileExists(fileName) == 1)
+                if (deleteLocal && FileUtil.FileExists(fileName) == FileUtil.FileExistResult.fileExisted)
                 {
                     Log.Debug(string.Format("Attempt to delete local file: {0}.", fileName));
                     FileUtil.DeleteFile(fileName);

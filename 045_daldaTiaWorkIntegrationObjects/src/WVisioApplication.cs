@@ -398,7 +398,7 @@ namespace daldaTia.Work.Integration.Objects
 
                 // Unlike Project, deleting the local file does not set the result. True only
                 // reflects the MRU removal.
-                if (deleteLocal && FileUtil.FileExists(fileName) == 1)
+                if (deleteLocal && FileUtil.FileExists(fileName) == FileUtil.FileExistResult.fileExisted)
                 {
                     Log.Debug(string.Format("Attempt to delete local file: {0}.", fileName));
                     FileUtil.DeleteFile(fileName);

@@ -153,7 +153,7 @@ namespace daldaTia.Work.Integration.Objects
 
             // A result other than 1 is treated as "copy not present", and nothing is read; the
             // method then returns an empty string.
-            if (IManUtility.FileUtil.FileExists(tempVisioFile) != 1)
+            if (IManUtility.FileUtil.FileExists(tempVisioFile) != IManUtility.FileUtil.FileExistResult.fileExisted)
             {
                 return string.Empty;
             }

@@ -309,7 +309,7 @@ namespace daldaTia.Work.Integration.Objects
                     }
                 }
 
-                if (deleteLocal && FileUtil.FileExists(fileName) == 1)
+                if (deleteLocal && FileUtil.FileExists(fileName) == FileUtil.FileExistResult.fileExisted)
                 {
                     FileUtil.DeleteFile(fileName);
                 }

@@ -953,7 +953,7 @@ namespace daldaTia.Work.Integration.Objects
                     // The document has never been saved, or its file is not on disk. The name then
                     // comes from the first paragraph's text, the way an untitled document would be
                     // named.
-                    if (String.IsNullOrEmpty(NativeDocument.Path) || fileName.FileExists() == 0)
+                    if (String.IsNullOrEmpty(NativeDocument.Path) || fileName.FileExists() == FileUtil.FileExistResult.fileNotExisted)
                     {
                         string temp = SysWorkFolder.DocumentRoot;
 
@@ -1336,7 +1336,7 @@ namespace daldaTia.Work.Integration.Objects
             }
 
             // The source must exist on disk (FileExists returning 1) before a link is added.
-            if (String.IsNullOrEmpty(sourceFileName) || sourceFileName.FileExists() != 1)
+            if (String.IsNullOrEmpty(sourceFileName) || sourceFileName.FileExists() != FileUtil.FileExistResult.fileExisted)
             {
                 Log.Info("Unable to add link to " + sourceFileName + ", file can't be found.");
                 return false;
@@ -1403,7 +1403,7 @@ namespace daldaTia.Work.Integration.Objects
                 return false;
             }
 
-            if (String.IsNullOrEmpty(sourceFileName) || sourceFileName.FileExists() != 1)
+            if (String.IsNullOrEmpty(sourceFileName) || sourceFileName.FileExists() != FileUtil.FileExistResult.fileExisted)
             {
                 Log.Warn("Unable to add link to " + sourceFileName + ", file can't be found.");
                 return false;

@@ -32,7 +32,7 @@ namespace Com.daldaTia.iwCommandUtilities
         public static bool WriteAlternateStream(string currentfile, string altStreamName, string text, bool createBackup = true)
         {
             bool backupCreated = false;
-            if (string.IsNullOrEmpty(currentfile) || FileUtil.FileExists(currentfile) != 1 || string.IsNullOrEmpty(altStreamName))
+            if (string.IsNullOrEmpty(currentfile) || FileUtil.FileExists(currentfile) != FileUtil.FileExistResult.fileExisted || string.IsNullOrEmpty(altStreamName))
                 return backupCreated;
             // Empty text is treated as a request to clear the profile. Both the side stream and
             // its backup file are removed.
@@ -170,7 +170,7 @@ namespace Com.daldaTia.iwCommandUtilities
         /// </summary>
         public static System.Text.StringBuilder ReadAlternateStream(string currentfile, string altStreamName)
         {
-            if (string.IsNullOrEmpty(currentfile) || string.IsNullOrEmpty(altStreamName) || FileUtil.FileExists(currentfile) != 1)
+            if (string.IsNullOrEmpty(currentfile) || string.IsNullOrEmpty(altStreamName) || FileUtil.FileExists(currentfile) != FileUtil.FileExistResult.fileExisted)
                 return null;
 
             // Files with these extensions get no profile lookup. They match backup-style
@@ -283,7 +283,7 @@ namespace Com.daldaTia.iwCommandUtilities
         /// </summary>
         public static StringBuilder ReadBackupProfile(string currentfile, string altStreamName)
         {
-            if (string.IsNullOrEmpty(currentfile) || string.IsNullOrEmpty(altStreamName) || FileUtil.FileExists(currentfile) != 1)
+            if (string.IsNullOrEmpty(currentfile) || string.IsNullOrEmpty(altStreamName) || FileUtil.FileExists(currentfile) != FileUtil.FileExistResult.fileExisted)
                 return null;
 
             string ext = Path.GetExtension(currentfile);
@@ -294,7 +294,7 @@ namespace Com.daldaTia.iwCommandUtilities
 
             StringBuilder fileData = new StringBuilder();
             string altFile = GetWritableAltStreamName(currentfile, altStreamName);
-            if (FileUtil.FileExists(altFile) == 1)
+            if (FileUtil.FileExists(altFile) == FileUtil.FileExistResult.fileExisted)
             {
                 Log.Debug("read profile from backup location: " + altFile);
                 using (StreamReader sr = File.OpenText(altFile))
@@ -307,7 +307,7 @@ namespace Com.daldaTia.iwCommandUtilities
         }
         public static void RemoveAlternateStream(string currentfile, string altStreamName)
         {
-            if (string.IsNullOrEmpty(currentfile) || string.IsNullOrEmpty(altStreamName) || FileUtil.FileExists(currentfile) != 1)
+            if (string.IsNullOrEmpty(currentfile) || string.IsNullOrEmpty(altStreamName) || FileUtil.FileExists(currentfile) != FileUtil.FileExistResult.fileExisted)
                 return;
 
             Log.TraceEnter();
@@ -333,7 +333,7 @@ namespace Com.daldaTia.iwCommandUtilities
         }// end of public static void RemoveAlternateStream(string currentfile, string  altStreamName)
         public static bool DefaultAlternateStreamExists(string currentfile, string altStreamName)
         {
-            if (string.IsNullOrEmpty(currentfile) || string.IsNullOrEmpty(altStreamName) || FileUtil.FileExists(currentfile) != 1)
+            if (string.IsNullOrEmpty(currentfile) || string.IsNullOrEmpty(altStreamName) || FileUtil.FileExists(currentfile) != FileUtil.FileExistResult.fileExisted)
                 return false;
 
             string altFile = currentfile + ":" + altStreamName;
@@ -353,9 +353,9 @@ namespace Com.daldaTia.iwCommandUtilities
                 string altFile = GetWritableAltStreamName(currentfile, altStreamName);
                 // With onlyUpdateExistingProfile, a missing backup file means nothing is written
                 // and the method returns false.
-                if (FileUtil.FileExists(altFile) == 1 || !onlyUpdateExistingProfile)
+                if (FileUtil.FileExists(altFile) == FileUtil.FileExistResult.fileExisted || !onlyUpdateExistingProfile)
                 {
-                    if (FileUtil.FileExists(altFile) == 1)
+                    if (FileUtil.FileExists(altFile) == FileUtil.FileExistResult.fileExisted)
                     {
                         // This passes the original file, not altFile, so ReadBackupProfile
                         // resolves the same backup path. It returns null when the original no

@@ -18,14 +18,14 @@ namespace Com.daldaTia.iwCommandUtilities
         public static void WriteAlternateStream(String folderPath, String altStreamName, String prfText)
         {
             String desktopIni = Path.Combine(folderPath, DESKTOP_INI);
-            if (FileUtil.FileExists(desktopIni) == 1)
+            if (FileUtil.FileExists(desktopIni) == FileUtil.FileExistResult.fileExisted)
             {
                 // set desktop.ini to normal to be writable
                 File.SetAttributes(desktopIni, FileAttributes.Normal);
             }
             // Only a missing file is created here, so profile sections already stored
             // in an existing file are kept when the new value is written.
-            if (FileUtil.FileExists(desktopIni) != 1)
+            if (FileUtil.FileExists(desktopIni) != FileUtil.FileExistResult.fileExisted)
             using (BinaryWriter write = new BinaryWriter(File.Open(desktopIni, FileMode.Create)))
             {
                 // 0xFF 0xFE is the UTF-16 little-endian byte order mark; with it present,
@@ -36,7 +36,7 @@ namespace Com.daldaTia.iwCommandUtilities
             IWorkNativeMethods.WritePrivateProfileString(altStreamName, KEY_PROFILE, prfText, desktopIni);
 
             // re-insert System attribute to hide desktop.ini file
-            if (FileUtil.FileExists(desktopIni) == 1) 
+            if (FileUtil.FileExists(desktopIni) == FileUtil.FileExistResult.fileExisted) 
             {
                 // This replaces all attributes with System alone, so a Hidden or ReadOnly flag
                 // present before the write is not restored.

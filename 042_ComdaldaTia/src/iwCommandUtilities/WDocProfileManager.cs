@@ -179,7 +179,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 filePath = wDoc.FilePath;
             }
 
-            if (string.IsNullOrEmpty(filePath) || FileUtil.FileExists(filePath) != 1)
+            if (string.IsNullOrEmpty(filePath) || FileUtil.FileExists(filePath) != FileUtil.FileExistResult.fileExisted)
             {
                 Log.TraceExit(string.Format("{0} does not exist.", filePath));
                 return;
@@ -249,7 +249,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 return null;
             }
 
-            if (FileUtil.FileExists(fileName) != 1)
+            if (FileUtil.FileExists(fileName) != FileUtil.FileExistResult.fileExisted)
             {
                 return null;
             }
@@ -1808,9 +1808,9 @@ namespace Com.daldaTia.iwCommandUtilities
                 string localprf = Path.Combine(dir, (name + ".prf"));
                 string localmhc = Path.Combine(dir, (name + ".mhc"));
                 string localctx = Path.Combine(dir, (name + ".ctx"));
-                if (FileUtil.FileExists(localprf) == 1) File.Delete(localprf);
-                if (FileUtil.FileExists(localmhc) == 1) File.Delete(localmhc);
-                if (FileUtil.FileExists(localctx) == 1) File.Delete(localctx);
+                if (FileUtil.FileExists(localprf) == FileUtil.FileExistResult.fileExisted) File.Delete(localprf);
+                if (FileUtil.FileExists(localmhc) == FileUtil.FileExistResult.fileExisted) File.Delete(localmhc);
+                if (FileUtil.FileExists(localctx) == FileUtil.FileExistResult.fileExisted) File.Delete(localctx);
             }
             catch
             {
@@ -2066,7 +2066,7 @@ namespace Com.daldaTia.iwCommandUtilities
             try
             {
                 string backFile = WADSManager.GetWritableAltStreamName(filePath, ADS_NAME);
-                if (FileUtil.FileExists(backFile) == 1)
+                if (FileUtil.FileExists(backFile) == FileUtil.FileExistResult.fileExisted)
                 {
                     bool replaced = true;
                     // The default stream is written from the backup only when it is missing; an
@@ -2080,7 +2080,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 }
 
                 backFile = WADSManager.GetWritableAltStreamName(filePath, ADS_COMMENT_NAME);
-                if (FileUtil.FileExists(backFile) == 1)
+                if (FileUtil.FileExists(backFile) == FileUtil.FileExistResult.fileExisted)
                 {
                     bool replaced = true;
                     if (!WADSManager.DefaultAlternateStreamExists(filePath, ADS_COMMENT_NAME))
@@ -2100,7 +2100,7 @@ namespace Com.daldaTia.iwCommandUtilities
         {
             try
             {
-                if (FileUtil.FileExists(wdoc.FilePath) == 1)
+                if (FileUtil.FileExists(wdoc.FilePath) == FileUtil.FileExistResult.fileExisted)
                     WADSManager.WriteAlternateStream(wdoc.FilePath, ADS_CONTEXT_NAME, ctx.ToString());
             }
             catch (Exception ex)
@@ -2119,7 +2119,7 @@ namespace Com.daldaTia.iwCommandUtilities
             {
                 // The context is read only for files in the Recent folder. The backup copy is
                 // tried first and the default stream after that.
-                if (FileUtil.FileExists(wdoc.FilePath) == 1 && WDocumentManager.IsDocumentInRecent(null, wdoc.FilePath))
+                if (FileUtil.FileExists(wdoc.FilePath) == FileUtil.FileExistResult.fileExisted && WDocumentManager.IsDocumentInRecent(null, wdoc.FilePath))
                 {
                     StringBuilder sb = WADSManager.ReadBackupProfile(wdoc.FilePath, ADS_CONTEXT_NAME);
                     if (sb != null && sb.Length > 0)
@@ -2183,7 +2183,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 wServerDoc.FilePath = WDocumentManager.GetDocumentFullPath(wServerDoc, wOptions, false, true);
             }
 
-            if (FileUtil.FileExists(wServerDoc.FilePath) == 1)
+            if (FileUtil.FileExists(wServerDoc.FilePath) == FileUtil.FileExistResult.fileExisted)
             {
                 IWDocument wDoc = GetWDocumentFromPath(wServerDoc.FilePath);
                 if ((wDoc == null))
@@ -2230,7 +2230,7 @@ namespace Com.daldaTia.iwCommandUtilities
                     tmp.AddItem(item);
                     continue;
                 }
-                if (FileUtil.FileExists(id) == 1)
+                if (FileUtil.FileExists(id) == FileUtil.FileExistResult.fileExisted)
                 {
                     tmp.AddItem(GetWDocumentFromPath(id));
                 }

@@ -963,7 +963,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 string database = wDoc.Database;
                 long docNum = wDoc.DocNum;
                 long versionNum = wDoc.VersionNumber;
-                var localFileExists = FileUtil.FileExists(wDoc.FilePath) == 1;
+                var localFileExists = FileUtil.FileExists(wDoc.FilePath) == FileUtil.FileExistResult.fileExisted;
 
                 // For a virtual document, database, number and version come from VirtualID in the
                 // form "DB!1234.5". A VirtualID without "!" is ignored, and one with a non-numeric
@@ -1894,7 +1894,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 Log.Error("File Path of wDocument " + wDoc.ID + " is empty!");
                 var filePath = GetDocumentFullPath(wDoc, wOptions);
 
-                if (FileUtil.FileExists(filePath) == 1)
+                if (FileUtil.FileExists(filePath) == FileUtil.FileExistResult.fileExisted)
                 {
                     wDoc.FilePath = filePath;
                 }
@@ -1918,7 +1918,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 return false;
             }
 
-            if (FileUtil.FileExists(wDoc.FilePath) == 1)
+            if (FileUtil.FileExists(wDoc.FilePath) == FileUtil.FileExistResult.fileExisted)
             {
                 return true;
             }
@@ -2158,7 +2158,7 @@ namespace Com.daldaTia.iwCommandUtilities
         {
             if (virtualDoc != null && virtualDoc.IsOnlineVirtual)
             {
-                if (FileUtil.FileExists(virtualDoc.FilePath) == 1)
+                if (FileUtil.FileExists(virtualDoc.FilePath) == FileUtil.FileExistResult.fileExisted)
                 {
                     if (string.IsNullOrEmpty(filePath))
                     {

@@ -103,7 +103,7 @@ namespace Com.daldaTia.iwCommandUtilities
             if (_wDoc.AdditionalProperties?.ItemByName("daldaTiaLink")?.Value == null)
                 return false;
 
-            if (FileUtil.FileExists(_filePath) != 1)
+            if (FileUtil.FileExists(_filePath) != FileUtil.FileExistResult.fileExisted)
                 return false;
             if (FileUtil.IsReadOnly(_filePath))
                 return false;
@@ -298,7 +298,7 @@ namespace Com.daldaTia.iwCommandUtilities
                 if (_wDoc == null || string.IsNullOrEmpty(_wDoc.FilePath))
                     return string.Empty;
 
-                if (FileUtil.FileExists(_filePath) != 1)
+                if (FileUtil.FileExists(_filePath) != FileUtil.FileExistResult.fileExisted)
                     return string.Empty;
 
                 // The opened-file path uses a transacted, deny-none open so it can read while

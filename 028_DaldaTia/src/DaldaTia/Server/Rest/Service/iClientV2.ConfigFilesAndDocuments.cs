@@ -592,7 +592,7 @@ namespace DaldaTia.Server.Rest.Service
             // Status 0 is accepted as well as 200.
             if (retCode == 0 && LastErrorCode == 0 && (LastHttpStatusCode == 0 || LastHttpStatusCode == (int)HttpStatusCode.OK))
             {
-                if (FileUtil.FileExists(tempPath) == 1)
+                if (FileUtil.FileExists(tempPath) == FileUtil.FileExistResult.fileExisted)
                 {
                     var localFileSize = FileUtil.FileSize(tempPath);
                     // A mismatch is treated as an error only when both sizes are positive; a
