@@ -325,8 +325,7 @@ namespace daldaTia.Work.Integration.Objects
 
         internal bool AllowBlockUpdateLinkAtOpen() 
         {
-            var allow = WOptionsManager.GetOptionValueAsBoolean(WServerMgr.InstanceEx.Options, "integration", "iManBlockUpdateLinkAtOpen", false);
-            return allow;
+            return WOptionsManager.GetOptionValueAsBoolean(WServerMgr.InstanceEx.Options, "integration", "iManBlockUpdateLinkAtOpen", false);
         }
 
         #endregion
