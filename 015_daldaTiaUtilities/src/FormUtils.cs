@@ -23,14 +23,14 @@ namespace daldaTia.Utilities
         private const string FORM_WINDOW_STATE_REGISTRY_VALUE_NAME = "WindowState";
         private const string PATH_DELIMITER = @"\";
 
-        public static void StoreFormSizeAndLocation(string formName, Form form1)
+        public static void StoreFormSizeAndLocation(string formName, Form form)
         {
-            StoreFormSizeAndLocationForDpi(formName, form1, 0);
+            StoreFormSizeAndLocationForDpi(formName, form, 0);
         }
 
-        public static void StoreFormSizeAndLocation(string formName, Form form1, int dpi)
+        public static void StoreFormSizeAndLocation(string formName, Form form, int dpi)
         {
-            StoreFormSizeAndLocationForDpi(formName, form1, dpi);
+            StoreFormSizeAndLocationForDpi(formName, form, dpi);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace daldaTia.Utilities
         /// falls back to the current system ratio. That fallback leaves the default value
         /// untouched, so a later restore still reads the ratio last written explicitly.
         /// </summary>
-        private static void StoreFormSizeAndLocationForDpi(string formName, Form form1, int dpi)
+        private static void StoreFormSizeAndLocationForDpi(string formName, Form form, int dpi)
         {
             string keyName = FORMS_ROOT_KEY + PATH_DELIMITER + GetProcessName() + PATH_DELIMITER + formName;
             if (dpi >= 96 && (dpi - 96) % 24 == 0)
@@ -57,28 +57,28 @@ namespace daldaTia.Utilities
             // Only in the Normal state do Location and Size hold the normal-state rectangle. When
             // minimized or maximized, RestoreBounds is saved instead, so reopening never restores
             // a screen-sized rectangle as a normal window.
-            if (FormWindowState.Normal == form1.WindowState)
+            if (FormWindowState.Normal == form.WindowState)
             {
-                RegistryHandler.SetStringValue(keyName, FORM_STARTING_X_POSITION_REGISTRY_VALUE_NAME, form1.Location.X.ToString());
-                RegistryHandler.SetStringValue(keyName, FORM_STARTING_Y_POSITION_REGISTRY_VALUE_NAME, form1.Location.Y.ToString());
-                RegistryHandler.SetStringValue(keyName, FORM_STARTING_WIDTH_REGISTRY_VALUE_NAME, form1.Width.ToString());
-                RegistryHandler.SetStringValue(keyName, FORM_STARTING_HEIGHT_REGISTRY_VALUE_NAME, form1.Height.ToString());
+                RegistryHandler.SetStringValue(keyName, FORM_STARTING_X_POSITION_REGISTRY_VALUE_NAME, form.Location.X.ToString());
+                RegistryHandler.SetStringValue(keyName, FORM_STARTING_Y_POSITION_REGISTRY_VALUE_NAME, form.Location.Y.ToString());
+                RegistryHandler.SetStringValue(keyName, FORM_STARTING_WIDTH_REGISTRY_VALUE_NAME, form.Width.ToString());
+                RegistryHandler.SetStringValue(keyName, FORM_STARTING_HEIGHT_REGISTRY_VALUE_NAME, form.Height.ToString());
             }
             else
             {
-                RegistryHandler.SetStringValue(keyName, FORM_STARTING_X_POSITION_REGISTRY_VALUE_NAME, form1.RestoreBounds.X.ToString());
-                RegistryHandler.SetStringValue(keyName, FORM_STARTING_Y_POSITION_REGISTRY_VALUE_NAME, form1.RestoreBounds.Y.ToString());
-                RegistryHandler.SetStringValue(keyName, FORM_STARTING_WIDTH_REGISTRY_VALUE_NAME, form1.RestoreBounds.Width.ToString());
-                RegistryHandler.SetStringValue(keyName, FORM_STARTING_HEIGHT_REGISTRY_VALUE_NAME, form1.RestoreBounds.Height.ToString());
+                RegistryHandler.SetStringValue(keyName, FORM_STARTING_X_POSITION_REGISTRY_VALUE_NAME, form.RestoreBounds.X.ToString());
+                RegistryHandler.SetStringValue(keyName, FORM_STARTING_Y_POSITION_REGISTRY_VALUE_NAME, form.RestoreBounds.Y.ToString());
+                RegistryHandler.SetStringValue(keyName, FORM_STARTING_WIDTH_REGISTRY_VALUE_NAME, form.RestoreBounds.Width.ToString());
+                RegistryHandler.SetStringValue(keyName, FORM_STARTING_HEIGHT_REGISTRY_VALUE_NAME, form.RestoreBounds.Height.ToString());
             }
 
             // The device name is saved so a restore can detect that the display arrangement
             // changed.
-            Screen screen = Screen.FromControl(form1);
+            Screen screen = Screen.FromControl(form);
             RegistryHandler.SetStringValue(keyName, FORM_STARTING_SCREEN_REGISTRY_VALUE_NAME, screen.DeviceName);
             // Stored as the numeric FormWindowState. IsFormMaximized compares it with 2, which is
             // Maximized.
-            RegistryHandler.SetStringValue(keyName, FORM_WINDOW_STATE_REGISTRY_VALUE_NAME, ((int)(form1.WindowState)).ToString());
+            RegistryHandler.SetStringValue(keyName, FORM_WINDOW_STATE_REGISTRY_VALUE_NAME, ((int)(form.WindowState)).ToString());
         }
 
         private static string GetProcessName()
@@ -142,25 +142,25 @@ namespace daldaTia.Utilities
         /// bounds are what the user sees after un-maximizing. The visibility steps run even when
         /// nothing was stored; the return value only reports whether saved values were found.
         /// </summary>
-        public static bool RestoreFormSizeAndLocation(string formName, Form form1)
+        public static bool RestoreFormSizeAndLocation(string formName, Form form)
         {
-            bool success = GetPreferredFormSizeAndLocation(formName, form1, out Size preferredSize);
+            bool success = GetPreferredFormSizeAndLocation(formName, form, out Size preferredSize);
 
             if (success)
             {
-                form1.Size = preferredSize;
+                form.Size = preferredSize;
             }
 
-            if (!IsFormOnScreen(form1))
+            if (!IsFormOnScreen(form))
             {
-                CenterFormOnScreen(form1);
+                CenterFormOnScreen(form);
             }
 
-            FitFormToScreen(form1);
+            FitFormToScreen(form);
 
             if (IsFormMaximized(formName))
             {
-                form1.WindowState = FormWindowState.Maximized;
+                form.WindowState = FormWindowState.Maximized;
             }
 
             return success;
@@ -170,16 +170,16 @@ namespace daldaTia.Utilities
         /// Returns true if some portion of the form is on a screen.  This is useful for
         /// figuring out if a form can be seen by a user.
         /// </summary>
-        private static bool IsFormOnScreen(Form form1)
+        private static bool IsFormOnScreen(Form form)
         {
-            Screen screen = Screen.FromControl(form1);
+            Screen screen = Screen.FromControl(form);
 
             // The edges are inclusive, so a form just touching the screen edge still counts as on
             // screen. Only the screen chosen by Screen.FromControl is checked.
-            bool result = (form1.Location.X <= screen.Bounds.Right);
-            result &= (form1.Location.Y <= screen.Bounds.Bottom);
-            result &= (form1.Location.X + form1.Width >= screen.Bounds.Left);
-            result &= (form1.Location.Y + form1.Height >= screen.Bounds.Top);
+            bool result = (form.Location.X <= screen.Bounds.Right);
+            result &= (form.Location.Y <= screen.Bounds.Bottom);
+            result &= (form.Location.X + form.Width >= screen.Bounds.Left);
+            result &= (form.Location.Y + form.Height >= screen.Bounds.Top);
 
             return result;
         }
@@ -187,38 +187,38 @@ namespace daldaTia.Utilities
         /// <summary>
         /// Fit the form to the screen.
         /// </summary>
-        private static void FitFormToScreen(Form form1)
+        private static void FitFormToScreen(Form form)
         {
             // Only shrinks the form, and only to the full screen Bounds rather than the working
             // area. Location is not changed.
-            Screen screen = Screen.FromControl(form1);
-            if (form1.Width > screen.Bounds.Width)
+            Screen screen = Screen.FromControl(form);
+            if (form.Width > screen.Bounds.Width)
             {
-                form1.Width = screen.Bounds.Width;
+                form.Width = screen.Bounds.Width;
             }
 
-            if (form1.Height > screen.Bounds.Height)
+            if (form.Height > screen.Bounds.Height)
             {
-                form1.Height = screen.Bounds.Height;
+                form.Height = screen.Bounds.Height;
             }
         }
 
         /// <summary>
         /// Center the form to the screen.
         /// </summary>
-        public static void CenterFormOnScreen(Form form1)
+        public static void CenterFormOnScreen(Form form)
         {
-            Screen screen = Screen.FromControl(form1);
+            Screen screen = Screen.FromControl(form);
             // The offset comes from Bounds but the centering from the WorkingArea size. Example: a
             // screen at (0,0) with a 1920x1040 working area and an 800x600 form gives x=560,
             // y=220.
-            int x = screen.Bounds.Left + (screen.WorkingArea.Width - form1.Width) / 2;
-            int y = screen.Bounds.Top + (screen.WorkingArea.Height - form1.Height) / 2;
+            int x = screen.Bounds.Left + (screen.WorkingArea.Width - form.Width) / 2;
+            int y = screen.Bounds.Top + (screen.WorkingArea.Height - form.Height) / 2;
 
             // form should be in viewable area
-            if (x + form1.Width > screen.Bounds.Right)
+            if (x + form.Width > screen.Bounds.Right)
             {
-                x = screen.Bounds.Right - form1.Width;
+                x = screen.Bounds.Right - form.Width;
             }
 
             // The left and top clamps run after the right and bottom ones. So when a form is
@@ -228,9 +228,9 @@ namespace daldaTia.Utilities
                 x = screen.Bounds.Left;
             }
 
-            if (y + form1.Height > screen.Bounds.Bottom)
+            if (y + form.Height > screen.Bounds.Bottom)
             {
-                y = screen.Bounds.Bottom - form1.Height;
+                y = screen.Bounds.Bottom - form.Height;
             }
 
             if (y < screen.Bounds.Top)
@@ -238,17 +238,17 @@ namespace daldaTia.Utilities
                 y = screen.Bounds.Top;
             }
 
-            form1.Location = new Point(x, y);
+            form.Location = new Point(x, y);
         }
 
-        public static bool GetPreferredFormSizeAndLocation(string formName, Form form1, out Size preferredSize)
+        public static bool GetPreferredFormSizeAndLocation(string formName, Form form, out Size preferredSize)
         {
-            return GetPreferredFormSizeAndLocationForDpi(formName, form1, out preferredSize, out string dpiRatio);
+            return GetPreferredFormSizeAndLocationForDpi(formName, form, out preferredSize, out string dpiRatio);
         }
 
-        public static bool GetPreferredFormSizeAndLocation(string formName, Form form1, out Size preferredSize, out string dpiRatio)
+        public static bool GetPreferredFormSizeAndLocation(string formName, Form form, out Size preferredSize, out string dpiRatio)
         {
-            return GetPreferredFormSizeAndLocationForDpi(formName, form1, out preferredSize, out dpiRatio);
+            return GetPreferredFormSizeAndLocationForDpi(formName, form, out preferredSize, out dpiRatio);
         }
 
         /// <summary>
@@ -256,7 +256,7 @@ namespace daldaTia.Utilities
         /// ratio. All five values must be present; the &amp;&amp; chain stops at the first missing
         /// one.
         /// </summary>
-        private static bool GetPreferredFormSizeAndLocationForDpi(string formName, Form form1, out Size preferredSize, out string dpiRatio)
+        private static bool GetPreferredFormSizeAndLocationForDpi(string formName, Form form, out Size preferredSize, out string dpiRatio)
         {
             bool isSuccessful = false;
             int x = -1;
@@ -285,17 +285,17 @@ namespace daldaTia.Utilities
             if (areAllFormPositionValuesGotten)
             {
                 // Only the location is applied here; the caller applies the size.
-                form1.StartPosition = FormStartPosition.Manual;
-                form1.Location = new Point(x, y);
+                form.StartPosition = FormStartPosition.Manual;
+                form.Location = new Point(x, y);
                 preferredSize = new Size(width, height);
 
-                Screen currentScreen = Screen.FromControl(form1);
+                Screen currentScreen = Screen.FromControl(form);
                 // If the saved display is no longer the one under the location, or the form is off
                 // screen, the start position falls back to CenterParent. The method still reports
                 // success.
-                if (!screen.Equals(currentScreen.DeviceName) || !IsFormOnScreen(form1))
+                if (!screen.Equals(currentScreen.DeviceName) || !IsFormOnScreen(form))
                 {
-                    form1.StartPosition = FormStartPosition.CenterParent;
+                    form.StartPosition = FormStartPosition.CenterParent;
                 }
 
                 isSuccessful = true;
