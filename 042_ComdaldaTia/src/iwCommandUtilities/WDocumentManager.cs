@@ -1942,8 +1942,8 @@ namespace Com.daldaTia.iwCommandUtilities
         {
             string spdelimiter = ".nrl";
 
-            string left1 = FileUtil.GetReplacedString(wDoc.Description, false);
-            string tempFileName = left1 + spdelimiter;
+            string description = FileUtil.GetReplacedString(wDoc.Description, false);
+            string tempFileName = description + spdelimiter;
 
             string fileNameFormat = GetFormatByType(WServerMgr.Instance.Options,
                 IWEnumCaptionFormatType.IW_AttachmentFileNameFormat, string.Empty);
@@ -1952,7 +1952,7 @@ namespace Com.daldaTia.iwCommandUtilities
             {
                 if (!string.IsNullOrEmpty(fileNameFormat))
                 {
-                    //clear left1, when user specify the formatting with doc number. 
+                    //clear description, when user specify the formatting with doc number. 
                     tempFileName =
                         GetFormattedString(wDoc, fileNameFormat,
                             IWEnumCaptionFormatType.IW_AttachmentFileNameFormat) +
@@ -1964,10 +1964,10 @@ namespace Com.daldaTia.iwCommandUtilities
                 // Example: when the full path is 270 long, the description is cut by 270 - 260 + 5
                 // = 15 characters. The cut is skipped when the formatted name does not contain the
                 // description as written.
-                if (absPath.Length >= 255 && tempFileName.Contains(left1))
+                if (absPath.Length >= 255 && tempFileName.Contains(description))
                 {
-                    tempFileName = tempFileName.Replace(left1, left1.Substring(0,
-                        left1.Length - (absPath.Length - WConstants.Commands.MAX_PATH) -
+                    tempFileName = tempFileName.Replace(description, description.Substring(0,
+                        description.Length - (absPath.Length - WConstants.Commands.MAX_PATH) -
                         5)); // .. minor will be added to compensate delete operation of GetReplacedString function
                 }
 
