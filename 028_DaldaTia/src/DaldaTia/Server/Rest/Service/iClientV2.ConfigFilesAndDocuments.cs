@@ -611,13 +611,13 @@ namespace DaldaTia.Server.Rest.Service
                         wDoc.FilePath = args.FilePath;
                     }
 
-                    var args1 = new WFileTransferNotificationArgs()
+                    var afterDownloadArgs = new WFileTransferNotificationArgs()
                     {
                         DocumentProfile = WDocumentProfile.Parse(wDoc),
                         ServerName = WServerMgr.Instance.GetServer(wDoc)?.Display_name,
                         FilePath = wDoc.FilePath
                     };
-                    WPlugInHost.ThisHost?.OnNotify(WPlugInHost.SupportedNotifications.AfterFileDownloaded, args1);
+                    WPlugInHost.ThisHost?.OnNotify(WPlugInHost.SupportedNotifications.AfterFileDownloaded, afterDownloadArgs);
                 }
             }
             // The temp file is always removed; the copy has already been made on success.
