@@ -305,7 +305,7 @@ namespace daldaTia.Utilities
         }
 
         /// <summary>
-        /// Returns "&lt;LOGPIXELSX&gt;x&lt;LOGPIXELSY&gt;", whatever the local names say. For
+        /// Returns "&lt;LOGPIXELSX&gt;x&lt;LOGPIXELSY&gt;". For
         /// example, "96x96" at 100% scaling and "144x144" at 150%.
         /// </summary>
         public static string GetCurrentDPIRatio()
@@ -314,12 +314,12 @@ namespace daldaTia.Utilities
             using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
             {
                 // Without gdi32 (Mono) the Graphics' own resolution stands.
-                int LogicalScreenHeight = (int)g.DpiX, LogicalScreenWidth = (int)g.DpiY;
+                int dpiX = (int)g.DpiX, dpiY = (int)g.DpiY;
                 IntPtr desktop = g.GetHdc();
                 try
                 {
-                    LogicalScreenHeight = NativeMethods.GetDeviceCaps(desktop, NativeMethods.LOGPIXELSX);
-                    LogicalScreenWidth = NativeMethods.GetDeviceCaps(desktop, NativeMethods.LOGPIXELSY);
+                    dpiX = NativeMethods.GetDeviceCaps(desktop, NativeMethods.LOGPIXELSX);
+                    dpiY = NativeMethods.GetDeviceCaps(desktop, NativeMethods.LOGPIXELSY);
                 }
                 catch (EntryPointNotFoundException) { }
                 catch (DllNotFoundException) { }
@@ -328,7 +328,7 @@ namespace daldaTia.Utilities
                     // The HDC must be released before the Graphics object is disposed.
                     g.ReleaseHdc(desktop);
                 }
-                ratio = LogicalScreenHeight.ToString() + "x" + LogicalScreenWidth.ToString();
+                ratio = dpiX.ToString() + "x" + dpiY.ToString();
             }
 
             return ratio;
