@@ -401,9 +401,7 @@ namespace daldaTia.Utilities
         public static bool IsMouseClick(MouseButtons button)
         {
             // True whenever the Left flag is set, even together with other buttons.
-            bool left = (button & MouseButtons.Left) == MouseButtons.Left;
-
-            return left;
+            return (button & MouseButtons.Left) == MouseButtons.Left;
         }
     }
 }

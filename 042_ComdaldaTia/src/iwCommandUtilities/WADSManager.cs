@@ -159,9 +159,7 @@ namespace Com.daldaTia.iwCommandUtilities
             string path = Path.GetDirectoryName(currentfile);
             string filename = Path.GetFileName(currentfile);
             string ext = Path.GetExtension(altStreamName);
-            string altFile = Path.Combine(path, filename + ext);
-
-            return altFile;
+            return Path.Combine(path, filename + ext);
         }
 
         /// <summary>

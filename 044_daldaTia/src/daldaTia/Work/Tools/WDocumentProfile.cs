@@ -305,9 +305,7 @@ namespace daldaTia.Work.Tools
         {
             if (wDoc == null) throw new ArgumentNullException(nameof(wDoc));
 
-            var docProfile = new WDocumentProfile() { WDocument = wDoc };
-
-            return docProfile;
+            return new WDocumentProfile() { WDocument = wDoc };
         };
 
         /// <summary>
