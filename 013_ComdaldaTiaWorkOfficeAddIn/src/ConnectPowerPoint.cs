@@ -559,7 +559,6 @@ public partial class ConnectPowerPoint : IDisposable
         WPlugInHost host = WPlugInHost.ThisHost;
         if (host != null)
         {
-            var a = PowerPointPlugInHost.SupportedActions.OnNewPresentation;
             var e = new WOfficeEventArgs
             {
                 DocumentProfile = doc != null ? WDocumentProfile.Parse(doc) : null,
@@ -567,7 +566,7 @@ public partial class ConnectPowerPoint : IDisposable
                 ServerName = doc?.Server?.Display_name
             };
 
-            host.OnAction(a, e);
+            host.OnAction(PowerPointPlugInHost.SupportedActions.OnNewPresentation, e);
         }
         EndHandlingPresentation(Pres, locked);
 
@@ -693,7 +692,6 @@ public partial class ConnectPowerPoint : IDisposable
         if (host is null)
             return;
 
-        var a = PowerPointPlugInHost.SupportedActions.OnOpenPresentation;
         var e = new WOfficeEventArgs
         {
             DocumentProfile = wDoc != null ? WDocumentProfile.Parse(wDoc) : null,
@@ -701,7 +699,7 @@ public partial class ConnectPowerPoint : IDisposable
             ServerName = wDoc?.Server?.Display_name
         };
 
-        host.OnAction(a, e);
+        host.OnAction(PowerPointPlugInHost.SupportedActions.OnOpenPresentation, e);
     }
 
     private void End_PresentationOpen(Presentation Pres, bool locked)
@@ -972,7 +970,6 @@ public partial class ConnectPowerPoint : IDisposable
         if (host is null)
             return;
 
-        var a = PowerPointPlugInHost.SupportedActions.OnPrint;
         var e = new WOfficeEventArgs
         {
             DocumentProfile = wDoc != null ? WDocumentProfile.Parse(wDoc) : null,
@@ -980,7 +977,7 @@ public partial class ConnectPowerPoint : IDisposable
             ServerName = wDoc?.Server?.Display_name
         };
 
-        host.OnAction(a, e);
+        host.OnAction(PowerPointPlugInHost.SupportedActions.OnPrint, e);
     }
 
     /// <summary>
@@ -1203,14 +1200,13 @@ public partial class ConnectPowerPoint : IDisposable
         if (host is null)
             return;
 
-        var a = PowerPointPlugInHost.SupportedActions.OnSavePresentation;
         var e = new WOfficeEventArgs
         {
             DocumentProfile = wDoc != null ? WDocumentProfile.Parse(wDoc) : null,
             OfficeDocument = Pres,
             ServerName = wDoc?.Server?.Display_name
         };
-        host.OnAction(a, e);
+        host.OnAction(PowerPointPlugInHost.SupportedActions.OnSavePresentation, e);
     }
 
     /// <summary>
@@ -1549,7 +1545,6 @@ public partial class ConnectPowerPoint : IDisposable
         if (host is null)
             return;
 
-        var a = PowerPointPlugInHost.SupportedActions.OnCloseFinal;
         var e = new WOfficeEventArgs
         {
             DocumentProfile = wDoc != null ? WDocumentProfile.Parse(wDoc) : null,
@@ -1557,7 +1552,7 @@ public partial class ConnectPowerPoint : IDisposable
             ServerName = wDoc?.Server?.Display_name
         };
 
-        host.OnAction(a, e);
+        host.OnAction(PowerPointPlugInHost.SupportedActions.OnCloseFinal, e);
     }
 
     /// <summary>
@@ -1645,14 +1640,13 @@ public partial class ConnectPowerPoint : IDisposable
         if (host is null)
             return;
 
-        var a = PowerPointPlugInHost.SupportedActions.OnClosePresentationFinal;
         var e = new WOfficeEventArgs
         {
             DocumentProfile = IsNewPresentation(Pres) || wDoc == null ? null : WDocumentProfile.Parse(wDoc),
             OfficeDocument = Pres
         };
 
-        host.OnAction(a, e);
+        host.OnAction(PowerPointPlugInHost.SupportedActions.OnClosePresentationFinal, e);
     }
 
     private void Application_ProtectedViewWindowOpen(ProtectedViewWindow Pvw)
