@@ -33,8 +33,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
         // ribbon we do not handle
         return string.Empty;
       }
-      string paneTitle = LookupTable[ribbonID];
-      return paneTitle;
+      return LookupTable[ribbonID];
     }
 
     /// <summary>

@@ -161,8 +161,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 return false;
             }
 
-            bool bRet = _aPostSavedFile.ContainsKey(key);
-            return bRet;
+            return _aPostSavedFile.ContainsKey(key);
         }
 
         private void RemoveAddinFromCachedList(IWAddinFile wAddinFile)

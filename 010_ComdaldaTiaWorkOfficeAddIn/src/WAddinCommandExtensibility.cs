@@ -510,8 +510,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 {
                     return null;
                 }
-                IWContextItems contextItems = _commandsManager.ContextItems;
-                return contextItems;
+                return _commandsManager.ContextItems;
             }
         }
 
