@@ -84,13 +84,13 @@ namespace Com.daldaTia.WorkOfficeAddIn
             try
             {
                 //setup baseobject
-                var obj = GetCommandByID(ribbonID, false);
-                if (obj == null)
+                var command = GetCommandByID(ribbonID, false);
+                if (command == null)
                 {
                     return string.Empty;
                 }
-                SetBaseInterface(ref obj, false, false);
-                supertip = obj.Supertip;
+                SetBaseInterface(ref command, false, false);
+                supertip = command.Supertip;
             }
             catch (Exception ex)
             {
@@ -129,13 +129,13 @@ namespace Com.daldaTia.WorkOfficeAddIn
             try
             {
                 //setup baseobject
-                var obj = GetCommandByID(ribbonID, false);
-                if (obj == null)
+                var command = GetCommandByID(ribbonID, false);
+                if (command == null)
                 {
                     return string.Empty;
                 }
-                SetBaseInterface(ref obj, false, false);
-                description = obj.Description;
+                SetBaseInterface(ref command, false, false);
+                description = command.Description;
             }
             catch (Exception ex)
             {
@@ -214,19 +214,19 @@ namespace Com.daldaTia.WorkOfficeAddIn
 #endregion
 
                 //setup baseobject and call GetEnabled()
-                var obj = GetCommandByID(ribbonID, false);
-                if (obj == null)
+                var command = GetCommandByID(ribbonID, false);
+                if (command == null)
                 {
                     // A control with no registered command stays enabled, unlike an empty ID, a
                     // hidden application or an exception, which all return false.
                     return true;
                 }
-                SetBaseInterface(ref obj, false, false);
+                SetBaseInterface(ref command, false, false);
                 // The command's Enabled result depends on the active file, so the file must be set
                 // before Enabled is read.
-                SetActiveFile(obj, null); //always set activeFile before GetEnabled(result & iwAttr)
+                SetActiveFile(command, null); //always set activeFile before GetEnabled(result & iwAttr)
 
-                bRet = obj.Enabled;
+                bRet = command.Enabled;
             }
             catch (Exception ex)
             {
@@ -441,13 +441,13 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 }
 
                 //setup baseobject
-                var obj = GetCommandByID(ribbonID, false);
-                SetBaseInterface(ref obj, false, false);
+                var command = GetCommandByID(ribbonID, false);
+                SetBaseInterface(ref command, false, false);
                 // Visible, like Enabled, is computed against the active file, so the file is set
                 // first.
-                SetActiveFile(obj, null); //always set activeFile before GetEnabled(result & iwAttr)
+                SetActiveFile(command, null); //always set activeFile before GetEnabled(result & iwAttr)
                 
-                bRet = obj != null && obj.Visible;
+                bRet = command != null && command.Visible;
             }
             catch (Exception exp)
             {
@@ -672,28 +672,28 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 return;
             }
 
-            var obj = GetCommandByID("SnapConnectOnDemand", true);
-            if (obj == null)
+            var command = GetCommandByID("SnapConnectOnDemand", true);
+            if (command == null)
             {
                 return;
             }
 
-            obj.IsUIVisible = false;
-            var obj2 = obj as IWRequestServer;//only cloud integrated add-in use it.
-            if (obj2 != null)
+            command.IsUIVisible = false;
+            var requestServer = command as IWRequestServer;//only cloud integrated add-in use it.
+            if (requestServer != null)
             {
-                obj2.daldaTiaServer = server;
+                requestServer.daldaTiaServer = server;
             }
             //setup baseobject
-            SetBaseInterface(ref obj, true, false);
+            SetBaseInterface(ref command, true, false);
 
             bool bRet = false;
             bool bCancel = false;
 
-            bool bHandled = HandleBaseInterface(obj, ref bRet, ref bCancel);
+            bool bHandled = HandleBaseInterface(command, ref bRet, ref bCancel);
             // The global cache is refreshed after the connect, because the preferred server or its
             // state may have changed.
-            UpdateGlobalCache(obj);
+            UpdateGlobalCache(command);
             // The UI is refreshed only when the command handled the request and returned false.
             if (bHandled && bRet==false)
             {
