@@ -93,31 +93,31 @@ namespace Com.daldaTia.WorkOfficeAddIn
             bool bOK = true;
 
             // Closedocument command
-            IWAddinBaseInterface3 baseInterface_1 = _cmdMgr.GetCommandByID("OnCloseDocument");
-            _cmdMgr.SetBaseInterface(ref baseInterface_1);
+            IWAddinBaseInterface3 baseInterface = _cmdMgr.GetCommandByID("OnCloseDocument");
+            _cmdMgr.SetBaseInterface(ref baseInterface);
             // The shared close command is reused between calls, so its close properties and save
             // context items are cleared before the file is set. Otherwise values left by an
             // earlier save or save-as would carry into this release.
-            _cmdMgr.ResetCloseFileProperties(ref baseInterface_1);
-            IWAddinCloseFile closeFileCommand_1 = baseInterface_1 as IWAddinCloseFile;
-            if (closeFileCommand_1 == null)
+            _cmdMgr.ResetCloseFileProperties(ref baseInterface);
+            IWAddinCloseFile closeFileCommand = baseInterface as IWAddinCloseFile;
+            if (closeFileCommand == null)
             {
                 throw new MissingMethodException("IWAddinCloseFile");
             }
-            closeFileCommand_1.ContextItems.RemoveByName("daldaTia.Save.SaveDisposition");
-            closeFileCommand_1.ContextItems.RemoveByName("daldaTia.Save.SaveAsOption");
-            closeFileCommand_1.ActiveFile = wCurrentFile;
-            closeFileCommand_1.FileName = strDocumentBeingClosed;
+            closeFileCommand.ContextItems.RemoveByName("daldaTia.Save.SaveDisposition");
+            closeFileCommand.ContextItems.RemoveByName("daldaTia.Save.SaveAsOption");
+            closeFileCommand.ActiveFile = wCurrentFile;
+            closeFileCommand.FileName = strDocumentBeingClosed;
             // A nonzero result means the close command failed. The global cache is still updated
             // with the command, and the method returns false, skipping the timer and monitor
             // cleanup below.
-            long errNum_1 = closeFileCommand_1.Execute();
-            ExecStatus = closeFileCommand_1.CommandExecuteStatus;
-            if (errNum_1 != 0)
+            long errNum = closeFileCommand.Execute();
+            ExecStatus = closeFileCommand.CommandExecuteStatus;
+            if (errNum != 0)
             {
                 sw.Stop();
 
-                _cmdMgr.UpdateGlobalCache(closeFileCommand_1);
+                _cmdMgr.UpdateGlobalCache(closeFileCommand);
                 Log.Warn("Unable to releaase file " + wCurrentFile.FullName + ".");
                 Log.TraceExit(string.Format(@"Unable to release '{0}', completed in {1} ms.",
                     wCurrentFile.FullName,
@@ -126,23 +126,23 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 return false;
             }
 
-            if (closeFileCommand_1.ReturnWDocument != null && closeFileCommand_1.ReturnWDocument.WDocument != null)
+            if (closeFileCommand.ReturnWDocument != null && closeFileCommand.ReturnWDocument.WDocument != null)
             {
                 // If the returned document is still checked out to the current user, the file is
                 // watched until it closes instead of being moved.
-                if (closeFileCommand_1.ReturnWDocument.WDocument.IsCheckedOut && closeFileCommand_1.ReturnWDocument.WDocument.IsDocumentCheckedOutByMe)
+                if (closeFileCommand.ReturnWDocument.WDocument.IsCheckedOut && closeFileCommand.ReturnWDocument.WDocument.IsDocumentCheckedOutByMe)
                 {
-                    _cmdMgr.MonitorFiles2Close(closeFileCommand_1.ReturnWDocument);
+                    _cmdMgr.MonitorFiles2Close(closeFileCommand.ReturnWDocument);
                 }
-                else if (!closeFileCommand_1.ReturnWDocument.WDocument.IsCheckedOut || String.IsNullOrEmpty(closeFileCommand_1.ReturnWDocument.WDocument.checkout_path) ||
-                    closeFileCommand_1.ActiveFile.ReadOnly || String.IsNullOrEmpty(closeFileCommand_1.ReturnWDocument.WDocument.in_use_by) ||
-                    String.Compare(closeFileCommand_1.ReturnWDocument.WDocument.in_use_by, closeFileCommand_1.ReturnWDocument.WDocument.Server?.LoginUserID, StringComparison.OrdinalIgnoreCase) != 0)
+                else if (!closeFileCommand.ReturnWDocument.WDocument.IsCheckedOut || String.IsNullOrEmpty(closeFileCommand.ReturnWDocument.WDocument.checkout_path) ||
+                    closeFileCommand.ActiveFile.ReadOnly || String.IsNullOrEmpty(closeFileCommand.ReturnWDocument.WDocument.in_use_by) ||
+                    String.Compare(closeFileCommand.ReturnWDocument.WDocument.in_use_by, closeFileCommand.ReturnWDocument.WDocument.Server?.LoginUserID, StringComparison.OrdinalIgnoreCase) != 0)
                 {
                     // The document is not properly checked out to this user here, so the closed
                     // file may sit outside the path the options assign it. It is moved there only
                     // when nothing exists at that path yet, the two paths differ even ignoring
                     // case, and the closed file is neither locked nor open in the application.
-                    string localPath = WDocumentManager.GetDocumentFullPath(closeFileCommand_1.ReturnWDocument.WDocument, _cmdMgr.WOptions, false, false);
+                    string localPath = WDocumentManager.GetDocumentFullPath(closeFileCommand.ReturnWDocument.WDocument, _cmdMgr.WOptions, false, false);
                     if (FileUtil.FileExists(localPath) != 1 && String.Compare(localPath, strDocumentBeingClosed, StringComparison.OrdinalIgnoreCase) != 0 &&
                         !FileUtil.IsInUse(strDocumentBeingClosed) &&
                         BaseOfficeAppPatcher.GetOfficeObjectByFileName(_cmdMgr.Application, strDocumentBeingClosed) == null)
@@ -158,8 +158,8 @@ namespace Com.daldaTia.WorkOfficeAddIn
                         // The document's path and its profile are updated to the new location
                         // before the old attributes are restored, so the profile is written while
                         // the file is still writable.
-                        closeFileCommand_1.ReturnWDocument.WDocument.FilePath = localPath;
-                        WDocProfileManager.WriteDocumentProfile(closeFileCommand_1.ReturnWDocument.WDocument, localPath);
+                        closeFileCommand.ReturnWDocument.WDocument.FilePath = localPath;
+                        WDocProfileManager.WriteDocumentProfile(closeFileCommand.ReturnWDocument.WDocument, localPath);
 
                         File.SetAttributes(localPath, fa);// restore file attribute
 
@@ -210,7 +210,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                         // warning differs depending on whether the server can be reached.
                         bOK = true;
                         //no UI in UnitTest
-                        if (closeFileCommand_1.ContextItems.ObjectByName("daldaTia.UnitTest") == null)
+                        if (closeFileCommand.ContextItems.ObjectByName("daldaTia.UnitTest") == null)
                         {
                             if (server.IsReachable)
                                 iwMessageBox.Show(
@@ -237,10 +237,10 @@ namespace Com.daldaTia.WorkOfficeAddIn
                                     sw.ElapsedMilliseconds));
 
             //Set ActiveFile to NULL, notify application to close file
-            closeFileCommand_1.ActiveFile = null;
+            closeFileCommand.ActiveFile = null;
             // Setting ActiveFile to null before the cache update is what tells the application to
             // go ahead and close the file.
-            _cmdMgr.UpdateGlobalCache(closeFileCommand_1);
+            _cmdMgr.UpdateGlobalCache(closeFileCommand);
 
             _cmdMgr.Check4UpdateWBSView(true);
             Log.TraceExit($@"return: {bOK}");
