@@ -66,8 +66,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
         private const string XL_EXTENSION_PDF = "pdf";
         private const string XL_EXTENSION_XPS = "xps";
         /// <summary>
-        /// Same value as the literal -2147417846 tested in the catch blocks below. Excel returns it
-        /// while busy, and those catches skip logging for it.
+        /// Excel returns it while busy, and the catch blocks below that test for it skip logging.
         /// </summary>
         private const int RPC_E_SERVERCALL_RETRYLATER = -2147417846;
         /// <summary>
@@ -493,7 +492,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
                 // When Excel is busy doing something else, and the automation call from our application happens at that time,
                 // Excel responds with this error code and we should retry after sometime.
-                if(excp.ErrorCode != -2147417846)
+                if(excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
                 {
                     IManWINS.WProdCloudLog.PublishException(IManUL.ExceptionType.FileIO, excp, "GetActiveWorkbook");
                 }
@@ -536,7 +535,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
                 // When xlApp is busy doing something else, and the automation call from our application happens at that time,
                 // the app will respond with this error code and we should retry after sometime.
-                if(excp.ErrorCode != -2147417846)
+                if(excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
                 {
                     IManWINS.WProdCloudLog.PublishException(IManUL.ExceptionType.FileIO, excp, "GetActiveWorkbookFileFormat");
                 }
@@ -1096,7 +1095,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
                 // When Excel is busy doing something else, and the automation call from our application happens at that time,
                 // Excel responds with this error code and we should retry after sometime.
-                if (excp.ErrorCode != -2147417846)
+                if (excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
                 {
                     IManWINS.WProdCloudLog.PublishException(IManUL.ExceptionType.FileIO, excp, "GetWorkbookCount");
                 }
@@ -1197,7 +1196,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
                 //When Excel is busy doing something else, and the automation call from our application happens at that time,
                 //Excel responds with this error code and we should retry after sometime.
-                if (excp.ErrorCode != -2147417846)
+                if (excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
                 {
                     IManWINS.WProdCloudLog.PublishException(IManUL.ExceptionType.FileIO, excp, "GetWorkbookFullName");
                 }
@@ -1307,7 +1306,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
                 // When Excel is busy doing something else, and the automation call from our application happens at that time,
                 // Excel responds with this error code and we should retry after sometime.
-                if (excp.ErrorCode != -2147417846)
+                if (excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
                 {
                     IManWINS.WProdCloudLog.PublishException(IManUL.ExceptionType.FileIO, excp, "IsAnydaldaTiaFiles");
                 }
