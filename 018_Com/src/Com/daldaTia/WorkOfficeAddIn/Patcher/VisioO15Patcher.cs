@@ -482,9 +482,9 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 		#region VISIO2013 open and save		
 		public static string[] GetVisioExtensions(bool b4Save)
 		{
-			// The array length is the format count, 12, so that it lines up with the save-as index
+			// The array length is the format count, so that it lines up with the save-as index
 			// list. The last two slots are null, and callers must allow for them.
-			return new string[12] { VISIO2013EXTENSION_DRAWING, VISIO2013EXTENSION_STENCIL, VISIO2013EXTENSION_TEMPLATE,
+			return new string[VISIO2013FORMATCOUNT] { VISIO2013EXTENSION_DRAWING, VISIO2013EXTENSION_STENCIL, VISIO2013EXTENSION_TEMPLATE,
 				VISIO2013EXTENSION_MACROENABLEDDRAWING, VISIO2013EXTENSION_MACROENABLEDSTENCIL, VISIO2013EXTENSION_MACROENABLEDTEMPLATE,
 				VISIO2013EXTENSION_20032010DRAWING, VISIO2013EXTENSION_2010WEBDRAWING, VISIO2013EXTENSION_20032010STENCIL,
 				VISIO2013EXTENSION_20032010TEMPLATE, null, null};
