@@ -309,17 +309,17 @@ namespace Jaldenex.Worksite.Common.OLELink
 						// Prefers the namespaced linkstream written by Close, then falls back to
 						// an unqualified one.
 						const string xpath = "/im:links/im:linkstream";
-						var node1 = doc.SelectSingleNode(xpath, nmt);
-						if (node1 != null)
+						var linkStreamNode = doc.SelectSingleNode(xpath, nmt);
+						if (linkStreamNode != null)
 						{
-							Stream = node1.InnerText;
+							Stream = linkStreamNode.InnerText;
 						}
 						else
 						{
-							node1 = doc.SelectSingleNode("/links/linkstream");
-							if (node1 != null)
+							linkStreamNode = doc.SelectSingleNode("/links/linkstream");
+							if (linkStreamNode != null)
 							{
-								Stream = node1.InnerText;
+								Stream = linkStreamNode.InnerText;
 							}
 						}
 					}
