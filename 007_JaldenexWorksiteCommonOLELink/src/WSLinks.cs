@@ -21,7 +21,7 @@ namespace Jaldenex.Worksite.Common.OLELink
 		// ReSharper restore InconsistentNaming
 		{
 			var sb = new StringBuilder();
-			string str = "<link location='{0}' id='{1}' version='{2}'/>";
+			string linkElementFormat = "<link location='{0}' id='{1}' version='{2}'/>";
 			// With no links this returns the type name, so callers must check Count first, as
 			// Close does.
 			if (_links.Count == 0)
@@ -31,7 +31,7 @@ namespace Jaldenex.Worksite.Common.OLELink
 			foreach (IWSLink link in _links)
 			{
 				// Values are escaped for the attribute. Example: version true gives version='Y'.
-				sb.Append(String.Format(str, SecurityElement.Escape(link.Location), SecurityElement.Escape(link.ID), link.Version ? "Y" : "N"));
+				sb.Append(String.Format(linkElementFormat, SecurityElement.Escape(link.Location), SecurityElement.Escape(link.ID), link.Version ? "Y" : "N"));
 			}
 			return sb.ToString();
 		}
