@@ -220,13 +220,13 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
                 if (resourceMgr != null)
                 {
-                    object obj = resourceMgr.GetObject(imageID, CultureInfo.CurrentUICulture);
+                    object imageResource = resourceMgr.GetObject(imageID, CultureInfo.CurrentUICulture);
 
-                    if (obj != null)
+                    if (imageResource != null)
                     {
                         Image img;
                         Icon icon;
-                        if ((icon = obj as Icon) != null)
+                        if ((icon = imageResource as Icon) != null)
                         {
                             img = icon.ToBitmap();
                         }
@@ -234,7 +234,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                         {
                             // Anything that is not an Icon is assumed to be a Bitmap; another type
                             // throws and is logged, returning null.
-                            Bitmap bmp = (Bitmap)obj;
+                            Bitmap bmp = (Bitmap)imageResource;
                             bmp.MakeTransparent();
                             img = bmp;
                         }
