@@ -40,7 +40,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
         {
             var retVal = default(IWAddinFiles);
             var tag4Op = default(object);
-            var fu = default(bool);
+            var cancelDefault = default(bool);
             if (contextItems != null)
                 ContextItems.Append(contextItems);
             if (!string.IsNullOrEmpty(fileID))
@@ -59,17 +59,17 @@ namespace Com.daldaTia.WorkOfficeAddIn
             //update the interop commands of the documents
             if (enumOpenType != IWEnumAttemptFileOperation.AttemptFileOperationCheckOut2WriteRW)
             {
-                var glst = new ArrayList
+                var commandList = new ArrayList
                 {
                     string.Format("{0}@{1}", enumOpenType.ToString(),
                         (int)enumOpenType)
                 };
-                ContextItems.Add("daldaTia.CommandList", glst);
+                ContextItems.Add("daldaTia.CommandList", commandList);
             }
 
             // The overload may change enumOpenType through ref, and the caller sees the final
             // value.
-            OpenFromWorkSite(null, uiVisible, ref retVal, ref enumOpenType, ref tag4Op, ref Cancel, ref fu);
+            OpenFromWorkSite(null, uiVisible, ref retVal, ref enumOpenType, ref tag4Op, ref Cancel, ref cancelDefault);
             // The selection is removed so it does not leak into the next command, while the other
             // context items are copied back to the caller's collection.
             ContextItems.RemoveByName("daldaTia.SelectedWObject");
