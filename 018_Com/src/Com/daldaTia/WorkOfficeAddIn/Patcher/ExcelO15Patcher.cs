@@ -2928,8 +2928,8 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 string[] splitDisplayNameHref = oldStream.Split('*');
                 if (splitDisplayNameHref != null && splitDisplayNameHref.Length != 0)
                 {
-                    System.Array links1 = (System.Array)wb.LinkSources(Microsoft.Office.Interop.Excel.XlLink.xlExcelLinks);
-                    System.Array links2 = (System.Array)wb.LinkSources(Microsoft.Office.Interop.Excel.XlLink.xlOLELinks);
+                    System.Array excelLinks = (System.Array)wb.LinkSources(Microsoft.Office.Interop.Excel.XlLink.xlExcelLinks);
+                    System.Array oleLinks = (System.Array)wb.LinkSources(Microsoft.Office.Interop.Excel.XlLink.xlOLELinks);
 
                     foreach (string link in splitDisplayNameHref)
                     {
@@ -2955,9 +2955,9 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                             continue;
 
                         bool ifFound = false;
-                        if (links1 != null && links1.Length > 0)
+                        if (excelLinks != null && excelLinks.Length > 0)
                         {
-                            foreach (object s in links1)
+                            foreach (object s in excelLinks)
                             {
                                 if (IManUL.FileUtil.StringExists(strFullPath, s.ToString()))
                                 {
@@ -2966,9 +2966,9 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                                 }
                             }
                         }
-                        if (!ifFound && links2 != null && links2.Length > 0)
+                        if (!ifFound && oleLinks != null && oleLinks.Length > 0)
                         {
-                            foreach (object s in links2)
+                            foreach (object s in oleLinks)
                             {
                                 if (IManUL.FileUtil.StringExists(strFullPath, s.ToString()))
                                 {
