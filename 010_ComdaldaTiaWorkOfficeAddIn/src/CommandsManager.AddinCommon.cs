@@ -420,7 +420,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             // A file that no longer exists on disk counts as a successful close with nothing to
             // release. This check runs before any cache removal or file lookup.
-            if( 0 == FileUtil.FileExists( strDocumentBeingClosed ) )
+            if( FileUtil.FileExistResult.fileNotExisted == FileUtil.FileExists( strDocumentBeingClosed ) )
             {
                 ExecStatus = IWCommandExecuteStatus.iWCommandStatusSuccess;
                 retStatus = true;

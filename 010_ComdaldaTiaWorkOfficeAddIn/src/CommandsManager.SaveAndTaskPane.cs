@@ -98,7 +98,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 			{
 				// remove from internal list and in the mru list
 				var toClose = enumerator.Current;
-				if (FileUtil.FileExists(toClose.Value) == 1)
+				if (FileUtil.FileExists(toClose.Value) == FileUtil.FileExistResult.fileExisted)
 				{
 					OfficeApplication.CloseFile(toClose.Value);
 					OfficeApplication.RemoveFromFileMRU(toClose.Value, false);
@@ -324,7 +324,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 			}
 
 			// fallback to new impl if the document is still not retrieved/parsed
-			if (oWDocument == null && FileUtil.FileExists(strDocumentFullName) == 1)
+			if (oWDocument == null && FileUtil.FileExists(strDocumentFullName) == FileUtil.FileExistResult.fileExisted)
 				oWDocument = GetOnlineDocument(strDocumentFullName);
 
 			Log.TraceExit($"Return {oWDocument?.ID}.");

@@ -143,7 +143,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                     // when nothing exists at that path yet, the two paths differ even ignoring
                     // case, and the closed file is neither locked nor open in the application.
                     string localPath = WDocumentManager.GetDocumentFullPath(closeFileCommand.ReturnWDocument.WDocument, _cmdMgr.WOptions, false, false);
-                    if (FileUtil.FileExists(localPath) != 1 && String.Compare(localPath, strDocumentBeingClosed, StringComparison.OrdinalIgnoreCase) != 0 &&
+                    if (FileUtil.FileExists(localPath) != FileUtil.FileExistResult.fileExisted && String.Compare(localPath, strDocumentBeingClosed, StringComparison.OrdinalIgnoreCase) != 0 &&
                         !FileUtil.IsInUse(strDocumentBeingClosed) &&
                         BaseOfficeAppPatcher.GetOfficeObjectByFileName(_cmdMgr.Application, strDocumentBeingClosed) == null)
                     {
@@ -183,7 +183,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 string.IsNullOrEmpty(wCurrentFile.WDocument.checkout_location) ||
                 string.IsNullOrEmpty(wCurrentFile.WDocument.checkout_path) ||
                 string.IsNullOrEmpty(wCurrentFile.WDocument.FilePath) ||
-                FileUtil.FileExists(wCurrentFile.WDocument.FilePath) != 1 ||
+                FileUtil.FileExists(wCurrentFile.WDocument.FilePath) != FileUtil.FileExistResult.fileExisted ||
                 FileUtil.IsReadOnly(wCurrentFile.WDocument.FilePath)) // document can NOT be checkin
             {
                 // The document cannot be checked in, so this is not treated as a failure. An error
@@ -319,7 +319,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             if (closeFileCommand.ReturnWDocument != null &&
                 closeFileCommand.ReturnWDocument.WDocument != null &&
                 !closeFileCommand.ReturnWDocument.WDocument.IsCheckedOut &&
-                FileUtil.FileExists(closeFileCommand.ReturnWDocument.WDocument.FilePath) == 1)
+                FileUtil.FileExists(closeFileCommand.ReturnWDocument.WDocument.FilePath) == FileUtil.FileExistResult.fileExisted)
             {
                 FileUtil.ChangeFileAttribute(closeFileCommand.ReturnWDocument.WDocument.FilePath, FileAttributes.ReadOnly);
             }

@@ -836,7 +836,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
         private bool SaveVirtualFileLocally(IWDocument virtualDoc, IWAddinFile wCurrentFile, IExportAsFixedFormatParams exportAsFixedFormatParameters, ref bool Cancel)
         {
             // If virtualDoc.FilePath doesn't exist saving in non-Office applications, AutoCAD and Filebot will throw an exception.
-            bool savedVirtualFileLocally =  FileUtil.FileExists(virtualDoc.FilePath) == 1;
+            bool savedVirtualFileLocally =  FileUtil.FileExists(virtualDoc.FilePath) == FileUtil.FileExistResult.fileExisted;
 
 
             // A local save is skipped only when a file already exists at the virtual path and that
@@ -1216,7 +1216,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
                     // We also should delete if this is a layout document, since we don't track it in the manage_update
                     // checks above
-                    if ((layoutDoc || (keepLatestVersionatLocal && !isDocModified)) && FileUtil.FileExists(origAddinFile.FullName) == 1)
+                    if ((layoutDoc || (keepLatestVersionatLocal && !isDocModified)) && FileUtil.FileExists(origAddinFile.FullName) == FileUtil.FileExistResult.fileExisted)
                     {
                         //If doc is not opened in any application
                         if (!FileUtil.IsInUse(origAddinFile.FullName) && Patcher.BaseOfficeAppPatcher.GetOfficeObjectByFileName(_cmdMgr.Application, origAddinFile.FullName) == null)
@@ -1333,7 +1333,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             }
             else
             {
-                if (FileUtil.FileExists(filePath) == 1 && !IsFileOpened(filePath))
+                if (FileUtil.FileExists(filePath) == FileUtil.FileExistResult.fileExisted && !IsFileOpened(filePath))
                     result = IWEnumFileLockOption.iwReleaseOnUpdate;
             }
             return result;
@@ -1518,7 +1518,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 }
 
                 //if saved locally successfully
-                if (savedVirtualDocLocally || FileUtil.FileExists(virtualDoc.FilePath) == 1)
+                if (savedVirtualDocLocally || FileUtil.FileExists(virtualDoc.FilePath) == FileUtil.FileExistResult.fileExisted)
                 {
                     // This block runs when the save succeeded or when a file is already present at
                     // the virtual path. The profile is written and then restored for that path.

@@ -431,7 +431,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             try
             {
                 // The file must exist locally; otherwise nothing is opened and false is returned.
-                if (global::daldaTia.Utilities.FileUtil.FileExists(addinFile.FullName) == 1)
+                if (global::daldaTia.Utilities.FileUtil.FileExists(addinFile.FullName) == global::daldaTia.Utilities.FileUtil.FileExistResult.fileExisted)
                 {
                     IWDocument iwFile = addinFile.WDocument;
                     if (iwFile != null)

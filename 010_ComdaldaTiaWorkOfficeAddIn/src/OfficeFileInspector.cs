@@ -175,7 +175,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 {
                     // The profile lookup runs only when FileExists returns 1. Any other return
                     // value skips both the profile and the file-size checks.
-                    if (FileUtil.FileExists(fullFileName) == 1)
+                    if (FileUtil.FileExists(fullFileName) == FileUtil.FileExistResult.fileExisted)
                     {
                         wDoc = WDocProfileManager.GetWDocumentFromPath(fullFileName);
                         if (wDoc != null)

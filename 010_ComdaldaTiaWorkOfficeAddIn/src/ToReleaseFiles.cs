@@ -172,7 +172,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
             }
 
             // FileExists reports 1 for an existing file. Any other value is treated as gone.
-            if (FileUtil.FileExists(addinFile?.FullName) == 1)
+            if (FileUtil.FileExists(addinFile?.FullName) == FileUtil.FileExistResult.fileExisted)
             {
                 return false;
             }

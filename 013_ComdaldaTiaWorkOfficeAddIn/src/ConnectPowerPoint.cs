@@ -198,7 +198,7 @@ public partial class ConnectPowerPoint : IDisposable
                 // An entry stays queued only while the file exists, still has a server document
                 // and is valid. The tick keeps refreshing its caption until the after-save, print
                 // or close handlers remove it.
-                if (FileUtil.FileExists(fileFullName) == 1 &&
+                if (FileUtil.FileExists(fileFullName) == FileUtil.FileExistResult.fileExisted &&
                     _wsCmdMgr.GetWDocumentByPath(fileFullName) != null && validDoc)
                 {
                     UpdateWindowCaption(wOfficeDoc?.NativeObject as Presentation);
@@ -899,7 +899,7 @@ public partial class ConnectPowerPoint : IDisposable
         RemoveDocumentFromPostSave(Pres);
         try
         {
-            if (IsNewPresentation(Pres) || FileUtil.FileExists(Pres.FullName) != 1)
+            if (IsNewPresentation(Pres) || FileUtil.FileExists(Pres.FullName) != FileUtil.FileExistResult.fileExisted)
             {
                 Raise_PluginPrintEvent(Pres, null);
                 Log.TraceExit("abort, reason: new presentation or file does not exist");
@@ -1169,7 +1169,7 @@ public partial class ConnectPowerPoint : IDisposable
                 return;
             }
 
-            if (FileUtil.FileExists(Pres.FullName) == 1)
+            if (FileUtil.FileExists(Pres.FullName) == FileUtil.FileExistResult.fileExisted)
             {
                 // The after-save event has arrived, so the post-save entry is no longer needed and
                 // its caption refresh stops.
@@ -2336,7 +2336,7 @@ public partial class ConnectPowerPoint : IDisposable
                     bool bRetry = string.Compare(fileName, BaseOfficeAppPatcher.GetDocumentFullName(_pptThisAddin.Application, null, Pres),
                         StringComparison.OrdinalIgnoreCase) != 0;
 
-                    if (FileUtil.FileExists(fileName) == 1 || _wsCmdMgr.GetWDocumentByPath(fileName) != null)
+                    if (FileUtil.FileExists(fileName) == FileUtil.FileExistResult.fileExisted || _wsCmdMgr.GetWDocumentByPath(fileName) != null)
                     {
                         Log.Debug("Word::SaveDirtyDocuments - Handle Auto versioning");
                         // A failed check-in or a locked entry blocks the close. The exception is

@@ -51,7 +51,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 // The document is expected to be its file path; any other object type gives null
                 // and nothing is copied.
                 string activeDocName = objDocument as String;
-                if (!String.IsNullOrEmpty(activeDocName) && FileUtil.FileExists(activeDocName) == 1)
+                if (!String.IsNullOrEmpty(activeDocName) && FileUtil.FileExists(activeDocName) == FileUtil.FileExistResult.fileExisted)
                 {
                     // Overwrites an existing target file; true is still returned when no copy was
                     // made.

@@ -1810,7 +1810,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     return false;
                 }
                
-                if (IManUL.FileUtil.FileExists(wsFile.FullName) == 1)
+                if (IManUL.FileUtil.FileExists(wsFile.FullName) == IManUL.FileUtil.FileExistResult.fileExisted)
                 {
                     try
                     {
@@ -2476,12 +2476,12 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     }
                 }
 
-                if (it == 0)
+                if (it == IManUL.FileUtil.FileExistResult.fileNotExisted)
                 {
                     it = IManUL.FileUtil.FileExists(newFileName);
                     IManUL.Log.Info(String.Format("New file created at {0}", newFileName));
                 }
-                ret = (it == 1);
+                ret = (it == IManUL.FileUtil.FileExistResult.fileExisted);
                 if (!ret)
                 {
                     // A failed SaveAs may have switched the workbook's format, and this undoes
@@ -2734,7 +2734,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 return false;
             }
 
-            if (IManUL.FileUtil.FileExists(wbook.FullName) == 0)
+            if (IManUL.FileUtil.FileExists(wbook.FullName) == IManUL.FileUtil.FileExistResult.fileNotExisted)
             {
                 return false;
             }
@@ -2839,7 +2839,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             RemoveFromFileMRU(xlApp, filePath);
 
             bool reopenAfterClose = false;
-            if (IManUL.FileUtil.FileExists(filePath) == 1)
+            if (IManUL.FileUtil.FileExists(filePath) == IManUL.FileUtil.FileExistResult.fileExisted)
             {
                 IManUL.FileUtil.DeleteFile(filePath);
             }

@@ -1652,13 +1652,13 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
 				// If the file did not exist before, success depends on it existing now. If it
 				// existed before, nFileExist is already 1 and the result is true.
-				if (nFileExist == 0)
+				if (nFileExist == FileUtil.FileExistResult.fileNotExisted)
 				{
 					nFileExist = FileUtil.FileExists(newFileName);
 					Log.Info(string.Format("New file created at {0}", newFileName));
 				}
 
-				bRet = (nFileExist == 1);
+				bRet = (nFileExist == FileUtil.FileExistResult.fileExisted);
 			}
 			catch (Exception ex)
 			{
@@ -1688,7 +1688,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 				return false;
 			}
 
-			if (FileUtil.FileExists(wsFile.FullName) == 1)
+			if (FileUtil.FileExists(wsFile.FullName) == FileUtil.FileExistResult.fileExisted)
 			{
 				try
 				{
@@ -2069,7 +2069,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 			}
 
 			string filePath = GetPresentationFullName(pptApp, oDocument);
-			if (FileUtil.FileExists(filePath) == 0)
+			if (FileUtil.FileExists(filePath) == FileUtil.FileExistResult.fileNotExisted)
 			{
 				return false;
 			}
@@ -2180,7 +2180,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
 
 			// Delete original file
-			if (FileUtil.FileExists(filePath) == 1)
+			if (FileUtil.FileExists(filePath) == FileUtil.FileExistResult.fileExisted)
 			{
 				FileUtil.DeleteFile(filePath);
 			}

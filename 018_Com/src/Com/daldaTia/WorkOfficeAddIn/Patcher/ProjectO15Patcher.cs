@@ -312,7 +312,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             extensions = ProjectO15Patcher.GetProjectExtensions(true);
 
             string formatID = string.Empty;
-            if (pjApp != null && FileUtil.FileExists(FileFullName) == 1)
+            if (pjApp != null && FileUtil.FileExists(FileFullName) == FileUtil.FileExistResult.fileExisted)
             {
                 // The indexer on the application returns the format ID string that Project detects
                 // for the file, such as "msproject.mpp.12". It is queried only when the file
@@ -1196,12 +1196,12 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 ComUtil.ComRelease(toCloseProject);
             }
 
-            if (preFileExist == 0)
+            if (preFileExist == FileUtil.FileExistResult.fileNotExisted)
             {
                 preFileExist = FileUtil.FileExists(newFileName);
                 Log.Info(String.Format("New file created at {0}", newFileName));
             }
-            bNewFileCreated = (preFileExist == 1);
+            bNewFileCreated = (preFileExist == FileUtil.FileExistResult.fileExisted);
 
             Log.TraceExit(String.Format("SaveDocumentWatchFormatInstalled - {0}: {1}", newFileName, bNewFileCreated ? "succeeded" : "failed"), (Int32)MethodTraceRange.SLOW_RARE);
 
@@ -1269,7 +1269,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                                                                  objExportFormat);
 
                     //As ExportAsFixedFormat not return exporting result, need to check the file exists here.
-                    if (FileUtil.FileExists(exportParams.OutputFileName.ToString()) == 1)
+                    if (FileUtil.FileExists(exportParams.OutputFileName.ToString()) == FileUtil.FileExistResult.fileExisted)
                     {
                         convertSucceeded = true;
                     }

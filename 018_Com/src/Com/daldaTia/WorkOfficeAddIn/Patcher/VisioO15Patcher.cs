@@ -904,13 +904,13 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 			// The existence check is repeated only when the file was absent beforehand. If the
 			// file already existed, the result depends on that earlier value, not on whether this
 			// save wrote anything.
-			if (existingBeforeSaved == 0)
+			if (existingBeforeSaved == FileUtil.FileExistResult.fileNotExisted)
 			{
 				existingBeforeSaved = FileUtil.FileExists(newFileName);
 				Log.Info(string.Format("New file created at {0}", newFileName));
 			}
 
-			retVal = existingBeforeSaved == 1;
+			retVal = existingBeforeSaved == FileUtil.FileExistResult.fileExisted;
 
 			Log.Debug(string.Format("SaveVisioDocumentWatchFormatInstalled - {0}: {1}", newFileName, retVal ? "succeeded" : "failed"), 0);
 			Log.TraceExit(0);
@@ -951,7 +951,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 			{
 				return false;
 			}
-			if (FileUtil.FileExists(doc.FullName) == 0)
+			if (FileUtil.FileExists(doc.FullName) == FileUtil.FileExistResult.fileNotExisted)
 			{
 				return false;
 			}
@@ -1012,7 +1012,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 			// The old file is deleted only after the add-in file and the profile point at the new
 			// name. If the save produced no new name, the method has already returned, so the
 			// source file is never deleted in that case.
-			if (FileUtil.FileExists(oldFullName) == 1)
+			if (FileUtil.FileExists(oldFullName) == FileUtil.FileExistResult.fileExisted)
 			{
 				FileUtil.DeleteFile(oldFullName);
 			}
@@ -1115,7 +1115,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 					   exportAsFixedFormatVisioParams.UseISO19005_1, Type.Missing);
 				// Success is judged only by whether the output file exists afterwards, not by any
 				// return value from the export.
-				if (FileUtil.FileExists(outputFileName) == 1)
+				if (FileUtil.FileExists(outputFileName) == FileUtil.FileExistResult.fileExisted)
 				{
 					retVal = true;
 				}

@@ -130,7 +130,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
                     // Only unsaved or missing-on-disk documents get a generated name. A saved
                     // document that exists keeps its real FullName.
-                    if (string.IsNullOrEmpty(document.Path) || FileUtil.FileExists(fileFullName) == 0)
+                    if (string.IsNullOrEmpty(document.Path) || FileUtil.FileExists(fileFullName) == FileUtil.FileExistResult.fileNotExisted)
                     {
                         string iMTempFolderPath = SysWorkFolder.DocumentRoot;
                         Paragraphs paragraphs = document.Paragraphs;
@@ -2668,12 +2668,12 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     }
                 }
             }
-            if (fileExt == 0)
+            if (fileExt == FileUtil.FileExistResult.fileNotExisted)
             {
                 fileExt = FileUtil.FileExists(newFileName);
                 Log.Info(string.Format("New file created at {0}", newFileName));
             }
-            bool bRet = fileExt == 1;
+            bool bRet = fileExt == FileUtil.FileExistResult.fileExisted;
             Log.Debug(string.Format("NewFileName : {0} , return : {1}", newFileName, bRet ? "succeeded" : "failed"));
             Log.TraceExit();
             return bRet;
@@ -2737,7 +2737,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 return false;
             }
 
-            if (FileUtil.FileExists(wsFile.FullName) == 1)
+            if (FileUtil.FileExists(wsFile.FullName) == FileUtil.FileExistResult.fileExisted)
             {
                 try
                 {
@@ -2756,7 +2756,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                             iwMessageBox.Show(LocalizableResources.IDS_NOTAPICTURE, LocalizableResources._DALDATIA_NORMAL, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         }
 
-                        if (FileUtil.FileExists(wsFile.FullName) == 1)
+                        if (FileUtil.FileExists(wsFile.FullName) == FileUtil.FileExistResult.fileExisted)
                         {
                             if (FileUtil.IsReadOnly(wsFile.FullName))
                             {
@@ -2842,7 +2842,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
             bool bOldConfirmConversionsSetting = oWDocOptions.ConfirmConversions;
 
-            if (FileUtil.FileExists(wsFile.FullName) == 1)
+            if (FileUtil.FileExists(wsFile.FullName) == FileUtil.FileExistResult.fileExisted)
             {
                 try
                 {
@@ -3163,7 +3163,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
             object oMissing = Type.Missing;
 
-            if (FileUtil.FileExists(wsFile.FullName) == 0)
+            if (FileUtil.FileExists(wsFile.FullName) == FileUtil.FileExistResult.fileNotExisted)
             {
                 iwMessageBox.Show(string.Format(LocalizableResources.IDB_FILE_NOT_EXIST, wsFile.FullName), LocalizableResources._DALDATIA_NORMAL, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 Log.TraceExit();
@@ -3620,7 +3620,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 return false;
             }
 
-            if (FileUtil.FileExists(document.FullName) == 0)
+            if (FileUtil.FileExists(document.FullName) == FileUtil.FileExistResult.fileNotExisted)
             {
                 return false;
             }
@@ -3670,7 +3670,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             // does not keep pointing to a missing file.
             RemoveFromFileMRU(wdApp, originalPath);
 
-            if (FileUtil.FileExists(originalPath) == 1)
+            if (FileUtil.FileExists(originalPath) == FileUtil.FileExistResult.fileExisted)
             {
                 FileUtil.DeleteFile(originalPath);
             }
