@@ -2428,7 +2428,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             }
             // Checked before saving, so a target that already existed counts as success without a
             // second check.
-            int it = IManUL.FileUtil.FileExists(newFileName);
+            int fileExistResult = IManUL.FileUtil.FileExists(newFileName);
             string oldFileName;
 
             try
@@ -2476,12 +2476,12 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     }
                 }
 
-                if (it == IManUL.FileUtil.FileExistResult.fileNotExisted)
+                if (fileExistResult == IManUL.FileUtil.FileExistResult.fileNotExisted)
                 {
-                    it = IManUL.FileUtil.FileExists(newFileName);
+                    fileExistResult = IManUL.FileUtil.FileExists(newFileName);
                     IManUL.Log.Info(String.Format("New file created at {0}", newFileName));
                 }
-                ret = (it == IManUL.FileUtil.FileExistResult.fileExisted);
+                ret = (fileExistResult == IManUL.FileUtil.FileExistResult.fileExisted);
                 if (!ret)
                 {
                     // A failed SaveAs may have switched the workbook's format, and this undoes

@@ -2584,7 +2584,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
             // Existence is read before saving. When the file was already there, the result below
             // stays true even if this save fails.
-            int fileExt = FileUtil.FileExists(newFileName);
+            int fileExistResult = FileUtil.FileExists(newFileName);
             if (newFileName.Length > 255)
             {
                 Log.Debug("*** New file name is longer than 255 characters, aborting.");
@@ -2668,12 +2668,12 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     }
                 }
             }
-            if (fileExt == FileUtil.FileExistResult.fileNotExisted)
+            if (fileExistResult == FileUtil.FileExistResult.fileNotExisted)
             {
-                fileExt = FileUtil.FileExists(newFileName);
+                fileExistResult = FileUtil.FileExists(newFileName);
                 Log.Info(string.Format("New file created at {0}", newFileName));
             }
-            bool bRet = fileExt == FileUtil.FileExistResult.fileExisted;
+            bool bRet = fileExistResult == FileUtil.FileExistResult.fileExisted;
             Log.Debug(string.Format("NewFileName : {0} , return : {1}", newFileName, bRet ? "succeeded" : "failed"));
             Log.TraceExit();
             return bRet;
