@@ -538,7 +538,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 		internal static bool IsAnyCheckedoutdaldaTiaFiles(Microsoft.Office.Interop.Visio.Application visioApp)
 		{
 			Log.TraceEnter(0);
-			bool flag = false;
+			bool foundCheckedOutFile = false;
 
 			try
 			{
@@ -549,7 +549,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 						bool isReadOnly = IsFileReadOnly(document);
 						if (BaseOfficeAppPatcher.IsNewOrCheckedoutiManFile(document.FullName, isReadOnly, document.Saved))
 						{
-							flag = true;
+							foundCheckedOutFile = true;
 							break;
 						}
 					}
@@ -559,8 +559,8 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 			{
 				WProdCloudLog.PublishException(global::daldaTia.Utilities.ExceptionType.Trace, ex, "IsAnydaldaTiaFiles");
 			}
-			Log.TraceExit(string.Format("return : {0}", flag), 0);
-			return flag;
+			Log.TraceExit(string.Format("return : {0}", foundCheckedOutFile), 0);
+			return foundCheckedOutFile;
 		}
 
 		internal static object GetWrapCommandManager(Microsoft.Office.Interop.Visio.Application visioApp)
