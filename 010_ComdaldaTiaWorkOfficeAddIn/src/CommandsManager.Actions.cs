@@ -379,7 +379,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
         /// </summary>
         private void OnAction(string ID)
         {
-            IWEnumAttemptFileOperation op = 0;
+            IWEnumAttemptFileOperation op = IWEnumAttemptFileOperation.iwAttemptOpsUnknown;
             bool bDummy = true;
             OnAction(ID, string.Empty, true, ref op, out _, out _, ref bDummy);
         }

@@ -122,7 +122,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             // Zero is treated as "not specified" and becomes the default check-out type. A given
             // type is passed to a hidden UI through the context instead.
-            if (enumOpenType == 0)
+            if (enumOpenType == IWEnumAttemptFileOperation.iwAttemptOpsUnknown)
                 enumOpenType = IWEnumAttemptFileOperation.
                     AttemptFileOperationCheckOut2WriteRW;
             else
@@ -531,7 +531,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             // A zero open type is resolved from the file's read-only state before the read-only
             // downgrade below, so a read-only file never opens for check-out.
-            if (openType == 0 && BaseOfficeAppPatcher.IsFileReadOnly(Application, strFilePath))
+            if (openType == IWEnumAttemptFileOperation.iwAttemptOpsUnknown && BaseOfficeAppPatcher.IsFileReadOnly(Application, strFilePath))
                 openType = IWEnumAttemptFileOperation.AttemptFileOperationViewOrEditOnly;
 
             // if the document update DOCN or the doc is read-only, it will be opened in view mode.
