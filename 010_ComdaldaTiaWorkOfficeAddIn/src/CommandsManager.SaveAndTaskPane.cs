@@ -499,7 +499,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 			// A reconnect is attempted only when token refresh is allowed and the last reachable
 			// status is nonzero. With refreshToken false, a server that is not yet connected
 			// always reports false.
-			if (refreshToken && imanServer.LastReachableStatus != 0)
+			if (refreshToken && imanServer.LastReachableStatus != IWServerReachableStatus.NotReachable)
 				SnapConnect(imanServer);
 
 			return refreshToken && imanServer.IsConnected == IWEnumConnectionMode.IW_CONNECTION_MODE_CLOUD;
