@@ -266,8 +266,8 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 //Post Operation
                 if (objCompDoc != null)
                 {
-                    string _strCDocPath = BaseOfficeAppPatcher.GetDocumentFullName(Application, WOptions, objCompDoc);
-                    UpdateWindowCaption(objCompDoc, _strCDocPath);
+                    string compareDocPath = BaseOfficeAppPatcher.GetDocumentFullName(Application, WOptions, objCompDoc);
+                    UpdateWindowCaption(objCompDoc, compareDocPath);
                     ComUtil.ComRelease(objCompDoc);
                 }
             }

@@ -262,24 +262,24 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 case Microsoft.Office.Interop.Excel.XlFileFormat.xlTextPrinter:
                 case Microsoft.Office.Interop.Excel.XlFileFormat.xlUnicodeText:
                     {
-                        DialogResult _res = DialogResult.OK;
+                        DialogResult warningResult = DialogResult.OK;
                         // The first prompt gives a general warning about features lost in this
                         // format. Cancel aborts the save.
                         if (visible)
                         {
-                            _res = IManWINS.iwMessageBox.Show(IManCommon.Properties.LocalizableResources.XL_NONNATIVE_FORMAT_WARNING1.Replace(@"\n", Environment.NewLine).Replace(@"\r", "\r"),
+                            warningResult = IManWINS.iwMessageBox.Show(IManCommon.Properties.LocalizableResources.XL_NONNATIVE_FORMAT_WARNING1.Replace(@"\n", Environment.NewLine).Replace(@"\r", "\r"),
                                                                   IManCommon.Properties.LocalizableResources.CAPTION_WORKSITE_OFFICE_INTEGRATION, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
                         }
-                        if (_res == DialogResult.Cancel)
+                        if (warningResult == DialogResult.Cancel)
                         {
                             return true;
                         }
-                        XlFileFormat _type = (Microsoft.Office.Interop.Excel.XlFileFormat)FileSaveAsType;
+                        XlFileFormat saveAsFormat = (Microsoft.Office.Interop.Excel.XlFileFormat)FileSaveAsType;
                         string typeDisc = String.Empty;
                         // Maps the format to a display name for the second prompt. xlCSVWindows
                         // reuses the plain CSV text, and xlTextWindows reuses the plain text
                         // wording.
-                        switch (_type)
+                        switch (saveAsFormat)
                         {
                             case Microsoft.Office.Interop.Excel.XlFileFormat.xlCurrentPlatformText:
                                 typeDisc = IManCommon.Properties.LocalizableResources.XL_TEXT;
@@ -321,15 +321,15 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
                         // Defaults to Yes so that a hidden run keeps the save. The visible prompt
                         // defaults to No (Button2), so pressing Enter cancels.
-                        _res = DialogResult.Yes;
+                        warningResult = DialogResult.Yes;
                         if (visible)
                         {
-                            _res = IManWINS.iwMessageBox.Show(String.Format(IManCommon.Properties.LocalizableResources.XL_NONNATIVE_FORMAT_WARNING2,
+                            warningResult = IManWINS.iwMessageBox.Show(String.Format(IManCommon.Properties.LocalizableResources.XL_NONNATIVE_FORMAT_WARNING2,
                                                                     strFileName, typeDisc).Replace(@"\n", Environment.NewLine).Replace(@"\r", "\r"),
                                                                 IManCommon.Properties.LocalizableResources.CAPTION_WORKSITE_OFFICE_INTEGRATION, MessageBoxButtons.YesNo,
                                                                 MessageBoxIcon.Information, MessageBoxDefaultButton.Button2);
                         }
-                        if (_res == DialogResult.No)
+                        if (warningResult == DialogResult.No)
                         {
                             return true;
                         }

@@ -1463,14 +1463,14 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 			bool bRet = false;
 			// The count taken before the command and the comparison after it both use
 			// Presentations only.
-			int _iCount = GetPresentationCount(pptApp, false, false, string.Empty);
+			int countBefore = GetPresentationCount(pptApp, false, false, string.Empty);
 
 			try
 			{
 				// FileOpen runs PowerPoint's own dialog. Success means the presentation count
 				// grew, so cancelling the dialog returns false.
 				pptApp.CommandBars.ExecuteMso("FileOpen");
-				if (pptApp.Presentations.Count > _iCount)
+				if (pptApp.Presentations.Count > countBefore)
 				{
 					bRet = true;
 				}
