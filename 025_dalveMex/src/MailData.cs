@@ -80,8 +80,8 @@ namespace dalveMex
 		/// </summary>
 		public static string GetRecipientsList(MailItem oMailItem, Interop.MIVONOR.IMAPIExSession oMXSession, string DefaultStoreOwnerSmtpAddress, string ignoreEmailAddress)
 		{
-			string str1 = string.Empty;
-			bool flag = false;
+			string recipientsList = string.Empty;
+			bool loggedOnHere = false;
 			try
 			{
 				Log.Info("GetRecipientsLists - OOM begin");
@@ -91,44 +91,44 @@ namespace dalveMex
 				}
 				else
 				{
-					int num1 = ConfigFileReader.MaxRecipientsForSuggestion;
-					List<string> stringList = new List<string>();
-					Dictionary<string, string> dictionary1 = new Dictionary<string, string>();
-					Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
+					int maxRecipients = ConfigFileReader.MaxRecipientsForSuggestion;
+					List<string> addresses = new List<string>();
+					Dictionary<string, string> toAddresses = new Dictionary<string, string>();
+					Dictionary<string, string> ccAddresses = new Dictionary<string, string>();
 					if (string.IsNullOrEmpty(DefaultStoreOwnerSmtpAddress))
 					{
 						Log.Info("GetRecipientsLists - DefaultStoreOwnerSmtpAddress is empty");
 					}
 					else
 					{
-						string lowerInvariant = DefaultStoreOwnerSmtpAddress.ToLowerInvariant();
-						string str2 = string.Empty;
-						int num2 = lowerInvariant.IndexOf('@');
-						if (num2 > 0)
-							str2 = lowerInvariant.Substring(num2 + 1);
-						if (string.IsNullOrEmpty(str2))
+						string ownerAddress = DefaultStoreOwnerSmtpAddress.ToLowerInvariant();
+						string currentUserDomain = string.Empty;
+						int atIndex = ownerAddress.IndexOf('@');
+						if (atIndex > 0)
+							currentUserDomain = ownerAddress.Substring(atIndex + 1);
+						if (string.IsNullOrEmpty(currentUserDomain))
 						{
 							Log.Info("GetRecipientsLists - CurrentUserDomain is Empty");
 						}
 						else
 						{
-							string str3 = MailData.GetSenderSmtpAddres(oMailItem);
-							if (!string.IsNullOrEmpty(str3))
+							string senderAddress = MailData.GetSenderSmtpAddres(oMailItem);
+							if (!string.IsNullOrEmpty(senderAddress))
 							{
-								str3 = str3.ToLowerInvariant();
+								senderAddress = senderAddress.ToLowerInvariant();
 								// A sender outside the user's domain counts as external; an
 								// internal sender other than the user is queued with its SMTP
 								// address as value so it skips name resolution later.
-								if (!str3.EndsWith(str2))
-									stringList.Add(str3);
-								else if (string.Compare(str3, lowerInvariant, true, System.Globalization.CultureInfo.InvariantCulture) != 0)
-									dictionary1.Add(str3, str3);
+								if (!senderAddress.EndsWith(currentUserDomain))
+									addresses.Add(senderAddress);
+								else if (string.Compare(senderAddress, ownerAddress, true, System.Globalization.CultureInfo.InvariantCulture) != 0)
+									toAddresses.Add(senderAddress, senderAddress);
 							}
 							else
 								Log.Info("GetRecipientsLists - SenderSMTPAddress got it");
 							// If the cap is one and the sender already filled it, recipients are
 							// not read at all.
-							if (stringList.Count == num1)
+							if (addresses.Count == maxRecipients)
 							{
 								Log.Info("GetRecipientsLists - 2");
 							}
@@ -152,7 +152,7 @@ namespace dalveMex
 											{
 												// Stops once either the external list or the
 												// combined internal maps reach the cap.
-												if (stringList.Count >= num1 || dictionary1.Count + dictionary2.Count >= num1)
+												if (addresses.Count >= maxRecipients || toAddresses.Count + ccAddresses.Count >= maxRecipients)
 													break;
 												// Type 3 is skipped; only types 1 and 2 are stored,
 												// into the To and Cc maps respectively.
@@ -166,33 +166,33 @@ namespace dalveMex
 													{
 														if (!string.IsNullOrEmpty(recipient.Address))
 														{
-															string lowerInvariant2 = recipient.Address.ToLowerInvariant();
-															if (1 == recipient.Type && !Enumerable.Contains<string>(dictionary1.Keys, lowerInvariant2))
-																dictionary1.Add(lowerInvariant2, string.Empty);
-															else if (2 == recipient.Type && !Enumerable.Contains<string>(dictionary2.Keys, lowerInvariant2))
-																dictionary2.Add(lowerInvariant2, string.Empty);
+															string exchangeAddress = recipient.Address.ToLowerInvariant();
+															if (1 == recipient.Type && !Enumerable.Contains<string>(toAddresses.Keys, exchangeAddress))
+																toAddresses.Add(exchangeAddress, string.Empty);
+															else if (2 == recipient.Type && !Enumerable.Contains<string>(ccAddresses.Keys, exchangeAddress))
+																ccAddresses.Add(exchangeAddress, string.Empty);
 														}
 													}
 													else
 													{
 														address = recipient.Address;
-														if (!string.IsNullOrEmpty(address) && string.Compare(address, DefaultStoreOwnerSmtpAddress, true, System.Globalization.CultureInfo.InvariantCulture) != 0 && (!MailData.IsSubDomainEmailAddress(address) && string.Compare(address, str3, true, System.Globalization.CultureInfo.InvariantCulture) != 0))
+														if (!string.IsNullOrEmpty(address) && string.Compare(address, DefaultStoreOwnerSmtpAddress, true, System.Globalization.CultureInfo.InvariantCulture) != 0 && (!MailData.IsSubDomainEmailAddress(address) && string.Compare(address, senderAddress, true, System.Globalization.CultureInfo.InvariantCulture) != 0))
 														{
 															// Addresses in the user's domain, or without '@',
 															// are treated as internal; anything else is
 															// external.
-															if (address.EndsWith(str2) || !address.Contains("@"))
+															if (address.EndsWith(currentUserDomain) || !address.Contains("@"))
 															{
-																if (dictionary1.Count + dictionary2.Count < num1)
+																if (toAddresses.Count + ccAddresses.Count < maxRecipients)
 																{
-																	if (1 == recipient.Type && !Enumerable.Contains<string>(dictionary1.Keys, address))
-																		dictionary1.Add(address, address);
-																	else if (2 == recipient.Type && !Enumerable.Contains<string>(dictionary2.Keys, address))
-																		dictionary2.Add(address, address);
+																	if (1 == recipient.Type && !Enumerable.Contains<string>(toAddresses.Keys, address))
+																		toAddresses.Add(address, address);
+																	else if (2 == recipient.Type && !Enumerable.Contains<string>(ccAddresses.Keys, address))
+																		ccAddresses.Add(address, address);
 																}
 															}
-															else if (!stringList.Contains(address))
-																stringList.Add(address);
+															else if (!addresses.Contains(address))
+																addresses.Add(address);
 														}
 													}
 												}
@@ -204,9 +204,9 @@ namespace dalveMex
 										}
 									}
 									Log.Debug("GetRecipientsLists - Read Internal recipients");
-									foreach (KeyValuePair<string, string> keyValuePair in dictionary1)
+									foreach (KeyValuePair<string, string> keyValuePair in toAddresses)
 									{
-										if (stringList.Count >= num1)
+										if (addresses.Count >= maxRecipients)
 										{
 											break;
 										}
@@ -214,63 +214,63 @@ namespace dalveMex
 										// taken as is; only empty-valued entries go through MAPI
 										// resolution.
 										if (!string.IsNullOrEmpty(keyValuePair.Value) && keyValuePair.Value.Contains("@"))
-											stringList.Add(keyValuePair.Key);
+											addresses.Add(keyValuePair.Key);
 										else
 										{
 											// A MAPI session is opened only when one is needed and
-											// none was passed in; the flag makes sure only a
+											// none was passed in; loggedOnHere makes sure only a
 											// session opened here is logged off.
 											if (oMXSession == null)
 											{
 												oMXSession = ObjectsCreator2.CreateMAPISession();
 												oMXSession?.Logon(null, null, true);
-												flag = true;
+												loggedOnHere = true;
 											}
-											Interop.MIVONOR.IMAPIExAddressEntry imapiExAddressEntry = oMXSession.SafeAddressBookResolveName(keyValuePair.Key);
+											Interop.MIVONOR.IMAPIExAddressEntry addressEntry = oMXSession.SafeAddressBookResolveName(keyValuePair.Key);
 											Log.Debug("GetRecipientsLists - To ResolveName done");
-											string str4 = string.Empty;
-											if (imapiExAddressEntry != null && !string.IsNullOrEmpty(imapiExAddressEntry.SmtpAddress))
-												str4 = imapiExAddressEntry.SmtpAddress;
+											string resolvedAddress = string.Empty;
+											if (addressEntry != null && !string.IsNullOrEmpty(addressEntry.SmtpAddress))
+												resolvedAddress = addressEntry.SmtpAddress;
 											// The resolved address is dropped when it is the
 											// user's own address or already listed.
-											if (!string.IsNullOrEmpty(str4) && string.Compare(str4, lowerInvariant, true, System.Globalization.CultureInfo.InvariantCulture) != 0 && !stringList.Contains(imapiExAddressEntry.SmtpAddress))
-												stringList.Add(imapiExAddressEntry.SmtpAddress);
+											if (!string.IsNullOrEmpty(resolvedAddress) && string.Compare(resolvedAddress, ownerAddress, true, System.Globalization.CultureInfo.InvariantCulture) != 0 && !addresses.Contains(addressEntry.SmtpAddress))
+												addresses.Add(addressEntry.SmtpAddress);
 										}
 									}
-									foreach (KeyValuePair<string, string> keyValuePair in dictionary2)
+									foreach (KeyValuePair<string, string> keyValuePair in ccAddresses)
 									{
-										if (stringList.Count >= num1)
+										if (addresses.Count >= maxRecipients)
 											break;
 										if (!string.IsNullOrEmpty(keyValuePair.Value) && keyValuePair.Value.Contains("@"))
-											stringList.Add(keyValuePair.Key);
+											addresses.Add(keyValuePair.Key);
 										else
 										{
 											if (oMXSession == null)
 											{
 												oMXSession = ObjectsCreator2.CreateMAPISession();
 												oMXSession?.Logon(null, null, true);
-												flag = true;
+												loggedOnHere = true;
 											}
-											Interop.MIVONOR.IMAPIExAddressEntry imapiExAddressEntry = oMXSession.SafeAddressBookResolveName(keyValuePair.Key);
+											Interop.MIVONOR.IMAPIExAddressEntry addressEntry = oMXSession.SafeAddressBookResolveName(keyValuePair.Key);
 											Log.Debug("GetRecipientsLists - CC ResolveName done");
-											string str4 = string.Empty;
-											if (imapiExAddressEntry != null && !string.IsNullOrEmpty(imapiExAddressEntry.SmtpAddress))
-												str4 = imapiExAddressEntry.SmtpAddress;
-											if (!string.IsNullOrEmpty(str4) && string.Compare(str4, lowerInvariant, true, System.Globalization.CultureInfo.InvariantCulture) != 0 && !stringList.Contains(imapiExAddressEntry.SmtpAddress))
-												stringList.Add(imapiExAddressEntry.SmtpAddress);
+											string resolvedAddress = string.Empty;
+											if (addressEntry != null && !string.IsNullOrEmpty(addressEntry.SmtpAddress))
+												resolvedAddress = addressEntry.SmtpAddress;
+											if (!string.IsNullOrEmpty(resolvedAddress) && string.Compare(resolvedAddress, ownerAddress, true, System.Globalization.CultureInfo.InvariantCulture) != 0 && !addresses.Contains(addressEntry.SmtpAddress))
+												addresses.Add(addressEntry.SmtpAddress);
 										}
 									}
 									StringBuilder stringBuilder = new StringBuilder();
-									foreach (string str5 in stringList)
+									foreach (string actor in addresses)
 									{
 										if (stringBuilder.Length > 0)
 											stringBuilder.Append(";");
-										stringBuilder.Append(str5);
+										stringBuilder.Append(actor);
 									}
-									str1 = stringBuilder.ToString();
+									recipientsList = stringBuilder.ToString();
 									// Logoff runs only on the success path; an exception before
 									// this point leaves a session opened here logged on.
-									if (flag)
+									if (loggedOnHere)
 										oMXSession?.Logoff();
 								}
 							}
@@ -285,9 +285,9 @@ namespace dalveMex
 			// Removes every occurrence of the ignored address from the joined text but leaves its
 			// separators behind.
 			if (!string.IsNullOrEmpty(ignoreEmailAddress) && ignoreEmailAddress.Length > 0)
-				str1 = str1.Replace(ignoreEmailAddress, "");
-			Log.Debug("GetRecipientsLists Actors - " + str1);
-			return str1;
+				recipientsList = recipientsList.Replace(ignoreEmailAddress, "");
+			Log.Debug("GetRecipientsLists Actors - " + recipientsList);
+			return recipientsList;
 		}
 
 		/// <summary>
@@ -297,30 +297,30 @@ namespace dalveMex
 		/// </summary>
 		public static string GetRecipientsList(Interop.MIVONOR.MAPIExMessage oMapiExMsg, List<string> RegisteredDomains, string m_sCurrentUser)
 		{
-			string str1 = "";
-			string str2 = "";
-			StringBuilder stringBuilder = new StringBuilder();
-			int num = ConfigFileReader.MaxRecipientsForSuggestion;
+			string actors = "";
+			string currentUser = "";
+			StringBuilder domains = new StringBuilder();
+			int maxRecipients = ConfigFileReader.MaxRecipientsForSuggestion;
 			Log.Info("GetRecipientsLists begin");
 			if (RegisteredDomains == null || oMapiExMsg == null)
-				return str1;
-			str2 = m_sCurrentUser;
+				return actors;
+			currentUser = m_sCurrentUser;
 			int index = 0;
-			foreach (string str3 in RegisteredDomains)
+			foreach (string domain in RegisteredDomains)
 			{
 				if (index++ > 0)
-					stringBuilder.Append(";");
-				stringBuilder.Append(str3);
+					domains.Append(";");
+				domains.Append(domain);
 			}
 			try
 			{
-				str1 = oMapiExMsg.GetActors(num, str2, stringBuilder.ToString());
+				actors = oMapiExMsg.GetActors(maxRecipients, currentUser, domains.ToString());
 			}
 			catch (System.Exception ex)
 			{
-				Log.Warn(string.Format("Error encountered in MAPIExMessage.GetActors({0}, {1}, {2}), reason: {3}", num, str2, stringBuilder.ToString(), ex.Message));
+				Log.Warn(string.Format("Error encountered in MAPIExMessage.GetActors({0}, {1}, {2}), reason: {3}", maxRecipients, currentUser, domains.ToString(), ex.Message));
 			}
-			return str1;
+			return actors;
 		}
 
 		/// <summary>
@@ -330,22 +330,22 @@ namespace dalveMex
 		/// </summary>
 		private static string GetSenderSmtpAddres(MailItem oMailItem)
 		{
-			string str1 = string.Empty;
-			string str2 = "http://schemas.microsoft.com/mapi/proptag/0x39FE001F";
+			string senderAddress = string.Empty;
+			string smtpAddressProperty = "http://schemas.microsoft.com/mapi/proptag/0x39FE001F";
 			try
 			{
 				if (!oMailItem.Sent)
 				{
 					Account sendUsingAccount = oMailItem.SendUsingAccount;
 					if (sendUsingAccount != null)
-						str1 = sendUsingAccount.SmtpAddress;
+						senderAddress = sendUsingAccount.SmtpAddress;
 				}
-				if (string.IsNullOrEmpty(str1))
+				if (string.IsNullOrEmpty(senderAddress))
 				{
 					if (oMailItem.SenderEmailType != null)
 					{
 						if (oMailItem.SenderEmailType.ToLowerInvariant() != "ex")
-							str1 = oMailItem.SenderEmailAddress;
+							senderAddress = oMailItem.SenderEmailAddress;
 					}
 					AddressEntry sender = oMailItem.Sender;
 					if (sender == null)
@@ -361,12 +361,12 @@ namespace dalveMex
 						{
 							ExchangeUser exchangeUser = sender.GetExchangeUser();
 							if (exchangeUser != null)
-								str1 = exchangeUser.PrimarySmtpAddress;
+								senderAddress = exchangeUser.PrimarySmtpAddress;
 						}
 						else
 						{
 							PropertyAccessor propertyAccessor = sender.PropertyAccessor;
-							str1 = (propertyAccessor != null ? propertyAccessor.GetProperty(str2) : null) as string;
+							senderAddress = (propertyAccessor != null ? propertyAccessor.GetProperty(smtpAddressProperty) : null) as string;
 						}
 					}
 				}
@@ -375,7 +375,7 @@ namespace dalveMex
 			{
 				WProdCloudLog.PublishException(ExceptionType.FATAL, ex, ex?.ToString());
 			}
-			return str1;
+			return senderAddress;
 		}
 
 		/// <summary>
@@ -384,17 +384,17 @@ namespace dalveMex
 		/// </summary>
 		public static bool IsSubDomainEmailAddress(string sEmailAddress)
 		{
-			bool flag = false;
+			bool isSubDomain = false;
 			sEmailAddress = sEmailAddress.Trim();
-			foreach (string allEmailDomain in ServerSettings.AllEmailDomains)
+			foreach (string emailDomain in ServerSettings.AllEmailDomains)
 			{
-				if (sEmailAddress.EndsWith(allEmailDomain))
+				if (sEmailAddress.EndsWith(emailDomain))
 				{
-					flag = true;
+					isSubDomain = true;
 					break;
 				}
 			}
-			return flag;
+			return isSubDomain;
 		}
 	}
 }
