@@ -298,13 +298,11 @@ namespace dalveMex
 		public static string GetRecipientsList(Interop.MIVONOR.MAPIExMessage oMapiExMsg, List<string> RegisteredDomains, string m_sCurrentUser)
 		{
 			string actors = "";
-			string currentUser = "";
 			StringBuilder domains = new StringBuilder();
 			int maxRecipients = ConfigFileReader.MaxRecipientsForSuggestion;
 			Log.Info("GetRecipientsLists begin");
 			if (RegisteredDomains == null || oMapiExMsg == null)
 				return actors;
-			currentUser = m_sCurrentUser;
 			int index = 0;
 			foreach (string domain in RegisteredDomains)
 			{
@@ -314,11 +312,11 @@ namespace dalveMex
 			}
 			try
 			{
-				actors = oMapiExMsg.GetActors(maxRecipients, currentUser, domains.ToString());
+				actors = oMapiExMsg.GetActors(maxRecipients, m_sCurrentUser, domains.ToString());
 			}
 			catch (System.Exception ex)
 			{
-				Log.Warn(string.Format("Error encountered in MAPIExMessage.GetActors({0}, {1}, {2}), reason: {3}", maxRecipients, currentUser, domains.ToString(), ex.Message));
+				Log.Warn(string.Format("Error encountered in MAPIExMessage.GetActors({0}, {1}, {2}), reason: {3}", maxRecipients, m_sCurrentUser, domains.ToString(), ex.Message));
 			}
 			return actors;
 		}
