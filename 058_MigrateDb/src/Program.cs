@@ -72,7 +72,7 @@ namespace MigrateDb
             {
                 if (MigrationRequired(dbType))
                 {
-                    var flag = false;
+                    var migrated = false;
 
                     using (var source = GetSourceDb(dbType))
                     {
@@ -91,14 +91,14 @@ namespace MigrateDb
                                 {
                                     SqlCeSchemaUpdater.UpdateWCSSchema(source);
                                 }
-                                flag = DataMigrator.MigrateData(source, destination, dbType);
+                                migrated = DataMigrator.MigrateData(source, destination, dbType);
                             }
                         }
                     }
 
-                    // This runs even when a connection could not be opened. In that case flag is
+                    // This runs even when a connection could not be opened. In that case migrated is
                     // false and no lock file is written.
-                    PostMigration(flag, dbType);
+                    PostMigration(migrated, dbType);
                 }
             }
             catch (Exception e)
@@ -246,10 +246,10 @@ namespace MigrateDb
             return retVal;
         }
 
-        private static void PostMigration(bool flag, DbType type)
+        private static void PostMigration(bool migrated, DbType type)
         {
             Log.TraceEnter();
-            if (flag)
+            if (migrated)
             {
                 var database = (type == DbType.SuggestionDb ? DatabaseFactory.GetSuggestionDatabase() : (Database)DatabaseFactory.GetWCSDatabase());
                 using (database) /// Use "using" to dispose of "database" on exit of the method
