@@ -1189,7 +1189,7 @@ namespace TORDETOR
             /// <returns></returns>
             private static IFilingTask GetFilingTaskFromRow(DataRow oRow)
             {
-                IFilingTask obj = null;
+                IFilingTask filingTask = null;
                 try
                 {
                     var oTask = Create.NewFilingTask.Invoke();
@@ -1208,13 +1208,13 @@ namespace TORDETOR
                     oTask.Description = oRow["Description"].ToString();
                     oTask.StoreID = oRow["StoreEntryID"].ToString();
                     oTask.FolderID = oRow["folderEntryId"].ToString();
-                    obj = oTask;
+                    filingTask = oTask;
                 }
                 catch (Exception ex)
                 {
                     WProdCloudLog.PublishException(ExceptionType.Error, ex, ex.Message);
                 }
-                return obj;
+                return filingTask;
             }
 
             /// <summary>
