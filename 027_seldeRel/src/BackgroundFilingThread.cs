@@ -107,8 +107,7 @@ namespace seldeRel
 
         public bool InitializeDB(string sDB)
         {
-            bool bRetVal = false;
-            return bRetVal;
+            return false;
         }
 
         // Methods
