@@ -54,9 +54,9 @@ namespace TORVARO
         {
             // Commands of five characters or fewer once trimmed, or null, give an empty keyword
             // and are judged as non-DML, so they must return -1 to count as expected.
-            string text = command?.Trim() ?? string.Empty;
-            string trimmedCommand = text.Length > 5 ? text.Substring(0, 6).ToUpperInvariant() : string.Empty;
-            if (trimmedCommand == "UPDATE" || trimmedCommand == "INSERT" || trimmedCommand == "DELETE")
+            string trimmedCommand = command?.Trim() ?? string.Empty;
+            string keyword = trimmedCommand.Length > 5 ? trimmedCommand.Substring(0, 6).ToUpperInvariant() : string.Empty;
+            if (keyword == "UPDATE" || keyword == "INSERT" || keyword == "DELETE")
             {
                 // Data-changing statements report affected rows, so zero rows is still a success.
                 return returnCode >= 0;
