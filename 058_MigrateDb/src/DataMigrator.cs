@@ -134,7 +134,7 @@ namespace MigrateDb
         {
             Log.TraceEnter();
 
-            var temp = -1;
+            var rowsAffected = -1;
 
             foreach (var column in tb.Columns)
             {
@@ -153,13 +153,13 @@ namespace MigrateDb
 
             Log.Debug(command.CommandText);
 
-            temp = command.ExecuteNonQuery();
+            rowsAffected = command.ExecuteNonQuery();
 
             // Under INSERT OR IGNORE, a row that breaks a uniqueness rule comes back as 0. It is
             // logged as an error but is otherwise skipped.
-            if (temp != 1)
+            if (rowsAffected != 1)
             {
-                Log.Error($"{temp} returned");
+                Log.Error($"{rowsAffected} returned");
             }
 
             Log.TraceExit();
