@@ -67,12 +67,12 @@ namespace MAPIEx
                     // The firm comes as the tag's start ("[IMAN-"), the email domains joined by ';'.
                     string firm = (string)c["firm"] ?? "";
                     var domains = ((string)c["subdomain"] ?? "").ToLowerInvariant().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-                    return found.Where(m => m.FilingStatusCode == 0 && m.ProcessInboxFiler != "FALSE"
+                    return found.Where(m => m.FilingStatusCode == (int)FilingStatusCodes.StatusCodeNone && m.ProcessInboxFiler != "FALSE"
                         && ((firm.Length > 0 && m.Subject.IndexOf(firm, StringComparison.OrdinalIgnoreCase) >= 0)
                             || ((object[])m.GetRecipients()).Cast<Recipient>().Any(r => domains.Any(d => r.SmtpAddress.ToLowerInvariant().Contains(d)))));
                 case "queued":
                     string db = (string)c["dbguid"];
-                    return found.Where(m => m.FilingStatusCode == 1 && (db == null || m.FilingDatabaseGUID == db));
+                    return found.Where(m => m.FilingStatusCode == (int)FilingStatusCodes.StatusCodeQueued && (db == null || m.FilingDatabaseGUID == db));
                 case "retry":
                     return found.Where(MarkedForRetry);
                 default:
@@ -148,7 +148,7 @@ namespace MAPIEx
         {
             var excluded = (ExcludedMessageClasses ?? "").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries);
             var cursor = Cursor as Cursor ?? new Cursor();
-            var page = Messages(m_dir, false).Where(m => m.FilingStatusCode != 2 && !excluded.Any(x => m.MessageClass.StartsWith(x.Trim(), StringComparison.OrdinalIgnoreCase)))
+            var page = Messages(m_dir, false).Where(m => m.FilingStatusCode != (int)FilingStatusCodes.StatusCodeFiled && !excluded.Any(x => m.MessageClass.StartsWith(x.Trim(), StringComparison.OrdinalIgnoreCase)))
                 .Skip(cursor.Position).Take(BatchSize).ToList();
             cursor.Position += page.Count;
             Cursor = cursor;
