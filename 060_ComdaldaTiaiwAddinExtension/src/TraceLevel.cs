@@ -1,7 +1,7 @@
 namespace Com.daldaTia.iwAddinExtension
 {
     /// <summary>
-    /// The stack-frame offsets this part's code hands to Log.TraceEnter/TraceExit/Debug
+    /// The stack-frame offsets the add-in extension's code hands to Log.TraceEnter/TraceExit/Debug
     /// (their callerStackFramePlus): FUNCTION names the calling function itself.
     /// </summary>
     internal static class TraceLevel

@@ -1,4 +1,4 @@
-// Base of the links/copy-link windows (009's Localizable* pattern): the controls, laid out in code.
+// Base of the links/copy-link windows (the Localizable* pattern of Com.daldaTia.WorkAddInRes): the controls, laid out in code.
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,4 +1,4 @@
-// Base of the add-in commands (WAddin*): a 048 WBaseCommand that also carries the Office host the
+// Base of the add-in commands (WAddin*): a daldaTia.iwObjects WBaseCommand that also carries the Office host the
 // command runs in (IWAddinBaseInterface2/3) and the connection state of the preferred server.
 using System.Runtime.InteropServices;
 using daldaTia.IWInterfaces;

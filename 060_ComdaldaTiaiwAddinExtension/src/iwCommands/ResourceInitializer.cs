@@ -3,7 +3,7 @@ using daldaTia.Utilities;
 namespace daldaTia.iwCommands
 {
     /// <summary>
-    /// Puts the commands' shared strings (008's LocalizableResources) in the user's custom UI culture.
+    /// Puts the commands' shared strings (daldaTia.Common.Properties.LocalizableResources) in the user's custom UI culture.
     /// </summary>
     public static class ResourceInitializer
     {
