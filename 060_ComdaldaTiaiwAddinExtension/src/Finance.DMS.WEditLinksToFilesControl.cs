@@ -1702,13 +1702,13 @@ namespace Com.daldaTia.iwAddinExtension
         private void AddCategorizedLinkPanes()
         {
             // positions
-            int z = panelLinks.Controls.Count;
+            int tabIndex = panelLinks.Controls.Count;
 
-            CreateWorkLinksPane(z++);
+            CreateWorkLinksPane(tabIndex++);
 
-            CreateClassicLinksPane(z++);
+            CreateClassicLinksPane(tabIndex++);
 
-            CreateNativeLinksPane(z);
+            CreateNativeLinksPane(tabIndex);
 
             // z order
             panelLinks.Controls.Add(NativeLinksPane as Control);

@@ -28,9 +28,9 @@ namespace Com.daldaTia.iwAddinExtension
             for (int i = 0; i < list.Count; i++)
             {
                 // An entry that already carries its index is kept; the others get theirs by position.
-                string e = list[i];
-                int bar = e.IndexOf('|');
-                FilterList.Add(e.Contains("@") || bar < 0 ? e : e.Substring(0, bar) + "@" + i + e.Substring(bar));
+                string entry = list[i];
+                int bar = entry.IndexOf('|');
+                FilterList.Add(entry.Contains("@") || bar < 0 ? entry : entry.Substring(0, bar) + "@" + i + entry.Substring(bar));
             }
         }
 

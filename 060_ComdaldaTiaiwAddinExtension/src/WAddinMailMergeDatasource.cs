@@ -196,11 +196,11 @@ namespace Com.daldaTia.iwAddinExtension
                 }
                 else
                 {
-                    ArrayList f = ctxt.ObjectByName("daldaTia.Open.DownloadedFileFullNames") as ArrayList;
-                    if (f != null && f.Count > 0)
+                    ArrayList downloadedFiles = ctxt.ObjectByName("daldaTia.Open.DownloadedFileFullNames") as ArrayList;
+                    if (downloadedFiles != null && downloadedFiles.Count > 0)
                     {
                         // Only the first downloaded file is used as the data source.
-                        path = f[0].ToString();
+                        path = downloadedFiles[0].ToString();
                         var doc = WDocProfileManager.GetWDocumentFromPath(path);
 
                         // Virtual, co-authored and portable files keep their attributes; only

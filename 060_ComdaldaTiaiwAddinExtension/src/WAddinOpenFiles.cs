@@ -377,17 +377,17 @@ namespace Com.daldaTia.iwAddinExtension
 					var commands = cmdsList as System.Collections.ArrayList;
 					if (commands != null && commands.Count > 0)
 					{
-						string e = commands[0] as string;
+						string firstCommand = commands[0] as string;
 						//when the UI is not visible, use the 1st command
-						if (!string.IsNullOrEmpty(e))
+						if (!string.IsNullOrEmpty(firstCommand))
 						{
-							int iSep = e.IndexOf('@');
+							int iSep = firstCommand.IndexOf('@');
 							// The separator must not be the first character and must have text
 							// after it. For example, "Open@3" gives iSep 4 and the text "3". Text
 							// that is not numeric makes Convert.ChangeType throw.
-							if (iSep > 0 && iSep + 1 < e.Length)
+							if (iSep > 0 && iSep + 1 < firstCommand.Length)
 							{
-								string strOpenType = e.Substring(iSep + 1);
+								string strOpenType = firstCommand.Substring(iSep + 1);
 								if (_enumOpenType == IWEnumAttemptFileOperation.iwAttemptDefaultOpenType ||
 												_enumOpenType == IWEnumAttemptFileOperation.iwAttemptCheckoutInsert)
 								{

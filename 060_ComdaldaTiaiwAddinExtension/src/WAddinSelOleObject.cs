@@ -198,10 +198,10 @@ namespace Com.daldaTia.iwAddinExtension
 
         private IWOleLinkHandler GetContainerOleLinkHandler()
         {
-            var x = IntegratedApplication as IWOfficeApplication;
+            var officeApplication = IntegratedApplication as IWOfficeApplication;
             // A document that is open but does not implement IWOleLinkHandler also yields null
             // from the cast below, and no message is shown in that case.
-            if (!x.IsFileOpened(ActiveFile.FullName, false, out IWIntegratedDocument doc))
+            if (!officeApplication.IsFileOpened(ActiveFile.FullName, false, out IWIntegratedDocument doc))
             {
                 MiscUtil.DisplayMessage(string.Format(LocalizableResources.IDS_CHANGE_LINK_FAILED_FILECLOSED, ActiveFile.FullName));
                 return null;
