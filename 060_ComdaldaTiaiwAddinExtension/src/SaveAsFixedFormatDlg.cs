@@ -176,18 +176,17 @@ namespace Com.daldaTia.iwAddinExtension
         /// </summary>
         public static System.Drawing.Bitmap GetBitmapFromResource(object Image)
         {
-            object o = Image;
             System.Drawing.Bitmap result = null;
 
-            if (o != null)
+            if (Image != null)
             {
-                if (o is System.Drawing.Icon)
+                if (Image is System.Drawing.Icon)
                 {
                     result = new System.Drawing.Icon((Image as System.Drawing.Icon), System.Windows.Forms.SystemInformation.SmallIconSize).ToBitmap();
                 }
                 else
                 {
-                    System.Drawing.Bitmap converted = (System.Drawing.Bitmap)o;
+                    System.Drawing.Bitmap converted = (System.Drawing.Bitmap)Image;
                     converted.MakeTransparent();
                     result = converted;
                 }
