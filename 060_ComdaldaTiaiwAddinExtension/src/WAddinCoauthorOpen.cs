@@ -44,12 +44,12 @@ namespace Com.daldaTia.iwAddinExtension
                 var wcontextItems2 = new WContextItems();
                 wcontextItems2.Append(this.ContextItems as WContextItems);
 
-                IWCommand cmdHistory = new WCoAuthorOpenCmd();
-                cmdHistory.IsUIVisible = false;
+                IWCommand cmdOpen = new WCoAuthorOpenCmd();
+                cmdOpen.IsUIVisible = false;
                 // Options are set after Initialize here, while Unlock, Stop and Worklist set them
                 // before it.
-                cmdHistory.Initialize(wcontextItems2);
-                cmdHistory.Options = this.Options;
+                cmdOpen.Initialize(wcontextItems2);
+                cmdOpen.Options = this.Options;
 
                 // A document already known to the add-in file is used first; the co-authored
                 // lookup by path is only the fallback.
@@ -73,7 +73,7 @@ namespace Com.daldaTia.iwAddinExtension
                 wcontextItems2.Add("daldaTia.Local.FileFullName", this.ActiveFile.FullName);
                 Log.Debug($"open co-authored document {this.ActiveFile.FullName}");
                 // A failing inner command is reported by Execute as a failed open.
-                if (cmdHistory.Execute() != IWConstants.IWCMDRC_OK)
+                if (cmdOpen.Execute() != IWConstants.IWCMDRC_OK)
                     CommandExecuteStatus = IWCommandExecuteStatus.IWCMD_STATUS_FAIL;
             }
             catch (System.Exception ex)

@@ -74,16 +74,16 @@ namespace Com.daldaTia.iwAddinExtension
                 // ContextItems.
                 wcontextItems2.Append(this.ContextItems as WContextItems);
 
-                IWCommand cmdHistory = new WCoAuthorCheckinCmd();
-                cmdHistory.IsUIVisible = false;
-                cmdHistory.Options = this.Options;
-                cmdHistory.Initialize(wcontextItems2);
+                IWCommand cmdCheckin = new WCoAuthorCheckinCmd();
+                cmdCheckin.IsUIVisible = false;
+                cmdCheckin.Options = this.Options;
+                cmdCheckin.Initialize(wcontextItems2);
 
                 wcontextItems2.Add("daldaTia.SelectedWObject", this._oDoc);
                 wcontextItems2.Add("daldaTia.Local.FileFullName", _fullName);
                 Log.Debug($"stop co-authoring document {_oDoc}");
                 // The path leaves the recent-files list only after a successful check-in.
-                if (cmdHistory.Execute() == IWConstants.IWCMDRC_OK)
+                if (cmdCheckin.Execute() == IWConstants.IWCMDRC_OK)
                 {
                     try
                     {

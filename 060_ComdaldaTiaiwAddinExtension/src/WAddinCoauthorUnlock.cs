@@ -76,10 +76,10 @@ namespace Com.daldaTia.iwAddinExtension
                 // own ContextItems.
                 wcontextItems2.Append(this.ContextItems as WContextItems);
 
-                IWCommand cmdHistory = new WCoAuthorUnlockCmd();
-                cmdHistory.IsUIVisible = false;
-                cmdHistory.Options = this.Options;
-                cmdHistory.Initialize(wcontextItems2);
+                IWCommand cmdUnlock = new WCoAuthorUnlockCmd();
+                cmdUnlock.IsUIVisible = false;
+                cmdUnlock.Options = this.Options;
+                cmdUnlock.Initialize(wcontextItems2);
 
                 // These keys are added after Initialize, so the inner command only sees them when
                 // it executes.
@@ -88,7 +88,7 @@ namespace Com.daldaTia.iwAddinExtension
                 Log.Debug($"stop co-authoring document {_oDoc}");
                 // The file is dropped from the recent-files list only when the unlock succeeded;
                 // on failure it stays reachable.
-                if (cmdHistory.Execute() == IWConstants.IWCMDRC_OK)
+                if (cmdUnlock.Execute() == IWConstants.IWCMDRC_OK)
                 {
                     try
                     {

@@ -78,10 +78,10 @@ namespace Com.daldaTia.iwAddinExtension
                 var wcontextItems2 = new WContextItems();
                 wcontextItems2.Append(this.ContextItems as WContextItems);
 
-                IWCommand cmdHistory = new WCoAuthorWorklistCmd();
-                cmdHistory.IsUIVisible = false;
-                cmdHistory.Options = this.Options;
-                cmdHistory.Initialize(wcontextItems2);
+                IWCommand cmdWorklist = new WCoAuthorWorklistCmd();
+                cmdWorklist.IsUIVisible = false;
+                cmdWorklist.Options = this.Options;
+                cmdWorklist.Initialize(wcontextItems2);
 
                 IWAddinInterfaces.IWAddinFile file = null;
                 // An empty string is passed as the last argument; the add-in file it returns may
@@ -104,7 +104,7 @@ namespace Com.daldaTia.iwAddinExtension
                     (file as Com.daldaTia.IWAddinInterfaces.IWAddinFileCache).Dispose();
                 }
                 Log.Debug($"show co-authored document worklist");
-                cmdHistory.Execute();
+                cmdWorklist.Execute();
 
             }
             catch (System.Exception ex)
