@@ -41,14 +41,14 @@ namespace Com.daldaTia.iwAddinExtension
         {
             try
             {
-                var wcontextItems2 = new WContextItems();
-                wcontextItems2.Append(this.ContextItems as WContextItems);
+                var innerContextItems = new WContextItems();
+                innerContextItems.Append(this.ContextItems as WContextItems);
 
                 IWCommand cmdOpen = new WCoAuthorOpenCmd();
                 cmdOpen.IsUIVisible = false;
                 // Options are set after Initialize here, while Unlock, Stop and Worklist set them
                 // before it.
-                cmdOpen.Initialize(wcontextItems2);
+                cmdOpen.Initialize(innerContextItems);
                 cmdOpen.Options = this.Options;
 
                 // A document already known to the add-in file is used first; the co-authored
@@ -56,7 +56,7 @@ namespace Com.daldaTia.iwAddinExtension
                 var oDoc = this.ActiveFile.WDocument;
                 if (oDoc != null)
                 {
-                    wcontextItems2.Add("daldaTia.SelectedWObject", oDoc);
+                    innerContextItems.Add("daldaTia.SelectedWObject", oDoc);
                 }
                 else
                 {
@@ -68,9 +68,9 @@ namespace Com.daldaTia.iwAddinExtension
                         Log.Debug("command not enabled");
                         return;
                     }
-                    wcontextItems2.Add("daldaTia.SelectedWObject", oCoauthored);
+                    innerContextItems.Add("daldaTia.SelectedWObject", oCoauthored);
                 }
-                wcontextItems2.Add("daldaTia.Local.FileFullName", this.ActiveFile.FullName);
+                innerContextItems.Add("daldaTia.Local.FileFullName", this.ActiveFile.FullName);
                 Log.Debug($"open co-authored document {this.ActiveFile.FullName}");
                 // A failing inner command is reported by Execute as a failed open.
                 if (cmdOpen.Execute() != IWConstants.IWCMDRC_OK)

@@ -69,18 +69,18 @@ namespace Com.daldaTia.iwAddinExtension
         {
             try
             {
-                var wcontextItems2 = new WContextItems();
+                var innerContextItems = new WContextItems();
                 // The context is copied so the keys added below stay out of this command's own
                 // ContextItems.
-                wcontextItems2.Append(this.ContextItems as WContextItems);
+                innerContextItems.Append(this.ContextItems as WContextItems);
 
                 IWCommand cmdCheckin = new WCoAuthorCheckinCmd();
                 cmdCheckin.IsUIVisible = false;
                 cmdCheckin.Options = this.Options;
-                cmdCheckin.Initialize(wcontextItems2);
+                cmdCheckin.Initialize(innerContextItems);
 
-                wcontextItems2.Add("daldaTia.SelectedWObject", this._oDoc);
-                wcontextItems2.Add("daldaTia.Local.FileFullName", _fullName);
+                innerContextItems.Add("daldaTia.SelectedWObject", this._oDoc);
+                innerContextItems.Add("daldaTia.Local.FileFullName", _fullName);
                 Log.Debug($"stop co-authoring document {_oDoc}");
                 // The path leaves the recent-files list only after a successful check-in.
                 if (cmdCheckin.Execute() == IWConstants.IWCMDRC_OK)

@@ -71,20 +71,20 @@ namespace Com.daldaTia.iwAddinExtension
         {
             try
             {
-                var wcontextItems2 = new WContextItems();
+                var innerContextItems = new WContextItems();
                 // Copies the caller's context so the keys added below do not change this command's
                 // own ContextItems.
-                wcontextItems2.Append(this.ContextItems as WContextItems);
+                innerContextItems.Append(this.ContextItems as WContextItems);
 
                 IWCommand cmdUnlock = new WCoAuthorUnlockCmd();
                 cmdUnlock.IsUIVisible = false;
                 cmdUnlock.Options = this.Options;
-                cmdUnlock.Initialize(wcontextItems2);
+                cmdUnlock.Initialize(innerContextItems);
 
                 // These keys are added after Initialize, so the inner command only sees them when
                 // it executes.
-                wcontextItems2.Add("daldaTia.SelectedWObject", this._oDoc);
-                wcontextItems2.Add("daldaTia.Local.FileFullName", _fullName);
+                innerContextItems.Add("daldaTia.SelectedWObject", this._oDoc);
+                innerContextItems.Add("daldaTia.Local.FileFullName", _fullName);
                 Log.Debug($"stop co-authoring document {_oDoc}");
                 // The file is dropped from the recent-files list only when the unlock succeeded;
                 // on failure it stays reachable.

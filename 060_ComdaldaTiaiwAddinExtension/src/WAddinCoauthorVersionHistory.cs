@@ -69,18 +69,18 @@ namespace Com.daldaTia.iwAddinExtension
         {
             try
             {
-                var wcontextItems2 = new WContextItems();
+                var innerContextItems = new WContextItems();
                 // The context is copied so the keys added below do not go into this command's own
                 // ContextItems.
-                wcontextItems2.Append(this.ContextItems as WContextItems);
+                innerContextItems.Append(this.ContextItems as WContextItems);
 
                 IWCommand cmdHistory = new WCoAuthorHistoryCmd();
                 cmdHistory.IsUIVisible = false;
-                cmdHistory.Initialize(wcontextItems2);
+                cmdHistory.Initialize(innerContextItems);
                 cmdHistory.Options = this.Options;
 
-                wcontextItems2.Add("daldaTia.SelectedWObject", this._oDoc);
-                wcontextItems2.Add("daldaTia.Local.FileFullName", _fullName);
+                innerContextItems.Add("daldaTia.SelectedWObject", this._oDoc);
+                innerContextItems.Add("daldaTia.Local.FileFullName", _fullName);
                 Log.Debug($"stop co-authoring document {_oDoc}");
                 // The result is ignored, and the file is kept in the recent-files list.
                 cmdHistory.Execute();

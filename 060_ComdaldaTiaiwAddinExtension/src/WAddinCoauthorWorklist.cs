@@ -75,13 +75,13 @@ namespace Com.daldaTia.iwAddinExtension
         {
             try
             {
-                var wcontextItems2 = new WContextItems();
-                wcontextItems2.Append(this.ContextItems as WContextItems);
+                var innerContextItems = new WContextItems();
+                innerContextItems.Append(this.ContextItems as WContextItems);
 
                 IWCommand cmdWorklist = new WCoAuthorWorklistCmd();
                 cmdWorklist.IsUIVisible = false;
                 cmdWorklist.Options = this.Options;
-                cmdWorklist.Initialize(wcontextItems2);
+                cmdWorklist.Initialize(innerContextItems);
 
                 IWAddinInterfaces.IWAddinFile file = null;
                 // An empty string is passed as the last argument; the add-in file it returns may
@@ -98,8 +98,8 @@ namespace Com.daldaTia.iwAddinExtension
                     // with no selection.
                     if (wDoc != null)
                     {
-                        wcontextItems2.Add("daldaTia.SelectedWObject", wDoc);
-                        wcontextItems2.Add("daldaTia.Local.FileFullName", file.FullName);
+                        innerContextItems.Add("daldaTia.SelectedWObject", wDoc);
+                        innerContextItems.Add("daldaTia.Local.FileFullName", file.FullName);
                     }
                     (file as Com.daldaTia.IWAddinInterfaces.IWAddinFileCache).Dispose();
                 }
