@@ -103,16 +103,16 @@ namespace Com.daldaTia.iwAddinExtension
                 #endregion
 
 
-                WContextItems args1 = new WContextItems();
-                args1.Append(ContextItems);
-                args1.Add("daldaTia.SelectedWObject", mailDoc);
+                WContextItems sendCopyContextItems = new WContextItems();
+                sendCopyContextItems.Append(ContextItems);
+                sendCopyContextItems.Add("daldaTia.SelectedWObject", mailDoc);
                 // A value of false sends the mailDoc copy rather than the latest server version.
-                args1.Add("daldaTia.SendLatestVersion", false);
-                args1.Add("ApplicationName", ApplicationName);
+                sendCopyContextItems.Add("daldaTia.SendLatestVersion", false);
+                sendCopyContextItems.Add("ApplicationName", ApplicationName);
                 
                 WSendCopyCmd sendCopyCmd = new WSendCopyCmd
                 {
-                    ContextItems = args1,
+                    ContextItems = sendCopyContextItems,
                     SelectionType = IWEnumSelectionType.ecmSingleSelection,
                     Options = Options
                 };
@@ -120,10 +120,10 @@ namespace Com.daldaTia.iwAddinExtension
                 lRet = sendCopyCmd.Execute();
                 _miscUtil.UpdateCommandCommonPropertiesPostExecute(this, sendCopyCmd, connMode);
 
-                // These keys are removed from args1 only, and the command's ContextItems stay
+                // These keys are removed from sendCopyContextItems only, and the command's ContextItems stay
                 // unchanged.
-                args1.RemoveByName("daldaTia.SelectedWObject");
-                args1.RemoveByName("daldaTia.SendLatestVersion");
+                sendCopyContextItems.RemoveByName("daldaTia.SelectedWObject");
+                sendCopyContextItems.RemoveByName("daldaTia.SendLatestVersion");
 
                 try
                 {

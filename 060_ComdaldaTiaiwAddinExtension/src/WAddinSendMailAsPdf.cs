@@ -67,21 +67,21 @@ namespace Com.daldaTia.iwAddinExtension
 
                 WDocAuditCmd histCmd = new WDocAuditCmd();
 
-                WContextItems args1 = new WContextItems();
-                args1.Append(ContextItems);
+                WContextItems historyContextItems = new WContextItems();
+                historyContextItems.Append(ContextItems);
                 
-                args1.Add("daldaTia.SelectedWObject", wDoc);
-                args1.Add("ApplicationName", ApplicationName);
+                historyContextItems.Add("daldaTia.SelectedWObject", wDoc);
+                historyContextItems.Add("ApplicationName", ApplicationName);
                 
                 // An audit type already supplied by the caller is kept, and SendMail is only the
                 // default.
-                if (args1.ObjectByName("daldaTia.AuditTrailType") == null)
+                if (historyContextItems.ObjectByName("daldaTia.AuditTrailType") == null)
                 {
-                    args1.Add("daldaTia.AuditTrailType", IWDocumentHistoryType.ecmSendMailHistoryType);
+                    historyContextItems.Add("daldaTia.AuditTrailType", IWDocumentHistoryType.ecmSendMailHistoryType);
                 }
                 
                 histCmd.IsUIVisible = IsUIVisible;
-                histCmd.Initialize(args1);
+                histCmd.Initialize(historyContextItems);
                 // Options are set after Initialize.
                 histCmd.Options = this.Options;
                 lRet = histCmd.Execute();
