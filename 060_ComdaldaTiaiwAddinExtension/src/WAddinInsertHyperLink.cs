@@ -594,11 +594,11 @@ namespace Com.daldaTia.iwAddinExtension
             // follow-up tasks. The three calls collect the task list, the task command and the
             // task config, and these are passed back to the offline open command through e.
             CommandExecuteStatus = IWCommandExecuteStatus.IWCExecuteSucceeded;
-            object sender1 = null;
+            object ui = null;
             IWEnumCallbackStatusType status = IWEnumCallbackStatusType.IWEnumCallbackStatusFinal;
-            Fire_ExecuteSucceeded(ref sender1, ref status, out ArrayList tasks);
-            Fire_ExecuteSucceeded(ref sender1, ref status, out IWCommand taskCommand);
-            Fire_ExecuteSucceeded(ref sender1, ref status, out string taskConfig);
+            Fire_ExecuteSucceeded(ref ui, ref status, out ArrayList tasks);
+            Fire_ExecuteSucceeded(ref ui, ref status, out IWCommand taskCommand);
+            Fire_ExecuteSucceeded(ref ui, ref status, out string taskConfig);
             e.AddToTaskList(tasks);
             e.TaskConfigFile = taskConfig;
             e.TaskCommand = taskCommand;

@@ -465,17 +465,17 @@ namespace Com.daldaTia.iwAddinExtension
                     //When CommandExecuteStatus is changed , will notify customer host with IWCWAddinClientUI event
                     this.CommandExecuteStatus = IWCommandExecuteStatus.IWEnumStatusSuccessWithTask;
                     object uI = null;
-                    IWEnumCallbackStatusType cStatus1 = IWEnumCallbackStatusType.IWEnumCallbackStatusNone;
+                    IWEnumCallbackStatusType callbackStatus = IWEnumCallbackStatusType.IWEnumCallbackStatusNone;
                     // Three overloads are fired in turn to collect the task list, the task command
                     // and the task config file. All three share the same UI and callback status.
-                    this.Fire_ExecuteSucceeded(ref uI, ref cStatus1, out ArrayList taskList);
-                    this.Fire_ExecuteSucceeded(ref uI, ref cStatus1, out IWCommand taskCommand);
-                    this.Fire_ExecuteSucceeded(ref uI, ref cStatus1, out string taskConfigFile);
+                    this.Fire_ExecuteSucceeded(ref uI, ref callbackStatus, out ArrayList taskList);
+                    this.Fire_ExecuteSucceeded(ref uI, ref callbackStatus, out IWCommand taskCommand);
+                    this.Fire_ExecuteSucceeded(ref uI, ref callbackStatus, out string taskConfigFile);
 
                     e.AddToTaskList(taskList);
                     e.TaskConfigFile = taskConfigFile;
                     e.TaskCommand = taskCommand;
-                    e.CommandCallbackStatus = cStatus1;
+                    e.CommandCallbackStatus = callbackStatus;
                 }
             }
         }
@@ -593,15 +593,15 @@ namespace Com.daldaTia.iwAddinExtension
                 //When CommandExecuteStatus is changed , will notify customer host with IWCWAddinClientUI event
                 this.CommandExecuteStatus = IWCommandExecuteStatus.IWEnumStatusSuccessWithTask;
                 object uI = null;
-                IWEnumCallbackStatusType cStatus1 = IWEnumCallbackStatusType.IWEnumCallbackStatusNone;
-                this.Fire_ExecuteSucceeded(ref uI, ref cStatus1, out ArrayList taskList);
-                this.Fire_ExecuteSucceeded(ref uI, ref cStatus1, out IWCommand taskCommand);
-                this.Fire_ExecuteSucceeded(ref uI, ref cStatus1, out string taskConfigFile);
+                IWEnumCallbackStatusType callbackStatus = IWEnumCallbackStatusType.IWEnumCallbackStatusNone;
+                this.Fire_ExecuteSucceeded(ref uI, ref callbackStatus, out ArrayList taskList);
+                this.Fire_ExecuteSucceeded(ref uI, ref callbackStatus, out IWCommand taskCommand);
+                this.Fire_ExecuteSucceeded(ref uI, ref callbackStatus, out string taskConfigFile);
 
                 e.AddToTaskList(taskList);
                 e.TaskConfigFile = taskConfigFile;
                 e.TaskCommand = taskCommand;
-                e.CommandCallbackStatus = cStatus1;
+                e.CommandCallbackStatus = callbackStatus;
             }
         }
 
