@@ -220,7 +220,7 @@ namespace Com.daldaTia.iwAddinExtension
             contextItems.Add("ApplicationName", cmd.ApplicationName);
             contextItems.Add("ApplicationObject", cmd.ApplicationObject);
             contextItems.Add("IntegratedApplication", cmd.IntegratedApplication);
-            if (cmd.Execute() == 0)
+            if (cmd.Execute() == IWConstants.IWCMDRC_OK)
             {
                 return cmd.ActiveFile?.WDocument ?? null;
             }

@@ -77,7 +77,7 @@ namespace Com.daldaTia.iwAddinExtension
             this.ContextItems.Add("ParentControl", ctrl);
 
             // Sync runs before the form is shown. Its result sets the initial DialogResult.
-            form.DialogResult = (syncOffline.Execute() == 0 ? System.Windows.Forms.DialogResult.OK : System.Windows.Forms.DialogResult.Cancel);
+            form.DialogResult = (syncOffline.Execute() == IWConstants.IWCMDRC_OK ? System.Windows.Forms.DialogResult.OK : System.Windows.Forms.DialogResult.Cancel);
 
             form.ShowForm();
             // Unsubscribe the events

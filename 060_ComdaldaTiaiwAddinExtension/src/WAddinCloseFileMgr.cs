@@ -988,7 +988,7 @@ namespace Com.daldaTia.iwAddinExtension
             // Starts at Cancel, so a failed Execute or a missing resolution is treated as an
             // unresolved conflict.
             var resolution = IEnumConflictResolution.IWEnumCancel;
-            if (conflictCmd.Execute() == 0)
+            if (conflictCmd.Execute() == IWConstants.IWCMDRC_OK)
             {
                 var objResolution = conflictCmdItems.ObjectByName("daldaTia.ConflictResolution");
                 if (objResolution != null)

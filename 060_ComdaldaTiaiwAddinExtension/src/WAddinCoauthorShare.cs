@@ -120,7 +120,7 @@ namespace Com.daldaTia.iwAddinExtension
 
 				// The file is removed from the recent-files list only after a successful share;
 				// any failure there is ignored.
-				if (share.Execute() == 0)
+				if (share.Execute() == IWConstants.IWCMDRC_OK)
 				{
 					//remove from MRU
 					try

@@ -736,7 +736,7 @@ namespace Com.daldaTia.iwAddinExtension
                 // there with the server's copy, which is read back below.
                 onlineCmd.ContextItems.Add("daldaTia.SelectedWObject", wDoc);
 
-                if (onlineCmd.Execute() == 0)
+                if (onlineCmd.Execute() == IWConstants.IWCMDRC_OK)
                 {
                     if (onlineCmd.ContextItems.ObjectByName("daldaTia.SelectedWObject") is IWDocument currProfile)
                     {

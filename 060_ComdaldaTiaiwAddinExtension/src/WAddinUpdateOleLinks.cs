@@ -605,7 +605,7 @@ namespace Com.daldaTia.iwAddinExtension
                     NewOleLinkPath = paths[0]
                 };
 
-                if (cmd.Execute() == 0)
+                if (cmd.Execute() == IWConstants.IWCMDRC_OK)
                 {
                     Refresh = cmd.Refresh;
                     RequestSyncOnDrive = cmd.RequestSyncOnDrive;

@@ -137,7 +137,7 @@ namespace daldaTia.iwCommands
             items.Add("DestinationObject", e.Document.WhereUsed);
             items.Add("daldaTia.Import.DocDescription", e.Document.Description);
             items.Add("daldaTia.Save.SaveAsOption", e.KeepCheckedout ? IWEnumFileLockOption.iwKeepLock : IWEnumFileLockOption.FileIsReadOnly);
-            if (new WDocImportCmd { ContextItems = items, Options = Options }.Execute() != 0)
+            if (new WDocImportCmd { ContextItems = items, Options = Options }.Execute() != IWConstants.IWCMDRC_OK)
                 return;
             var newDoc = (IWDocument)items.ObjectByName("daldaTia.NewDocument");
             IfIWorkContextItems ctx = Com.daldaTia.iwCommandUtilities.IWorkContextItems.CreateInstance(new WContextItems());

@@ -29,7 +29,7 @@ namespace daldaTia.iwCommands
             compare.ContextItems.Add("daldaTia.Compare.OriginalDocument", documents[0]);
             if (documents.Count > 1)
                 compare.ContextItems.Add("daldaTia.Compare.RevisedDocument", documents[1]);
-            return compare.Execute() == 0 && BaseOfficeAppPatcher.CompareDocument(word, new WAddinCommandExtensibility(), compare) != null;
+            return compare.Execute() == IWConstants.IWCMDRC_OK && BaseOfficeAppPatcher.CompareDocument(word, new WAddinCommandExtensibility(), compare) != null;
         }
     }
 }
