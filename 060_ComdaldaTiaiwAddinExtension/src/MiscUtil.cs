@@ -778,7 +778,7 @@ namespace Com.daldaTia.iwAddinExtension
 				{
 					// A FileExists value other than 1 is treated as missing and reported. The
 					// first existing file becomes wDoc, and the rest are ignored.
-					if (FileUtil.FileExists(strDownloadedFullName) != 1)
+					if (FileUtil.FileExists(strDownloadedFullName) != FileUtil.FileExistResult.fileExisted)
 					{
 						DisplayMessage(string.Format(LocalizableResources.IDS_MISSING_LOCAL_FILE, strDownloadedFullName));
 						continue;

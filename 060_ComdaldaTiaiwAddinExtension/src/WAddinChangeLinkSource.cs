@@ -306,7 +306,7 @@ namespace Com.daldaTia.iwAddinExtension
 
             // The check fails unless FileExists returns exactly 1, because the link handler works
             // on the local file.
-            if (FileUtil.FileExists(ActiveFile.FullName) != 1)
+            if (FileUtil.FileExists(ActiveFile.FullName) != FileUtil.FileExistResult.fileExisted)
             {
                 MiscUtil.DisplayMessage(string.Format(LocalizableResources.IDS_MISSING_LOCAL_FILE, ActiveFile.FullName));
                 CommandExecuteStatus = IWCommandExecuteStatus.EXEC_DISABLED;

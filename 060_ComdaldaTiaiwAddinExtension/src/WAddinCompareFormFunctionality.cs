@@ -367,7 +367,7 @@ namespace Com.daldaTia.iwAddinExtension
 					// FileExists reports existence as an int, and 1 is the value treated as found.
 					// ReadOnly is read only for files that are present, so a URL or an unsaved tag
 					// keeps the default.
-					if (FileUtil.FileExists(objWOFile.FullName) == 1)
+					if (FileUtil.FileExists(objWOFile.FullName) == FileUtil.FileExistResult.fileExisted)
 					{
 						objWOFile.ReadOnly = FileUtil.IsReadOnly(objWOFile.FullName);
 					}
@@ -517,7 +517,7 @@ namespace Com.daldaTia.iwAddinExtension
 							continue;
 						}
 
-						if (FileUtil.FileExists(item.FullName) == 1)
+						if (FileUtil.FileExists(item.FullName) == FileUtil.FileExistResult.fileExisted)
 						{
 							IWDocument retIWDocument = WDocProfileManager.GetWDocumentFromPath(item.FullName);
 							if (retIWDocument != null)

@@ -227,7 +227,7 @@ namespace Com.daldaTia.iwAddinExtension
                 if (fileType == EnumFileType.EFTUNSPECIFIED || fileType == EnumFileType.EFTINVALID)
                 {
                     // The file is checked on disk only when the result is 1.
-                    if (FileUtil.FileExists(FileName) == 1)
+                    if (FileUtil.FileExists(FileName) == FileUtil.FileExistResult.fileExisted)
                     {
                         var wDoc = WDocProfileManager.GetWDocumentFromPath(FileName);
                         if (wDoc != null)

@@ -219,7 +219,7 @@ namespace Com.daldaTia.iwAddinExtension
         {
             // A missing local file marks the whole run as Failed, but SaveToFolder still goes on
             // to the next link.
-            if (ol == null || FileUtil.FileExists(ol.SourceFullName) != 1)
+            if (ol == null || FileUtil.FileExists(ol.SourceFullName) != FileUtil.FileExistResult.fileExisted)
             {
                 Log.Info("Unable to save " + ol?.SourceFullName + " to server due to file does not exist locally.");
                 MiscUtil.DisplayMessage(string.Format(LocalizableResources.IDS_MISSING_LOCAL_FILE, ol?.SourceFullName));
@@ -368,7 +368,7 @@ namespace Com.daldaTia.iwAddinExtension
             }
 
             // The open document must exist on local disk. FileExists reports that case as 1.
-            if (FileUtil.FileExists(ActiveFile.FullName) != 1)
+            if (FileUtil.FileExists(ActiveFile.FullName) != FileUtil.FileExistResult.fileExisted)
             {
                 MiscUtil.DisplayMessage(string.Format(LocalizableResources.IDS_MISSING_LOCAL_FILE, ActiveFile.FullName));
                 CommandExecuteStatus = IWCommandExecuteStatus.Failed;

@@ -343,7 +343,7 @@ namespace Com.daldaTia.iwAddinExtension
         {
             // FileUtil.FileExists must return exactly 1 for the file to be used. Any other result
             // is treated like a cancelled dialog.
-            if (!ShowLocalFileOpenDialog(out localFileName) || FileUtil.FileExists(localFileName) != 1)
+            if (!ShowLocalFileOpenDialog(out localFileName) || FileUtil.FileExists(localFileName) != FileUtil.FileExistResult.fileExisted)
             {
                 Log.Debug("User cancelled local open dialog or the local file " + localFileName+" does not exist.");
                 return false;

@@ -321,7 +321,7 @@ namespace Com.daldaTia.iwAddinExtension
                 return false;
             }
 
-            if (FileUtil.FileExists(ActiveFile.FullName) != 1)
+            if (FileUtil.FileExists(ActiveFile.FullName) != FileUtil.FileExistResult.fileExisted)
             {
                 MiscUtil.DisplayMessage(string.Format(LocalizableResources.IDS_MISSING_LOCAL_FILE, ActiveFile.FullName));
                 CommandExecuteStatus = IWCommandExecuteStatus.IWCommandExecuteStatusNotSupported;

@@ -820,7 +820,7 @@ namespace Com.daldaTia.iwAddinExtension
 				// file with its attributes.
 				foreach (string path in results)
 				{
-					if (FileUtil.FileExists(path) != 0)
+					if (FileUtil.FileExists(path) != FileUtil.FileExistResult.fileNotExisted)
 					{
 						IWAddinFile afile = new WAddinFile();
 						MiscUtil.GetAddinFileFromPath(ApplicationObject, Options, afile, path);
@@ -844,7 +844,7 @@ namespace Com.daldaTia.iwAddinExtension
 				foreach (var driveFile in driveFiles)
 				{
 					// some unit testa delete odma test files, so the FileExists case change from i0 to i1 ==> use FileExists api.
-					if (FileUtil.FileExists(driveFile) == 1)
+					if (FileUtil.FileExists(driveFile) == FileUtil.FileExistResult.fileExisted)
 					{
 						IWIntegratedDocument existingDoc;
 						// A file that is already open in the host is activated instead of being

@@ -56,7 +56,7 @@ namespace Com.daldaTia.iwAddinExtension
                 if (string.IsNullOrEmpty(FileName))
                     return false;
                 // Only a result of exactly 1 counts as an existing file.
-                if (FileUtil.FileExists(FileName) != 1) {
+                if (FileUtil.FileExists(FileName) != FileUtil.FileExistResult.fileExisted) {
                     return false;
                 }
                 return base.Enabled;

@@ -1168,7 +1168,7 @@ namespace Com.daldaTia.iwAddinExtension
 		/// </summary>
 		private bool FileExists(string sFilePath)
 		{
-			if (string.IsNullOrEmpty(sFilePath) || FileUtil.FileExists(sFilePath) == 0)
+			if (string.IsNullOrEmpty(sFilePath) || FileUtil.FileExists(sFilePath) == FileUtil.FileExistResult.fileNotExisted)
 			{
 				if (IsUIVisible && ContextItems.ObjectByName("daldaTia.UnitTest") == null)
 				{

@@ -184,7 +184,7 @@ namespace Com.daldaTia.iwAddinExtension
             }
 
             // 4: file must be available
-            if (FileUtil.FileExists(ActiveFile.FullName) != 1)
+            if (FileUtil.FileExists(ActiveFile.FullName) != FileUtil.FileExistResult.fileExisted)
             {
                 MiscUtil.DisplayMessage(string.Format(LocalizableResources.IDS_MISSING_LOCAL_FILE, ActiveFile.FullName));
                 CommandExecuteStatus = IWCommandExecuteStatus.IW_STATUS_COMMAND_EXECUTE_CANCEL;

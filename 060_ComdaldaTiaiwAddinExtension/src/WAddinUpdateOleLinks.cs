@@ -223,7 +223,7 @@ namespace Com.daldaTia.iwAddinExtension
             }
 
             // FileExists returns 1 for an existing file. Any other result is treated as missing.
-            if (FileUtil.FileExists(ActiveFile.FullName) != 1)
+            if (FileUtil.FileExists(ActiveFile.FullName) != FileUtil.FileExistResult.fileExisted)
             {
                 MiscUtil.DisplayMessage(string.Format(LocalizableResources.IDS_MISSING_LOCAL_FILE, ActiveFile.FullName));
                 CommandExecuteStatus = IWCommandExecuteStatus.wEnumCommandExecutionUserAborted;
@@ -400,7 +400,7 @@ namespace Com.daldaTia.iwAddinExtension
 
             // A missing source file marks the link broken and reports it back. This is how broken
             // links reach the caller.
-            if (FileUtil.FileExists(ol.SourceFullName) == 1)
+            if (FileUtil.FileExists(ol.SourceFullName) == FileUtil.FileExistResult.fileExisted)
             {
                 linkSourcePath = ol.SourceFullName;
                 return true;
@@ -513,7 +513,7 @@ namespace Com.daldaTia.iwAddinExtension
 
             // An existing local file at the profile path is enough to update the link. The link is
             // also recorded in the returned set.
-            if (!string.IsNullOrEmpty(wNewLinkSource.FilePath) && FileUtil.FileExists(wNewLinkSource.FilePath) == 1)
+            if (!string.IsNullOrEmpty(wNewLinkSource.FilePath) && FileUtil.FileExists(wNewLinkSource.FilePath) == FileUtil.FileExistResult.fileExisted)
             {
                 AddOrUpdateReturnLinkSource(ol);
                 return true;
@@ -553,7 +553,7 @@ namespace Com.daldaTia.iwAddinExtension
                 if (ol.LinkToLatestVersion != null)
                 {
                     if (ol.LinkToLatestVersion.Value && driveDoc.DocumentProfile.HasSameID(selDoc) &&
-                        FileUtil.FileExists(wNewLinkSource.FilePath) == 1)
+                        FileUtil.FileExists(wNewLinkSource.FilePath) == FileUtil.FileExistResult.fileExisted)
                     {
                         Log.Info(ol.SourceFullName + " has no change.");
                         return true;
@@ -569,7 +569,7 @@ namespace Com.daldaTia.iwAddinExtension
             }
 
             // if TakeOffline succeeded, validate again.
-            if (FileUtil.FileExists(wNewLinkSource.FilePath) != 1)
+            if (FileUtil.FileExists(wNewLinkSource.FilePath) != FileUtil.FileExistResult.fileExisted)
             {
                 Log.Info(wNewLinkSource.ID + " (" + wNewLinkSource.FilePath + ") cannot be found locally.");
                 MiscUtil.DisplayMessage(string.Format(LocalizableResources.IDS_MISSING_LOCAL_FILE, wNewLinkSource.FilePath));
@@ -724,7 +724,7 @@ namespace Com.daldaTia.iwAddinExtension
                 // file cannot serve as the source.
                 foreach (var val in items)
                 {
-                    if (FileUtil.FileExists((string)val) != 1)
+                    if (FileUtil.FileExists((string)val) != FileUtil.FileExistResult.fileExisted)
                     {
                         MiscUtil.DisplayMessage(string.Format(LocalizableResources.IDS_MISSING_LOCAL_FILE, val));
                     }

@@ -33,7 +33,7 @@ namespace daldaTia.iwCommands
                 copies.Add(copy);
             else if (selected is IEnumerable list)
                 copies.AddRange(list.OfType<WMailDocument>());
-            copies.RemoveAll(c => string.IsNullOrEmpty(c.MailFilePath) || FileUtil.FileExists(c.MailFilePath) != 1);
+            copies.RemoveAll(c => string.IsNullOrEmpty(c.MailFilePath) || FileUtil.FileExists(c.MailFilePath) != FileUtil.FileExistResult.fileExisted);
             if (copies.Count == 0)
             {
                 CommandExecuteStatus = IWCommandExecuteStatus.iwesFailed;
