@@ -55,7 +55,7 @@ namespace Com.daldaTia.iwAddinExtension
                     connectionModeToDisplay = LocalizableResources.AppMode_Online;
                     return IWEnumConnectionMode.IW_CONNECTION_MODE_ONLINE;
                 }
-                else if (server != null && server.LastReachableStatus == 1)
+                else if (server != null && server.LastReachableStatus == IWServerReachableStatus.Reachable)
                 {
                     connectionModeToDisplay = LocalizableResources.AppMode_Available;
                 }

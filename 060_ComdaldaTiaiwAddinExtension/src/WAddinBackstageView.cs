@@ -117,7 +117,7 @@ namespace Com.daldaTia.iwAddinExtension
             get
             {
                 IWDaldaTiaServer server = PreferredServer;
-                return server != null && server.LastReachableStatus == 1;
+                return server != null && server.LastReachableStatus == IWServerReachableStatus.Reachable;
             }
         }
 
@@ -317,7 +317,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     // The request is marked online only when the server was last reachable (status
                     // 1).
-                    _toRequestWObjects.TryAddRequest(IWEnumBrowseObjectType.BROWSE_OBJ_WSDOC, onlineOpenFilters, _server.LastReachableStatus == 1);
+                    _toRequestWObjects.TryAddRequest(IWEnumBrowseObjectType.BROWSE_OBJ_WSDOC, onlineOpenFilters, _server.LastReachableStatus == IWServerReachableStatus.Reachable);
                 }
             }
             else
@@ -346,7 +346,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     // An automatic login is tried only when the reachable status is nonzero. A
                     // successful login drops the cached results gathered before it.
-                    if (_server.LastReachableStatus != 0)
+                    if (_server.LastReachableStatus != IWServerReachableStatus.NotReachable)
                     {
                         int sts;
                         string answerMessage;
@@ -388,7 +388,7 @@ namespace Com.daldaTia.iwAddinExtension
                 {
                     // This path tries an automatic login only when the reachable status is 0. On
                     // success, the cached results are cleared before the current entry is removed.
-                    if (_server.LastReachableStatus == 0)
+                    if (_server.LastReachableStatus == IWServerReachableStatus.NotReachable)
                     {
                         int sts;
                         string answerMessage;

@@ -101,7 +101,7 @@ namespace Com.daldaTia.iwAddinExtension
 
                 // A server that is neither connected nor login-cancelled and whose last reachable
                 // status is 0 counts as offline, which disables the command.
-                if (server != null && server.LastReachableStatus == 0)
+                if (server != null && server.LastReachableStatus == IWServerReachableStatus.NotReachable)
                     return IWEnumConnectionMode.OFFLINE_MODE_ENABLED;
 
                 // With no server at all, the base class decides the mode.

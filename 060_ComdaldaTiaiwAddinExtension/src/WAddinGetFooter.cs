@@ -72,7 +72,7 @@ namespace Com.daldaTia.iwAddinExtension
                     }
                     // A last reachable status of zero is read as offline, which disables the
                     // command; any other unconnected state falls through to the base mode.
-                    if (iwDaldaTiaServer.LastReachableStatus == 0u)
+                    if (iwDaldaTiaServer.LastReachableStatus == IWServerReachableStatus.NotReachable)
                     {
                         return IWEnumConnectionMode.Offline;
                     }

@@ -339,7 +339,7 @@ namespace Com.daldaTia.iwAddinExtension
                     return IWEnumConnectionMode.IWUnavailableMode;
                 }
 
-                if (daldaTiaRelatedServer != null && daldaTiaRelatedServer.LastReachableStatus == 0)
+                if (daldaTiaRelatedServer != null && daldaTiaRelatedServer.LastReachableStatus == IWServerReachableStatus.NotReachable)
                 {
                     return IWEnumConnectionMode.IWOfflineMode;
                 }

@@ -114,7 +114,7 @@ namespace Com.daldaTia.iwAddinExtension
 				{
 					return IWEnumConnectionMode.IW_CONN_MODE_CANCELED;
 				}
-				else if (server != null && server.LastReachableStatus == 0)
+				else if (server != null && server.LastReachableStatus == IWServerReachableStatus.NotReachable)
 				{
 					return IWEnumConnectionMode.IW_CONN_MODE_NETWORKERR;
 				}

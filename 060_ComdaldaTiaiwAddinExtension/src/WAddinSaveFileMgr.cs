@@ -84,7 +84,7 @@ namespace Com.daldaTia.iwAddinExtension
 				{
 					return IWEnumConnectionMode.UserSignOff;
 				}
-				else if (server != null && server.LastReachableStatus == 0) 
+				else if (server != null && server.LastReachableStatus == IWServerReachableStatus.NotReachable) 
 				{
 					return IWEnumConnectionMode.Offline;
 				}
@@ -463,7 +463,7 @@ namespace Com.daldaTia.iwAddinExtension
 
 			// This branch runs the online dialog unless a known server reports status 0; with no
 			// preferred server at all, the online dialog is still used.
-			if (_docServer == null || _docServer.LastReachableStatus != 0)
+			if (_docServer == null || _docServer.LastReachableStatus != IWServerReachableStatus.NotReachable)
 			{
 				IWEnumConnectionMode currentConnectionMode = base.ConnectionMode;
 
@@ -646,7 +646,7 @@ namespace Com.daldaTia.iwAddinExtension
 			// LastReachableStatus 0 is treated as unreachable here and in ConnectionMode and
 			// RunFileSaveAsCommand; Execute relies on COMMAND_RUN_DISCONNECTED to switch to the
 			// offline save, so this status must be set before returning.
-			if (server != null && server.LastReachableStatus == 0)
+			if (server != null && server.LastReachableStatus == IWServerReachableStatus.NotReachable)
 			{
 				// connection issue, fall back to portable mode
 				this.CommandExecuteStatus = IWCommandExecuteStatus.COMMAND_RUN_DISCONNECTED;

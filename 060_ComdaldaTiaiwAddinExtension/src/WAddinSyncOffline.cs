@@ -93,7 +93,7 @@ namespace Com.daldaTia.iwAddinExtension
                         return IWEnumConnectionMode.Cancelled;
                     }
 
-                    if (WServerMgr.Instance.PreferredServer.LastReachableStatus == 0)
+                    if (WServerMgr.Instance.PreferredServer.LastReachableStatus == IWServerReachableStatus.NotReachable)
                     {
                         return IWEnumConnectionMode.Offline;
                     }
