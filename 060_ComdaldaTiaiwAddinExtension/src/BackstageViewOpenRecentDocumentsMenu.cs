@@ -310,7 +310,7 @@ namespace Com.daldaTia.iwAddinExtension
                     iCmd.ContextItems = backUpConextItems;
                     // Only -1 is treated as failure; every other return value emits completion
                     // with the raw returned objects.
-                    if (retVal != -1)
+                    if (retVal != IWConstants.IWCMDRC_ERROR)
                     {
                         iCmd.IsUIVisible = true;
                         if (null != iCmdWithResults.ReturnedObjects)

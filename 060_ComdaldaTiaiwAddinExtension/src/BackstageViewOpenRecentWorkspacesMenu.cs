@@ -234,7 +234,7 @@ namespace Com.daldaTia.iwAddinExtension
             iCmd.ContextItems = newContextItems;
             retVal = iCmd.Execute();
             iCmd.ContextItems = backUpConextItems;
-            if (retVal != -1)
+            if (retVal != IWConstants.IWCMDRC_ERROR)
             {
                 iCmd.IsUIVisible = true;
                 if (null != iCmdWithResults.ReturnedObjects)

@@ -379,13 +379,13 @@ namespace Com.daldaTia.iwAddinExtension
             long retVal = saveCmd.Execute();
 
             // A zero return with Error status is turned into -1 so callers see a failure.
-            if (retVal == 0 && saveCmd.CommandExecuteStatus == IWCommandExecuteStatus.ecmError)
+            if (retVal == IWConstants.IWCMDRC_OK && saveCmd.CommandExecuteStatus == IWCommandExecuteStatus.ecmError)
             {
                 retVal = -1; // -1 for user abort command.
             }
 
             // Report failure to user when check-in failed - The saveCmd's exception is already taken of the owner command
-            else if (retVal == -1 && saveCmd.CommandExecuteStatus == IWCommandExecuteStatus.ecmAbortAutoCheckin
+            else if (retVal == IWConstants.IWCMDRC_ERROR && saveCmd.CommandExecuteStatus == IWCommandExecuteStatus.ecmAbortAutoCheckin
                     && IsUIVisible && ContextItems.ObjectByName("daldaTia.UnitTest") == null)
             {
                 iwMessageBox.Show(string.Format(LocalizableResources.IDB_SAVE_OFFLINE,
@@ -468,7 +468,7 @@ namespace Com.daldaTia.iwAddinExtension
             try
             {
                 long lRet = conflictCmd.Execute();
-                if (lRet == 0)
+                if (lRet == IWConstants.IWCMDRC_OK)
                 {
                     object resultObj = args.ObjectByName("daldaTia.ConflictResolution");
                     if (resultObj != null)

@@ -481,7 +481,7 @@ namespace Com.daldaTia.iwAddinExtension
             // execute command
             long rc = cmd.Execute();
             CommandExecuteStatus = cmd.CommandExecuteStatus;
-            if (rc != -1)
+            if (rc != IWConstants.IWCMDRC_ERROR)
             {
                 IWObjects objs = cmd.ContextItems.ObjectByName("daldaTia.SelectedWObjects") as IWObjects;
                 if (objs != null)
