@@ -91,7 +91,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
                     //// if command is disabled, pass the IM command to MSO document's default handler
                     //// Presenting IM UI without enabling IM commands leads to buggy and unacceptable
-                    //// behaviour (bugs 1294838, 1294832).
+                    //// behaviour.
 
                     Object oReturnErrorDetails = null;
 
@@ -351,7 +351,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
                     //// if command is disabled, pass the IM command to MSO document's default handler
                     //// Presenting IM UI without enabling IM commands leads to buggy and unacceptable
-                    //// behaviour (bugs 1294838, 1294832).
+                    //// behaviour.
 
                     if (!wsFileHandler.Enabled)
                     {
@@ -419,7 +419,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
                     //// if command is disabled, pass the IM command to MSO document's default handler
                     //// Presenting IM UI without enabling IM commands leads to buggy and unacceptable
-                    //// behaviour (bugs 1294838, 1294832).
+                    //// behaviour.
 
                     if (!wsInsertHeaderFooter.Enabled)
                     {
@@ -633,7 +633,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             //// if command is disabled, pass the IM command to MSO document's default handler
             //// Presenting IM UI without enabling IM commands leads to buggy and unacceptable
-            //// behaviour (bugs 1294838, 1294832).
+            //// behaviour.
 
             if (!baseObject.Enabled)
             {

@@ -173,7 +173,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                         IWCommandExecuteStatus status = 0;
                         bool removeFromFileToClose = false;
                         Log.Debug($"???checkpoint {dtAfterClose}");
-                        // if unlock on shutting down  RND-270325, JWORK-4053
+                        // if unlock on shutting down
                         bool fileClosed = this.Attempt2CloseFileonShutdown(shutdown, ignoreLockedFile, ref document, ref addinFile);
                         bool handedOverPostAppExit = false;
 
@@ -264,7 +264,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                             Log.Info("OnHandlingPendingFiles: file '" + addinFile.FullName + "' has been deleted from local.");
                             this._aFilesNeed2Del.Remove(entry.Key);
 
-                            // JWORK-4309, notify post file deleted
+                            // notify post file deleted
                             this.NotifyFileDeleted(addinFile);
                             iteratorFileNeed2close = this._aFilesNeed2Del.GetEnumerator();
                         }
@@ -274,7 +274,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
             if (_aFilesNeed2Close.Count > 0)
             {
-                // JWORK-4052, There might be chance the the API for close a document get reentried for
+                // There might be chance the the API for close a document get reentried for
                 // multi time when Outlook sends email with attachments.
                 if (isServerReachable && shutdown && retry < 1)
                 {
@@ -284,11 +284,11 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 }
                 else if (!shutdown)
                 {
-                    // JWORK-4345, restart the timer on moving away, only for the new Word(2107)
+                    // restart the timer on moving away, only for the new Word(2107)
                     _monitorFileCloseTimer.Start();
                 }
                 else if (!ignoreLockedFile && isServerReachable)
-                {   // JWORK-7668, shurdown with locked files, reset and process this the last time
+                {   // shurdown with locked files, reset and process this the last time
                     ignoreLockedFile = true;
                     HandleTobeClosedFiles(shutdown, ref ignoreLockedFile, ref isServerReachable, ref retry);
                 }
@@ -811,7 +811,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                 {
                     RemoveCachedFile(wsFile);
                     bool closed = false;
-                    // JWORK-7889, one more confirm not required.
+                    // one more confirm not required.
                     SaveTodaldaTia(wsFile, null, IWEnumSaveDisposition.kOverwrite, wAddinBase.IsUIVisible, string.Empty, ref closed, ref cancelled);
                     if (!cancelled)
                     {
@@ -952,11 +952,11 @@ namespace Com.daldaTia.WorkOfficeAddIn
 
                         // existing opened file is active if the opened file selected for comparison is not any loaded version
                         // this is the case where user opened the version, then save as the latest version using the menu
-                        // "daldaTia Save..."  RND-150109
+                        // "daldaTia Save..."
                         if (wAddinDetectFile.ExistingOpenedFile != null)
                         {
                             wAddinDetectFile.ExistingOpenedFile.Activate();
-                            // RND-275410, update the caption in the matter
+                            // update the caption in the matter
                             this.UpdateWindowCaption(null, wAddinDetectFile.ExistingOpenedFile.FullName);
 
                             (wAddinDetectFile.ExistingOpenedFile as IDisposable)?.Dispose();
@@ -1004,7 +1004,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                                 this.MonitorFiles2Close(file2Close);
                             }
 
-                            // JWORK-7841, never get the cached one, need reload..refresh the tile..
+                            // never get the cached one, need reload..refresh the tile..
                             this.UpdateWindowCaption(wAddinDoc.Object, wAddinDoc.FullName);
                         }
                         
@@ -1024,7 +1024,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                             ref needtoSendEvent);
                     }
 
-                    // Just download file and reopen w/o confirmation... JWORK-16685...
+                    // Just download file and reopen w/o confirmation...
                     // this is the case where the latest version is seperated in view mode.. and
                     // user modified other property or saved as fod
                     // caller should reopen the opened file if it is not closed.

@@ -446,7 +446,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
                                 openResult = (IWLink.FromIWL(iwFile.IWL).AppendVerb("WFileOpenReadonlyCmd").Start() != null);
                                 break;
                             case IWEnumAttemptFileOperation.ATTEMPTFILEOPERATION_OPEN_AS_PROTECTED_COPY:
-                                //IWEV-13483: [GPC] "Open Protected" shows document as flat file, not comment added by SaveAsDaldaTia command and GPC.Protect Screen
+                                //[GPC] "Open Protected" shows document as flat file, not comment added by SaveAsDaldaTia command and GPC.Protect Screen
                                 openResult = (IWLink.FromIWL(iwFile.IWL).AppendVerb("WProtectedFileOpenCmd").Start() != null);
                                 break;
                             default:

@@ -23,7 +23,7 @@ namespace Com.daldaTia.WorkOfficeAddIn
         public delegate void Action_T1_outT2<T1, T2>(T1 arg1, out T2 arg2);
 
         /// <summary>
-        /// Define delegate and static method to replace code in BaseOfficeAddInTemplate, to get valid extensions for open types. [FUNC CR-2022-52872-02]
+        /// Define delegate and static method to replace code in BaseOfficeAddInTemplate, to get valid extensions for open types.
         /// Buy here we're calling the static version which won't access OfficeApp!, instead the object is passed as an argument.
         /// </summary>
         public static Action_T1_outT2<Object, string[]> GetDocumentOpenTypes { get; set; } = (object oApp, out string[] extensions) => BaseOfficeAppPatcher.GetDocumentOpenTypes(oApp, out extensions);

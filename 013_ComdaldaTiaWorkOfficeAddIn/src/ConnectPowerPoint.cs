@@ -2037,7 +2037,6 @@ public partial class ConnectPowerPoint : IDisposable
 
             // if the document has not been declared and the file type is none
             // or link file, and not coauthored file.
-            // Fix : WINT-17040            
             if ((!isLinkFile
                     && ((wAddinFile.FileType == EnumFileType.eNone) || (wAddinFile.FileType == EnumFileType.eExtension))
                     && !isNew)

@@ -677,7 +677,6 @@ namespace TORDETOR
                 }
             }
 
-            // fix for bug#695955, this also deals with bug#819987
             private static string ConvertLong(object oValue)
             {
                 long value;
@@ -687,7 +686,6 @@ namespace TORDETOR
                 return value.ToString();
             }
 
-            // fix for bug#695955
             private static string ConvertDefaultSecurity(object oValue)
             {
                 if (oValue is WSecurityType)
@@ -712,7 +710,6 @@ namespace TORDETOR
                 }
             }
 
-            // fix for bug#695955
             private static string DefaultSecurityTypeToString(WSecurityType type)
             {
                 switch (type)
@@ -724,7 +721,6 @@ namespace TORDETOR
                 }
             }
 
-            // fix for bug#695955
             private static string ConvertDateTime(object oValue)
             {
                 if (oValue is DateTime)
@@ -739,7 +735,6 @@ namespace TORDETOR
                 else { return string.Empty; }
             }
 
-            // fix for bug#695955
             private static string ConvertBool(object oValue)
             {
                 if (oValue is bool)
@@ -827,7 +822,7 @@ namespace TORDETOR
                     case WSProfileAttributeID.WPROF_CUSTOM_DESCR28:
                         return Table.ValueType.Bool;
                     case WSProfileAttributeID.WPROF_DEFSEC:
-                        return Table.ValueType.DefaultSecurity; // fix for bug#695955
+                        return Table.ValueType.DefaultSecurity;
                     default:
                         {
                             switch (field_ID)

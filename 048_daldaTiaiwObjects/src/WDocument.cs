@@ -266,7 +266,7 @@ namespace daldaTia.iwObjects
             set { SetAttributeByID(WSProfileAttributeID.imProfilesubclass, value); }
         }
 
-        // temporary solution: defect #3694. For New document, EasySave saves documents that do have blank date/time fields.
+        // temporary solution. For New document, EasySave saves documents that do have blank date/time fields.
         // and we shouldn't not call services which getting data based on wrong timestamp.
         long SQLDATETIME_MINVALUE_TICKS;
         long SQLDATETIME_MAXVALUE_TICKS;

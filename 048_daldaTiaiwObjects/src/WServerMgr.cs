@@ -743,7 +743,7 @@ namespace daldaTia.iwObjects
         }
 
         /// <summary>
-        /// Get and set option value "imPreferConnectNearDB" about SPIKE#9166464/EXCEPTION#2253984
+        /// Get and set option value "imPreferConnectNearDB"
         /// </summary>
         /// <remarks>
         /// risk of try to disconnect server before setting this optioin value on the whole command execution path by command developer.
@@ -874,7 +874,6 @@ namespace daldaTia.iwObjects
                 return false;
             if (string.Compare(serverDisplayName, inputName, StringComparison.OrdinalIgnoreCase) == 0) 
                 return true;
-            // SPIKE#9212058/EXCEPTION#2265619
             // Exchange SSO will uses fully qualified server name if single has been shared.
             // The ID embedded with single server name if it was created by offline.
             // Compare the qualified server name to single server name if configure file uses FQDN.

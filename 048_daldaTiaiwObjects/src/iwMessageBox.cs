@@ -1208,7 +1208,7 @@ namespace daldaTia.iwObjects
                     // button draws it.
                     System.Drawing.SizeF tsize = grfx.MeasureString(bttn.Text, bttn.Font);
                     //
-                    // IM-9024 - this doesn't cover all of the "Cancel" text and icon in the button in some languages
+                    // this doesn't cover all of the "Cancel" text and icon in the button in some languages
                     // Add margin also to the required size
                     //
                     if (tsize.Width > bttn.Width - bttn.Margin.Left - bttn.Margin.Right)

@@ -258,7 +258,7 @@ namespace daldaTia.Work.RestServices
 
 		// From DocProfileReadOnlyPropertySelector
 		//     As of WR3
-		//     The attributes in this class are derived from WRest/WORKDEV-6324 (for other doctypes that are related with mail) 
+		//     The attributes in this class are derived from WRest (for other doctypes that are related with mail) 
 		//
 
 		/// <summary>For replace-originals</summary>
@@ -496,7 +496,7 @@ namespace daldaTia.Work.RestServices
 			#endregion
 		}
 
-		//[20210527-INTL53-2652] Wrest CheckIn doc to edit or compound doc fails with Access denied  [WR4-1422] - PATCH
+		//Wrest CheckIn doc to edit or compound doc fails with Access denied - PATCH
 		/// <summary>Request mapping for file upload becomes a "new-version"</summary>
 		[DataContract]
 		public class CompactNewVersionUploadProfile : UploadProfileBase
@@ -509,7 +509,7 @@ namespace daldaTia.Work.RestServices
 			[DataMember(Name = "doc_profile")]
 			public CompactDocProfile DocProfile { get; set; }
 
-			//[20210527-INTL53-2652] Wrest CheckIn doc to edit or compound doc fails with Access denied  [WR4-1422] - PATCH
+			//Wrest CheckIn doc to edit or compound doc fails with Access denied - PATCH
 			[DataMember(Name = "audit", EmitDefaultValue = false)]
 			public DocAudit Audit { get; set; }
 
@@ -544,7 +544,7 @@ namespace daldaTia.Work.RestServices
 			[DataMember(Name = "reserved_doc_num", EmitDefaultValue = false)]
 			public long? ReservedDocNumber { get; set; }
 
-			//[20210527-INTL53-2652] Wrest CheckIn doc to edit or compound doc fails with Access denied  [WR4-1422] - PATCH
+			//Wrest CheckIn doc to edit or compound doc fails with Access denied - PATCH
 			[DataMember(Name = "audit", EmitDefaultValue = false)]
 			public DocAudit Audit { get; set; }
 
@@ -563,7 +563,7 @@ namespace daldaTia.Work.RestServices
 			[DataMember(Name = "doc_profile")]
 			public DocProfileAsNewVersion DocProfile { get; set; }
 
-			//[20210527-INTL53-2652] Wrest CheckIn doc to edit or compound doc fails with Access denied  [WR4-1422] - PATCH
+			//Wrest CheckIn doc to edit or compound doc fails with Access denied - PATCH
 			[DataMember(Name = "audit", EmitDefaultValue = false)]
 			public DocAudit Audit { get; set; }
 			#endregion

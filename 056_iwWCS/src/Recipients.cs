@@ -31,7 +31,7 @@ namespace iwWCS
                     {
                         foreach (String subDomain in listSubDomains)
                         {
-                            // WGA-02625 Convert both strings to all lower case for comparison
+                            // Convert both strings to all lower case for comparison
                             if (currentRecipient.SmtpAddress.ToLowerInvariant().Contains(subDomain.ToLowerInvariant()))
                             {
                                 taregtAddressList.Add(currentRecipient.SmtpAddress);

@@ -237,7 +237,6 @@ namespace Com.daldaTia.iwAddinExtension
 
             ContextItems.Add("daldaTia.CommandList", commandOptions);
 
-            //CWA32-110
             ContextItems.Add("daldaTia.Browse.Caption", IDS_INSERT_PICTURE_DIALOG_CAPTION);
 
             /// Insert command filter the file search only to image file times like BMP.
@@ -278,7 +277,7 @@ namespace Com.daldaTia.iwAddinExtension
             {
                 return 1; // close the client UI
             }
-            //should be WEnumStatusUnableToExecute but that doesn't work. GW-923
+            //should be WEnumStatusUnableToExecute but that doesn't work.
             if (CommandExecuteStatus == IWCommandExecuteStatus.IWEnumStatusServerUnavailable)
             {
                 Log.TraceExit();

@@ -23,7 +23,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
 
-using Com.daldaTia.WorkOfficeAddIn.Patcher; //IW-15803 PV Support
+using Com.daldaTia.WorkOfficeAddIn.Patcher; //PV Support
 
 using Com.daldaTia.iwCommandUtilities;
 
@@ -76,7 +76,7 @@ namespace Com.daldaTia.iwAddinExtension
         /// Returns True if the command is enabled otherwise returns False.
         /// </summary>
         /// 
-        public override bool Enabled => ActiveFile != null && !BaseOfficeAppPatcher.IsProtectedViewActivated(ApplicationObject, ActiveFile);//IW-15803 PV Support
+        public override bool Enabled => ActiveFile != null && !BaseOfficeAppPatcher.IsProtectedViewActivated(ApplicationObject, ActiveFile);//PV Support
 
         #endregion [ Public members ]
 
@@ -109,7 +109,7 @@ namespace Com.daldaTia.iwAddinExtension
             {
                 // This COM error is treated as a user cancel rather than a failure, so no error
                 // box is shown and the result stays 1.
-                CommandExecuteStatus = IWCommandExecuteStatus.IWCmdFailureCancel;//bug#18697
+                CommandExecuteStatus = IWCommandExecuteStatus.IWCmdFailureCancel;
             }
             catch (Exception exp)
             {
@@ -117,7 +117,7 @@ namespace Com.daldaTia.iwAddinExtension
                 // gets 0 only after Word accepts the file.
                 ret = -1;
                 CommandExecuteStatus = IWCommandExecuteStatus.IWCmdFailureExceptionOccurred;
-                WProdCloudLog.PublishException(ExceptionType.ExtAddinException, exp, string.Empty); //IW-8953
+                WProdCloudLog.PublishException(ExceptionType.ExtAddinException, exp, string.Empty);
                 iwErrorBox.Show(exp);
             }
             Log.TraceExit();
@@ -148,7 +148,7 @@ namespace Com.daldaTia.iwAddinExtension
             browseCmd.Initialize(ctxt);
             browseCmd.Execute();
 
-            bool isNormal = true; //233940 - only need to set file read-only for normal files
+            bool isNormal = true; //only need to set file read-only for normal files
             // This status means the normal browse could not serve the request, so the portable
             // browse is tried with the same context.
             if (browseCmd.CommandExecuteStatus == IWCommandExecuteStatus.IWCmdFailurePluginCouldNotMatchToRecentCall)
@@ -205,7 +205,7 @@ namespace Com.daldaTia.iwAddinExtension
 
                         // Virtual, co-authored and portable files keep their attributes; only
                         // normal managed files are considered for read-only.
-                        if (isNormal && doc != null && !doc.IsVirtual && !WCoauthoredDocument.IsCoauthoredDocument(path)) //233940 - only need to set file read-only for normal files
+                        if (isNormal && doc != null && !doc.IsVirtual && !WCoauthoredDocument.IsCoauthoredDocument(path)) //only need to set file read-only for normal files
                         {
                             // A file stays writable only when it is checked out to this machine at
                             // this exact path, compared case-insensitively; any other download is

@@ -72,7 +72,7 @@ namespace Com.daldaTia.iwAddinExtension
       }
 
     /// <summary>
-    /// WIN-18165 : This is a read only property.
+    /// This is a read only property.
     /// </summary>
     public override bool Enabled
     {
@@ -269,7 +269,7 @@ namespace Com.daldaTia.iwAddinExtension
     #region "command properties"
 
     /// <summary>
-    /// WIN-18165 : This is a read only property.
+    /// This is a read only property.
     /// </summary>
     public override bool Enabled
     {
@@ -452,7 +452,7 @@ namespace Com.daldaTia.iwAddinExtension
     #region "command properties"
 
     /// <summary>
-    /// WIN-18165 : This is a read only property.
+    /// This is a read only property.
     /// </summary>
     public override bool Enabled
     {
@@ -620,7 +620,7 @@ namespace Com.daldaTia.iwAddinExtension
     #region "command properties"
 
     /// <summary>
-    /// WIN-18165 : This is a read only property.
+    /// This is a read only property.
     /// </summary>
     public override bool Enabled
     {

@@ -155,7 +155,7 @@ namespace Com.daldaTia.iwAddinExtension
                     if (_miscUtil.IsSupportedOfficeAddin(ApplicationObject) == false)
                         return false;
 
-                    // E18-026140: Lost contexts causes the downloaded temp file exist without any bookmark info.
+                    // Lost contexts causes the downloaded temp file exist without any bookmark info.
                     // Disable the command so that we won't save a mess to server.
                     var cacheFile = (ActiveFile as IWAddinFileCache);
                     // A coauthored file with no cached server document lacks its link back to the
@@ -166,13 +166,13 @@ namespace Com.daldaTia.iwAddinExtension
                         return false;
                     }
 
-                    // I61-011155: WorkAuto: E-Mail1:MSG is shown as opened but no preview is available
+                    // WorkAuto: E-Mail1:MSG is shown as opened but no preview is available
                     if (BaseOfficeAppPatcher.IsProtectedViewActivated(ApplicationObject, ActiveFile.Object))
                     {
                         return false;
                     }
 
-                    // E22-039023: Using Save As New Version to save a document is opened within other product's container,
+                    // Using Save As New Version to save a document is opened within other product's container,
                     // and we choose to save a copy, the changes are saved into the original document.
                     var officeApp = IntegratedApplication as IWOfficeApplication;
                     if (officeApp != null)
@@ -181,7 +181,7 @@ namespace Com.daldaTia.iwAddinExtension
                         if (officeApp.IsOperatingInsideOtherContainer())
                             return false;
 
-						// E25-038613: File Save is enabled when an MSG contains an attachment, which is opened in Outlook Inspector.
+						// File Save is enabled when an MSG contains an attachment, which is opened in Outlook Inspector.
 						var wDoc = officeApp.ActiveDocument;
 						// A document that is not visible, such as an attachment opened inside
 						// another item, must not be saved through this command.
@@ -352,7 +352,7 @@ namespace Com.daldaTia.iwAddinExtension
 						// cannot test them.
 						if (!ActiveFile.FullName.StartsWith("http") && !File.Exists(ActiveFile.FullName))
 						{
-							// E20-025971: Save as dialog was just opened midleway when doing offline new deliverable for the closed e-mail MSG file.
+							// Save as dialog was just opened midleway when doing offline new deliverable for the closed e-mail MSG file.
 							fDoesExist = false;
 						}
 					}
@@ -363,7 +363,7 @@ namespace Com.daldaTia.iwAddinExtension
 					WProdCloudLog.PublishException(ExceptionType.getActiveObjectFailed, ex, "GetVirtualNewVersion");
 				}
 
-				// E9-073116: Error occurs when user enters too long file name
+				// Error occurs when user enters too long file name
 				// When ActiveFile is not found and its directory exist, return to instruct application not to update document.
 				if (!fDoesExist && !string.IsNullOrEmpty(Path.GetDirectoryName(ActiveFile.FullName)))
 				{
@@ -479,7 +479,7 @@ namespace Com.daldaTia.iwAddinExtension
 				wContextItems.Add("daldaTia.Save.SaveAsOption", FileLockOption);
 				if (wContextItems.ObjectByName("daldaTia.Browse.Caption") == null)
 				{
-					// E10-024530: If command from Outlook Sharing Bar: wContextItems will be null.
+					// If command from Outlook Sharing Bar: wContextItems will be null.
 					wContextItems.Add("daldaTia.Browse.Caption", LocalizableResources.IDS_SAVE_DIALOG_TITLE);
 				}
 
@@ -614,7 +614,7 @@ namespace Com.daldaTia.iwAddinExtension
 
 		protected void CleanupContextItems()
 		{
-			// E9-028274:Can't edit a file already in use
+			// Can't edit a file already in use
 			if (this.ContextItems.Count > 0)
 			{
 				// These keys exist only for the dialog; leaving them in ContextItems would feed a
@@ -719,8 +719,7 @@ namespace Com.daldaTia.iwAddinExtension
 				this.ContextItems.Add("daldaTia.Save.VirtualDocument", VirtualDocument);
 				this.ContextItems.Add("daldaTia.Local.FileFullName", VirtualDocument.FilePath);
 
-				// E8-066022: File Conversion is not working for DOT documents with Microsoft Word 2010
-				// E39-012133
+				// File Conversion is not working for DOT documents with Microsoft Word 2010
 				// 1. Check if FileFullName file is locked.
 				bool isTempDocRequired = false;
 				string virtualDocFilePath = string.Empty;
@@ -746,9 +745,9 @@ namespace Com.daldaTia.iwAddinExtension
 					ContextItems.Add("daldaTia.Local.FileFullName", virtualDocFilePath);
 				}
 				this.ContextItems.Add("daldaTia.Import.DocExtion", VirtualDocument.DocExtension);
-				//BugFix: E7-064800:Add codes to get ApplicationName
+				//Add codes to get ApplicationName
 				this.ContextItems.Add("ApplicationName", ApplicationName);
-				// E8-007560:When an e-mail is saved into Worksite & Check-in, it asks for document description.
+				// When an e-mail is saved into Worksite & Check-in, it asks for document description.
 				// Add the logic: Use the main email body as the Green Message Description
 				if (UseFileNameAsDescription || string.IsNullOrEmpty(VirtualDocument.Description))
 				{
@@ -840,7 +839,7 @@ namespace Com.daldaTia.iwAddinExtension
 				// temporary copy.
 				if (wDoc != null && _fileUtil.IsdaldaTiaTempFile(wDoc.FilePath))
 				{
-					// 0391214 : Return checkout path instead of Temp path
+					// Return checkout path instead of Temp path
 					if (String.Compare(wDoc.checkout_path, wDoc.FilePath, true) == 0)
 						wDoc.checkout_path = ActiveFile.FullName;
 
@@ -925,7 +924,7 @@ namespace Com.daldaTia.iwAddinExtension
 			if (originalDoc != null)
 			{
 				// In case of a NRTA application, origianl document is needed to get server context
-				// E10-047326: WorkAuto-Message+attachment: Save as new version, the attachment saved in daldaTia is empty.
+				// WorkAuto-Message+attachment: Save as new version, the attachment saved in daldaTia is empty.
 				// Pass it on so that later code will be able to determine how the new version shall be related.
 
 				this.ContextItems.Add("daldaTia.OriginalDocument", originalDoc);
@@ -940,7 +939,7 @@ namespace Com.daldaTia.iwAddinExtension
 				if (isTempDocRequired)
 				{
 					FileUtil.DeleteFile(virtualDocFilePath);
-					// E23-055332: WorkAuto: New version, Keep both files, MSG remains open for both files
+					// WorkAuto: New version, Keep both files, MSG remains open for both files
 					if (ReturnWDocument == null && VirtualDocument != null)
 					{
 						// Update the file path of the virtual document to its document full path.
@@ -1007,7 +1006,7 @@ namespace Com.daldaTia.iwAddinExtension
 
 				if (wDoc != null && _fileUtil.IsdaldaTiaTempFile(wDoc.FilePath))
 				{
-					// 0391214 : Return checkout path instead of Temp path
+					// Return checkout path instead of Temp path
 					// if the file is closed before command return, return original MSG file path
 					if (String.Compare(wDoc.checkout_path, wDoc.FilePath, true) == 0)
 						wDoc.checkout_path = ActiveFile.FullName;

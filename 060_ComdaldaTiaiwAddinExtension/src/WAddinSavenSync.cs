@@ -146,7 +146,7 @@ namespace Com.daldaTia.iwAddinExtension
                     if (ConnectionMode == IWEnumConnectionMode.ecmConnectMode2) // offline
                         return false;
 
-                    // [IP-22312] IDocument::IsVisible will hang when word closes.
+                    // IDocument::IsVisible will hang when word closes.
                     IWOfficeApplication objOfficeApplication = IntegratedApplication as IWOfficeApplication;
                     if (objOfficeApplication != null)
                     {

@@ -399,7 +399,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     case Microsoft.Office.Interop.Excel.XlFileFormat.xlTextPrinter:
                     case Microsoft.Office.Interop.Excel.XlFileFormat.xlUnicodeText:
                         {
-                            //Bug523272 - Forcefully reset saved flag for NatvFileTypeN option selection
+                            //Forcefully reset saved flag for NatvFileTypeN option selection
                             objWorkbook.Saved = true;
                         }
                         break;
@@ -1963,14 +1963,14 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                     // The insert-hyperlink command hands on its web-link operation (as PowerPoint's patcher takes it).
                     if (enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.iwsrtid_InsertWebLink) enumAttemptFileOperation = IManIS.IWEnumAttemptFileOperation.InsertLink;
 
-                    if (enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.InsertLink ||      //Bug#529182, 526553, 528075
+                    if (enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.InsertLink ||
                         enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.InsertXlCharts ||
-                         enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.InsertPictureAsLink)           //Bug#529477                              
+                         enumAttemptFileOperation == IManIS.IWEnumAttemptFileOperation.InsertPictureAsLink)
                     {
 
                         activeWorksheet = xlApp.ActiveSheet;
                         selection = xlApp.Selection as Microsoft.Office.Interop.Excel.Range;
-                        if ((activeWorksheet != null) && (selection != null))                                 //Bug#529182
+                        if ((activeWorksheet != null) && (selection != null))
                         {
                             // An empty display text passes Missing, so Excel shows the address
                             // itself.
@@ -1999,7 +1999,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                                 string strName = wsSelectionName.ToString();
                                 shapes = (activeWorksheet == null) ? null : ((dynamic)activeWorksheet).Shapes;
 
-                                //Bug#526553: A new chart is being created, handled by hyperlink
+                                //A new chart is being created, handled by hyperlink
                                 if (!string.IsNullOrEmpty(strName) && ((dynamic)shapes)?.Count > 0)
                                 {
                                     //try to select the Chart as it is already created

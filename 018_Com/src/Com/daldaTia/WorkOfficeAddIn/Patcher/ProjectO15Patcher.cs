@@ -795,7 +795,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                             if (pjWithFileCaptionName == null || pjWithFileCaptionName == projectDoc)
                             {
                                 bUpdatedCaption = true;
-                                // R#14530151 - project 2016 delays in Captions with [Read-Only] text. 
+                                // project 2016 delays in Captions with [Read-Only] text. 
                                 string strReadOnly = (projectDoc.ReadOnly) ? String.Format("[{0}]", Msg.IDB_READ_ONLY) : String.Empty;
                                 string fileInternalType = projectDoc.Application[projectDoc.FullName, Type.Missing, Type.Missing];
                                 //Lower case is necessary
@@ -1158,7 +1158,6 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                 if (!toCloseProject.Saved)
                 {
                     Log.Debug(String.Format("Before save '{0}' ", newFileName));
-                    // R#15371452:
                     // SaveAs Ctrl+F12 with same path and file name(no FileName/Path args passed to iwApp::SaveAs) 
                     // this will call ProjectO15Patcher::SaveProjectDocumentWatchFormatInstalled with newFileName and toCloseProject.FullName both same
                     // then PatchedProjectApplication::FileSave is invoked, which fires ItemEvents_SavedEventHandler i.e. Application_ProjectSetDocumentChangedState

@@ -175,7 +175,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                                     }
                                     catch { ;}
 
-                                    //Remove all illegal characters. OD-34317.
+                                    //Remove all illegal characters.
                                     if (String.IsNullOrEmpty(tempFileName))
                                     {
                                         int n = fileFullName.Length;
@@ -774,7 +774,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             Log.TraceExit();
         }
 
-        //DOC-283466: correctly calculate the number of pages to print
+        //correctly calculate the number of pages to print
         private static int GetPrintDashPortionPages(Microsoft.Office.Interop.Word.Application wdApp, int dashPos, string sPrintRestPagesRange, int totalPages, int order)
         {
             if (dashPos < 0 || string.IsNullOrEmpty(sPrintRestPagesRange) || totalPages == 0)
@@ -2220,7 +2220,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
 
                     // For a document marked final, the user is asked whether to edit anyway; Yes
                     // clears the mark.
-                    if (wordDocument.Final) //DOC-305015
+                    if (wordDocument.Final)
                     {
                         if (iwMessageBox.Show(
                                 string.Format(LocalizableResources.MARKED_AS_FINAL.Replace("\\n", Environment.NewLine).Replace("\\r", "\r"), LocalizableResources.IDS_DOCUMENT) +
@@ -2232,7 +2232,6 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
                         }
                     }
 
-                    //DOC-591755
                     try
                     {
                         _ = wordDocument.ReadOnlyRecommended;
