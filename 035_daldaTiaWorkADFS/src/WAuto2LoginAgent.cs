@@ -62,9 +62,9 @@ namespace daldaTia.Work.ADFS
          }
          // Passed on unchanged so a wrapped registered agent stays in step, whatever this agent
          // kept.
-         if ( InnerAgent is IWRegisteredAgent ab )
+         if ( InnerAgent is IWRegisteredAgent registeredAgent )
          {
-            ab.UpdateRegisteredIDs( client, extension );
+            registeredAgent.UpdateRegisteredIDs( client, extension );
          }
       }
       protected override bool GetRefreshToken( RefreshToken rtoken )
@@ -106,21 +106,21 @@ namespace daldaTia.Work.ADFS
          if ( logintypeOK == -1 ) logintypeOK = IsLoginTypeSupported( CommonLoginTypes.OAuth2 ) ? 1 : 0;
          if ( logintypeOK == 1 )
          {
-            WLoginAgentBase tmp = WLoginAgentFactory.CreateAgentWithIDs( CommonLoginTypes.OAuth2, 
+            WLoginAgentBase oauthAgent = WLoginAgentFactory.CreateAgentWithIDs( CommonLoginTypes.OAuth2, 
                RegisteredClientID, RegisteredExtensionID );
-            InitAgent( tmp );
+            InitAgent( oauthAgent );
 
-            if ( tmp.GetRefreshToken( ) )
+            if ( oauthAgent.GetRefreshToken( ) )
             {
                // The new agent is kept only after a successful refresh token; on failure only its
                // error state is copied.
-               InnerAgent = tmp;
-               _loginType = tmp.LoginType;
+               InnerAgent = oauthAgent;
+               _loginType = oauthAgent.LoginType;
                return true;
             }
-            LastErrorCode = tmp.LastErrorCode;
-            LastError = tmp.LastError;
-            LoginCancelled = tmp.LoginCancelled;
+            LastErrorCode = oauthAgent.LastErrorCode;
+            LastError = oauthAgent.LastError;
+            LoginCancelled = oauthAgent.LoginCancelled;
             return false;
          }
 
@@ -190,12 +190,12 @@ namespace daldaTia.Work.ADFS
          // without a sign-in attempt.
          if ( InnerAgent == null && IsLoginTypeSupported( CommonLoginTypes.OAuth2 ) )
          {
-            WLoginAgentBase tmp = WLoginAgentFactory.CreateAgentWithIDs( CommonLoginTypes.OAuth2,
+            WLoginAgentBase oauthAgent = WLoginAgentFactory.CreateAgentWithIDs( CommonLoginTypes.OAuth2,
                RegisteredClientID, RegisteredExtensionID );
-            InitAgent( tmp );
+            InitAgent( oauthAgent );
 
-            InnerAgent = tmp;
-            _loginType = tmp.LoginType;
+            InnerAgent = oauthAgent;
+            _loginType = oauthAgent.LoginType;
          }
          return base.GetAppToken( appName, out tokenExpiry, out revoked );
       }
