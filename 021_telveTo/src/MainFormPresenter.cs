@@ -14,7 +14,7 @@ namespace telveTo
     public class MainFormPresenter
     {
         #region Member
-        private Progress<ProgressReport> _repairProcess;
+        private Progress<ProgressReport> _repairProgress;
 
         private Progress<ProgressReport> _uninstallProgress;
         #endregion
@@ -315,17 +315,17 @@ namespace telveTo
                 RepairHandler.Status = EStatus.starting;
                 MainForm.ChangeView(EMainDisplayType.Confirm2RepairForm);
 
-                if (_repairProcess == null)
+                if (_repairProgress == null)
                 {
-                    _repairProcess = new Progress<ProgressReport>();
+                    _repairProgress = new Progress<ProgressReport>();
                 }
 
-                _repairProcess.ProgressChanged -= RepairProgress_ProgressChanged;
-                _repairProcess.ProgressChanged += RepairProgress_ProgressChanged;
+                _repairProgress.ProgressChanged -= RepairProgress_ProgressChanged;
+                _repairProgress.ProgressChanged += RepairProgress_ProgressChanged;
 
                 // A failed repair without a pending reboot disables the reboot prompt; a pending
                 // reboot keeps it for the close path.
-                if (!await RepairHandler.StartRepairAsync(_repairProcess) &&
+                if (!await RepairHandler.StartRepairAsync(_repairProgress) &&
                     RepairHandler.Status != EStatus.rebootRequired)
                 {
                     ShowRebootMsg = false;
@@ -516,8 +516,8 @@ namespace telveTo
                 UninstallHandler.UninstallCancelled -= UninstallHandler_UninstallCancelled;
                 UninstallHandler.UninstallFailed -= UninstallHandler_UninstallFailed;
                 UninstallHandler.CleanupFailed -= UninstallHandler_CleanupFailed;
-                if (_repairProcess != null)
-                    _repairProcess.ProgressChanged -= RepairProgress_ProgressChanged;
+                if (_repairProgress != null)
+                    _repairProgress.ProgressChanged -= RepairProgress_ProgressChanged;
                 if (_uninstallProgress != null)
                     _uninstallProgress.ProgressChanged -= UninstallProgress_ProgressChanged;
 
