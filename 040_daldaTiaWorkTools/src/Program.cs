@@ -16,9 +16,7 @@ namespace daldaTia.Work.Tools
     private static int Main(string[] args)
     {
       WToolRunner runner = new WToolRunner();
-      int result = runner.Execute(args);
-
-      return result;
+      return runner.Execute(args);
     }
   }
 }
