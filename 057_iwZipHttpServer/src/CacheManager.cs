@@ -437,9 +437,7 @@ namespace iwZipHttpServer
             string requestWOutQueryParams = TruncateQueryParams(request);
             // For example, "work/web/startup/strings?locale=en-US" on host "srv01" becomes
             // webCacheDir\work.web.startup.strings.srv01.json.
-            string filename = Path.Combine(webCacheDir, RemoveInvalidFilePathChars(requestWOutQueryParams) + "." + GetServerFromBasePath(basePath) + ".json");
-
-            return filename;
+            return Path.Combine(webCacheDir, RemoveInvalidFilePathChars(requestWOutQueryParams) + "." + GetServerFromBasePath(basePath) + ".json");
         }
 
         private static string TruncateQueryParams(string request)

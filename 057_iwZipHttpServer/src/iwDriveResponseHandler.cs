@@ -53,8 +53,7 @@ namespace iwZipHttpServer
 
         private string GetRedirectUrl(string filename, string sMatchingPattern, IHttpListenerRequest request)
         {
-            string redirectedUrl = null;
-            return redirectedUrl;
+            return null;
         }
 
         private string GetProxiedResponse(string url)
@@ -162,8 +161,7 @@ namespace iwZipHttpServer
         }
         private string TrimEnd(string input, int trimLength)
         {
-            string result = input.Substring(0, input.Length - trimLength);
-            return result;
+            return input.Substring(0, input.Length - trimLength);
         }
 
         private string GetIDBetween(string path, string leftString, string rightString)

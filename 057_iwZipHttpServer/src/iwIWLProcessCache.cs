@@ -80,8 +80,7 @@ namespace iwZipHttpServer
 
         private string GetIWLShellOpenCommand()
         {
-            string result = RegistryHandler.GetStringValue(Registry.ClassesRoot, @"iwl\shell\open\command", string.Empty, null);
-            return result;
+            return RegistryHandler.GetStringValue(Registry.ClassesRoot, @"iwl\shell\open\command", string.Empty, null);
         }
 
         private bool ContainsRunningProcess(string iwl)
