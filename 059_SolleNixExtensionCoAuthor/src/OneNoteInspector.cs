@@ -46,8 +46,7 @@ namespace SolleNix.Extension.CoAuthor
         {
             get
             {
-                var res = OfficeInspectorFactory.GetExecFileAssociatedToExtension(".one", "open");
-                return res;
+                return OfficeInspectorFactory.GetExecFileAssociatedToExtension(".one", "open");
             }
         }
         public override void Compare(string filePathOrUrlOriginal, string filePathOrUrlRevised)
