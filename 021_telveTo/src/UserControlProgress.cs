@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
+using jalvoTra;
 using norteNex;
 
 namespace telveTo
@@ -87,7 +88,7 @@ namespace telveTo
         {
             // Change default settings
             progressBar1.Minimum = PROG_MINMUM;
-            progressBar1.Maximum = 100;
+            progressBar1.Maximum = WConstants.Common.PROGRESS_MAXIMUM;
             progressBar1.Step = PROG_STEP;
             progressBar1.Value = PROG_MINMUM;
         }
@@ -181,7 +182,7 @@ namespace telveTo
                     DetailInfo = detailInfo;
                     // Value can never be above Maximum, so this check always passes, and
                     // percentComplete must itself lie within 0 to 100.
-                    if (progressBar1.Value <= 100)
+                    if (progressBar1.Value <= WConstants.Common.PROGRESS_MAXIMUM)
                     {
                         progressBar1.Value = percentComplete;
                         progressBar1.Update();
@@ -193,7 +194,7 @@ namespace telveTo
                     Title = LocalizableResources.IDS_REPAIR_COMPLETE;
                     DetailInfo = detailInfo;
                     DetailTag = LocalizableResources.IDS_COMPLETED + ":";
-                    progressBar1.Value = 100;
+                    progressBar1.Value = WConstants.Common.PROGRESS_MAXIMUM;
                     progressBar1.Update();
                     Console.WriteLine($"RepairCompleted: {progressBar1.Value}");
                     break;
