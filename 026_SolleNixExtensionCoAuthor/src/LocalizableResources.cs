@@ -19,8 +19,7 @@ namespace SolleNix.Extension.CoAuthor
         {
             get
             {
-                bool flag = LocalizableResources.resourceMan == null;
-                if (flag)
+                if (LocalizableResources.resourceMan == null)
                 {
                     LocalizableResources.resourceMan = new ResourceManager("SolleNix.Extension.CoAuthor.LocalizableResources", typeof(LocalizableResources).Assembly);
                 }
