@@ -146,7 +146,7 @@ namespace daldaTia.iwAgent
 		/// <param name="message">Message instance.</param>
 		private void OnReceivedMessage(WIPCActivityEnd message)
 		{
-			var message2 = new WServiceResultEventArgs
+			var resultMessage = new WServiceResultEventArgs
 			{
 				Timestamp = message.SentTime,
 				MessageId = WServiceEventArgs.IdFromMessage(message),
@@ -190,9 +190,9 @@ namespace daldaTia.iwAgent
 					details.Add(detail);
 					
 				}
-				message2.Details = details.ToArray();
+				resultMessage.Details = details.ToArray();
 			}
-			InvokeDisplayMessage(message2);
+			InvokeDisplayMessage(resultMessage);
 		}
 
 		/// <summary>
@@ -201,7 +201,7 @@ namespace daldaTia.iwAgent
 		/// <param name="message">Message instance.</param>
 		private void OnReceivedMessage(WIPCActivityError message)
 		{
-			var message2 = new WServiceResultEventArgs
+			var resultMessage = new WServiceResultEventArgs
 			{
 				Timestamp = message.SentTime,
 				MessageId = WServiceEventArgs.IdFromMessage(message),
@@ -245,9 +245,9 @@ namespace daldaTia.iwAgent
 					detail.Tooltip = builder.ToString().TrimStart('\r', '\n');
 					details.Add(detail);
 				}
-				message2.Details = details.ToArray();
+				resultMessage.Details = details.ToArray();
 			}
-			InvokeDisplayMessage(message2);
+			InvokeDisplayMessage(resultMessage);
 		}
 
 		/// <summary>
