@@ -368,25 +368,25 @@ namespace SolleNix.Extension.CoAuthor
 
 				// Recipients outside the owner's email domain go through external sharing, which
 				// also carries the personal message; same-domain users get a plain share.
-				string ownerEmail1 = doc.CoAuthoringOwner.Email;
+				string coAuthoringOwnerEmail = doc.CoAuthoringOwner.Email;
 				foreach (OneDriveSharing rec in oneDriveSharings)
 				{
 					IWorkLogger.Debug("sharing to {0}", rec.UserDisplayName);
 
-					bool ret1 = false;
+					bool isShared = false;
 					// Share to external user
-					if (!CoAuthorEmailClient.IsEmailInSameDomain(rec.UserEmail, ownerEmail1))
+					if (!CoAuthorEmailClient.IsEmailInSameDomain(rec.UserEmail, coAuthoringOwnerEmail))
 					{
-						ret1 = odDoc.ShareToExternalUser(rec, frm.Message);
+						isShared = odDoc.ShareToExternalUser(rec, frm.Message);
 					}
 					else
 					{
-						ret1 = odDoc.Share(rec);
+						isShared = odDoc.Share(rec);
 					}
 
 					// One failed recipient does not stop the rest; failures are gathered into one
 					// message and only successes get history entries and emails.
-					if (!ret1)
+					if (!isShared)
 					{
 						sbFails.AppendLine(rec.UserDisplayName);
 					}
