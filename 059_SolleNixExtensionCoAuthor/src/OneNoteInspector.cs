@@ -311,15 +311,15 @@ namespace SolleNix.Extension.CoAuthor
 
                 // First() throws when the hierarchy holds no Notebook element. The exception
                 // escapes this method and is caught by the caller's handler.
-                var xe1 = xdoc.Descendants(ns + "Notebook").First();
-                var xa1 = xe1.Attribute("color");
+                var notebookElement = xdoc.Descendants(ns + "Notebook").First();
+                var notebookColor = notebookElement.Attribute("color");
                 // The notebook counts as loaded only if its color attribute is present and not
                 // "none". A missing attribute keeps the loop polling until the timeout.
-                if (xa1 != null)
+                if (notebookColor != null)
                 {
                     // if you set notebook's color to something, it means setting notebook to a multi-user notebook
                     // there should be something in the color attribute, no matter what it is, force to "none" or not
-                    if (string.Compare(xa1.Value, "none", StringComparison.InvariantCultureIgnoreCase) != 0)
+                    if (string.Compare(notebookColor.Value, "none", StringComparison.InvariantCultureIgnoreCase) != 0)
                     {
                         loaded = true;
                     }
@@ -334,10 +334,10 @@ namespace SolleNix.Extension.CoAuthor
                     // A section with no color attribute does not block loading.
                     foreach (var node in nodes)
                     {
-                        var xa2 = node.Attribute("color");
-                        if (xa2 != null)
+                        var sectionColor = node.Attribute("color");
+                        if (sectionColor != null)
                         {
-                            if (string.Compare(xa2.Value, "none", StringComparison.InvariantCultureIgnoreCase) == 0)
+                            if (string.Compare(sectionColor.Value, "none", StringComparison.InvariantCultureIgnoreCase) == 0)
                             {
                                 loaded = false;
                                 break;
@@ -699,13 +699,13 @@ namespace SolleNix.Extension.CoAuthor
                             select childElement;
                 foreach (var node in nodes)
                 {
-                    var va = node.Attribute("ID").Value;
-                    if (string.Compare(va, idSection, StringComparison.InvariantCultureIgnoreCase) == 0)
+                    var sectionId = node.Attribute("ID").Value;
+                    if (string.Compare(sectionId, idSection, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
-                        var xa2 = node.Attribute("color");
+                        var sectionColor = node.Attribute("color");
                         // This assumes every matching Section carries a color attribute. If one is
-                        // missing, xa2 is null and this line throws out of the method.
-                        if (string.Compare(xa2.Value, "none", StringComparison.InvariantCultureIgnoreCase) != 0)
+                        // missing, sectionColor is null and this line throws out of the method.
+                        if (string.Compare(sectionColor.Value, "none", StringComparison.InvariantCultureIgnoreCase) != 0)
                         {
                             loaded = true;
                             break;
