@@ -56,7 +56,6 @@ namespace daldaTia.Work.ADFS
                 switches.Add("--remote-debugging-port=9223");
                 _remoteDebugging.Activate();
             }
-            // fix defect 906367
             BrowserPreferences.SetChromiumSwitches(switches.ToArray());
 
             // start logging (chatty mode)
@@ -272,7 +271,6 @@ namespace daldaTia.Work.ADFS
         {
             // note: you can not specify multiple entries (AND '&' is NOT one of the delimiters) -
             // http://dev.chromium.org/developers/design-documents/http-authentication
-            // see also defect 753808
             if (string.IsNullOrEmpty(Environment.UserDomainName) || string.Compare(Environment.UserDomainName, Environment.MachineName, true) == 0)
             {
                 Logger.Debug($"local user: {Environment.UserName}@{Environment.UserDomainName}, machine: {Environment.MachineName}");
@@ -344,7 +342,7 @@ namespace daldaTia.Work.ADFS
         {
             // /adfs/ls/wia is the first landing location of WIA login;
             // adfs on Windows 2008 does not have the /winauth/ssoprobe endpoint
-            // defect 804030: to allow user to login to other non-adfs IdPs on the fly, add "AllowedAuthLocations"
+            // to allow user to login to other non-adfs IdPs on the fly, add "AllowedAuthLocations"
             if (WLoginOptions.SilentWiaLogin)
             {
                 // check whether it is the right landing page
@@ -364,7 +362,7 @@ namespace daldaTia.Work.ADFS
                 // in theory it is not needed because the UNC path has this info, but the intended behavior is that we will
                 // be called multiple times for multiple URLs, but this event is called only once for the first landing page -
                 // if we don't set ServerWhiteList properly, 407 (OnAuthRequired) is called multiple times (OK) but eventually
-                // it goes to the right page - adfs login page (defect 834463<where silent WIA login does not work [non-ADFS STS])
+                // it goes to the right page - adfs login page (where silent WIA login does not work [non-ADFS STS])
                 var serverWhiteList = $"{u.Scheme}://{u.DnsSafeHost}";
                 var zone = System.Security.Policy.Zone.CreateFromUrl(u.AbsoluteUri).SecurityZone;
                 if ((zone != System.Security.SecurityZone.Intranet && zone != System.Security.SecurityZone.Trusted) || !SetServerWhiteList(serverWhiteList))
@@ -374,7 +372,7 @@ namespace daldaTia.Work.ADFS
                 }
 
                 // if we lands [WIA endpoint] ->  [SAML challenger], we will get OnAuthRequired again -
-                // limit the number of retry to avoid infinite loop (defect 826132)
+                // limit the number of retry to avoid infinite loop
                 int cRetry = ++AuthRequiredCount;
                 if (cRetry > 5)
                 {
