@@ -389,7 +389,7 @@ namespace daldaTia.Work.Link
             {
                 LinkTarget = ELinkTargetType.Folder;
                 LinkTargetObjects.AppendWObjects(folderTargetObjects);
-                // NXG-11487: Unless it it a file open command, the folder open command should be used
+                // Unless it it a file open command, the folder open command should be used
                 // for others.
                 if (string.IsNullOrEmpty(ManagedCommand) || ManagedCommand == FILE_OPEN_COMMAND)
                 {
