@@ -4,8 +4,8 @@ using Microsoft.Win32;
 namespace mibeRex
 {
   /// <summary>
-  /// A registry key behind an interface (shape of 015 IfIWorkRegistryKey); WRegistryKey wraps a
-  /// RegistryKey with it. Dispose closes the key.
+  /// A registry key behind an interface (shape of daldaTia.Utilities' IfIWorkRegistryKey);
+  /// WRegistryKey wraps a RegistryKey with it. Dispose closes the key.
   /// </summary>
   public interface IWRegistryKey : IDisposable
   {

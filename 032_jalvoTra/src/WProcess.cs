@@ -6,7 +6,8 @@ using daldaTia.Utilities;
 namespace jalvoTra
 {
     /// <summary>
-    /// IWProcess over 015's IWorkProcess wrapper, with the exit members IWProcess adds.
+    /// IWProcess over daldaTia.Utilities' IWorkProcess wrapper, with the exit members IWProcess
+    /// adds.
     /// </summary>
     public class WProcess : IWorkProcess, IWProcess
     {

@@ -5,7 +5,8 @@ using mibeRex;
 namespace jalvoTra
 {
     /// <summary>
-    /// The registry roots as IWRegistryKey (as 015 IWorkRegistry does for IfIWorkRegistryKey).
+    /// The registry roots as IWRegistryKey (as daldaTia.Utilities' IWorkRegistry does for
+    /// IfIWorkRegistryKey).
     /// </summary>
     public static class WRegistry
     {

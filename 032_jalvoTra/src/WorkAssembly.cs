@@ -5,7 +5,8 @@ using daldaTia.Utilities;
 namespace jalvoTra
 {
     /// <summary>
-    /// 015's IWorkAssembly (GetExecutingAssembly and the other hooks) with the calling assembly.
+    /// daldaTia.Utilities' IWorkAssembly (GetExecutingAssembly and the other hooks) with the
+    /// calling assembly.
     /// </summary>
     public class WorkAssembly : IWorkAssembly
     {

@@ -1,5 +1,5 @@
-// The wrapper interfaces that 035's own IWork* wrappers (NativeMethods.cs, IfIWorkEnvironment.cs,
-// IfIWorkHtmlDocument.cs) implement, with the members those wrappers hold.
+// The wrapper interfaces that daldaTia.Work.ADFS's own IWork* wrappers (NativeMethods.cs,
+// IfIWorkEnvironment.cs, IfIWorkHtmlDocument.cs) implement, with the members those wrappers hold.
 using System;
 using System.IO;
 using System.Windows.Forms;

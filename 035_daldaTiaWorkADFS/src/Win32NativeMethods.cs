@@ -1,5 +1,6 @@
-// Part 035's own Win32 declarations, in the call forms its wrappers (IWorkWIN32, IWorkNativeMethods)
-// and WBuddyFormButton use. Windows-only: under Mono the libraries are not found and a call throws.
+// daldaTia.Work.ADFS's own Win32 declarations, in the call forms its wrappers (IWorkWIN32,
+// IWorkNativeMethods) and WBuddyFormButton use. Windows-only: under Mono the libraries are not
+// found and a call throws.
 using System;
 using System.Runtime.InteropServices;
 

@@ -4,9 +4,9 @@ using System.Runtime.InteropServices;
 namespace daldaTia.iwAgent
 {
     /// <summary>
-    /// Shell and user32 calls of the agent (same declarations as 060's NativeMethods). Under Mono
-    /// on Linux shell32/user32 are missing: the calls throw DllNotFoundException, which the
-    /// callers catch (no shell icon, no tray refresh).
+    /// Shell and user32 calls of the agent (same declarations as Com.daldaTia.iwAddinExtension's
+    /// NativeMethods). Under Mono on Linux shell32/user32 are missing: the calls throw
+    /// DllNotFoundException, which the callers catch (no shell icon, no tray refresh).
     /// </summary>
     internal sealed class NativeMethods
     {

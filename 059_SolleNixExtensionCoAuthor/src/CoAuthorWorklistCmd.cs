@@ -1,4 +1,4 @@
-// The co-authoring worklist command (041's IfCoAuthorWorklistCmd contract): the worklist form for
+// The co-authoring worklist command (the IfCoAuthorWorklistCmd contract): the worklist form for
 // the selected co-authored document, its actions and revisions, as the history command shows it.
 using System.Runtime.InteropServices;
 

@@ -1,7 +1,8 @@
 // Stand-in for the document client's COM command interfaces (Com.Jaldenex.Worksite.iManExt),
 // which the client hosting a command hands in; only the members the co-authoring commands use.
 // The client isn't here: commands are started through their managed entry point
-// (IfIWorkManagedCommand.Execute) with the context of 042's IWorkContextItems.
+// (IfIWorkManagedCommand.Execute) with the context of
+// Com.daldaTia.iwCommandUtilities' IWorkContextItems.
 namespace Com.Jaldenex.Worksite.iManExt
 {
     public enum CommandType { nrStandardCommand = 0, nrMenuCommand = 1, nrSeparatorCommand = 2 }

@@ -1,5 +1,5 @@
-// The co-authoring commands' context items: the caller's own IfIWorkContextItems, or 042's
-// IWorkContextItems over the object model's WContextItems.
+// The co-authoring commands' context items: the caller's own IfIWorkContextItems, or
+// Com.daldaTia.iwCommandUtilities' IWorkContextItems over the object model's WContextItems.
 using System;
 using daldaTia.IWInterfaces;
 

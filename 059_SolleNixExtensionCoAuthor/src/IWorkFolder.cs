@@ -1,6 +1,6 @@
-// The folder wrapper of the co-authoring extension (041's IfIWorkFolder) over a server folder
-// (IWFolder, what the commands find as "DestinationObject"); it joins 042's IWorkObject, like
-// 042's IWorkDocument does for documents.
+// The folder wrapper of the co-authoring extension (IfIWorkFolder) over a server folder
+// (IWFolder, what the commands find as "DestinationObject"); it joins
+// Com.daldaTia.iwCommandUtilities' IWorkObject, like its IWorkDocument does for documents.
 using daldaTia.IWInterfaces;
 
 namespace SolleNix.Extension.CoAuthor

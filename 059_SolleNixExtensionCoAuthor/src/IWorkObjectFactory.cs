@@ -1,6 +1,6 @@
 // Makes the co-authoring wrappers of the objects found in a command's context: a document given
 // as an IfIWorkDocument is taken as it is, an object model document (IWDocument) is wrapped by
-// 042's IWorkDocument.
+// Com.daldaTia.iwCommandUtilities' IWorkDocument.
 using System;
 using daldaTia.IWInterfaces;
 

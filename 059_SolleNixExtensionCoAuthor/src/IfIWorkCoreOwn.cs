@@ -1,5 +1,5 @@
-// The IfIWork* wrappers of the co-authoring extension that daldaTia.Utilities (015) does not hold;
-// IfIWorkCore.cs, which also repeats 015's, stays out of the build. Taken over unchanged.
+// The IfIWork* wrappers of the co-authoring extension that daldaTia.Utilities does not hold;
+// IfIWorkCore.cs, which also repeats daldaTia.Utilities' wrappers, stays out of the build.
 using System;
 using System.Drawing;
 using System.Reflection;

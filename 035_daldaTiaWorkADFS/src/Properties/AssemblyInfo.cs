@@ -1,4 +1,4 @@
-// Part 035's login agents are internal: the tests reach them.
+// The login agents are internal: the tests reach them.
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Tests")]

@@ -1,6 +1,7 @@
 // Stand-in for the rest of the document client's COM object model (Com.Jaldenex.WorkSite.daldaTia)
 // that the declarations beside this file name: the types only, as the client that implements
-// them isn't here. The co-authoring commands reach documents through 042's IWorkDocument instead.
+// them isn't here. The co-authoring commands reach documents through
+// Com.daldaTia.iwCommandUtilities' IWorkDocument instead.
 namespace Com.Jaldenex.WorkSite.daldaTia
 {
     public enum imObjectType { imTypeDocument = 0, imTypeFolder = 1, imTypeWorkspace = 2, imTypeContentShortcut = 3 }
