@@ -530,15 +530,15 @@ namespace daldaTia.Work.FileUpload
         /// </summary>
         private string FormatFileSize(long source)
         {
-            var temp = Convert.ToDouble(source);
-            if (temp >= Math.Pow(1024, 3))
-                return string.Format("{0} GB", Math.Round((temp / Math.Pow(1024, 3)), 2));
-            else if (temp >= Math.Pow(1024, 2))
-                return string.Format("{0} MB", Math.Round((temp / Math.Pow(1024, 2)), 2));
-            else if (temp >= 1024)
-                return string.Format("{0} KB", Math.Round((temp / (1024)), 2));
+            var bytes = Convert.ToDouble(source);
+            if (bytes >= Math.Pow(1024, 3))
+                return string.Format("{0} GB", Math.Round((bytes / Math.Pow(1024, 3)), 2));
+            else if (bytes >= Math.Pow(1024, 2))
+                return string.Format("{0} MB", Math.Round((bytes / Math.Pow(1024, 2)), 2));
+            else if (bytes >= 1024)
+                return string.Format("{0} KB", Math.Round((bytes / (1024)), 2));
             else
-                return string.Format("{0} Bytes", temp);
+                return string.Format("{0} Bytes", bytes);
         }
 
         /// <summary>
