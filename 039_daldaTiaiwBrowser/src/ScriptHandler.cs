@@ -23,8 +23,7 @@ namespace daldaTia.iwBrowser
             {
                 if ((DragDropEvent != null))
                 {
-                    EventArgs e = null;
-                    DragDropEvent(sVal1, e);
+                    DragDropEvent(sVal1, null);
                 }
             }
             catch (Exception ex)
