@@ -410,24 +410,24 @@ namespace SolleNix.Extension.CoAuthor
                 {
                     // A Notebook element without the attribute for the chosen mode throws here,
                     // and the exception goes to the caller.
-                    var p = node.Attribute("path").Value;
-                    if (string.Compare(p, input, StringComparison.InvariantCultureIgnoreCase) == 0)
+                    var notebookPath = node.Attribute("path").Value;
+                    if (string.Compare(notebookPath, input, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         id = node.Attribute("ID").Value;
                     }
                 }
                 else if (enumInput == NotebookMatchInput.ID)
                 {
-                    var p = node.Attribute("ID").Value;
-                    if (string.Compare(p, input, StringComparison.InvariantCultureIgnoreCase) == 0)
+                    var notebookId = node.Attribute("ID").Value;
+                    if (string.Compare(notebookId, input, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
-                        id = p;
+                        id = notebookId;
                     }
                 }
                 else
                 {
-                    var d = node.Attribute("name").Value;
-                    if (string.Compare(d, input, StringComparison.InvariantCultureIgnoreCase) == 0)
+                    var notebookName = node.Attribute("name").Value;
+                    if (string.Compare(notebookName, input, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         id = node.Attribute("ID").Value;
                     }
