@@ -628,8 +628,7 @@ namespace daldaTia.iwAgent
       // display message in notification menu
       try
       {
-        bool displayResult = false;
-        NotificationManager.DisplayMessage(e, out displayResult);
+        NotificationManager.DisplayMessage(e, out _);
       }
       catch (Exception ex)
       {
