@@ -31,7 +31,7 @@ namespace iwZipHttpServer
             get
             {
                 string zipFilename = ZipFilename;
-                bool result = System.Version.TryParse(zipFilename?.Substring(15, zipFilename.Length - 19), out System.Version version);
+                System.Version.TryParse(zipFilename?.Substring(15, zipFilename.Length - 19), out System.Version version);
                 return version;
             }
         }
