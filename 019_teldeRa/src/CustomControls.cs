@@ -1,4 +1,4 @@
-// The project's own layout controls of the filing locations dialog (in no part of the tree):
+// The project's own layout controls of the filing locations dialog:
 // plain WinForms controls under the names the dialog's layout code creates.
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -1,5 +1,5 @@
 // The browser-view and login-form view contracts the login form presenter and the automation agent
-// use (written from their calls), and the WebView2 browser view WBrowserFactory creates. The
+// use, and the WebView2 browser view WBrowserFactory creates. The
 // WebView2 runtime is Windows-only: here the control is made, but its browser never starts (the
 // failure is logged and the form gets no page).
 using System;

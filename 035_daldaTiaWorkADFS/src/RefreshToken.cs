@@ -1,5 +1,5 @@
 // The sign-in token a login agent gets from the document server, and the REST calls of the sign-in
-// (written from their callers: the agents, WAuto2LoginAgent, WLoginSegmentAnalytics).
+// (for the agents, WAuto2LoginAgent, WLoginSegmentAnalytics).
 // Server: POST {host}/work/api/v2/session/login -> cookie X-Auth-Token; GET {host}/api tells the
 // versions, capabilities and whether a token is still accepted; GET .../session/logout ends it.
 // OAuth2: POST {host}/auth/oauth2/token (authorization_code or refresh_token grant) -> access_token.

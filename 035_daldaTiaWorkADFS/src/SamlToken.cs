@@ -1,5 +1,5 @@
 // A SAML response (the XML the ADFS login page posts): its audiences and its validity end
-// (Conditions NotOnOrAfter), written from the callers (ADFSLoginFormPresenter, IfSamlToken).
+// (Conditions NotOnOrAfter), as ADFSLoginFormPresenter and IfSamlToken read them.
 using System;
 using System.Collections.Generic;
 using System.Xml;

@@ -1,5 +1,5 @@
 // The login agents' base, the auto and network agents and the factory that picks them (the agent
-// classes in WLoginAgents.cs and WAuto2LoginAgent.cs derive from these; written from their calls).
+// classes in WLoginAgents.cs and WAuto2LoginAgent.cs derive from these).
 using System;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;

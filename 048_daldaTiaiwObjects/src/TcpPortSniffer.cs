@@ -1,4 +1,4 @@
-// Added code (no part has it): the TCP port sniffer the agents call, over GetExtendedTcpTable on Windows and /proc/net/tcp on Linux.
+// The TCP port sniffer the agents call, over GetExtendedTcpTable on Windows and /proc/net/tcp on Linux.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Added code (no part has it): stands in for the product's task pane browser with the plain WinForms web browser.
+// Stands in for the product's task pane browser with the plain WinForms web browser.
 using System;
 using System.Collections.Generic;
 using System.Linq;

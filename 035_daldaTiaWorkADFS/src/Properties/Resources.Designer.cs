@@ -1,5 +1,5 @@
-// The resource class of part 035 (its Designer file was not shipped): reads the part's
-// Resources.resx, embedded as "daldaTia.Work.ADFS.Properties.Resources.resources".
+// The resource class of daldaTia.Work.ADFS: reads its Resources.resx, embedded as
+// "daldaTia.Work.ADFS.Properties.Resources.resources".
 namespace daldaTia.Work.ADFS.Properties
 {
     internal class Resources

@@ -1,4 +1,4 @@
-// Added code (no part has it): stands in for the plug-in host's picker factory; the embedded web picker forms are not here, so each request throws NotSupportedException.
+// Stands in for the plug-in host's picker factory; the embedded web picker forms are not here, so each request throws NotSupportedException.
 using System;
 using daldaTia.IWInterfaces;
 

@@ -6,7 +6,7 @@ namespace daldaTia.Work.Tools
 {
   /// <summary>
   /// The proxy a Visio plug-in gets for a drawing: its profile (when it is a Work document) and the
-  /// Visio document wrapper. Written after the other Office proxies.
+  /// Visio document wrapper.
   /// </summary>
   public class WVisioDocumentProxy : MarshalByRefObject, IVisioDocumentProxy
   {

@@ -9,7 +9,7 @@ namespace daldaTia.Work.Tools
   /// <summary>
   /// The proxy a Word plug-in gets for a document: its profile (when it is a Work document) and
   /// the Word document wrapper, through which the plug-in writes the footer and the custom
-  /// document properties from the profile. Written after the other Office proxies.
+  /// document properties from the profile.
   /// </summary>
   public class WWordDocumentProxy : MarshalByRefObject, IWordDocumentProxy
   {

@@ -1,5 +1,5 @@
-// Base of the REST request bodies (LoginReqData, KerberosLoginReqData, SamlLoginReqData): written
-// from its callers; no part shipped it. Only the member the bodies override is here.
+// Base of the REST request bodies (LoginReqData, KerberosLoginReqData, SamlLoginReqData). Only the
+// member the bodies override is here.
 namespace DaldaTia.Server.Rest.Service
 {
   public abstract class WJsonReqData

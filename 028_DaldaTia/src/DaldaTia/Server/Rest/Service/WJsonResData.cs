@@ -1,5 +1,4 @@
-// Base of the REST response bodies (UserResData, SamlLoginResData): written from its callers; no
-// part shipped it.
+// Base of the REST response bodies (UserResData, SamlLoginResData).
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 

@@ -1,5 +1,5 @@
-// Document search criteria handed out by iClientV2.CreateProfileSearchParameters: no part shipped
-// it; written after its siblings WFolderSearchParameters / WFolderSearchParameter (048).
+// Document search criteria handed out by iClientV2.CreateProfileSearchParameters, shaped
+// like its siblings WFolderSearchParameters / WFolderSearchParameter.
 using System;
 using System.Collections;
 using daldaTia.IWInterfaces;

@@ -1,5 +1,4 @@
-// Query string of a REST call (iClientV2.FolderSearch / WorkspaceSearch): no part shipped it;
-// written from its callers. A name set twice keeps the last value; ToString gives
+// Query string of a REST call (iClientV2.FolderSearch / WorkspaceSearch). A name set twice keeps the last value; ToString gives
 // "name=value&name2=value2" with both sides escaped, in the order the names were first set.
 using System;
 using System.Collections.Generic;

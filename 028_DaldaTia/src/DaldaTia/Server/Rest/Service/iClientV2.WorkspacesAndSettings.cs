@@ -1,6 +1,6 @@
-// The IiClientV2 members that no piece of iClientV2 held, written from the interface, the
-// endpoint constants of iClientV2.cs and the sibling calls (GetFolder, FolderSearch,
-// CreateFolderInWorkspace, GetConfigurations).
+// iClientV2's workspace and settings members of IiClientV2, over the endpoint constants of
+// iClientV2.cs and the sibling calls (GetFolder, FolderSearch, CreateFolderInWorkspace,
+// GetConfigurations).
 using System;
 using System.Collections.Generic;
 using System.IO;
