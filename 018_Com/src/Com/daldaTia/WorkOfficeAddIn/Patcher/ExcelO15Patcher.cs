@@ -489,7 +489,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             }
             catch(System.Runtime.InteropServices.COMException excp)
             {
-                // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
+                // 0x8001010A - RPC_E_SERVERCALL_RETRYLATER
                 // When Excel is busy doing something else, and the automation call from our application happens at that time,
                 // Excel responds with this error code and we should retry after sometime.
                 if(excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
@@ -532,7 +532,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             }
             catch(System.Runtime.InteropServices.COMException excp)
             {
-                // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
+                // 0x8001010A - RPC_E_SERVERCALL_RETRYLATER
                 // When xlApp is busy doing something else, and the automation call from our application happens at that time,
                 // the app will respond with this error code and we should retry after sometime.
                 if(excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
@@ -1092,7 +1092,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             }
             catch (System.Runtime.InteropServices.COMException excp)
             {
-                // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
+                // 0x8001010A - RPC_E_SERVERCALL_RETRYLATER
                 // When Excel is busy doing something else, and the automation call from our application happens at that time,
                 // Excel responds with this error code and we should retry after sometime.
                 if (excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
@@ -1193,7 +1193,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             }
             catch (System.Runtime.InteropServices.COMException excp)
             {
-                // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
+                // 0x8001010A - RPC_E_SERVERCALL_RETRYLATER
                 //When Excel is busy doing something else, and the automation call from our application happens at that time,
                 //Excel responds with this error code and we should retry after sometime.
                 if (excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
@@ -1303,7 +1303,7 @@ namespace Com.daldaTia.WorkOfficeAddIn.Patcher
             }
             catch (System.Runtime.InteropServices.COMException excp)
             {
-                // 0x80010001 - RPC_E_SERVERCALL_RETRYLATER
+                // 0x8001010A - RPC_E_SERVERCALL_RETRYLATER
                 // When Excel is busy doing something else, and the automation call from our application happens at that time,
                 // Excel responds with this error code and we should retry after sometime.
                 if (excp.ErrorCode != RPC_E_SERVERCALL_RETRYLATER)
