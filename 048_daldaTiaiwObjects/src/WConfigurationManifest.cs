@@ -66,7 +66,7 @@ namespace daldaTia.iwObjects
             {
                 // Returns early unless the helper reports 1; the finally block still runs with a
                 // null reader.
-                if (FileUtil.FileExists(configManifestFilePath) != 1)
+                if (FileUtil.FileExists(configManifestFilePath) != FileUtil.FileExistResult.fileExisted)
                     return;
 
                 sr = new StreamReader(configManifestFilePath);

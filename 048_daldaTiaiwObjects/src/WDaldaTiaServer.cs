@@ -578,7 +578,7 @@ namespace daldaTia.iwObjects
 
             // FileExists is compared with 0 and 1 separately; other return values skip both the
             // download request and the read, and fall through to clearing the in-memory data.
-            if (FileUtil.FileExists(configCache) == 0)
+            if (FileUtil.FileExists(configCache) == FileUtil.FileExistResult.fileNotExisted)
             {
                 // Only requests a download in the background; the file is not expected to exist
                 // yet, so the check below usually fails on this call and the data stays empty
@@ -586,7 +586,7 @@ namespace daldaTia.iwObjects
                 RequestConfigDownloadAsync(configType, configCache);
             }
 
-            if (FileUtil.FileExists(configCache) == 1)
+            if (FileUtil.FileExists(configCache) == FileUtil.FileExistResult.fileExisted)
             {
                 // The last write time is used as a version stamp: data is reparsed only when the
                 // file changed or the in-memory data is empty.

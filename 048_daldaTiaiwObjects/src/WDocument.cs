@@ -1336,7 +1336,7 @@ namespace daldaTia.iwObjects
                     FilePath = checkout_path;
                 }
 
-                if (FileUtil.FileExists(FilePath) != 1)
+                if (FileUtil.FileExists(FilePath) != FileUtil.FileExistResult.fileExisted)
                     return false;
 
                 else if (NativeMethods.StgIsStorageFile(FilePath) == 0)
@@ -1716,7 +1716,7 @@ namespace daldaTia.iwObjects
                     Log.TraceExit("return : true, '" + checkout_path + "' was checked out by you at " + checkout_location + ". ");
                     return true;
                 }
-                else if (IsCheckedout2CurrentLocation && FileUtil.FileExists(checkout_path) == 1)
+                else if (IsCheckedout2CurrentLocation && FileUtil.FileExists(checkout_path) == FileUtil.FileExistResult.fileExisted)
                 {
                     Log.TraceExit("return : true, '" + checkout_path + "' was checked out by you at " + checkout_location + ". ");
                     return true;

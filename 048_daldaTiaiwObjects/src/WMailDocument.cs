@@ -797,7 +797,7 @@ namespace daldaTia.iwObjects
 
     public static IWMailFileProperties ReadMailFileWProperties( string fileName, string matchingEmail, bool copyBeforeRead = true )
     {
-      if ( FileUtil.FileExists( fileName ) != 1 )
+      if ( FileUtil.FileExists( fileName ) != FileUtil.FileExistResult.fileExisted )
         return null;
 
       // Tags are matched by email domain, so a blank email cannot match any tag, and null is
@@ -935,7 +935,7 @@ namespace daldaTia.iwObjects
     {
       Log.TraceEnter();
 
-      if ( FileUtil.FileExists( fileName ) != 1 )
+      if ( FileUtil.FileExists( fileName ) != FileUtil.FileExistResult.fileExisted )
       {
         Log.Error( "file <" + fileName + "> does not exist" );
         Log.TraceExit();
@@ -1168,7 +1168,7 @@ namespace daldaTia.iwObjects
       {
         fileToDelete = GetUniqueMailFilePath( Path.GetFileNameWithoutExtension( fileName ), Path.GetExtension( fileName ) );
         FileUtil.FileCopy( fileName, fileToDelete, true );
-        if ( 1 == FileUtil.FileExists( fileToDelete ) )
+        if ( FileUtil.FileExistResult.fileExisted == FileUtil.FileExists( fileToDelete ) )
         {
           fileName = fileToDelete;
         }

@@ -769,7 +769,7 @@ namespace daldaTia.iwObjects
       if (this.Succeeded)
       {
         // download the file of the document to the temporary folder
-        if (FileUtil.FileExists(path) == 1)
+        if (FileUtil.FileExists(path) == FileUtil.FileExistResult.fileExisted)
         {
           long actualSize = FileUtil.FileSize(path);
           // A size mismatch is recorded only when both sizes are positive. The actual size is
@@ -785,7 +785,7 @@ namespace daldaTia.iwObjects
           try
           {
             // Move the file from temporary to the checkout folder
-            if (FileUtil.FileExists(downloadFilePath) == 1)
+            if (FileUtil.FileExists(downloadFilePath) == FileUtil.FileExistResult.fileExisted)
             {
               Log.Debug("DownloadDocument:set attribute " + downloadFilePath + " to Normal.");
               File.SetAttributes(downloadFilePath, FileAttributes.Normal);

@@ -294,7 +294,7 @@ namespace daldaTia.iwObjects
             string useConfigFile = getFromlocalAppData ? _optionLocalConfigFile : _optionConfigFile;
             // A configured file that no longer exists falls back to searching the Configs folder,
             // and the found path replaces the configured one.
-            if (!string.IsNullOrEmpty(useConfigFile) && FileUtil.FileExists(useConfigFile) == 1)
+            if (!string.IsNullOrEmpty(useConfigFile) && FileUtil.FileExists(useConfigFile) == FileUtil.FileExistResult.fileExisted)
                 return useConfigFile;
             // not user defined configure file 
             string rootFolder = getFromlocalAppData? _localWorkDir : _workDir;
@@ -1496,7 +1496,7 @@ namespace daldaTia.iwObjects
         {
             localChanged = false;
             roamingChanged = false;
-            if (FileUtil.FileExists(UserConfigureFile) == 1)
+            if (FileUtil.FileExists(UserConfigureFile) == FileUtil.FileExistResult.fileExisted)
             {
                 IO.FileInfo fileInfo = new IO.FileInfo(_userConfigFile);
                 // A null collection forces a reload even when the timestamp is unchanged, for
@@ -1508,7 +1508,7 @@ namespace daldaTia.iwObjects
                 }
             }
             // figure out the pref-server - it is the first item of server collection of this server
-            if (FileUtil.FileExists(ServerConfigureFile) == 1)
+            if (FileUtil.FileExists(ServerConfigureFile) == FileUtil.FileExistResult.fileExisted)
             {
                 IO.FileInfo fileInfo = new IO.FileInfo(_roamingConfigFile);
                 if (_roamingServers == null || _roamingConfigDateTime != fileInfo.LastWriteTimeUtc)
@@ -1527,7 +1527,7 @@ namespace daldaTia.iwObjects
                 _roamingServers = GetServersByConfig(_roamingConfigFile);
             // The user file is read only when it differs from the roaming file, so the same file
             // is not loaded twice and its servers are not duplicated.
-            if (localChanged && !string.IsNullOrEmpty(_userConfigFile) && FileUtil.FileExists(_userConfigFile) == 1 && string.Compare(_userConfigFile, _roamingConfigFile, StringComparison.OrdinalIgnoreCase) != 0)
+            if (localChanged && !string.IsNullOrEmpty(_userConfigFile) && FileUtil.FileExists(_userConfigFile) == FileUtil.FileExistResult.fileExisted && string.Compare(_userConfigFile, _roamingConfigFile, StringComparison.OrdinalIgnoreCase) != 0)
                 _servers = GetServersByConfig(_userConfigFile);
 
             if (_servers == null)
@@ -1665,7 +1665,7 @@ namespace daldaTia.iwObjects
             string configFile = localAppData ? _optionLocalConfigFile : _optionConfigFile;
             DateTime cfgDateTime = localAppData ? _optionLocalConfigDateTime : _optionConfigDateTime;
             // if configure file hasnt changed or not exist, none of the following steps will be processed.
-            if (!string.IsNullOrEmpty(configFile) && FileUtil.FileExists(configFile) == 1)
+            if (!string.IsNullOrEmpty(configFile) && FileUtil.FileExists(configFile) == FileUtil.FileExistResult.fileExisted)
             {
                 IO.FileInfo fileInfo = new IO.FileInfo(configFile);
                 if (cfgDateTime != fileInfo.LastWriteTimeUtc)

@@ -75,7 +75,7 @@ namespace daldaTia.iwObjects
             Log.Debug("load user configuration from '" + FullPath + "'");
             // Only a result of exactly 1 counts as existing, and a missing file returns null,
             // which differs from the empty list returned for a malformed file.
-            if (FileUtil.FileExists(FullPath) != 1)
+            if (FileUtil.FileExists(FullPath) != FileUtil.FileExistResult.fileExisted)
             {
                 Log.Debug(
                     "abort loading user configure file, " +
@@ -379,14 +379,14 @@ namespace daldaTia.iwObjects
                     "save server '" + server.Display_name +
                     "' to configure file '" + FullPath + "'");
                 // backup copy if the file already existed
-                if (FileUtil.FileExists(FullPath) == 1)
+                if (FileUtil.FileExists(FullPath) == FileUtil.FileExistResult.fileExisted)
                 {
                     Log.Debug("'" + FullPath + "' already existed");
                     backupConfigFileFullPath = Path.Combine(
                         Path.GetDirectoryName(FullPath), "telleZaBK.config");
                     // Only one backup is kept. The one from the previous save is replaced, so it
                     // reflects only the file as it stood before this save.
-                    if (FileUtil.FileExists(backupConfigFileFullPath) == 1)
+                    if (FileUtil.FileExists(backupConfigFileFullPath) == FileUtil.FileExistResult.fileExisted)
                     {
                         Log.Debug(
                             "backup config '" + backupConfigFileFullPath +
@@ -400,7 +400,7 @@ namespace daldaTia.iwObjects
                 }
 
                 XmlDocument xmlDoc = null;
-                if (FileUtil.FileExists(FullPath) == 1)
+                if (FileUtil.FileExists(FullPath) == FileUtil.FileExistResult.fileExisted)
                 {
                     try
                     {
@@ -636,7 +636,7 @@ namespace daldaTia.iwObjects
                 // On any failure the file is restored from the backup taken above. If the file did
                 // not exist before, the path is empty, no backup exists, and nothing is restored.
                 WProdCloudLog.PublishException(ExceptionType.Error, ex, "");
-                if (FileUtil.FileExists(backupConfigFileFullPath) == 1)
+                if (FileUtil.FileExists(backupConfigFileFullPath) == FileUtil.FileExistResult.fileExisted)
                 {
                     // restore the config file to previous
                     try
