@@ -390,7 +390,7 @@ namespace daldaTia.iwObjects
                 /*
                      * last ping succeed
                      */
-                if (TokenExists && LastReachableStatus == 1)
+                if (TokenExists && LastReachableStatus == IWInterfaces.IWServerReachableStatus.Reachable)
                 {
                     return true;
                 }
@@ -997,7 +997,7 @@ namespace daldaTia.iwObjects
 
             // A silent login pings once more only when the last ping did not succeed, so it can
             // skip the attempt without prompting or counting a failure.
-            if (bSilentLogin && _connectionStatus.LastReachableStatus != 1)
+            if (bSilentLogin && _connectionStatus.LastReachableStatus != IWInterfaces.IWServerReachableStatus.Reachable)
             {
                 if (!_connectionStatus.IsServerReachable())
                 {
@@ -1136,7 +1136,7 @@ namespace daldaTia.iwObjects
             // read.
             if (_restService != null && !_initGetDB)
             {
-                if (LastReachableStatus == 1)
+                if (LastReachableStatus == IWInterfaces.IWServerReachableStatus.Reachable)
                 {
                     try
                     {

@@ -228,7 +228,7 @@ namespace daldaTia.iwObjects
             {
                 // Connects only if the server is not already reachable and the user has not
                 // cancelled login, so a cancelled login is not prompted again.
-                if (_server.LastReachableStatus != 0
+                if (_server.LastReachableStatus != IWServerReachableStatus.NotReachable
                     && !_server.LoginCanceled)
                 {
                     // SnapConnect may replace _server through the ref argument, so it is read

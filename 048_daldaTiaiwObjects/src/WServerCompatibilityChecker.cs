@@ -136,7 +136,7 @@ namespace daldaTia.iwObjects
                 // * It is null while the server is reachable;
                 // LastReachableStatus is 0 when the server is known to be unreachable.
                 if (null == _webAppVersion && null != Server
-                    && 0 != Server.LastReachableStatus)
+                    && IWServerReachableStatus.NotReachable != Server.LastReachableStatus)
                 {
                     // Fetched only while nothing is held and the server is not known to be
                     // unreachable. A null result is not stored, so the next access tries again.

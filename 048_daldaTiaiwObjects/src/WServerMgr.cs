@@ -1727,7 +1727,7 @@ namespace daldaTia.iwObjects
                 case -1:
                     // An unknown status (-1) counts as maybe reachable only when the preferred
                     // server exists and was last seen reachable (1).
-                    if (candidate != _preferredServer && _preferredServer != null && _preferredServer.LastReachableStatus == 1)
+                    if (candidate != _preferredServer && _preferredServer != null && _preferredServer.LastReachableStatus == IWServerReachableStatus.Reachable)
                     {
                         maybeReachable = true;
                         return true;

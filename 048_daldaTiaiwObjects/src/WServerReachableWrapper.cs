@@ -99,12 +99,12 @@ namespace daldaTia.iwObjects
             switch (_connectivity.IsServerReachable(30000, true))
             {
                 case EServerConnectivity.Reachable:
-                    LastReachableStatus = 1;
+                    LastReachableStatus = IWServerReachableStatus.Reachable;
                     break;
 
                 case EServerConnectivity.Unauthorized:
                 case EServerConnectivity.Unreachable:
-                    LastReachableStatus = 0;
+                    LastReachableStatus = IWServerReachableStatus.NotReachable;
                     break;
 
                 case EServerConnectivity.Unknown:
@@ -118,7 +118,7 @@ namespace daldaTia.iwObjects
                     break;
             }
 
-            return LastReachableStatus == 1;
+            return LastReachableStatus == IWServerReachableStatus.Reachable;
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace daldaTia.iwObjects
 
             lock (_lock)
             {
-                LastReachableStatus = -1;
+                LastReachableStatus = IWServerReachableStatus.Unknown;
             }
 
             if (Uri.IsWellFormedUriString(value, UriKind.Absolute))
@@ -216,18 +216,18 @@ namespace daldaTia.iwObjects
                 switch (status)
                 {
                     case EServerConnectivity.Reachable:
-                        if (LastReachableStatus != 1)
+                        if (LastReachableStatus != IWServerReachableStatus.Reachable)
                         {
-                            LastReachableStatus = 1;
+                            LastReachableStatus = IWServerReachableStatus.Reachable;
                             changed = true;
                         }
                         break;
 
                     case EServerConnectivity.Unauthorized:
                     case EServerConnectivity.Unreachable:
-                        if (LastReachableStatus != 0)
+                        if (LastReachableStatus != IWServerReachableStatus.NotReachable)
                         {
-                            LastReachableStatus = 0;
+                            LastReachableStatus = IWServerReachableStatus.NotReachable;
                             changed = true;
                         }
                         break;
