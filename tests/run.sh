@@ -4,7 +4,7 @@
 # each test class of the namespaces in "each" in its own process too, or each test of the classes
 # in "alone" (an add-in AppDomain per test, which must not share the process with another: with
 # others left loaded, a new one's open machine.config was closed under it by a closer not found);
-# the rest together. Run under xvfb-run -a.
+# the rest together. Run under xvfb-run as the README says (-noreset: no Xvfb reset between processes).
 cd "$(dirname "$0")"
 # The tests keep settings, registry and documents under HOME: each test process starts from a new
 # one (a document downloaded by one class would otherwise be found by the next under its number).
