@@ -168,13 +168,13 @@ namespace Com.daldaTia.WorkOfficeAddIn
             {
                 label = LocalizableResources.LABEL_MANAGEDOC_GROUP;
             }
-            else if (ribbonID.StartsWith("daldaTia.ManageDocument", StringComparison.OrdinalIgnoreCase))
-            {
-                label = LocalizableResources.LABEL_MANAGEDOC;
-            }
             else if (ribbonID.StartsWith("daldaTia.ManageDocument.Label", StringComparison.OrdinalIgnoreCase))
             {
                 label = LocalizableResources.LABEL_MANAGEDOC_LABEL;
+            }
+            else if (ribbonID.StartsWith("daldaTia.ManageDocument", StringComparison.OrdinalIgnoreCase))
+            {
+                label = LocalizableResources.LABEL_MANAGEDOC;
             }
             else if (ribbonID.StartsWith("daldaTia.Versions", StringComparison.OrdinalIgnoreCase))
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Com.daldaTia.IWAddinInterfaces;
 using Com.daldaTia.WorkOfficeAddIn;
 using Com.daldaTia.iwAddinExtension;
+using daldaTia.Common.Properties;
 using daldaTia.IWInterfaces;
 using Xunit;
 
@@ -64,6 +65,17 @@ namespace Tests.P010
             word.Visible = true;
             automation.InsertField(MailMergeId);
             Assert.Equal(new IWCommand[] { manager.GetCommandByID(MailMergeId) }, ran);
+        }
+
+        // The ribbon's label control of the manage-document group gets its own label, not the
+        // manage-document button's, whose id is a prefix of it.
+        [Fact]
+        public void RibbonLabel_OfALongerIdIsItsOwn()
+        {
+            CommandsManager manager = StartManager(new Microsoft.Office.Interop.Word.ApplicationClass { Visible = true }, new List<IWCommand>());
+
+            Assert.Equal(LocalizableResources.LABEL_MANAGEDOC_LABEL, manager.GetWControlLabel("daldaTia.ManageDocument.Label"));
+            Assert.Equal(LocalizableResources.LABEL_MANAGEDOC, manager.GetWControlLabel("daldaTia.ManageDocument"));
         }
 
         // An extension that answers Cancel before a command runs stops it; once it lets the
