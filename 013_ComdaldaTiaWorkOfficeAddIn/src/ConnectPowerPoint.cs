@@ -2670,6 +2670,7 @@ public partial class ConnectPowerPoint : IDisposable
         {
             _aPostSaveDocument.Add(Pres.FullName);
         }
+        _postSaveTimer.Start();
 
         // The profile captured before the first save is kept. Later saves do not replace it while
         // the entry exists.
