@@ -44,8 +44,9 @@ namespace daldaTia.Work.Tools
                 // and is pre-incremented, so the first name created gets 2. The numbers depend on
                 // the order in which static fields are initialized across the form classes, so
                 // adding, removing or reordering fields can shift the values used when saving or
-                // loading state. The increment is not atomic.
-                InternalValue = ++_cookie;
+                // loading state. The increment is atomic, so form classes first touched on two
+                // threads at once still get distinct numbers.
+                InternalValue = System.Threading.Interlocked.Increment(ref _cookie);
                 // The value type set here is what ValidateProperty compares against with exact
                 // type equality.
                 ValueType = t;
