@@ -349,7 +349,7 @@ namespace daldaTia.Work.FileUpload
             }
 
             // Uploads run one at a time. A failed file is logged and the remaining files still
-            // upload.
+            // upload, except after a missing token, which goes to the caller to refresh it.
             foreach (var task in taskList)
             {
                 Progress<FileUploadEventArgs> progress = new Progress<FileUploadEventArgs>(ReportProgress);
@@ -361,6 +361,10 @@ namespace daldaTia.Work.FileUpload
                 {
                     UI_Failed(task.File);
                     LOG.Error($"failed to upload \"{task.File}\"", e);
+                    if (e is ArgumentException a && a.ParamName == "xAuthToken")
+                    {
+                        throw;
+                    }
                 }
             }
         }
@@ -443,7 +447,13 @@ namespace daldaTia.Work.FileUpload
         private void ReportProgress(FileUploadEventArgs value)
         {
             Trace.WriteLine($"Uploading progress {Path.GetFileName(value.File)} {value.ProgressPercentage}%");
-            UI_UpdateProgress(value.File, value.ProgressPercentage);
+            // Reports are posted to the UI thread and one can arrive after its upload has ended;
+            // it must not take the row back from uploaded or failed to the progress bar.
+            var status = tasks.Find(value.File)?.Status;
+            if (status != TaskStatus.RanToCompletion && status != TaskStatus.Faulted && status != TaskStatus.Canceled)
+            {
+                UI_UpdateProgress(value.File, value.ProgressPercentage);
+            }
         }
 
         [ExcludeFromCodeCoverage]

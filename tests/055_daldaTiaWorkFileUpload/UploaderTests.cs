@@ -209,6 +209,20 @@ namespace Tests.P055
         }
 
         [Fact]
+        public void AMissingToken_IsRefreshed_AndTheFilesUpload()
+        {
+            fx.Run(async form =>
+            {
+                var uploader = await fx.NewUploader(form);
+                iwRestClient.xAuthToken = null;
+                string f = fx.NewFile("m.txt", 5);
+                await uploader.AddAttachments(new[] { f });
+                Assert.Equal("m.txt", uploader.Tasks.Find(f).Result.name);
+                Assert.True(Part(uploader.Control, f, "labelUploaded").Visible);
+            });
+        }
+
+        [Fact]
         public void Panel_RowStates_AndTryAgainRaisesItsId()
         {
             fx.Run(form =>
