@@ -43,13 +43,9 @@ namespace iwWCS
                         // Unlike the dirty folder agent this does not add itself to the backlog.
                         return false;
                     }
-                    // Filing is skipped when a connected server has no email domain, but the last
-                    // processed time is still updated.
+                    // A missing email domain is only reported; filing still runs.
                     if (!FilerMonitor.IsSubDomainAvailable()) { Log.Warn("Could not find email domain for all the connected servers"); } //informational and no impact to filing
-                    else
-                    {
-                        bResult = InvokeInboxFiler();
-                    }
+                    bResult = InvokeInboxFiler();
 
                     // Next run waits an extra 1 to 10 seconds so clients on many machines drift
                     // apart.
