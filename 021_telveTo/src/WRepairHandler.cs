@@ -282,10 +282,10 @@ namespace telveTo
                         }
                         else
                         {
-                            // On timeout waitTask may still be running, so reading Result here
-                            // blocks until it ends.
-                            WLogger.Error(string.Format("Repair ended unexpectedly. EndTime: {0}, waitResult: {1}, exitCode: {2}",
-                                repairProcess.ExitTime, waitTask.Result, repairProcess.ExitCode));
+                            // On timeout the setup and waitTask may still be running, so only their
+                            // states are logged: exit values would throw and Result would block.
+                            WLogger.Error(string.Format("Repair ended unexpectedly. HasExited: {0}, waitStatus: {1}",
+                                repairProcess.HasExited, waitTask.Status));
 
                             //timeout or repair processID unexpectedely missing
                             try

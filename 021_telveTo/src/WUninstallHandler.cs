@@ -440,8 +440,10 @@ namespace telveTo
                         }
                         else
                         {
+                            // The uninstaller and its wait may still be running here, so only their
+                            // states are logged: exit values would throw and Result would block.
                             WLogger.Error(
-                                $"Uninstall ended unexpectedly. EndTime: {proc.ExitTime}, waitResult: {waitForExit.Result}, exitCode: {proc.ExitCode}");
+                                $"Uninstall ended unexpectedly. HasExited: {proc.HasExited}, waitStatus: {waitForExit.Status}");
                             try
                             {
                                 report.Status = EStatus.failed;
@@ -662,7 +664,7 @@ namespace telveTo
                             try
                             {
                                 WLogger.Error(
-                                    $"Cleanup ended unexpectedly. EndTime: {cleanProcess.ExitTime}, waitResult: {waitForExit.Result}, exitCode: {cleanProcess.ExitCode}");
+                                    $"Cleanup ended unexpectedly. HasExited: {cleanProcess.HasExited}, waitStatus: {waitForExit.Status}");
                                 Status = EStatus.cleanFailed;
                                 report.Status = EStatus.cleanFailed;
                                 report.Output = "Time Out. Aborting Task";
