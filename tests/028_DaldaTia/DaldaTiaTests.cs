@@ -130,5 +130,16 @@ namespace Tests.P028
             File.Delete(file);
             File.Delete(back);
         }
+
+        [Fact]
+        public void FilingFolders_InALibraryTheServerLacks_AreNeitherCreatedNorUpdated()
+        {
+            IiClientV2 client = SignIn();
+            string json = null;
+            IWFilingFolder folder = new daldaTia.iwObjects.WFilingFolder { folder_id = "1", folder_entryid = "41", sid = 41 };
+
+            Assert.Equal(-1, client.InsertFilingFolder("Nope", ref folder, ref json));
+            Assert.Equal(-1, client.UpdateFilingFolder("Nope", folder, ref json));
+        }
     }
 }

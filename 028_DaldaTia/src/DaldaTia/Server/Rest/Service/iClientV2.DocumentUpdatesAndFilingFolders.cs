@@ -516,6 +516,11 @@ namespace DaldaTia.Server.Rest.Service
                     this.m_bNewAPISupported = false;
                 }
             }
+            if (folder_obj == null && !string.IsNullOrEmpty(m_lastError))
+            {
+                Log.TraceExit("return : -1, reason : " + m_lastError);
+                return -1;
+            }
             if (folder_obj != null && folder_obj.HasValues)
             {
                 try

@@ -91,8 +91,8 @@ namespace DaldaTia.Server.Rest.Service
             jwriter.Close();
 
             // The subscription is addressed by its sid in the path, so the same PUT both creates
-            // and replaces it. The method returns 0 once the request has been sent and does not
-            // look at the server's reply.
+            // and replaces it. The method returns -1 when the request failed, else 0; the body of
+            // the server's reply is not looked at.
             HttpWebRequest request = createHttpWebRequest(requestUrl + $"filing-folders/{filingfolder.sid}");
             if (request == null)
             {
@@ -103,6 +103,10 @@ namespace DaldaTia.Server.Rest.Service
             request.KeepAlive = true;
             ExecuteHttpPutRequest(request, sendJson, true);
             Log.TraceExit(string.Format("requestUrl : {0}, sendJson : {1}, time : {2}, op-id : {3}", requestUrl + $"filing-folders/{filingfolder.sid}", sendJson, (DateTime.Now - dtimeBgn).TotalSeconds, m_strOpId));
+            if (!string.IsNullOrEmpty(m_lastError))
+            {
+                return -1;
+            }
             return 0;
         }
 
