@@ -141,5 +141,17 @@ namespace Tests.P028
             Assert.Equal(-1, client.InsertFilingFolder("Nope", ref folder, ref json));
             Assert.Equal(-1, client.UpdateFilingFolder("Nope", folder, ref json));
         }
+
+        [Fact]
+        public void DeleteFilingFolder_OfAFolderAlreadyDeleted_Fails()
+        {
+            IiClientV2 client = SignIn();
+            string json = null;
+            IWFilingFolder folder = new daldaTia.iwObjects.WFilingFolder { folder_id = "1", folder_entryid = "42" };
+            Assert.Equal(0, client.InsertFilingFolder("Active", ref folder, ref json));
+
+            Assert.Equal(0, client.DeleteFilingFolder("Active", 42, ref json));
+            Assert.Equal(-1, client.DeleteFilingFolder("Active", 42, ref json));
+        }
     }
 }

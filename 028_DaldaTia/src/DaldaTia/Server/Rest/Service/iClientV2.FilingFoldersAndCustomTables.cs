@@ -144,9 +144,14 @@ namespace DaldaTia.Server.Rest.Service
                     m_bNewAPISupported = false; // if fail, then servers is running older build, need to use old API path, set a flag to indicate that.
                 }
             }
+            if (jsonresult == null && !string.IsNullOrEmpty(m_lastError))
+            {
+                Log.TraceExit("return : -1, reason : " + m_lastError);
+                return -1;
+            }
             // The logged URL always shows the plural path, even when the singular one was used.
             Log.TraceExit(string.Format("requestUrl : {0}, time : {1}, op-id : {2}", requestUrl + $"filing-folders/{sid}", (DateTime.Now - dtimeBgn).TotalSeconds, m_strOpId));
-            // The result is 0 whether or not either delete got a response.
+            // The result is 0 once a delete was answered without error.
             return 0;
         }
 
