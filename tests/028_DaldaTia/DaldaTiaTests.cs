@@ -153,5 +153,25 @@ namespace Tests.P028
             Assert.Equal(0, client.DeleteFilingFolder("Active", 42, ref json));
             Assert.Equal(-1, client.DeleteFilingFolder("Active", 42, ref json));
         }
+
+        [Fact]
+        public void Uploads_WhenTheServerRefusesTheConnection_ReturnMinusOne()
+        {
+            IiClientV2 client = SignIn();
+            dynamic documents = client;
+            string json = null;
+            string file = Path.GetTempFileName();
+            client.CustomerRestEndPoint = "http://127.0.0.1:1/work/api/v2/customers/1/";
+            var doc = new daldaTia.iwObjects.WDocument { ID = "Active!1.1" };
+
+            IWDocument replaced;
+            Assert.Equal(-1, (int)documents.UpdateDocumentWithProfile(doc, file, null, IWEnumFileLockOption.IWFile_UNCHANGED, out replaced, ref json));
+            Assert.False(string.IsNullOrEmpty(client.LastError));
+            Assert.Equal(-1, (int)documents.UploadAsNewVersion(doc, doc, file, null, IWEnumFileLockOption.IWFile_UNCHANGED, "v2", out replaced, ref json));
+            IWFilingFolder folder = new daldaTia.iwObjects.WFilingFolder { folder_id = "1", folder_entryid = "43" };
+            Assert.Equal(-1, client.InsertFilingFolder("Active", ref folder, ref json));
+            Assert.Equal(-1, client.UpdateFilingFolder("Active", folder, ref json));
+            File.Delete(file);
+        }
     }
 }

@@ -137,25 +137,25 @@ namespace DaldaTia.Server.Rest.Service
             writer.Flush();
             request.ContentLength = stream.Length;
             request.AllowWriteStreamBuffering = false;
-            // With AllowWriteStreamBuffering off, ContentLength has to be set first, and it must
-            // equal the exact number of bytes copied from the memory stream below. The wait gives
-            // up after 90 000 ms, that is 90 seconds.
-            var reqStreamTask = request.GetRequestStreamAsync();
-            // This timeout is thrown outside the try, so it reaches the caller instead of setting
-            // the last-error fields.
-            if (!reqStreamTask.Wait(90000))
-            {
-                throw new TimeoutException("Getting request stream times out!");
-            }
-            using (var reqStream = reqStreamTask.Result)
-            {
-                stream.WriteTo(reqStream);
-            }
-            stream.Close();
-
-            string responseStr = "";
             try
             {
+                // With AllowWriteStreamBuffering off, ContentLength has to be set first, and it
+                // must equal the exact number of bytes copied from the memory stream below. The
+                // wait gives up after 90 000 ms, that is 90 seconds.
+                var reqStreamTask = request.GetRequestStreamAsync();
+                // This timeout, like a refused connection, is caught below and sets the last-error
+                // fields.
+                if (!reqStreamTask.Wait(90000))
+                {
+                    throw new TimeoutException("Getting request stream times out!");
+                }
+                using (var reqStream = reqStreamTask.Result)
+                {
+                    stream.WriteTo(reqStream);
+                }
+                stream.Close();
+
+                string responseStr = "";
                 var responseTask = request.GetResponseAsync();
                 if (!responseTask.Wait(90000))
                 {
@@ -319,20 +319,20 @@ namespace DaldaTia.Server.Rest.Service
             writer.Flush();
             request.ContentLength = stream.Length;
             request.AllowWriteStreamBuffering = false;
-            var reqStreamTask = request.GetRequestStreamAsync();
-            if (!reqStreamTask.Wait(90000))
-            {
-                throw new TimeoutException("Getting request stream times out!");
-            }
-            using (var reqStream = reqStreamTask.Result)
-            {
-                stream.WriteTo(reqStream);
-            }
-            stream.Close();
-
-            string responseStr = "";
             try
             {
+                var reqStreamTask = request.GetRequestStreamAsync();
+                if (!reqStreamTask.Wait(90000))
+                {
+                    throw new TimeoutException("Getting request stream times out!");
+                }
+                using (var reqStream = reqStreamTask.Result)
+                {
+                    stream.WriteTo(reqStream);
+                }
+                stream.Close();
+
+                string responseStr = "";
                 var responseTask = request.GetResponseAsync();
                 if (!responseTask.Wait(90000))
                 {

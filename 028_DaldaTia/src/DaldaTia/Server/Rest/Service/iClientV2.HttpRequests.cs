@@ -306,25 +306,24 @@ namespace DaldaTia.Server.Rest.Service
                 request.ContentType = CONTENT_TYPE_APPLICATION_JSON;
                 request.Headers.Add("OP-ID: " + m_strOpId);
 
-                // A body is written only when input JSON is given. ContentLength must be set
-                // before GetRequestStream, because the length cannot change once the stream is
-                // open.
-                if (!string.IsNullOrEmpty(strInputjson))
-                {
-                    // ContentLength counts UTF-8 bytes, not characters: "é" is 1 char but 2 bytes.
-                    var bytes = Encoding.UTF8.GetBytes(strInputjson);
-                    request.ContentLength = bytes.Length;
-
-                    // The request stream is opened outside the try, so a WebException thrown while
-                    // connecting or writing the body skips the 401 relogin handling and reaches
-                    // the caller.
-                    var reqStream = request.GetRequestStream();
-                    reqStream.Write(bytes, 0, bytes.Length);
-                    reqStream.Close();
-                }
-
                 try
                 {
+                    // A body is written only when input JSON is given. ContentLength must be set
+                    // before GetRequestStream, because the length cannot change once the stream is
+                    // open.
+                    if (!string.IsNullOrEmpty(strInputjson))
+                    {
+                        // ContentLength counts UTF-8 bytes, not characters: "é" is 1 char but 2 bytes.
+                        var bytes = Encoding.UTF8.GetBytes(strInputjson);
+                        request.ContentLength = bytes.Length;
+
+                        // Opening the request stream connects, so a refused connection is caught
+                        // below and recorded like any other WebException.
+                        var reqStream = request.GetRequestStream();
+                        reqStream.Write(bytes, 0, bytes.Length);
+                        reqStream.Close();
+                    }
+
                     var response = request.GetResponse() as HttpWebResponse;
                     GetTokenFromCookie(response);
 

@@ -842,14 +842,14 @@ namespace DaldaTia.Server.Rest.Service
         // OP-ID is set on the request each pass, replacing any value it already carries.
         request.Headers.Set("OP-ID", m_strOpId);
 
-        // Write the parameter content to the request stream
-        var stream = request.GetRequestStream();
-        stream.Write(parameter, 0, parameter.Length);
-        stream.Close();
-
-        // Get response from the server
         try
         {
+          // Write the parameter content to the request stream
+          var stream = request.GetRequestStream();
+          stream.Write(parameter, 0, parameter.Length);
+          stream.Close();
+
+          // Get response from the server
           HttpWebResponse webResponse = (HttpWebResponse)request.GetResponse();
 
           // 3.0.50.15, .x-token
