@@ -1,6 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Reflection;
+using System.Security.Permissions;
+using System.Security.Policy;
+using System.Text;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using daldaTia.Work.Tools;
@@ -24,8 +30,50 @@ namespace Tests.P044
         }
     }
 
+    /// <summary>
+    /// A side-load assembly strong-named with xunit's key whose only resource lists the given hardware addresses.
+    /// </summary>
+    class MacListAssembly : IfIWorkAssembly, IfIWorkEvidence
+    {
+        readonly string json;
+        public MacListAssembly(IEnumerable<string> macs) { json = "{\"data\":{\"macaddresses\":[\"" + string.Join("\",\"", macs) + "\"]}}"; }
+        public Assembly Object => typeof(Assert).Assembly;
+        public Type[] GetTypes() => new Type[0];
+        public string[] GetManifestResourceNames() => new[] { "macs" };
+        public Stream GetManifestResourceStream(string name) => new MemoryStream(Encoding.UTF8.GetBytes(json));
+        public IfIWorkEvidence Evidence => this;
+        public string CodeBase => null;
+        Evidence IfIWorkEvidence.Object => null;
+        public T GetHostEvidence<T>() where T : EvidenceBase => new StrongName(new StrongNamePublicKeyBlob(Object.GetName().GetPublicKey()), "xunit.assert", new Version(2, 0)) as T;
+    }
+
     public class PlugInHostTests
     {
+        [Fact]
+        public void RefusesASideLoadAssemblySignedWithAnotherPublishersKey()
+        {
+            // a real file, presented with a verified strong name of xunit's key and a list of this machine's addresses
+            string file = typeof(Assert).Assembly.Location;
+            var macs = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.OperationalStatus == OperationalStatus.Up).Select(n => n.GetPhysicalAddress().ToString().ToLowerInvariant()).Where(m => m.Length > 0).ToList();
+            Assert.NotEmpty(macs);
+            var verify = AssemblyLoader.StaticMethods.StrongNameSignatureVerificationEx;
+            var loadFrom = IWorkAssembly.LoadFrom;
+            AssemblyLoader.StaticMethods.StrongNameSignatureVerificationEx = (string f, bool force, ref bool verified) => verified = f == file;
+            var reflectionOnlyLoadFrom = IWorkAssembly.ReflectionOnlyLoadFrom;
+            IWorkAssembly.LoadFrom = IWorkAssembly.ReflectionOnlyLoadFrom = f => new MacListAssembly(macs);
+            try
+            {
+                Assert.False(AssemblyLoader.LoadValidatedSideLoadAssembly(file, "macs", out IfIWorkAssembly asm));
+                Assert.Null(asm);
+            }
+            finally
+            {
+                AssemblyLoader.StaticMethods.StrongNameSignatureVerificationEx = verify;
+                IWorkAssembly.LoadFrom = loadFrom;
+                IWorkAssembly.ReflectionOnlyLoadFrom = reflectionOnlyLoadFrom;
+            }
+        }
+
         [Fact]
         public void LoadsACachedPlugInRefusesAnUnsignedSideLoadedOneAndRaisesTheRestClientsNotificationToIt()
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Security.Permissions;
 using System.Security.Policy;
 using System.Web.Script.Serialization;
 using daldaTia.IWInterfaces;
@@ -19,9 +20,10 @@ namespace daldaTia.Work.Tools
     public delegate TResult Func_T1_T2_T3out_TResult<in T1, in T2, T3, out TResult>(T1 arg1, T2 arg2, out T3 arg3);
 
     /// <summary>
-    /// Loads a side-load assembly only when it has a verified strong name and its named resource
-    /// lists an up interface's hardware address of this machine. Returns false with assembly null
-    /// on any failed check or exception. Held in a public static field so it can be replaced.
+    /// Loads a side-load assembly only when it has a verified strong name with this assembly's own
+    /// public key and its named resource lists an up interface's hardware address of this machine.
+    /// Returns false with assembly null on any failed check or exception. Held in a public static
+    /// field so it can be replaced.
     /// </summary>
     public static Func_T1_T2_T3out_TResult<string, string, IfIWorkAssembly, bool> LoadValidatedSideLoadAssembly = (string assemblyFile, string resourceName, out IfIWorkAssembly assembly) =>
     {
@@ -71,8 +73,9 @@ namespace daldaTia.Work.Tools
     };
 
     /// <summary>
-    /// True only when the strong-name evidence has a name, version and public key and the native
-    /// check reports the signature actually verified. Any exception counts as not signed.
+    /// True only when the strong-name evidence has a name, version and this assembly's own public
+    /// key and the native check reports the signature actually verified. Any exception counts as
+    /// not signed.
     /// </summary>
     static bool IsAssemblySigned(string filename)
     {
@@ -87,7 +90,8 @@ namespace daldaTia.Work.Tools
         {
           if (!string.IsNullOrEmpty(strongName.Version?.ToString()))
           {
-            if (!string.IsNullOrEmpty(strongName.PublicKey?.ToString()))
+            // Only this assembly's own signing key is trusted, so a file signed with any other key is refused.
+            if (!string.IsNullOrEmpty(strongName.PublicKey?.ToString()) && strongName.PublicKey.Equals(new StrongNamePublicKeyBlob(typeof(AssemblyLoader).Assembly.GetName().GetPublicKey())))
             {
               bool wasVerified = false;
 

@@ -113,7 +113,8 @@ namespace daldaTia.Work.Tools
 
     /// <summary>
     /// Side-loaded plug-ins (SideLoad folder of the work folder): loaded only when strong-name signed
-    /// and this machine's MAC address is in the list the plug-in carries (AssemblyLoader).
+    /// with this product's own key and this machine's MAC address is in the list the plug-in carries
+    /// (AssemblyLoader).
     /// </summary>
     public class WPlugInSideLoader : WPlugInLoaderBase
     {
