@@ -41,7 +41,7 @@ namespace daldaTia.Work.RestServices
             Stopwatch request = new Stopwatch();
             request.Start();
 
-            GetData data = Get<GetData>(Operation, Query);
+            GetData data = Get<GetResponse>(Operation, Query)?.Data;
             request.Stop();
 
             Log.Debug($"performance: {request.ElapsedMilliseconds} ms");
@@ -70,6 +70,19 @@ namespace daldaTia.Work.RestServices
         #endregion
 
         #region response contracts
+
+        /// <summary>
+        /// get response
+        /// </summary>
+        [DataContract]
+        public class GetResponse
+        {
+            /// <summary>
+            /// "data"
+            /// </summary>
+            [DataMember(Name = "data")]
+            public GetData Data { get; protected set; }
+        }
 
         /// <summary>
         /// "data" get response

@@ -138,5 +138,34 @@ namespace Tests.P051
             File.Delete(file);
             File.Delete(back);
         }
+
+        [Fact]
+        public void RenditionInfo_IsReadFromTheServersDataObject()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            var served = listener.GetContextAsync().ContinueWith(t =>
+            {
+                byte[] body = System.Text.Encoding.UTF8.GetBytes("{\"data\":{\"identifier\":\"r1\",\"status\":\"ready\",\"readyPages\":[1,2],\"totalPages\":2}}");
+                t.Result.Response.ContentType = "application/json";
+                t.Result.Response.OutputStream.Write(body, 0, body.Length);
+                t.Result.Response.Close();
+            });
+
+            var connector = fixture.Connect();
+            Assert.Equal(0, connector.AutoLogin());
+            connector.CustomerRestEndPoint = $"http://127.0.0.1:{port}/";
+            var info = new WRestDocumentRendition("Active", "Active!1.1") { Connector = connector }.Get();
+            served.Wait(5000);
+            listener.Stop();
+
+            Assert.Equal("ready", info.Status);
+            Assert.Equal(2, info.TotalPages);
+        }
     }
 }
