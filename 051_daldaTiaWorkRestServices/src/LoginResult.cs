@@ -12,8 +12,8 @@ namespace daldaTia.Work.RestServices
         public LoginResult()
         {
             LoginType = LOGINTYPE.Undefined;
-            // 0 means no error. 1 is set when the call throws; any other value comes from the
-            // component.
+            // 0 means no error. 1 is set when the call throws or the sign-in slot is not had in
+            // time; any other value comes from the component.
             LastErrorCode = 0;
         }
 

@@ -7,7 +7,8 @@ namespace daldaTia.Work.RestServices
     public enum ReturnCodes
     {
         WREST_CODE_SUCCESS = 0,
-        // 1 marks a local exception, as in WAppToken and WRestApiBase.
+        // 1 marks a local exception (or, in WAppToken, a sign-in slot not had in time), as in
+        // WAppToken and WRestApiBase.
         WREST_CODE_Exception = 1,
     }
 

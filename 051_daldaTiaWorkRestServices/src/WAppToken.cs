@@ -98,6 +98,12 @@ namespace daldaTia.Work.RestServices
                         semaphore.Release();
                     }
                 }
+                else
+                {
+                    // 1 also marks a sign-in that never ran because the slot stayed taken.
+                    result.LastErrorCode = 1;
+                    result.LastError = "Timed out waiting for another sign-in or sign-out";
+                }
             }
 
             // Only the token length is logged, never the token itself.
@@ -157,6 +163,12 @@ namespace daldaTia.Work.RestServices
                     {
                         semaphore.Release();
                     }
+                }
+                else
+                {
+                    // 1 also marks a sign-out that never ran because the slot stayed taken.
+                    result.LastErrorCode = 1;
+                    result.LastError = "Timed out waiting for another sign-in or sign-out";
                 }
             }
 

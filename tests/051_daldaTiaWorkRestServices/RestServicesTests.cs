@@ -167,5 +167,30 @@ namespace Tests.P051
             Assert.Equal("ready", info.Status);
             Assert.Equal(2, info.TotalPages);
         }
+
+        private class ShortWait : WAppToken
+        {
+            public static int AuthWait { get => _authWaitInterval; set => _authWaitInterval = value; }
+        }
+
+        [Fact]
+        public void SignOutThatCannotTakeTheSignInLock_ReportsAnError()
+        {
+            int wait = ShortWait.AuthWait;
+            using (var held = new Semaphore(1, 5, "5DEB0A5C-E230-478C-B90D-2899D1A18CC0"))
+            {
+                Assert.True(held.WaitOne(0));
+                ShortWait.AuthWait = 100;
+                try
+                {
+                    Assert.NotEqual(0, WAppToken.LogoutAppAsync(new LogoutInput { HostUrl = fixture.Url, AppToken = "t" }).LastErrorCode);
+                }
+                finally
+                {
+                    ShortWait.AuthWait = wait;
+                    held.Release();
+                }
+            }
+        }
     }
 }
