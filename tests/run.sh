@@ -13,7 +13,7 @@ homes="$(mktemp -d)"
 trap 'rm -rf "$homes"' EXIT
 export HOME="$homes/rest"
 mkdir -p "$HOME"
-ui="P011 P019 P021 P035 P036 P037 P048 P055 P059"
+ui="P011 P019 P021 P035 P036 P037 P048 P053 P055 P059"
 each="013_ComdaldaTiaWorkOfficeAddIn 060_ComdaldaTiaiwAddinExtension"
 alone="013_ComdaldaTiaWorkOfficeAddIn/AddInJobsTests.cs"
 filters=""

@@ -143,7 +143,7 @@ namespace iwSecureSend
         {
             if (this.enableExpirationDateChanged)
             {
-                this.ExpirationDateChanged(this);
+                this.ExpirationDateChanged?.Invoke(this);
             }
         }
 
@@ -151,7 +151,7 @@ namespace iwSecureSend
         {
             if (this.enableAllowSharingCheckedChanged)
             {
-                this.AllowSharingCheckedChanged(sender);
+                this.AllowSharingCheckedChanged?.Invoke(sender);
             }
         }
 

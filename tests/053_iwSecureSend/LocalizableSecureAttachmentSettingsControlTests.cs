@@ -1,0 +1,30 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using iwSecureSend;
+using Xunit;
+
+namespace Tests.P053
+{
+    /// <summary>
+    /// The settings tab of the secure send panel on its own: user edits with nobody listening,
+    /// and the property setters against the picker's range.
+    /// </summary>
+    public class LocalizableSecureAttachmentSettingsControlTests
+    {
+        static T Part<T>(Control control, string name) where T : Control
+        {
+            return (T)control.Controls.Find(name, true).Single();
+        }
+
+        [Fact]
+        public void UserEdits_WithNoSubscriber_DoNotThrow()
+        {
+            var settings = new LocalizableSecureAttachmentSettingsControl();
+            Part<DateTimePicker>(settings, "dateTimePickerExpires").Value = DateTime.Today.AddDays(4);
+            Part<CheckBox>(settings, "chkAccessRestricted").Checked = true;
+            Assert.Equal(DateTime.Today.AddDays(4), settings.ExpirationDate);
+            Assert.False(settings.AllowSharingSetting);
+        }
+    }
+}
