@@ -113,8 +113,10 @@ namespace iwSecureSend
                 // date.
                 if (this.m_iMaxShareExpiryTime > 0)
                 {
+                    this.DisableExpirationDateChanged();
                     this.dateTimePickerExpires.MaxDate = this.dateTimePickerExpires.MinDate.AddMilliseconds(this.m_iMaxShareExpiryTime);
                     this.dateTimePickerExpires.Value = this.dateTimePickerExpires.MaxDate;
+                    this.EnableExpirationDateChanged();
                 }
             }
         }

@@ -26,5 +26,16 @@ namespace Tests.P053
             Assert.Equal(DateTime.Today.AddDays(4), settings.ExpirationDate);
             Assert.False(settings.AllowSharingSetting);
         }
+
+        [Fact]
+        public void SettingMaxShareExpiryTime_RaisesNoExpirationEvent()
+        {
+            var settings = new LocalizableSecureAttachmentSettingsControl();
+            int raised = 0;
+            settings.ExpirationDateChanged += sender => raised++;
+            settings.MaxShareExpiryTime = 2L * 24 * 3600 * 1000;
+            Assert.Equal(DateTime.Today.AddDays(2), settings.ExpirationDate);
+            Assert.Equal(0, raised);
+        }
     }
 }
