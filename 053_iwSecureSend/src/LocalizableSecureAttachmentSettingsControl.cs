@@ -44,11 +44,15 @@ namespace iwSecureSend
             set
             {
                 this.DisableExpirationDateChanged();
-                // Values before MinDate are clamped rather than passed on, since the picker throws
-                // for a value outside its range.
+                // Values before MinDate or after MaxDate are clamped rather than passed on, since
+                // the picker throws for a value outside its range.
                 if (value < this.dateTimePickerExpires.MinDate)
                 {
                     this.dateTimePickerExpires.Value = this.dateTimePickerExpires.MinDate;
+                }
+                else if (value > this.dateTimePickerExpires.MaxDate)
+                {
+                    this.dateTimePickerExpires.Value = this.dateTimePickerExpires.MaxDate;
                 }
                 else
                 {

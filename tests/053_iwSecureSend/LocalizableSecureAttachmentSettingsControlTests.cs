@@ -37,5 +37,14 @@ namespace Tests.P053
             Assert.Equal(DateTime.Today.AddDays(2), settings.ExpirationDate);
             Assert.Equal(0, raised);
         }
+
+        [Fact]
+        public void ExpirationDate_PastTheMaximum_IsClampedToIt()
+        {
+            var settings = new LocalizableSecureAttachmentSettingsControl();
+            settings.MaxShareExpiryTime = 2L * 24 * 3600 * 1000;
+            settings.ExpirationDate = DateTime.Today.AddDays(7);
+            Assert.Equal(DateTime.Today.AddDays(2), settings.ExpirationDate);
+        }
     }
 }
