@@ -212,8 +212,9 @@ namespace SolleNix.Extension.CoAuthor
         }
 
         /// <summary>
-        /// The host entry point. Update runs first, and a result other than OFF means the document
-        /// is still co-author checked out by this user, so an error is shown instead of executing.
+        /// The host entry point. Update runs first, and a result other than ON means the document
+        /// is not co-author checked out by this user (or the client is off site), so an error is
+        /// shown instead of executing.
         /// In that case the method returns before CallReturn is logged.
         /// </summary>
         public void Execute(IfIWorkContextItems ctx, IfWorkOptions options)
