@@ -88,6 +88,9 @@ namespace Com.daldaTia.iwAddinExtension
         #region IFIwCopyLink
         public bool ShowModelessForm(System.Windows.Forms.IWin32Window owner)
         {
+            // The stopwatch starts before the Show call, so focus changes during showing count
+            // as early and are ignored.
+            _showFormWatch.Start();
             base.Show(owner);
             if (WOptionsSettings.Accessibility.Enhanced)
             {
@@ -95,19 +98,16 @@ namespace Com.daldaTia.iwAddinExtension
                 // shown.
                 SendKeys.Send("+{TAB}");
             }
-            // The stopwatch starts only after the Show call, so focus changes during showing count
-            // as early and are ignored.
-            _showFormWatch.Start();
             return true;
         }
         public void ShowModelessForm()
         {
+            _showFormWatch.Start();
             base.Show();
             if (WOptionsSettings.Accessibility.Enhanced)
             {
                 SendKeys.Send("+{TAB}");
             }
-            _showFormWatch.Start();
         }
         #endregion
 

@@ -64,8 +64,8 @@ namespace Com.daldaTia.iwAddinExtension
             // FormClosed.
             LostFocus += CopyNGCLink_LostFocus;
             FormClosed += CopyNGCLink_FormClosed;
-            // Created last, but only started once the form is shown, so lost focus before showing
-            // cannot be timed against it.
+            // Created last, and started as the form is shown, so a lost focus while it appears is
+            // timed against it.
             _showFormWatch = new Stopwatch();
         }
 
@@ -115,11 +115,12 @@ namespace Com.daldaTia.iwAddinExtension
         public string NgcDesktopLink { get; set; }
 
         /// <summary>
-        /// Always returns true. The timer starts after Show, so the grace period counts from the
-        /// moment the form is visible.
+        /// Always returns true. The timer starts before Show, so a lost focus while the form is
+        /// appearing falls inside the grace period.
         /// </summary>
         public bool ShowModelessForm(IWin32Window owner)
         {
+            _showFormWatch.Start();
             Show(owner);
 
             if (WOptionsSettings.Accessibility.Enhanced)
@@ -128,13 +129,12 @@ namespace Com.daldaTia.iwAddinExtension
                 SendKeys.Send("+{TAB}");
             }
 
-            _showFormWatch.Start();
-
             return true;
         }
 
         public void ShowModelessForm()
         {
+            _showFormWatch.Start();
             Show();
 
             if (WOptionsSettings.Accessibility.Enhanced)
@@ -142,8 +142,6 @@ namespace Com.daldaTia.iwAddinExtension
                 //we use SHIFT+TAB to positioning cursor at first available control.(previously disabled by KillFocus sent when Copy Link was triggered)
                 SendKeys.Send("+{TAB}");
             }
-
-            _showFormWatch.Start();
         }
 
         public DialogResult ShowForm(IWin32Window owner)

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 using Com.daldaTia.iwAddinExtension;
 using Com.daldaTia.iwAddinObjects;
@@ -76,6 +77,18 @@ namespace Tests.P060
             {
                 CopyLinkForm2.CreateInstance = saved;
             }
+        }
+
+        [Fact]
+        public void CoauthoringCopyLinkPopup_StaysOpen_WhenTheFocusGoesAwayWhileItIsShown()
+        {
+            var popup = new CopyNGCLink(null, false, "https://cloud.example/sites/m/Contract.docx", "ms-word:ofe|u|https://cloud.example/sites/m/Contract.docx", false);
+            // another window takes the focus while the popup is still appearing
+            popup.Load += (s, e) => typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(popup, new object[] { EventArgs.Empty });
+            popup.ShowModelessForm();
+            Assert.False(popup.IsDisposed);
+            Assert.True(popup.Visible);
+            popup.CloseForm();
         }
     }
 }
