@@ -46,7 +46,7 @@ namespace Com.daldaTia.iwAddinExtension
             Name = "Com.daldaTia.iwAddinExtension.WAddinSavenSync";
             CommandType = IWCommandType.ecmDocumentCommand;
 
-            Label = LocalizableResources.LABEL_SAVEASPDFOPTIONS;
+            Label = LocalizableResources.LABEL_SAVE_N_SYNC;
             Supertip = Screentip = Description = LocalizableResources.SUPERTIP_SAVE_N_SYNC;
 
             _acceptedContextItems = new ArrayList();
