@@ -253,7 +253,7 @@ namespace Com.daldaTia.iwAddinExtension
             if (!EnableNewVersion)
             {
                 radioBtnNewVersion.Enabled = false;
-                checkBoxRelate.Visible = false;
+                checkBoxRelate.Visible = EnableNewDocument;
             }
 
             // A new-document request falls back to nothing checked if new documents are disabled.

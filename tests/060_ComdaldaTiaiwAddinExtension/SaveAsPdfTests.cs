@@ -59,5 +59,34 @@ namespace Tests.P060
             Assert.StartsWith("%PDF", content);
             Assert.Contains("Brief for the court", content);
         }
+
+        [Fact]
+        public void SaveAsPdfForm_ShowsRelate_WhenOnlyANewDocumentCanBeMade()
+        {
+            bool? relateShown = null;
+            var saved = SaveAsFixedFormatDocumentForm.CreateInstance;
+            SaveAsFixedFormatDocumentForm.CreateInstance = (title, input) =>
+            {
+                var form = new SaveAsFixedFormatDocumentForm(title, input);
+                form.Shown += (s, e) =>
+                {
+                    relateShown = form.Controls.Find("checkBoxRelate", true)[0].Visible;
+                    form.CloseForm();
+                };
+                return form;
+            };
+            try
+            {
+                // a document not checked out to this user: no new version, only a new document
+                var dialog = new SaveAsFixedFormatDlg { EnableNewDocument = true, EnableNewVersion = false, Title = "Save as PDF" };
+                dialog.Application = new Word.ApplicationClass { Visible = false };
+                dialog.Show(0);
+            }
+            finally
+            {
+                SaveAsFixedFormatDocumentForm.CreateInstance = saved;
+            }
+            Assert.True(relateShown);
+        }
     }
 }
