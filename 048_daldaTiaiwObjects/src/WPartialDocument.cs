@@ -226,7 +226,7 @@ namespace daldaTia.iwObjects
             // Reading Server resolves and caches _server, which the lines below use directly.
             if (Server != null)
             {
-                // Connects only if the server is not already reachable and the user has not
+                // Connects unless the server is known to be unreachable or the user has
                 // cancelled login, so a cancelled login is not prompted again.
                 if (_server.LastReachableStatus != IWServerReachableStatus.NotReachable
                     && !_server.LoginCanceled)
