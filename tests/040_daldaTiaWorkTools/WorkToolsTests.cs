@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
-using System.Net;
-using System.Net.Sockets;
 using daldaTia.iwObjects;
 using daldaTia.Utilities;
 using daldaTia.Work.Tools;
@@ -34,15 +32,6 @@ namespace Tests.P040
             }
         }
 
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         [Fact]
         public void NoArgumentHelpOrQuestionMark_PrintTheUsage_AndAMissingServerIsRefused()
         {
@@ -60,7 +49,7 @@ namespace Tests.P040
         [Fact]
         public void UnreachableServer_ExitsMinusOne()
         {
-            Assert.Equal(-1, Run(out string output, "/s", $"http://127.0.0.1:{FreePort()}"));
+            Assert.Equal(-1, Run(out string output, "/s", $"http://127.0.0.1:{ServerFixture.FreePort()}"));
             Assert.Contains("server is not reachable", output);
         }
 

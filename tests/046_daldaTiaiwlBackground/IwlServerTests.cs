@@ -9,6 +9,7 @@ using daldaTia.IWInterfaces;
 using daldaTia.Utilities;
 using iwZipHttpServer;
 using Newtonsoft.Json.Linq;
+using Tests.P051;
 using Xunit;
 
 namespace Tests.P046
@@ -25,10 +26,7 @@ namespace Tests.P046
 
         public IwlServerFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = ServerFixture.FreePort();
             Server = HttpServerFactory.GetInstance(HttpServerType.Zip, "http://127.0.0.1", port);
             ((IHttpServerNotify)Server).Request += OnRequest;
             WaitUntilListening(port);

@@ -37,10 +37,7 @@ namespace Tests.P051
         /// </summary>
         internal static (Process Server, string Url) StartWorkServer(string arguments)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = FreePort();
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkServer.exe");
             var server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} {arguments}")
             {
@@ -49,6 +46,16 @@ namespace Tests.P051
             });
             server.StandardOutput.ReadLine(); // "WorkServer listening on ..."
             return (server, $"http://127.0.0.1:{port}/");
+        }
+
+        /// <summary>A loopback port that nothing listens on now.</summary>
+        internal static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         public WRestOnlineConnector Connect(string password = Password)
@@ -142,10 +149,7 @@ namespace Tests.P051
         [Fact]
         public void RenditionInfo_IsReadFromTheServersDataObject()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = ServerFixture.FreePort();
             var listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();
